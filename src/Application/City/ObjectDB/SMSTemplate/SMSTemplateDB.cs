@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using PELDEBEX.Utils.Common;
+using PELDEBEX.ServerCluster.Application;
+using PELDEBEX.ServerCluster.Module;
+using PELDEBEX.ServerCluster.Object;
+
+namespace PELDEBEX.ServerCluster.Client
+{
+    public class SMSTemplateDB : ObjectDB<MessageTemplate, IMessageTemplateService>, ISMSTemplateDB
+    {
+        #region Constructors
+
+        public SMSTemplateDB(IMessageTemplateService messageTemplateListService)
+            : base(messageTemplateListService)
+        {
+        }
+
+        #endregion Constructors
+
+        #region Methods
+
+        public IList<MessageTemplate> LoadAll()
+        {
+            return ((IObjectService<MessageTemplate, Guid>)m_entityService).LoadAll();
+        }
+
+        public void Delete(Guid id)
+        {
+            ((IObjectService<MessageTemplate, Guid>)m_entityService).Delete(id);
+        }
+
+        #endregion Methods
+    }
+}

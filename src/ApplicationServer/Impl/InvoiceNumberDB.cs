@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Client;
+using PELDEBEX.ServerCluster.Module;
+using PELDEBEX.ServerCluster.Object;
+using System.Linq;
+
+namespace PELDEBEX.ServerCluster.Application
+{
+    public class InvoiceNumberDB : MarshalByRefObject, IInvoiceNumberDB
+    {
+        private readonly IInvoiceNumberService m_invoiceNumberService;
+
+        public InvoiceNumberDB(IInvoiceNumberService invoiceNumberService)
+        {
+            this.m_invoiceNumberService = invoiceNumberService;
+        }
+
+        public IList<InvoiceNumber> LoadAll()
+        {
+            return this.m_invoiceNumberService.LoadAll(new PageSortFilter()).Data;
+        }
+
+        public InvoiceNumber Save(InvoiceNumber invoiceNumber)
+        {
+            return this.m_invoiceNumberService.Save(invoiceNumber);
+        }
+
+        public InvoiceNumber Load(Guid id)
+        {
+            return this.m_invoiceNumberService.Load(id);
+        }
+
+        public InvoiceNumber Get(Guid id)
+        {
+            return this.m_invoiceNumberService.Get(id);
+        }
+
+        public InvoiceNumber Update(InvoiceNumber invoiceNumber)
+        {
+            return this.m_invoiceNumberService.Update(invoiceNumber);
+        }
+
+        public void Delete(InvoiceNumber invoiceNumber)
+        {
+            this.m_invoiceNumberService.Delete(invoiceNumber);
+        }
+
+        public void Delete(Guid id)
+        {
+            this.m_invoiceNumberService.Delete(id);
+        }
+
+        public string GetNewInvoiceNumber(InvoiceType type)
+        {
+            InvoiceNumber invoiceNumber = this.LoadAll().SingleOrDefault(e => e.Type == type);
+            if(invoiceNumber == default(InvoiceNumber))
+            {
+                return string.Empty;
+            }
+
+            int number = invoiceNumber.Number;
+            string result = number.ToString();
+            invoiceNumber.Number += 1;
+            this.Update(invoiceNumber);
+
+            return result;
+        }
+
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+    }
+}

@@ -1,0 +1,351 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using PELDEBEX.ServerCluster.Client;
+using PELDEBEX.ServerCluster.Extension;
+using PELDEBEX.Library.ChannelLibrary;
+using PELDEBEX.ServerCluster.MetaData;
+using PELDEBEX.ServerCluster.Module;
+using PELDEBEX.ServerCluster.Object;
+using PELDEBEX.ServerCluster.Property;
+using PELDEBEX.ServerCluster.Relation;
+using PELDEBEX.Utils.Common;
+
+namespace PELDEBEX.ServerCluster.Application
+{
+    public class CustomReport2DB : MarshalByRefObject, ICustomReport2DB
+    {
+        public CustomReport2DB(IAsyncRequestCache asyncRequestCache, IProjectService projectService, IProjectMetaService projectMetaService, IContactService contactService, IEntityRelationService entityRelationService, ICompanyService companyService, IContactMetaService contactMetaService, IPostAddressService postAddressService)
+        {
+            this.asyncRequestCache = asyncRequestCache;
+            this.projectService = projectService;
+            this.projectMetaService = projectMetaService;
+            this.contactService = contactService;
+            this.entityRelationService = entityRelationService;
+            this.companyService = companyService;
+            this.contactMetaService = contactMetaService;
+            this.postAddressService = postAddressService;
+        }
+
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+
+        public AsyncRequestProgress GetProgress(Guid requestId)
+        {
+            return this.asyncRequestCache.GetProgress(requestId);
+        }
+
+        /// <summary>
+        /// 开始创建客户报告
+        /// </summary>
+        /// <returns>异步请求ID</returns>
+        public Guid BeginCreateReport()
+        {
+            return this.asyncRequestCache.BeginRun(this.CreateReport);
+        }
+
+        /// <summary>
+        /// 完成创建客户报告
+        /// </summary>
+        public CustomReport EndCreateReport(Guid requestId)
+        {
+            var result = this.asyncRequestCache.EndRun<CustomReport>(requestId);
+
+            //支持上传大数据结果集
+            LargeQuery.HandleCustomObject(result);
+            return result;
+        }
+
+        /// <summary>
+        /// 创建客户报告
+        /// </summary>
+        /// <returns></returns>
+        private CustomReport CreateReport(IProgress<AsyncRequestProgress>? progress = null, CancellationToken cancellationToken = default)
+        {
+            var allProjectMetas = GetAllProjectMetas();
+            var allContactMetas = GetAllContactMetas();
+            var allProjects = GetAllProjects();
+            var allContacts = GetAllContacts().ToDictionary(m => m.Id);
+            var allCompanies = GetAllCompanies().ToDictionary(m => m.Id);
+            var allProjectContactIdDictionary = GetAllProjectContactIdDictionary();
+            var allContactCompanyIdDictionary = GetAllContactCompanyIdDictionary();
+            var allContactPostAddressDictionary = GetAllContactPostAddressDictionary();
+            var allProjectExtensions = ExtensionDaoFactory.ProjectExtensionDao.LoadAll().ToDictionary(m => m.Id);
+            var allContactExtensions = ExtensionDaoFactory.ContactExtensionDao.LoadAll().ToDictionary(m => m.Id);
+            var result = new CustomReport();
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "项目名称", ColumnType = typeof(string) });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName =  "项目编号", ColumnType = typeof(string)});
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName =  "项目种类", ColumnType = typeof(string)});
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "敬称", ColumnType = typeof(string) });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "名字", ColumnType = typeof(string) });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "姓氏", ColumnType = typeof(string) });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "语言", ColumnType = typeof(string) });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "街道", ColumnType = typeof(string) });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "Street2", ColumnType = typeof(string) });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "区", ColumnType = typeof(string) });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "统一编号", ColumnType = typeof(string) });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "Postal Code", ColumnType = typeof(string) });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "生日" });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "邮箱" });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "公司名称" });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "行业" });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "事件种类" });
+            result.ColumnMetas.Add(new ColumnMeta { ColumnName = "更多" });
+
+            var projectTypeProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("项目编号", m.Description));
+            var projectNumberProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("事件种类", m.Description));
+            var projectTalkingContactCountryProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("更多", m.Description));
+            var projectNameProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("项目种类", m.Description));
+            var contactCountryContactMeta = allContactMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("语言", m.Description));
+
+            foreach (var project in allProjects)
+            {
+                allProjectContactIdDictionary.TryGetValue(project.Id, out var projectContactIds);
+                if (projectContactIds == null)
+                {
+                    projectContactIds = new HashSet<Guid>();
+                }
+                var projectName = project.Name;
+                object? projectTypeValue = null;
+                if (projectTypeProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension1) && projectExtension1.Extensions.TryGetValue(projectTypeProjectMeta.Name, out var projectTypeValueTmp))
+                {
+                    projectTypeValue = projectTypeValueTmp;
+                }
+
+                object? projectNameValue = null;
+                if (projectNameProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension2) && projectExtension2.Extensions.TryGetValue(projectNameProjectMeta.Name, out var projectNameValueTmp))
+                {
+                    projectNameValue = projectNameValueTmp;
+
+                    if (projectNameValue is IList<string> projectNameValueTmpList)
+                    {
+                        if (projectNameValueTmpList.Count > 0)
+                        {
+                            projectNameValue = projectNameValueTmpList[0];
+                        }
+                        else
+                        {
+                            projectNameValue = "";
+                        }
+                    }
+                }
+
+                var projectCategory = project.Type?.Name;
+                object? projectNumberValue = null;
+                if (projectNumberProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension3) && projectExtension3.Extensions.TryGetValue(projectNumberProjectMeta.Name, out var projectNumberValueTmp))
+                {
+                    projectNumberValue = projectNumberValueTmp;
+                }
+
+                object? projectTalkingContactValue = null;
+                if (projectTalkingContactCountryProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension4) && projectExtension4.Extensions.TryGetValue(projectTalkingContactCountryProjectMeta.Name, out var projectTalkingContactValueTmp))
+                {
+                    projectTalkingContactValue = projectTalkingContactValueTmp;
+
+                    if (projectTalkingContactValue is IList<string> projectTalkingContactValueTmpList)
+                    {
+                        if (projectTalkingContactValueTmpList.Count > 0)
+                        {
+                            projectTalkingContactValue = projectTalkingContactValueTmpList[0];
+                        }
+                        else
+                        {
+                            projectTalkingContactValue = "";
+                        }
+                    }
+                }
+
+                var contacts = new List<Contact>();
+                foreach (var id in projectContactIds)
+                {
+                    if (allContacts.TryGetValue(id, out var contact))
+                    {
+                        contacts.Add(contact);
+                    }
+                }
+                if (contacts.Count == 0)
+                {
+                    contacts.Add(null);
+                }
+                foreach (var contact in contacts)
+                {
+                    var row = new Dictionary<string, object>();
+                    result.Rows.Add(row);
+
+                    row["项目名称"] = projectName;
+                    row["项目编号"] = projectTypeValue;
+                    row["项目种类"] = projectNameValue;
+
+                    if (contact != null)
+                    {
+                        row["敬称"] = contact.Prefix;
+                        row["名字"] = contact.FirstName;
+                        row["姓氏"] = contact.LastName;
+                        if (!contact.Birthday.IsDefault())
+                        {
+                            row["生日"] = contact.Birthday;
+                        }
+
+                        object? contactCountryValue = null;
+                        if (contactCountryContactMeta is not null && allContactExtensions.TryGetValue(contact.Id, out var contactExtension) && contactExtension.Extensions.TryGetValue(contactCountryContactMeta.Name, out var contactCountryValueTmp))
+                        {
+                            contactCountryValue = contactCountryValueTmp;
+                            row["语言"] = contactCountryValue;
+                        }
+
+                        if (allContactPostAddressDictionary.TryGetValue(contact.Id, out var contactPostAddresses) && contactPostAddresses.Count > 0)
+                        {
+                            var contactPostAddress = contactPostAddresses[0];
+                            row["街道"] = contactPostAddress.Street1;
+                            row["Street2"] = contactPostAddress.Street2;
+                            row["Street3"] = contactPostAddress.Street3;
+                            row["Street4"] = contactPostAddress.Street4;
+                            row["区"] = contactPostAddress.City;
+                            row["统一编号"] = contactPostAddress.Region;
+                            row["Postal Code"] = contactPostAddress.Zip;
+                        }
+
+                        if (contact.EmailAddresses != null && contact.EmailAddresses.Count > 0)
+                        {
+                            var contactEmailAddress = contact.EmailAddresses[0];
+                            row["邮箱"] = contactEmailAddress.Email;
+                        }
+
+                        if (allContactCompanyIdDictionary.TryGetValue(contact.Id, out var companyIds) && companyIds.Count > 0)
+                        {
+                            var companyId = companyIds.First();
+                            if (allCompanies.TryGetValue(companyId, out var company))
+                            {
+                                row["公司名称"] = company.Name;
+                            }
+                        }
+
+                        row["行业"] = projectCategory;
+                        row["事件种类"] = projectNumberValue;
+                        row["更多"] = projectTalkingContactValue;
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// 获取所有联系人Meta
+        /// </summary>
+        /// <returns>联系人Meta</returns>
+        private IList<ContactMeta> GetAllContactMetas()
+        {
+            var results = contactMetaService.LoadAll(false);
+            return results;
+        }
+
+        /// <summary>
+        /// 获取所有项目Meta
+        /// </summary>
+        /// <returns>项目Meta</returns>
+        private IList<ProjectMeta> GetAllProjectMetas()
+        {
+            var results = projectMetaService.LoadAll(false);
+            return results;
+        }
+
+        /// <summary>
+        /// 获取所有项目
+        /// </summary>
+        /// <returns>项目</returns>
+        private IList<Project> GetAllProjects()
+        {
+            var results = projectService.LoadAll(new PageSortFilter()).Data.Where(m => !m.IsRemoved).ToList();
+            return results;
+        }
+
+        private IList<Contact> GetAllContacts()
+        {
+            var results = contactService.LoadAll(new PageSortFilter()).Data;
+            results = results.Where(m => !m.IsRemoved).ToList();
+            var relations = this.entityRelationService.ListAllRelations(EntityType.Contact, EntityType.Contact, EntityRelationType.Drc);
+            var leftIds = new HashSet<Guid>();
+            foreach (var relation in relations)
+            {
+                leftIds.Add(relation.LeftId);
+                leftIds.Add(relation.RightId);
+            }
+
+            return results.Where(m => !leftIds.Contains(m.Id)).ToList();
+        }
+
+        /// <summary>
+        /// 获取所有公司
+        /// </summary>
+        /// <returns>公司</returns>
+        private IList<Company> GetAllCompanies()
+        {
+            var results = companyService.LoadAll(new PageSortFilter()).Data.Where(m => !m.IsRemoved)
+                .ToList();
+            return results;
+        }
+
+        /// <summary>
+        /// 获取所有项目联系人ID映射
+        /// </summary>
+        /// <returns></returns>
+        private IDictionary<Guid, ISet<Guid>> GetAllProjectContactIdDictionary()
+        {
+            var results = new Dictionary<Guid, ISet<Guid>>();
+            var relations = this.entityRelationService.ListAllRelations(EntityType.Project, EntityType.Contact, EntityRelationType.Visibility);
+            foreach (var relation in relations)
+            {
+                if (!results.TryGetValue(relation.LeftId, out var linkPersonIds))
+                {
+                    linkPersonIds = new HashSet<Guid>();
+                    results[relation.LeftId] = linkPersonIds;
+                }
+                linkPersonIds.Add(relation.RightId);
+            }
+            return results;
+        }
+
+        /// <summary>
+        /// 获取所有联系人公司ID映射
+        /// </summary>
+        /// <returns></returns>
+        private IDictionary<Guid, ISet<Guid>> GetAllContactCompanyIdDictionary()
+        {
+            var results = new Dictionary<Guid, ISet<Guid>>();
+            var relations = this.entityRelationService.ListAllRelations(EntityType.Organization, EntityType.Contact, EntityRelationType.OrganizationPerson);
+            foreach (var relation in relations)
+            {
+                if (!results.TryGetValue(relation.RightId, out var organizationIds))
+                {
+                    organizationIds = new HashSet<Guid>();
+                    results[relation.RightId] = organizationIds;
+                }
+                organizationIds.Add(relation.LeftId);
+            }
+            return results;
+        }
+
+        /// <summary>
+        /// 获取所有联系人地址映射
+        /// </summary>
+        /// <returns></returns>
+        private IDictionary<Guid, IList<PostAddress>> GetAllContactPostAddressDictionary()
+        {
+            var results = this.postAddressService.LoadAllPostAddresses(EntityType.Contact);
+            return results;
+        }
+
+        private readonly IAsyncRequestCache asyncRequestCache;
+        private readonly IProjectService projectService;
+        private readonly IContactMetaService contactMetaService;
+        private readonly IProjectMetaService projectMetaService;
+        private readonly IContactService contactService;
+        private readonly ICompanyService companyService;
+        private readonly IEntityRelationService entityRelationService;
+        private readonly IPostAddressService postAddressService;
+    }
+}

@@ -1,0 +1,32 @@
+using System; 
+using System.Reflection;
+using System.Reflection.Emit; 
+
+using System.Runtime.Remoting;  
+
+namespace PELDEBEX.ServerCluster.Application
+{
+    internal class DelegateResolver
+    {
+        internal static Module AssemblyModule;
+        internal delegate void ObjectHandler(Object o);
+
+        static DelegateResolver()
+        {
+            AssemblyModule = typeof(DelegateResolver).Assembly.ManifestModule;
+        }
+
+        internal static void ResolveDelegates(int typemdt)
+        {
+            Type delType = AssemblyModule.ResolveType((int)0x02000000 + (int)typemdt);
+            FieldInfo[] fs = delType.GetFields();
+            foreach (FieldInfo f in fs)
+            {
+                MethodInfo m = (MethodInfo)
+                    AssemblyModule.ResolveMethod((int)0x06000000 + f.MetadataToken);
+                f.SetValue(null, Delegate.CreateDelegate(delType, m));
+            }
+
+        } 
+    }
+}

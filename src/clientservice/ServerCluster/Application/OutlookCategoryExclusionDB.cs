@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+
+using PELDEBEX.Library.ChannelLibrary;
+using PELDEBEX.ServerCluster.Client;
+using PELDEBEX.ServerCluster.Outlook.SyncHeader;
+
+
+namespace PELDEBEX.ServerCluster.Application
+{
+    public class OutlookCategoryExclusionDB : ObjectDB<OutlookCategoryExclusion, IOutlookCategoryExclusionService>,
+                                              IOutlookCategoryExclusionDB
+    {
+        public OutlookCategoryExclusionDB(IOutlookCategoryExclusionService entityService) : base(entityService)
+        {
+        }
+
+        #region IOutlookCategoryExclusionDB Members
+
+        public IList<OutlookCategoryExclusion> LoadAll(Guid ownerId)
+        {
+            return m_entityService.LoadAll(ownerId);
+        }
+
+        public int Count(Guid ownerId)
+        {
+            return m_entityService.Count(ownerId);
+        }
+
+        public void Delete(Guid id)
+        {
+            m_entityService.Delete(id);
+        }
+
+        #endregion
+    }
+} 
