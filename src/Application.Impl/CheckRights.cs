@@ -36,6 +36,42 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         /// <summary>
+        /// Produce the exception message for a failed transaction of a method known by its number.
+        /// </summary>
+        public static string GetTransactionExceptionMessage(Guid userId, int methodId, string className)
+        {
+            string methodName;
+            if (!MethodNames.TryGetValue(methodId, out methodName))
+            {
+                methodName = "#" + methodId;
+            }
+
+            return GetTransactionExceptionMessage(userId, methodName, className);
+        }
+
+        /// <summary>
+        /// Produce the exception message for a transaction that failed with the given exception.
+        /// </summary>
+        public static string GetTransactionExceptionMessage(Guid userId, Exception exception, string className)
+        {
+            return string.Format("[TransactionException]Database transaction failed in {0} class, UserID: {1}: {2}",
+                className, userId, exception == null ? "unknown error" : exception.Message);
+        }
+
+        private static readonly System.Collections.Generic.Dictionary<int, string> MethodNames =
+            new System.Collections.Generic.Dictionary<int, string>
+            {
+                { 46775, "Insert" },
+                { 46791, "MoveSpecial" },
+                { 46809, "CheckOut" },
+                { 46829, "Rename" },
+                { 46845, "Delete" },
+                { 46871, "CheckIn" },
+                { 46891, "UndoCheckOut" },
+                { 46909, "Update" }
+            };
+
+        /// <summary>
         /// Get user ID from session ID
         /// </summary>
         /// <returns>User ID</returns>

@@ -26,13 +26,13 @@ namespace PELDEBEX.ServerCluster.Application
 
         private readonly IAsyncRequestCache asyncRequestCache;
 
-        private readonly ICategoryService categoryService;
+        private readonly Client.ICategoryService categoryService;
 
         private readonly IContactMetaService contactMetaService;
 
-        private readonly IContactService contactService;
+        private readonly Client.IContactService contactService;
 
-        private readonly IEntityRelationService entityRelationService;
+        private readonly Client.IEntityRelationService entityRelationService;
 
         private readonly IPhoneNumberService phoneNumberService;
 
@@ -48,10 +48,10 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         public CustomReport1DB(IAsyncRequestCache asyncRequestCache,
-            ICategoryService categoryService,
+            Client.ICategoryService categoryService,
             IContactMetaService contactMetaService,
-            IContactService contactService,
-            IEntityRelationService entityRelationService,
+            Client.IContactService contactService,
+            Client.IEntityRelationService entityRelationService,
             IPhoneNumberService phoneNumberService,
             IPostAddressService postAddressService)
         {
@@ -309,7 +309,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// </summary>
         /// <param name="contacts">all cotact list</param>
         /// <param name="addressPair">the key contact guid index,  value address</param>
-        private int GetMaxAddressCount(IList<Contact> contacts, IDictionary<Guid, IList<PostAddress>> addressPair)
+        private int GetMaxAddressCount(IList<Module.Contact> contacts, IDictionary<Guid, IList<PostAddress>> addressPair)
         {
             return contacts.Select(contact =>
             {
@@ -326,7 +326,7 @@ namespace PELDEBEX.ServerCluster.Application
             }).DefaultIfEmpty(0).Max();
         }
 
-        private int GetMaxPhoneCount(IList<Contact> contacts, IDictionary<Guid, IList<PhoneNumber>> phonePair)
+        private int GetMaxPhoneCount(IList<Module.Contact> contacts, IDictionary<Guid, IList<PhoneNumber>> phonePair)
         {
             return contacts.Select(contact =>
             {
@@ -343,7 +343,7 @@ namespace PELDEBEX.ServerCluster.Application
             }).DefaultIfEmpty(0).Max();
         }
 
-        private int GetMaxEmailCount(IList<Contact> contacts)
+        private int GetMaxEmailCount(IList<Module.Contact> contacts)
         {
             return contacts
                     .Select(contact => contact == null
@@ -363,7 +363,7 @@ namespace PELDEBEX.ServerCluster.Application
             return categoryService.LoadAll(new PageSortFilter()).Data.Where(m => !m.IsRemoved).ToList();
         }
 
-        private IList<Contact> LoadAllContacts()
+        private IList<Module.Contact> LoadAllContacts()
         {
             var contacts = contactService.LoadAll(new PageSortFilter()).Data;
             contacts = contacts.Where(m => !m.IsRemoved).ToList();

@@ -24,6 +24,16 @@ namespace PELDEBEX.ServerCluster.Application
             return null;
         }
 
+        public ListResponse<TObject> LoadAll(PageSortFilter pageSortFilter)
+        {
+            return m_entityService.LoadAll(pageSortFilter);
+        }
+
+        public virtual TObject Get(Guid id)
+        {
+            return m_entityService.Get(id);
+        }
+
         protected readonly TServiceInterface m_entityService;
     }
 
@@ -79,6 +89,8 @@ namespace PELDEBEX.ServerCluster.Application
             LargeQuery.HandleList(list);
             return list;
         }
+
+        protected const string DateCreatedField = "DateCreated";
 
         protected abstract string TopLatestDefaultSortField { get; }
 

@@ -7,6 +7,29 @@ namespace PELDEBEX.ServerCluster.Application
     /// </summary>
     public class ReportFields
     {
+        public const string CompanyCaption = "Company";
+        public const string CategoryCaption = "Category";
+        public const string EmailAddressCaption = "EmailAddress";
+        public const string PhoneNumberCaption = "PhoneNumber";
+        public const string PhoneNumberFullCaption = "FullPhoneNumber";
+        public const string PhoneNumberLabelCaption = "PhoneNumberLabel";
+        public const string PhoneNumberCountryCodeColumn = "CountryCode";
+        public const string PhoneNumberAreaCodeColumn = "AreaCode";
+        public const string PhoneNumberLocalNumberColumn = "LocalNumber";
+        public const string PhoneNumberExtensionColumn = "Extension";
+        public const string PostAddressCaption = "PostAddress";
+        public const string PostAddressFullCaption = "FullPostAddress";
+        public const string PostAddressLabelCaption = "PostAddressLabel";
+        public const string PostAddressStreet1Column = "Street1";
+        public const string PostAddressStreet2Column = "Street2";
+        public const string PostAddressStreet3Column = "Street3";
+        public const string PostAddressStreet4Column = "Street4";
+        public const string PostAddressCityColumn = "City";
+        public const string PostAddressRegionColumn = "Region";
+        public const string PostAddressCountryColumn = "Country";
+        public const string PostAddressZipColumn = "Zip";
+        public const string PostAddressFullAddressColumn = "FullAddress";
+
         /// <summary>
         /// 报表字段
         /// </summary>

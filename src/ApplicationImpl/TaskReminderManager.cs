@@ -72,7 +72,7 @@ namespace PELDEBEX.ServerCluster.Application
             }
         }
 
-        private void SendSystemMessageReminder(Task task)
+        private void SendSystemMessageReminder(Module.Task task)
         {
            
             var userIds = task.Assignees.Select((e)=> e.User.Id).ToList();
@@ -88,7 +88,7 @@ namespace PELDEBEX.ServerCluster.Application
             ProcessMessage.SendMessage(Constants.ToMessageServerMsmqName, logInfo, eventArgs);
         }
 
-        private void SendEmailReminder(Task task)
+        private void SendEmailReminder(Module.Task task)
         {
             // 生成提醒内容
             string emailContent = GenerateReminderContent(task);
@@ -121,7 +121,7 @@ namespace PELDEBEX.ServerCluster.Application
             _taskService.RemoveReminder(reminder);
         }
 
-        private IList<Guid> GetAssignedUserIds(Task task)
+        private IList<Guid> GetAssignedUserIds(Module.Task task)
         {
             var userIds = task.Assignees.Select(e => e.User.Id).ToList();
             if (userIds.Count == 0)
@@ -131,7 +131,7 @@ namespace PELDEBEX.ServerCluster.Application
             return userIds;
         }
 
-        private static string GenerateReminderContent(Task task)
+        private static string GenerateReminderContent(Module.Task task)
         {
             DateTime startDate = task.StartDate;
             DateTime endDate = task.EndDate;

@@ -16,7 +16,7 @@ namespace PELDEBEX.ServerCluster.Application
 {
     public class CustomReport2DB : MarshalByRefObject, ICustomReport2DB
     {
-        public CustomReport2DB(IAsyncRequestCache asyncRequestCache, IProjectService projectService, IProjectMetaService projectMetaService, IContactService contactService, IEntityRelationService entityRelationService, ICompanyService companyService, IContactMetaService contactMetaService, IPostAddressService postAddressService)
+        public CustomReport2DB(IAsyncRequestCache asyncRequestCache, Client.IProjectService projectService, IProjectMetaService projectMetaService, Client.IContactService contactService, Client.IEntityRelationService entityRelationService, Client.ICompanyService companyService, IContactMetaService contactMetaService, IPostAddressService postAddressService)
         {
             this.asyncRequestCache = asyncRequestCache;
             this.projectService = projectService;
@@ -158,7 +158,7 @@ namespace PELDEBEX.ServerCluster.Application
                     }
                 }
 
-                var contacts = new List<Contact>();
+                var contacts = new List<Module.Contact>();
                 foreach (var id in projectContactIds)
                 {
                     if (allContacts.TryGetValue(id, out var contact))
@@ -263,7 +263,7 @@ namespace PELDEBEX.ServerCluster.Application
             return results;
         }
 
-        private IList<Contact> GetAllContacts()
+        private IList<Module.Contact> GetAllContacts()
         {
             var results = contactService.LoadAll(new PageSortFilter()).Data;
             results = results.Where(m => !m.IsRemoved).ToList();
@@ -340,12 +340,12 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         private readonly IAsyncRequestCache asyncRequestCache;
-        private readonly IProjectService projectService;
+        private readonly Client.IProjectService projectService;
         private readonly IContactMetaService contactMetaService;
         private readonly IProjectMetaService projectMetaService;
-        private readonly IContactService contactService;
-        private readonly ICompanyService companyService;
-        private readonly IEntityRelationService entityRelationService;
+        private readonly Client.IContactService contactService;
+        private readonly Client.ICompanyService companyService;
+        private readonly Client.IEntityRelationService entityRelationService;
         private readonly IPostAddressService postAddressService;
     }
 }

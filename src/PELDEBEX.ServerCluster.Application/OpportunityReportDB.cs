@@ -28,11 +28,11 @@ namespace PELDEBEX.ServerCluster.Application
 
         private readonly IOpportunityService _opportunityService;
 
-        private readonly IContactService _contactService;
+        private readonly Client.IContactService _contactService;
 
-        private readonly IProjectService _projectService;
+        private readonly Client.IProjectService _projectService;
 
-        private readonly IEntityRelationService _entityRelationService;
+        private readonly Client.IEntityRelationService _entityRelationService;
 
         private readonly IOpportunityMetaService _opportunityMetaService;
 
@@ -45,9 +45,9 @@ namespace PELDEBEX.ServerCluster.Application
         public OpportunityReportDB(
              IAsyncRequestCache asyncRequestCache,
        IOpportunityService opportunityService,
-             IContactService contactService,
-          IProjectService projectService,
-            IEntityRelationService entityRelationService,
+             Client.IContactService contactService,
+          Client.IProjectService projectService,
+            Client.IEntityRelationService entityRelationService,
               IOpportunityMetaService opportunityMetaService,
              IContactMetaService contactMetaService,
             IProjectMetaService projectMetaService,
@@ -133,8 +133,8 @@ namespace PELDEBEX.ServerCluster.Application
             var contactDictionary = contacts.ToDictionary(c => c.Id);
             var projectDictionary = GetProjects(projectIds).ToDictionary(c => c.Id);
 
-            var opportunityProperties = typeof(Opportunity).GetProperties().ToDictionary(e => e.Name, StringComparer.OrdinalIgnoreCase);
-            var contactProperties = typeof(Contact).GetProperties().ToDictionary(e => e.Name, StringComparer.OrdinalIgnoreCase);
+            var opportunityProperties = typeof(Module.Opportunity).GetProperties().ToDictionary(e => e.Name, StringComparer.OrdinalIgnoreCase);
+            var contactProperties = typeof(Module.Contact).GetProperties().ToDictionary(e => e.Name, StringComparer.OrdinalIgnoreCase);
             var projectProperties = typeof(Project).GetProperties().ToDictionary(e => e.Name, StringComparer.OrdinalIgnoreCase);
 
             var reportHelperData = _reportingHelperService.BuildReportHelperData(contacts);
@@ -232,7 +232,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// <param name="expiryDateTo"></param>
         /// <param name="pageSize"></param>
         /// <returns></returns>
-        private IList<Opportunity> GetOpportunities(DateTime? modifiedOnFrom, DateTime? modifiedOnTo, DateTime? expiryDateFrom, DateTime? expiryDateTo, int pageSize)
+        private IList<Module.Opportunity> GetOpportunities(DateTime? modifiedOnFrom, DateTime? modifiedOnTo, DateTime? expiryDateFrom, DateTime? expiryDateTo, int pageSize)
         {
             int defaultPageSize = pageSize == 0 ? 500 : pageSize;
 
@@ -271,7 +271,7 @@ namespace PELDEBEX.ServerCluster.Application
                 Filters = filters
             };
 
-            var opportunities = new List<Opportunity>();
+            var opportunities = new List<Module.Opportunity>();
 
             var response = _opportunityService.LoadAll(pageSortFilter);
             opportunities.AddRange(response.Data);
@@ -288,7 +288,7 @@ namespace PELDEBEX.ServerCluster.Application
             return opportunities;
         }
 
-        private IList<Contact> GetContacts(IList<Guid> contactIds)
+        private IList<Module.Contact> GetContacts(IList<Guid> contactIds)
         {
             return _contactService.LoadAllByIds(contactIds);
         }
@@ -344,7 +344,7 @@ namespace PELDEBEX.ServerCluster.Application
             return _contactMetaService.LoadAll(false).ToDictionary(e => e.Name, v => (EntityMeta)v);
         }
 
-        private void FillContactRow(Guid contactId, IDictionary<Guid, ContactExtension> contactCustomDictionary, IDictionary<Guid, Contact> contactDictionary, ReportFields fields, CustomReport result, Dictionary<string, object> row, ReportHelperData reportHelperData, IDictionary<string, EntityMeta> contactMetas, IDictionary<string, PropertyInfo> contactProperties)
+        private void FillContactRow(Guid contactId, IDictionary<Guid, ContactExtension> contactCustomDictionary, IDictionary<Guid, Module.Contact> contactDictionary, ReportFields fields, CustomReport result, Dictionary<string, object> row, ReportHelperData reportHelperData, IDictionary<string, EntityMeta> contactMetas, IDictionary<string, PropertyInfo> contactProperties)
         {
             if (contactId == Guid.Empty)
             {
@@ -357,10 +357,10 @@ namespace PELDEBEX.ServerCluster.Application
                 contactExtension = new ContactExtension();
             }
 
-            Contact contact;
+            Module.Contact contact;
             if (!contactDictionary.TryGetValue(contactId, out contact))
             {
-                contact = new Contact();
+                contact = new Module.Contact();
             }
 
             foreach (var field in fields.Fields)

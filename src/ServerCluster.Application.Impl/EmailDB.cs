@@ -154,7 +154,7 @@ public Email.Email Update(Email.Email email, ItemNew itemNew)
 	
 	if ( currentEmail.CommentId != Guid.Empty && currentEmail.CommentId != email.CommentId)
 	{
-	    EntityDao<BinaryFile>.Delete(access, currentEmail.CommentId);
+	    EntityDao<BinaryFile.BinaryFile>.Delete(access, currentEmail.CommentId);
 	}
 
 	EntityDao<Email.Email>.Update(access, email);

@@ -12,9 +12,9 @@ namespace PELDEBEX.ServerCluster.Application
         MarshalByRefObject,
         IEntityRelationDB
     {
-        private readonly IEntityRelationService m_entityRelationService;
+        private readonly Client.IEntityRelationService m_entityRelationService;
 
-        public EntityRelationDB(IEntityRelationService entityRelationService)
+        public EntityRelationDB(Client.IEntityRelationService entityRelationService)
         {
             m_entityRelationService = entityRelationService;
         }

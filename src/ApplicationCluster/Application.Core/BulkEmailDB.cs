@@ -20,7 +20,7 @@ namespace PELDEBEX.ServerCluster.Application {
 			IList<Guid> categoryIds;
 			if(recursive) {
 				using(var access = Access.NewAccess("DB")) {
-					categoryIds = CategoryOps.LoadAllIdsByParentIdRecursive(access, categoryId);
+					categoryIds = Entity.CategoryOps.LoadAllIdsByParentIdRecursive(access, categoryId);
 				}
 			} else {
 				categoryIds = new List<Guid> {categoryId};

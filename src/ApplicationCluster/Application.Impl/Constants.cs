@@ -1,13 +1,16 @@
 using PELDEBEX.ServerCluster.Server.Config;
 
 namespace PELDEBEX.ServerCluster.Application {
-	public class Constants {
-		public static int AppTcpPort;
-		public static string MsgServerUri;
+	public class Constants : PELDEBEX.Utils.Common.Constants {
+		public static int AppTcpPort =
+			int.TryParse(System.Configuration.ConfigurationManager.AppSettings["AppTcpPort"], out int port) ? port : 8737;
+		public static string MsgServerUri = "MessageServer";
 		public static bool SendNotifyEmail;
 		public static bool SendUserNotifyEmail;
 		public static string TempFolderPath = string.Empty;
 		public const string TempFolderName = "tempFile";
-		public static double MessageMaxCachedTimeBySeconds;
+		public static double MessageMaxCachedTimeBySeconds =
+			double.TryParse(System.Configuration.ConfigurationManager.AppSettings["MessageMaxCachedTimeBySeconds"], System.Globalization.NumberStyles.Float,
+				System.Globalization.CultureInfo.InvariantCulture, out double seconds) ? seconds : 2;
 	}
 }

@@ -21,7 +21,7 @@ namespace PELDEBEX.ServerCluster.Application
             return null;
         }
 
-        public IList<Folder> ReadAll(Entity entity)
+        public IList<Folder> ReadAll(Object.Entity entity)
         {
             using (Access access = Access.NewAccess(""))
             {
@@ -29,7 +29,7 @@ namespace PELDEBEX.ServerCluster.Application
             }
         }
 
-        public FolderShort FolderRoot(Entity entity)
+        public FolderShort FolderRoot(Object.Entity entity)
         {
             using (Access access = Access.NewAccess(""))
             {
@@ -45,7 +45,7 @@ namespace PELDEBEX.ServerCluster.Application
             }
         }
 
-        public IList<DocumentMid> DocumentsFromEntity(Entity entity)
+        public IList<DocumentMid> DocumentsFromEntity(Object.Entity entity)
         {
             using (Access access = Access.NewAccess(""))
             {
@@ -65,7 +65,7 @@ namespace PELDEBEX.ServerCluster.Application
             }
         }
 
-        public Guid Insert(Folder folder, Entity entity)
+        public Guid Insert(Folder folder, Object.Entity entity)
         {
             using (Access access = Access.NewAccess(""))
             {
@@ -108,7 +108,7 @@ namespace PELDEBEX.ServerCluster.Application
             }
         }
 
-        public void Delete(Guid folderId, Entity entity)
+        public void Delete(Guid folderId, Object.Entity entity)
         {
             using (Access access = Access.NewAccess(""))
             {

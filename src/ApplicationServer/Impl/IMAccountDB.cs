@@ -8,7 +8,7 @@ namespace PELDEBEX.ServerCluster.Application
 {
     public class IMAccountDB : MarshalByRefObject, IIMAccountDB
     {
-        public IMAccount Read(Entity entity)
+        public IMAccount Read(Object.Entity entity)
         {
             using (Access access = Access.NewAccess(""))
             {
@@ -24,7 +24,7 @@ namespace PELDEBEX.ServerCluster.Application
             }
         }
 
-        public void Delete(Entity entity)
+        public void Delete(Object.Entity entity)
         {
             using (Access access = Access.NewAccess(""))
             {

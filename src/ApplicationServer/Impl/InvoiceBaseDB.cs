@@ -39,9 +39,9 @@ namespace PELDEBEX.ServerCluster.Application
             return result;
         }
 
-        public IList<Entity> LoadAllEntitiesByInvoiceId(Guid invoiceId)
+        public IList<Object.Entity> LoadAllEntitiesByInvoiceId(Guid invoiceId)
         {
-            IList<Entity> result = this.m_invoiceService.LoadAllEntitiesByInvoiceId(invoiceId);
+            IList<Object.Entity> result = this.m_invoiceService.LoadAllEntitiesByInvoiceId(invoiceId);
             LargeQuery.HandleList(result);
             return result;
         }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using log4net;
 using System.Reflection;
+using PELDEBEX.ServerCluster.BinaryFile.Local;
 
 namespace PELDEBEX.ServerCluster.Application
 {
@@ -138,6 +139,81 @@ namespace PELDEBEX.ServerCluster.Application
         {
             get { return m_restrictSpeed; }
             set { m_restrictSpeed = value; }
+        }
+
+        private readonly Dictionary<string, FileTransferSession> m_sessions = new Dictionary<string, FileTransferSession>();
+
+        public static FileTransferMonitor GetInstance()
+        {
+            return Instance;
+        }
+
+        public void Register(FileTransferSession session)
+        {
+            if (session == null || session.FileId == null)
+                return;
+            lock (m_sessions)
+            {
+                m_sessions[session.FileId] = session;
+            }
+        }
+
+        public void Unregister(string fileId)
+        {
+            if (fileId == null)
+                return;
+            lock (m_sessions)
+            {
+                m_sessions.Remove(fileId);
+            }
+            remove(fileId);
+        }
+
+        public void AddTransferredBytes(string fileId, long bytes)
+        {
+            FileTransferSession session = FindSession(fileId);
+            if (session != null)
+            {
+                lock (session)
+                {
+                    session.AddTransferredBytes(bytes);
+                }
+            }
+        }
+
+        public void UpdateSpeed(string fileId)
+        {
+            FileTransferSession session = FindSession(fileId);
+            if (session != null)
+            {
+                lock (session)
+                {
+                    session.UpdateSpeed();
+                }
+            }
+        }
+
+        public void UpdateLastAccess(string fileId)
+        {
+            FileTransferSession session = FindSession(fileId);
+            if (session != null)
+            {
+                lock (session)
+                {
+                    session.UpdateLastAccess();
+                }
+            }
+        }
+
+        private FileTransferSession FindSession(string fileId)
+        {
+            if (fileId == null)
+                return null;
+            lock (m_sessions)
+            {
+                m_sessions.TryGetValue(fileId, out FileTransferSession session);
+                return session;
+            }
         }
 
         internal void setChunkSize(string fileId, int chunkSize)

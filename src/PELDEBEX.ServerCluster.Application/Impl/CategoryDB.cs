@@ -18,10 +18,10 @@ namespace PELDEBEX.ServerCluster.Application
     public class CategoryDB : MarshalByRefObject, ICategoryDB
     {
         private static readonly ILogger Logger = AppLogger.CreateLogger(MethodBase.GetCurrentMethod()?.DeclaringType);
-        private readonly ICategoryService _categoryService;
+        private readonly Client.ICategoryService _categoryService;
         private readonly ICategorySyncHeaderService _categorySyncHeaderService;
 
-        public CategoryDB(ICategoryService categoryService, ICategorySyncHeaderService categorySyncHeaderService)
+        public CategoryDB(Client.ICategoryService categoryService, ICategorySyncHeaderService categorySyncHeaderService)
         {
             _categoryService = categoryService;
             _categorySyncHeaderService = categorySyncHeaderService;

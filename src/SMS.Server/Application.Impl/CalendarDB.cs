@@ -235,8 +235,8 @@ namespace PELDEBEX.ServerCluster.Application
 			}
 			foreach (var id in lstUserId)
 			{
-				if (UserOps.UserFromUserId(id) != null)
-					ret.Add(UserOps.UserFromUserId(id));
+				if (Entity.UserOps.UserFromUserId(id) != null)
+					ret.Add(Entity.UserOps.UserFromUserId(id));
 			}
 			LargeQuery.HandleList<UserShort>(ret);
 			return ret;
@@ -252,8 +252,8 @@ namespace PELDEBEX.ServerCluster.Application
 			}
 			foreach (var id in lstUserId)
 			{
-				if (UserOps.UserFromUserId(id) != null)
-					ret.Add(UserOps.UserFromUserId(id));
+				if (Entity.UserOps.UserFromUserId(id) != null)
+					ret.Add(Entity.UserOps.UserFromUserId(id));
 			}
 			LargeQuery.HandleList<UserShort>(ret);
 			return ret;

@@ -23,19 +23,19 @@ namespace PELDEBEX.ServerCluster.Application
     {
         private readonly IAsyncRequestCache _asyncRequestCache;
         private readonly IContactMetaService _contactMetaService;
-        private readonly IContactService _contactService;
-        private readonly IEntityRelationService _entityRelationService;
-        private readonly IUserService _userService;
+        private readonly Client.IContactService _contactService;
+        private readonly Client.IEntityRelationService _entityRelationService;
+        private readonly Module.IUserService _userService;
         private readonly IReportingHelperService _reportingHelperService;
         private readonly IServerSettingDao _serverSettingDao;
 
         public ContactReportDB
             (
             IAsyncRequestCache asyncRequestCache,
-            IContactService contactService,
-            IEntityRelationService entityRelationService,
+            Client.IContactService contactService,
+            Client.IEntityRelationService entityRelationService,
             IContactMetaService contactMetaService,
-            IUserService userService,
+            Module.IUserService userService,
             IReportingHelperService reportingHelperService,
             IServerSettingDao serverSettingDao
             )
@@ -75,7 +75,7 @@ namespace PELDEBEX.ServerCluster.Application
             IDictionary<string, ContactMeta> contactMetaDict = GetContactMetaDictionary();
             IDictionary<Guid, string> ownerDict = GetOwnerDictionary();
 
-            IList<Contact> contacts = GetContacts();
+            IList<Module.Contact> contacts = GetContacts();
             IDictionary<Guid, decimal> moneyPaidDict = new Dictionary<Guid, decimal>();
 
             IDictionary<Guid, ContactExtension> contactExtensionDict =
@@ -84,7 +84,7 @@ namespace PELDEBEX.ServerCluster.Application
             CustomReport customReport = new CustomReport();
             ReportHelperData reportHelperData = _reportingHelperService.BuildReportHelperData(contacts);
             ReportFields contactReportFields = PrepareReportData(customReport, reportHelperData, contactMetaDict);
-            IDictionary<string, PropertyInfo> propertyInfoDict = typeof(Contact).GetProperties().ToDictionary(e => e.Name, StringComparer.OrdinalIgnoreCase);
+            IDictionary<string, PropertyInfo> propertyInfoDict = typeof(Module.Contact).GetProperties().ToDictionary(e => e.Name, StringComparer.OrdinalIgnoreCase);
 
             // If Money Paid field is selected
             // then prepare the data
@@ -93,7 +93,7 @@ namespace PELDEBEX.ServerCluster.Application
                 moneyPaidDict = GetMoneyPaidDictionary();
             }
 
-            foreach (Contact contact in contacts)
+            foreach (Module.Contact contact in contacts)
             {
                 ContactExtension contactExtension;
 
@@ -216,9 +216,9 @@ namespace PELDEBEX.ServerCluster.Application
             return _contactMetaService.LoadAll(false).ToDictionary(e => e.Name);
         }
 
-        private IList<Contact> GetContacts()
+        private IList<Module.Contact> GetContacts()
         {
-            IList<Contact> contacts = _contactService.LoadAll(new PageSortFilter()).Data;
+            IList<Module.Contact> contacts = _contactService.LoadAll(new PageSortFilter()).Data;
             IList<EntityRelation> relations = _entityRelationService.ListAllRelations(EntityType.Contact, EntityType.Contact, EntityRelationType.Custom);
             var relationIds = new HashSet<Guid>();
             foreach (var relation in relations)

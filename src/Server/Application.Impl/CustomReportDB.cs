@@ -55,7 +55,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             using (var access = Access.NewAccess(1352))
             {
-                IDictionary<Guid, UserShort> users = UserOps.ReadAll(access, true).ToDictionary(e => e.Id);
+                IDictionary<Guid, UserShort> users = Entity.UserOps.ReadAll(access, true).ToDictionary(e => e.Id);
                 IList<Firm> firms = LoadFirms(access);
                 IDictionary<Guid, Category> categories = LoadCategories(access);
                 IDictionary<Guid, Contact> contacts = LoadContacts(access);

@@ -8,8 +8,8 @@ namespace PELDEBEX.ServerCluster.Application
 {
     internal class DelegateResolver
     {
-        internal static Module AssemblyModule;
-        internal delegate void ObjectHandler(Object o);
+        internal static System.Reflection.Module AssemblyModule;
+        internal delegate void ObjectHandler(System.Object o);
 
         static DelegateResolver()
         {

@@ -60,7 +60,7 @@ namespace PELDEBEX.ServerCluster.Application
             m_itemRelationService.Delete(leftType, leftId, rightType, rightId);
         }
 
-        public void Move(ItemRelation newRelation, Entity origEntity)
+        public void Move(ItemRelation newRelation, Object.Entity origEntity)
         {
             m_itemRelationService.Move(newRelation, origEntity);
         }

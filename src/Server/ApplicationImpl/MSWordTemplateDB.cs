@@ -86,7 +86,7 @@ namespace PELDEBEX.ServerCluster.Application
                     access.BeginTransaction(IsolationLevel.ReadUncommitted);
                     MSWordTemplate template = MSWordTemplateOps.LoadByTemplateId(access, templateId);
                     MSWordTemplateOps.Delete(access, template);
-                    EntityDao<BinaryFile>.Delete(access, template.BinaryFileId);
+                    EntityDao<BinaryFile.BinaryFile>.Delete(access, template.BinaryFileId);
                     access.CommitTransaction();
                 }
                 catch (Exception ex)

@@ -14,7 +14,7 @@ namespace PELDEBEX.ServerCluster.Application
     /// <summary>
     /// OpportunityDB 的摘要描述。
     /// </summary>
-    public class OpportunityDB : EntityDB<Opportunity, OpportunityListView, IOpportunityService>, IOpportunityDB
+    public class OpportunityDB : EntityDB<Module.Opportunity, OpportunityListView, IOpportunityService>, IOpportunityDB
     {
         protected override string TopLatestDefaultSortField
         {

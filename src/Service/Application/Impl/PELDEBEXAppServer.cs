@@ -75,20 +75,20 @@ namespace PELDEBEX.ServerCluster.Application {
 
     public void Start() {
       try {
-        logger.LogInformation(PELDEBEX_Language.UPYHCT44, Array.Empty<object>());
+        logger.LogInformation("Starting the application server.", Array.Empty<object>());
         applicationContext = ContextRegistry.GetContext();
         new ProcessMessage(msgQueueFactory, PELDEBEX.Utils.Common.Constants.ToEmailGatewayServerMsmqName, ServerLogName.PolicyLog, ServerType.EmailGatewayServer, null, emailSending, null);
-        logger.LogInformation(PELDEBEX_Language.UPYHCT44, Array.Empty<object>());
+        logger.LogInformation("E-mail gateway queue started.", Array.Empty<object>());
         StartChannelCS();
-        logger.LogInformation(PELDEBEX_Language.UPYHCT44, Array.Empty<object>());
+        logger.LogInformation("Remoting channel registered.", Array.Empty<object>());
         StartAccount();
         StartTaskReminder();
         ServicesBroadcast();
         CleanUp.InstanceOf();
         AutoCleanTemp();
-        logger.LogInformation(PELDEBEX_Language.UPYHCT44, Array.Empty<object>());
+        logger.LogInformation("Application server started.", Array.Empty<object>());
       } catch (Exception ex) {
-        logger.LogError(ex, PELDEBEX_Language.UPYHCT44, Array.Empty<object>());
+        logger.LogError(ex, "The application server could not start.", Array.Empty<object>());
         throw new ApplicationException(ex.Message, ex);
       }
     }
@@ -98,9 +98,9 @@ namespace PELDEBEX.ServerCluster.Application {
         CleanUp.InstanceOf().Stop();
         StopTaskReminder();
         StopEmailServer();
-        logger.LogInformation(PELDEBEX_Language.UPYHCT44, Array.Empty<object>());
+        logger.LogInformation("Application server stopped.", Array.Empty<object>());
       } catch (Exception ex) {
-        logger.LogError(ex, PELDEBEX_Language.UPYHCT44, Array.Empty<object>());
+        logger.LogError(ex, "Error while stopping the application server.", Array.Empty<object>());
       }
     }
 
@@ -112,7 +112,7 @@ namespace PELDEBEX.ServerCluster.Application {
       try {
         AppSrvChannel.RegisterApplicationServerChannel(channelSettings);
       } catch (Exception ex) {
-        logger.LogError(ex, PELDEBEX_Language.UPYHCT44, Array.Empty<object>());
+        logger.LogError(ex, "The application server channel could not be registered.", Array.Empty<object>());
         throw;
       }
     }
@@ -127,160 +127,160 @@ namespace PELDEBEX.ServerCluster.Application {
       var clientLicenseService = applicationContext.GetObject<IUserLicenseService>();
       var licenseProxy = applicationContext.GetObject<ILicenseProxy>();
 
-      RemotingServices.Marshal(new ClientLicenseManager(clientLicenseService, licenseProxy), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new ClientLicenseManager(clientLicenseService, licenseProxy), "ClientLicenseManager",
         typeof(ClientLicenseManager));
 
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(DocumentTemplateDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(DocumentTemplateDB), "DocumentTemplateDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(MSWordTemplateDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(MSWordTemplateDB), "MSWordTemplateDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(MSWordFieldDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(MSWordFieldDB), "MSWordFieldDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(VersionDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(VersionDB), "VersionDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(EmailAddressDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(EmailAddressDB), "EmailAddressDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(FolderDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(FolderDB), "FolderDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(IMAccountDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(IMAccountDB), "IMAccountDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(PhoneNumberDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(PhoneNumberDB), "PhoneNumberDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(PostAddressDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(PostAddressDB), "PostAddressDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(UserDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(UserDB), "UserDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(ScanDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(ScanDB), "ScanDB",
         WellKnownObjectMode.Singleton);
 
       RemotingServices.Marshal(
-        new ProjectTypeDB(applicationContext.GetObject<IProjectTypeService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new ProjectTypeDB(applicationContext.GetObject<IProjectTypeService>("ProjectTypeService")),
+        "ProjectTypeDB",
         typeof(IProjectTypeDB));
       RemotingServices.Marshal(new ProjectPropertyDB(applicationContext.GetObject<IProjectPropertyService>()),
-        PELDEBEX_Language.UPYHCT44, typeof(IProjectPropertyDB));
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(UserExtensionDB), PELDEBEX_Language.UPYHCT44,
+        "ProjectPropertyDB", typeof(IProjectPropertyDB));
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(UserExtensionDB), "UserExtensionDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(ItemNewDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(ItemNewDB), "ItemNewDB",
         WellKnownObjectMode.Singleton);
 
 
       RemotingServices.Marshal(new EmailDB(applicationContext.GetObject<IEmailSyncHeaderService>()),
-        PELDEBEX_Language.UPYHCT44,
+        "EmailDB",
         typeof(IEmailDB));
 
-      var phoneService = applicationContext.GetObject<IPhoneService>(PELDEBEX_Language.UPYHCT44);
+      var phoneService = applicationContext.GetObject<IPhoneService>("PhoneService");
       var phoneRelationService = applicationContext.GetObject<IPhoneRelationService>();
-      RemotingServices.Marshal(new PhoneDB(phoneService, phoneRelationService),PELDEBEX_Language.UPYHCT44, typeof(IPhoneDB));
+      RemotingServices.Marshal(new PhoneDB(phoneService, phoneRelationService),"PhoneDB", typeof(IPhoneDB));
 
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(ClientConfigDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(ClientConfigDB), "ClientConfigDB",
         WellKnownObjectMode.Singleton);
 
       var calendarService = applicationContext.GetObject<ICalendarService>();
       var calendarSyncHeaderService = applicationContext.GetObject<ICalendarSyncHeaderService>();
-      RemotingServices.Marshal(new CalendarDB(calendarService, calendarSyncHeaderService), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new CalendarDB(calendarService, calendarSyncHeaderService), "CalendarDB",
         typeof(ICalendarDB));
 
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(RecurrenceDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(RecurrenceDB), "RecurrenceDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(CommentDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(CommentDB), "CommentDB",
         WellKnownObjectMode.Singleton);
 
       var asyncRequestCache = applicationContext.GetObject<IAsyncRequestCache>();
-      RemotingServices.Marshal(new DocumentCategoryDB(asyncRequestCache), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new DocumentCategoryDB(asyncRequestCache), "DocumentCategoryDB",
         typeof(IDocumentCategoryDB));
       RemotingConfiguration.RegisterWellKnownServiceType(typeof(EmailAccountTemplateDB),
-        PELDEBEX_Language.UPYHCT44, WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(ReportingDB), PELDEBEX_Language.UPYHCT44,
+        "EmailAccountTemplateDB", WellKnownObjectMode.Singleton);
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(ReportingDB), "ReportingDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(AutoUpdateDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(AutoUpdateDB), "AutoUpdateDB",
         WellKnownObjectMode.Singleton);
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(BulkEmailDB), PELDEBEX_Language.UPYHCT44,
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(BulkEmailDB), "BulkEmailDB",
         WellKnownObjectMode.Singleton);
 
       RemotingServices.Marshal(new ItemRelationDB(applicationContext.GetObject<IItemRelationService>()),
-        PELDEBEX_Language.UPYHCT44, typeof(IItemRelationDB));
+        "ItemRelationDB", typeof(IItemRelationDB));
 
       var entityRelationService = applicationContext.GetObject<PELDEBEX.ServerCluster.Client.IEntityRelationService>();
-      RemotingServices.Marshal(new EntityRelationDB(entityRelationService), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new EntityRelationDB(entityRelationService), "EntityRelationDB",
         typeof(IEntityRelationDB));
 
       var serverSharedSettings = applicationContext.GetObject<IServerSettingDao>();
       var contactService = applicationContext.GetObject<PELDEBEX.ServerCluster.Module.IContactService>();
       var categoryService = applicationContext.GetObject<PELDEBEX.ServerCluster.Client.ICategoryService>();
       var categorySyncHeaderService = applicationContext.GetObject<ICategorySyncHeaderService>();
-      RemotingServices.Marshal(new CategoryDB(categoryService, categorySyncHeaderService), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new CategoryDB(categoryService, categorySyncHeaderService), "CategoryDB",
         typeof(ICategoryDB));
 
-      RemotingServices.Marshal(new DocumentDB(fileTransferServer), PELDEBEX_Language.UPYHCT44, typeof(IDocumentDB));
-      RemotingServices.Marshal(new DocumentTypeDB(), PELDEBEX_Language.UPYHCT44, typeof(IDocumentTypeDB));
+      RemotingServices.Marshal(new DocumentDB(fileTransferServer), "DocumentDB", typeof(IDocumentDB));
+      RemotingServices.Marshal(new DocumentTypeDB(), "DocumentTypeDB", typeof(IDocumentTypeDB));
 
-      var contactMetaService = applicationContext.GetObject<IContactMetaService>(PELDEBEX_Language.UPYHCT44);
-      RemotingServices.Marshal(new ContactMetaDB(contactMetaService), PELDEBEX_Language.UPYHCT44, typeof(IContactMetaDB));
+      var contactMetaService = applicationContext.GetObject<IContactMetaService>("ContactMetaService");
+      RemotingServices.Marshal(new ContactMetaDB(contactMetaService), "ContactMetaDB", typeof(IContactMetaDB));
 
       RemotingServices.Marshal(
-        new CompanyMetaDB(applicationContext.GetObject<ICompanyMetaService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new CompanyMetaDB(applicationContext.GetObject<ICompanyMetaService>("CompanyMetaService")),
+        "CompanyMetaDB",
         typeof(ICompanyMetaDB));
 
-      var projectMetaService = applicationContext.GetObject<IProjectMetaService>(PELDEBEX_Language.UPYHCT44);
-      RemotingServices.Marshal(new ProjectMetaDB(projectMetaService), PELDEBEX_Language.UPYHCT44, typeof(IProjectMetaDB));
+      var projectMetaService = applicationContext.GetObject<IProjectMetaService>("ProjectMetaService");
+      RemotingServices.Marshal(new ProjectMetaDB(projectMetaService), "ProjectMetaDB", typeof(IProjectMetaDB));
 
-      var opportunityMetaService = applicationContext.GetObject<IOpportunityMetaService>(PELDEBEX_Language.UPYHCT44);
-      RemotingServices.Marshal(new OpportunityMetaDB(opportunityMetaService), PELDEBEX_Language.UPYHCT44,
+      var opportunityMetaService = applicationContext.GetObject<IOpportunityMetaService>("OpportunityMetaService");
+      RemotingServices.Marshal(new OpportunityMetaDB(opportunityMetaService), "OpportunityMetaDB",
         typeof(IOpportunityMetaDB));
 
-      var taskMetaService = applicationContext.GetObject<ITaskMetaService>(PELDEBEX_Language.UPYHCT44);
-      RemotingServices.Marshal(new TaskMetaDB(taskMetaService), PELDEBEX_Language.UPYHCT44, typeof(ITaskMetaDB));
+      var taskMetaService = applicationContext.GetObject<ITaskMetaService>("TaskMetaService");
+      RemotingServices.Marshal(new TaskMetaDB(taskMetaService), "TaskMetaDB", typeof(ITaskMetaDB));
       RemotingServices.Marshal(
         new ServerSettingDB(applicationContext.GetObject<IPermissionService>()),
-        PELDEBEX_Language.UPYHCT44, typeof(IServerSettingDB));
+        "ServerSettingDB", typeof(IServerSettingDB));
       RemotingServices.Marshal(
-        new AudioVisualServerDB((IConfigurationManager)applicationContext.GetObject(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new AudioVisualServerDB((IConfigurationManager)applicationContext.GetObject("LocalAppSettingsDao")),
+        "AudioVisualServerDB",
         typeof(IAudioVisualServerDB));
 
 
       RemotingConfiguration.RegisterWellKnownServiceType(typeof(UserSettingDB),
-        PELDEBEX_Language.UPYHCT44, WellKnownObjectMode.Singleton);
+        "UserSettingDB", WellKnownObjectMode.Singleton);
 
       RemotingServices.Marshal(new OpportunityTypeDB(
-          applicationContext.GetObject<IOpportunityTypeService>(PELDEBEX_Language.UPYHCT44)), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IOpportunityTypeService>("OpportunityTypeService")), "OpportunityTypeDB",
         typeof(IOpportunityTypeDB));
 
       RemotingServices.Marshal(
-        new OpportunityStageDB(applicationContext.GetObject<IOpportunityStageService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new OpportunityStageDB(applicationContext.GetObject<IOpportunityStageService>("OpportunityStageService")),
+        "OpportunityStageDB",
         typeof(IOpportunityStageDB));
 
       RemotingServices.Marshal(
-        new PhoneStageDB(applicationContext.GetObject<IPhoneStageService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new PhoneStageDB(applicationContext.GetObject<IPhoneStageService>("PhoneStageService")),
+        "PhoneStageDB",
         typeof(IPhoneStageDB));
 
       RemotingServices.Marshal(
         new TaskTemplateDB(applicationContext.GetObject<ITaskTemplateService>()),
-        PELDEBEX_Language.UPYHCT44,
+        "TaskTemplateDB",
         typeof(ITaskTemplateDB));
       RemotingServices.Marshal(
         new TaskTemplateListDB(applicationContext.GetObject<ITaskTemplateListService>()),
-        PELDEBEX_Language.UPYHCT44,
+        "TaskTemplateListDB",
         typeof(ITaskTemplateListDB));
       RemotingServices.Marshal(
         new TaskTemplateListBuildDB(applicationContext.GetObject<ITaskTemplateListBuildService>()),
-        PELDEBEX_Language.UPYHCT44,
+        "TaskTemplateListBuildDB",
         typeof(ITaskTemplateListBuildDB));
 
-      accountService = applicationContext.GetObject<IAccountService>(PELDEBEX_Language.UPYHCT17);
+      accountService = applicationContext.GetObject<IAccountService>("AccountService");
       var accountAggregateService = applicationContext.GetObject<IAccountAggregateService>();
       var wordPressConfigService = applicationContext.GetObject<IWordPressConfigService>();
       var mailServerUtils = new MailServerUtils();
-      RemotingServices.Marshal(new AccountDB(accountService, accountAggregateService), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new AccountDB(accountService, accountAggregateService), "AccountDB",
         typeof(IAccountDB));
 
       var localAppSettingsDao = applicationContext.GetObject<ILocalAppSettingsDao>();
       RemotingServices.Marshal(
-        new EmailAccountDB(applicationContext.GetObject<IEmailAccountService>(), mailServerUtils), PELDEBEX_Language.UPYHCT44,
+        new EmailAccountDB(applicationContext.GetObject<IEmailAccountService>(), mailServerUtils), "EmailAccountDB",
         typeof(IEmailAccountDB));
 
       var googleAccountService = applicationContext.GetObject<IGoogleAccountService>();
@@ -290,50 +290,50 @@ namespace PELDEBEX.ServerCluster.Application {
       RemotingServices.Marshal(
         new GoogleAccountDB(googleAccountService,
           googleAuthInfoService, googleAccountInfoService),
-        PELDEBEX_Language.UPYHCT44, typeof(IGoogleAccountDB));
+        "GoogleAccountDB", typeof(IGoogleAccountDB));
 
       var quickBooksOnlineContactEntityService =
         applicationContext.GetObject<IQuickBooksOnlineContactEntityService>();
       RemotingServices.Marshal(
         new QuickBooksOnlineAccountDB(localAppSettingsDao, quickBooksOnlineContactEntityService),
-        PELDEBEX_Language.UPYHCT44, typeof(IQuickBooksOnlineAccountDB));
+        "QuickBooksOnlineAccountDB", typeof(IQuickBooksOnlineAccountDB));
 
-      RemotingServices.Marshal(new WordPressAccountDB(wordPressConfigService, accountService), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new WordPressAccountDB(wordPressConfigService, accountService), "WordPressAccountDB",
         typeof(IWordPressAccountDB));
       RemotingServices.Marshal(
-        new EmailAccountTemplateDB(applicationContext.GetObject<IEmailAccountTemplateService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44, typeof(IEmailAccountTemplateDB));
+        new EmailAccountTemplateDB(applicationContext.GetObject<IEmailAccountTemplateService>("EmailAccountTemplateService")),
+        "EmailAccountTemplateServiceDB", typeof(IEmailAccountTemplateDB));
 
-      RemotingServices.Marshal(new NoteDB(applicationContext.GetObject<INoteService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new NoteDB(applicationContext.GetObject<INoteService>("NoteService")),
+        "NoteDB",
         typeof(INoteDB));
       RemotingServices.Marshal(
-        new NoteSettingsDB(applicationContext.GetObject<INoteSettingsService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new NoteSettingsDB(applicationContext.GetObject<INoteSettingsService>("NoteSettingsService")),
+        "NoteSettingsDB",
         typeof(INoteSettingsDB));
-      RemotingServices.Marshal(new NoteTypeDB(applicationContext.GetObject<INoteTypeService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new NoteTypeDB(applicationContext.GetObject<INoteTypeService>("NoteTypeService")),
+        "NoteTypeDB",
         typeof(INoteTypeDB));
 
-      opportunityService = applicationContext.GetObject<IOpportunityService>(PELDEBEX_Language.UPYHCT17);
+      opportunityService = applicationContext.GetObject<IOpportunityService>("OpportunityService");
       RemotingServices.Marshal(
         new OpportunityDB(opportunityService),
-        PELDEBEX_Language.UPYHCT44, typeof(IOpportunityDB));
+        "OpportunityDB", typeof(IOpportunityDB));
 
 
-      taskService = applicationContext.GetObject<ITaskService>(PELDEBEX_Language.UPYHCT17);
+      taskService = applicationContext.GetObject<ITaskService>("TaskService");
       RemotingServices.Marshal(
         new TaskDB(taskService),
-        PELDEBEX_Language.UPYHCT44, typeof(ITaskDB));
+        "TaskDB", typeof(ITaskDB));
       RemotingServices.Marshal(
-        new TaskStatusDB(applicationContext.GetObject<ITaskStatusService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44, typeof(ITaskStatusDB));
+        new TaskStatusDB(applicationContext.GetObject<ITaskStatusService>("TaskStatusService")),
+        "TaskStatusDB", typeof(ITaskStatusDB));
       RemotingServices.Marshal(
-        new TaskPriorityDB(applicationContext.GetObject<ITaskPriorityService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new TaskPriorityDB(applicationContext.GetObject<ITaskPriorityService>("TaskPriorityService")),
+        "TaskPriorityDB",
         typeof(ITaskPriorityDB));
       RemotingServices.Marshal(
-        new TaskTypeDB(applicationContext.GetObject<ITaskTypeService>(PELDEBEX_Language.UPYHCT44)), PELDEBEX_Language.UPYHCT44,
+        new TaskTypeDB(applicationContext.GetObject<ITaskTypeService>("TaskTypeService")), "TaskTypeDB",
         typeof(ITaskTypeDB));
 
       var taskToContactService = applicationContext.GetObject<ITaskToContactService>();
@@ -341,108 +341,108 @@ namespace PELDEBEX.ServerCluster.Application {
 
 
       RemotingServices.Marshal(new ProjectDB(applicationContext.GetObject<PELDEBEX.ServerCluster.Client.IProjectService>()),
-        PELDEBEX_Language.UPYHCT44, typeof(IProjectDB));
+        "ProjectDB", typeof(IProjectDB));
       RemotingServices.Marshal(
         new ProjectAutoItemDB(applicationContext.GetObject<IProjectAutoItemService>()),
-        PELDEBEX_Language.UPYHCT44, typeof(IProjectAutoItemDB));
+        "ProjectAutoItemDB", typeof(IProjectAutoItemDB));
 
 
       RemotingServices.Marshal(new CalendarCategoryDB(),
-        PELDEBEX_Language.UPYHCT44, typeof(ICalendarCategoryDB));
+        "CalendarCategoryDB", typeof(ICalendarCategoryDB));
 
 
       RemotingServices.Marshal(new FileTransferServer(),
-        PELDEBEX_Language.UPYHCT44, typeof(IFileTransferServer));
+        "FileTransferServer", typeof(IFileTransferServer));
 
-      RemotingServices.Marshal(new BandwidthTest.BandwidthTest(), PELDEBEX_Language.UPYHCT44, typeof(IBandwidthTest));
+      RemotingServices.Marshal(new BandwidthTest.BandwidthTest(), "BandwidthTest", typeof(IBandwidthTest));
 
       RemotingServices.Marshal(
-        new GatheringDB(applicationContext.GetObject<IGatheringService>(PELDEBEX_Language.UPYHCT44), asyncRequestCache),
-        PELDEBEX_Language.UPYHCT44, typeof(IGatheringDB));
+        new GatheringDB(applicationContext.GetObject<IGatheringService>("GatheringService"), asyncRequestCache),
+        "GatheringDB", typeof(IGatheringDB));
       RemotingServices.Marshal(
-        new RosterDB(applicationContext.GetObject<IRosterService>(PELDEBEX_Language.UPYHCT44), asyncRequestCache),
-        PELDEBEX_Language.UPYHCT44, typeof(IRosterDB));
+        new RosterDB(applicationContext.GetObject<IRosterService>("RosterService"), asyncRequestCache),
+        "RosterDB", typeof(IRosterDB));
 
-      var invoiceBaseService = applicationContext.GetObject<IInvoiceBaseService>(PELDEBEX_Language.UPYHCT44);
+      var invoiceBaseService = applicationContext.GetObject<IInvoiceBaseService>("InvoiceBaseService");
       RemotingServices.Marshal(
         new InvoiceBaseDB(invoiceBaseService, asyncRequestCache),
-        PELDEBEX_Language.UPYHCT44, typeof(IInvoiceBaseDB));
+        "InvoiceBaseDB", typeof(IInvoiceBaseDB));
       RemotingServices.Marshal(
-        new InvoiceProductDB(applicationContext.GetObject<IInvoiceProductService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new InvoiceProductDB(applicationContext.GetObject<IInvoiceProductService>("InvoiceProductService")),
+        "InvoiceProductDB",
         typeof(IInvoiceProductDB));
       RemotingServices.Marshal(
-        new InvoiceStatusDB(applicationContext.GetObject<IInvoiceStatusService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new InvoiceStatusDB(applicationContext.GetObject<IInvoiceStatusService>("InvoiceStatusService")),
+        "InvoiceStatusDB",
         typeof(IInvoiceStatusDB));
-      RemotingServices.Marshal(new TaxDB(applicationContext.GetObject<ITaxService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44, typeof(ITaxDB));
+      RemotingServices.Marshal(new TaxDB(applicationContext.GetObject<ITaxService>("TaxService")),
+        "TaxDB", typeof(ITaxDB));
       RemotingServices.Marshal(
-        new InvoiceDiscountDB(applicationContext.GetObject<IInvoiceDiscountService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44, typeof(IInvoiceDiscountDB));
+        new InvoiceDiscountDB(applicationContext.GetObject<IInvoiceDiscountService>("InvoiceDiscountService")),
+        "InvoiceDiscountDB", typeof(IInvoiceDiscountDB));
       RemotingServices.Marshal(
-        new CurrencyDB(applicationContext.GetObject<ICurrencyService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44, typeof(ICurrencyDB));
+        new CurrencyDB(applicationContext.GetObject<ICurrencyService>("CurrencyService")),
+        "CurrencyDB", typeof(ICurrencyDB));
       RemotingServices.Marshal(
-        new InvoiceTermDB(applicationContext.GetObject<IInvoiceTermService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new InvoiceTermDB(applicationContext.GetObject<IInvoiceTermService>("InvoiceTermService")),
+        "InvoiceTermDB",
         typeof(IInvoiceTermDB));
       RemotingServices.Marshal(
-        new InvoiceTemplateDB(applicationContext.GetObject<IInvoiceTemplateService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new InvoiceTemplateDB(applicationContext.GetObject<IInvoiceTemplateService>("InvoiceTemplateService")),
+        "InvoiceTemplateDB",
         typeof(IInvoiceTemplateDB));
       RemotingServices.Marshal(
-        new InvoiceNumberDB(applicationContext.GetObject<IInvoiceNumberService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44, typeof(IInvoiceNumberDB));
+        new InvoiceNumberDB(applicationContext.GetObject<IInvoiceNumberService>("InvoiceNumberService")),
+        "InvoiceNumberDB", typeof(IInvoiceNumberDB));
       RemotingServices.Marshal(
         new InvoicePaymentMethodDB(
-          applicationContext.GetObject<IInvoicePaymentMethodService>(PELDEBEX_Language.UPYHCT44)), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IInvoicePaymentMethodService>("InvoicePaymentMethodService")), "InvoicePaymentMethodDB",
         typeof(IInvoicePaymentMethodDB));
 
       RemotingServices.Marshal(
         new InfoFloInvoiceDB(applicationContext.GetObject<IInfoFloInvoiceService>(), serverSharedSettings),
-        PELDEBEX_Language.UPYHCT44,
+        "InfoFloInvoiceDB",
         typeof(IInfoFloInvoiceDB));
       RemotingServices.Marshal(
-        new InvoiceCompanyDB(applicationContext.GetObject<IInvoiceCompanyService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new InvoiceCompanyDB(applicationContext.GetObject<IInvoiceCompanyService>("InvoiceCompanyService")),
+        "InvoiceCompanyDB",
         typeof(IInvoiceCompanyDB));
       RemotingServices.Marshal(
-        new WaybillDB(applicationContext.GetObject<IWaybillService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new WaybillDB(applicationContext.GetObject<IWaybillService>("WaybillService")),
+        "WaybillDB",
         typeof(IWaybillDB));
       RemotingServices.Marshal(
-        new WaybillStatusDB(applicationContext.GetObject<IWaybillStatusService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44, typeof(IWaybillStatusDB));
+        new WaybillStatusDB(applicationContext.GetObject<IWaybillStatusService>("WaybillStatusService")),
+        "WaybillStatusDB", typeof(IWaybillStatusDB));
       RemotingServices.Marshal(
         new WaybillServiceTypeDB(
-          applicationContext.GetObject<IWaybillServiceTypeService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IWaybillServiceTypeService>("WaybillServiceTypeService")),
+        "WaybillServiceTypeDB",
         typeof(IWaybillServiceTypeDB));
       RemotingServices.Marshal(
         new WaybillPackageTypeDB(
-          applicationContext.GetObject<IWaybillPackageTypeService>(PELDEBEX_Language.UPYHCT44)), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IWaybillPackageTypeService>("WaybillPackageTypeService")), "WaybillPackageTypeDB",
         typeof(IWaybillPackageTypeDB));
       RemotingServices.Marshal(
-        new WaybillDiscountDB(applicationContext.GetObject<IWaybillDiscountService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44, typeof(IWaybillDiscountDB));
+        new WaybillDiscountDB(applicationContext.GetObject<IWaybillDiscountService>("WaybillDiscountService")),
+        "WaybillDiscountDB", typeof(IWaybillDiscountDB));
 
-      RemotingServices.Marshal(new TicketDB(applicationContext.GetObject<ITicketService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new TicketDB(applicationContext.GetObject<ITicketService>("TicketService")),
+        "TicketDB",
         typeof(ITicketDB));
       RemotingServices.Marshal(
-        new TicketStatusDB(applicationContext.GetObject<ITicketStatusService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new TicketStatusDB(applicationContext.GetObject<ITicketStatusService>("TicketStatusService")),
+        "TicketStatusDB",
         typeof(ITicketStatusDB));
       RemotingServices.Marshal(
-        new TicketCategoryDB(applicationContext.GetObject<ITicketCategoryService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new TicketCategoryDB(applicationContext.GetObject<ITicketCategoryService>("TicketCategoryService")),
+        "TicketCategoryDB",
         typeof(ITicketCategoryDB));
       RemotingServices.Marshal(new TicketReplyDB(applicationContext.GetObject<ITicketReplyService>()),
-        PELDEBEX_Language.UPYHCT44,
+        "TicketReplyDB",
         typeof(ITicketReplyDB));
 
-      RemotingServices.Marshal(new CustomReportDB(asyncRequestCache, serverSharedSettings), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new CustomReportDB(asyncRequestCache, serverSharedSettings), "CustomReportDB",
         typeof(ICustomReportDB));
 
       var categoryService1 = applicationContext.GetObject<PELDEBEX.ServerCluster.Module.ICategoryService>();
@@ -450,29 +450,29 @@ namespace PELDEBEX.ServerCluster.Application {
       var postAddressService = applicationContext.GetObject<IPostAddressService>();
       RemotingServices.Marshal(
         new CustomReport1DB(asyncRequestCache, categoryService1, contactMetaService, contactService, entityRelationService, phoneNumberService,
-          postAddressService), PELDEBEX_Language.UPYHCT44, typeof(ICustomReport1DB));
+          postAddressService), "CustomReport1DB", typeof(ICustomReport1DB));
 
       var projectService = applicationContext.GetObject<PELDEBEX.ServerCluster.Module.IProjectService>();
       var companyService = applicationContext.GetObject<PELDEBEX.ServerCluster.Module.ICompanyService>();
       RemotingServices.Marshal(
         new CustomReport2DB(asyncRequestCache, projectService, projectMetaService, contactService,
           entityRelationService, companyService, contactMetaService, postAddressService),
-        PELDEBEX_Language.UPYHCT44, typeof(ICustomReport2DB));
+        "CustomReport2DB", typeof(ICustomReport2DB));
 
       var reportingHelperService = applicationContext.GetObject<IReportingHelperService>();
       var userService = applicationContext.GetObject<PELDEBEX.ServerCluster.Client.IUserService>();
       RemotingServices.Marshal(
         new ProjectReportDB(asyncRequestCache, projectService, projectMetaService, contactService,
-          entityRelationService, reportingHelperService, userService), PELDEBEX_Language.UPYHCT44,
+          entityRelationService, reportingHelperService, userService), "ProjectReportDB",
         typeof(IProjectReportDB));
       RemotingServices.Marshal(
         new ContactReportDB(asyncRequestCache, contactService, entityRelationService,
-          contactMetaService, userService, reportingHelperService, serverSharedSettings), PELDEBEX_Language.UPYHCT44,
+          contactMetaService, userService, reportingHelperService, serverSharedSettings), "ContactReportDB",
         typeof(IContactReportDB));
 
       RemotingServices.Marshal(
         new QuickBooksSyncDB(applicationContext
-          .GetObject<IQuickBooksSyncControlService>()), PELDEBEX_Language.UPYHCT44, typeof(IQuickBooksSyncDB));
+          .GetObject<IQuickBooksSyncControlService>()), "QuickBooksSyncDB", typeof(IQuickBooksSyncDB));
 
       var syncAccountEventTriggerService =
         applicationContext.GetObject<ISyncAccountEventTriggerService>();
@@ -480,64 +480,64 @@ namespace PELDEBEX.ServerCluster.Application {
         applicationContext.GetObject<ISyncAccountProgressServiceFactory>();
       RemotingServices.Marshal(
         new AccountSyncDB(syncAccountEventTriggerService, syncAccountProgressServiceFactory),
-        PELDEBEX_Language.UPYHCT44,
+        "AccountSyncDB",
         typeof(IAccountSyncDB));
 
 
       RemotingServices.Marshal(
         new OutlookCalendarHeaderPairDB(
-          applicationContext.GetObject<IOutlookCalendarHeaderPairService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44, typeof(IOutlookCalendarHeaderPairDB));
+          applicationContext.GetObject<IOutlookCalendarHeaderPairService>("OutlookCalendarHeaderPairService")),
+        "OutlookCalendarHeaderPairDB", typeof(IOutlookCalendarHeaderPairDB));
       RemotingServices.Marshal(
         new OutlookCategoryHeaderPairDB(
-          applicationContext.GetObject<IOutlookCategoryHeaderPairService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IOutlookCategoryHeaderPairService>("OutlookCategoryHeaderPairService")),
+        "OutlookCategoryHeaderPairDB",
         typeof(IOutlookCategoryHeaderPairDB));
       var outlookContactHeaderPairService =
-        applicationContext.GetObject<IOutlookContactHeaderPairService>(PELDEBEX_Language.UPYHCT44);
+        applicationContext.GetObject<IOutlookContactHeaderPairService>("OutlookContactHeaderPairService");
       RemotingServices.Marshal(
-        new OutlookContactHeaderPairDB(outlookContactHeaderPairService), PELDEBEX_Language.UPYHCT44,
+        new OutlookContactHeaderPairDB(outlookContactHeaderPairService), "OutlookContactHeaderPairDB",
         typeof(IOutlookContactHeaderPairDB));
       RemotingServices.Marshal(
         new OutlookEmailHeaderPairDB(
-          applicationContext.GetObject<IOutlookEmailHeaderPairService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IOutlookEmailHeaderPairService>("OutlookEmailHeaderPairService")),
+        "OutlookEmailHeaderPairDB",
         typeof(IOutlookEmailHeaderPairDB));
 
       RemotingServices.Marshal(
         new OutlookCalendarExclusionDB(
-          applicationContext.GetObject<IOutlookCalendarExclusionService>()), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IOutlookCalendarExclusionService>()), "OutlookCalendarExclusionDB",
         typeof(IOutlookCalendarExclusionDB));
       RemotingServices.Marshal(
         new OutlookCalendarOutlookExclusionDB(
-          applicationContext.GetObject<IOutlookCalendarOutlookExclusionService>()), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IOutlookCalendarOutlookExclusionService>()), "OutlookCalendarOutlookExclusionDB",
         typeof(IOutlookCalendarOutlookExclusionDB));
 
       RemotingServices.Marshal(
         new OutlookCategoryExclusionDB(
-          applicationContext.GetObject<IOutlookCategoryExclusionService>()), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IOutlookCategoryExclusionService>()), "OutlookCategoryExclusionDB",
         typeof(IOutlookCategoryExclusionDB));
       RemotingServices.Marshal(
         new OutlookCategoryOutlookExclusionDB(
-          applicationContext.GetObject<IOutlookCategoryOutlookExclusionService>()), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IOutlookCategoryOutlookExclusionService>()), "OutlookCategoryOutlookExclusionDB",
         typeof(IOutlookCategoryOutlookExclusionDB));
 
       RemotingServices.Marshal(
         new OutlookContactExclusionDB(
-          applicationContext.GetObject<IOutlookContactExclusionService>()), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IOutlookContactExclusionService>()), "OutlookContactExclusionDB",
         typeof(IOutlookContactExclusionDB));
       RemotingServices.Marshal(
         new OutlookContactOutlookExclusionDB(
-          applicationContext.GetObject<IOutlookContactOutlookExclusionService>()), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IOutlookContactOutlookExclusionService>()), "OutlookContactOutlookExclusionDB",
         typeof(IOutlookContactOutlookExclusionDB));
 
       RemotingServices.Marshal(
         new OutlookEmailExclusionDB(
-          applicationContext.GetObject<IOutlookEmailExclusionService>()), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IOutlookEmailExclusionService>()), "OutlookEmailExclusionDB",
         typeof(IOutlookEmailExclusionDB));
       RemotingServices.Marshal(
         new OutlookEmailOutlookExclusionDB(
-          applicationContext.GetObject<IOutlookEmailOutlookExclusionService>()), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IOutlookEmailOutlookExclusionService>()), "OutlookEmailOutlookExclusionDB",
         typeof(IOutlookEmailOutlookExclusionDB));
 
 
@@ -557,11 +557,11 @@ namespace PELDEBEX.ServerCluster.Application {
 
       var sharingMonitorService = applicationContext.GetObject<ISharingMonitorService>();
 
-      var contactSyncHeaderService = applicationContext.GetObject<IContactSyncHeaderService>(PELDEBEX_Language.UPYHCT44);
+      var contactSyncHeaderService = applicationContext.GetObject<IContactSyncHeaderService>("ContactSyncHeaderService");
       var quickBooksHeaderPairRepositoryService =
-        applicationContext.GetObject<IQuickBooksContactHeaderPairRepositoryService>(PELDEBEX_Language.UPYHCT44);
+        applicationContext.GetObject<IQuickBooksContactHeaderPairRepositoryService>("QuickBooksContactHeaderPairRepositoryService");
       var quickBooksEntityMetaRepositoryService =
-        applicationContext.GetObject<IQuickBooksContactHeaderPairRepositoryService>(PELDEBEX_Language.UPYHCT44);
+        applicationContext.GetObject<IQuickBooksContactHeaderPairRepositoryService>("QuickBooksContactHeaderPairRepositoryService");
       var contactService2 = applicationContext.GetObject<PELDEBEX.ServerCluster.Client.IContactService>();
       var contactToCompanyDateRangeService = applicationContext.GetObject<IContactToCompanyDateRangeService>();
 
@@ -574,7 +574,7 @@ namespace PELDEBEX.ServerCluster.Application {
           ticketToContactService, noteToContactService,
           phoneToContactService, sharingMonitorService,
           contactSyncHeaderService, outlookContactHeaderPairService,
-          quickBooksHeaderPairRepositoryService, quickBooksEntityMetaRepositoryService, contactToCompanyDateRangeService), PELDEBEX_Language.UPYHCT44,
+          quickBooksHeaderPairRepositoryService, quickBooksEntityMetaRepositoryService, contactToCompanyDateRangeService), "ContactDB",
         typeof(IContactDB));
 
       var companyService2 = applicationContext.GetObject<PELDEBEX.ServerCluster.Client.ICompanyService>();
@@ -584,75 +584,75 @@ namespace PELDEBEX.ServerCluster.Application {
           taskToCompanyService, opportunityToCompanyService,
           invoiceToCompanyService, waybillToCompanyService,
           ticketToCompanyService, noteToCompanyService,
-          phoneToCompanyService, sharingMonitorService, contactToCompanyDateRangeService), PELDEBEX_Language.UPYHCT44,
+          phoneToCompanyService, sharingMonitorService, contactToCompanyDateRangeService), "CompanyDB",
         typeof(ICompanyDB));
 
 
-      RemotingServices.Marshal(new ContactToCompanyDateRangeDB(contactToCompanyDateRangeService), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new ContactToCompanyDateRangeDB(contactToCompanyDateRangeService), "ContactToCompanyDateRangeDB",
         typeof(IContactToCompanyDateRangeDB));
 
       RemotingServices.Marshal(
         new RelationDB(
-          applicationContext.GetObject<IRelationService>(PELDEBEX_Language.UPYHCT44)), PELDEBEX_Language.UPYHCT44,
+          applicationContext.GetObject<IRelationService>("RelationService")), "RelationDB",
         typeof(IRelationDB));
 
       RemotingConfiguration.RegisterWellKnownServiceType(typeof(FormConfigDB),
-        PELDEBEX_Language.UPYHCT44, WellKnownObjectMode.Singleton);
+        "FormConfigDB", WellKnownObjectMode.Singleton);
 
-      savedSearchService = applicationContext.GetObject<ISavedSearchService>(PELDEBEX_Language.UPYHCT44);
-      RemotingServices.Marshal(new SavedSearchDB(savedSearchService), PELDEBEX_Language.UPYHCT44, typeof(ISavedSearchDB));
+      savedSearchService = applicationContext.GetObject<ISavedSearchService>("SavedSearchService");
+      RemotingServices.Marshal(new SavedSearchDB(savedSearchService), "SavedSearchDB", typeof(ISavedSearchDB));
 
       RemotingServices.Marshal(
-        new UserSMSNumberDB(applicationContext.GetObject<IUserSMSNumberService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44, typeof(IUserSMSNumberDB));
+        new UserSMSNumberDB(applicationContext.GetObject<IUserSMSNumberService>("UserSMSNumberService")),
+        "UserSMSNumberDB", typeof(IUserSMSNumberDB));
 
-      smsMainService = applicationContext.GetObject<ISMSMainService>(PELDEBEX_Language.UPYHCT44);
+      smsMainService = applicationContext.GetObject<ISMSMainService>("SMSMainService");
       var smsMainRelationService = applicationContext.GetObject<ISMSMainRelationService>();
-      RemotingServices.Marshal(new SMSMainDB(smsMainService, smsMainRelationService), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new SMSMainDB(smsMainService, smsMainRelationService), "SMSMainDB",
         typeof(ISMSMainDB));
 
-      var smsDetailService = applicationContext.GetObject<ISMSDetailService>(PELDEBEX_Language.UPYHCT44);
+      var smsDetailService = applicationContext.GetObject<ISMSDetailService>("SMSDetailService");
       var sMSMessageSendService = applicationContext.GetObject<ISMSMessageSendService>();
-      RemotingServices.Marshal(new SMSDetailDB(smsDetailService, sMSMessageSendService), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new SMSDetailDB(smsDetailService, sMSMessageSendService), "SMSDetailDB",
         typeof(ISMSDetailDB));
 
       RemotingServices.Marshal(
-        new SMSTemplateDB(applicationContext.GetObject<IMessageTemplateService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new SMSTemplateDB(applicationContext.GetObject<IMessageTemplateService>("MessageTemplateService")),
+        "SMSTemplateDB",
         typeof(ISMSTemplateDB));
 
       RemotingServices.Marshal(
-        new UserGroupDB(applicationContext.GetObject<PELDEBEX.ServerCluster.Permission.IUserGroupService>(PELDEBEX_Language.UPYHCT44)),
-        PELDEBEX_Language.UPYHCT44,
+        new UserGroupDB(applicationContext.GetObject<PELDEBEX.ServerCluster.Permission.IUserGroupService>("UserGroupService")),
+        "UserGroupDB",
         typeof(IUserGroupDB));
 
       RemotingServices.Marshal(
         new TaskReportDB(asyncRequestCache, contactService, taskToContactService, taskMetaService,
-          userService, taskService, reportingHelperService), PELDEBEX_Language.UPYHCT44, typeof(ITaskReportDB));
+          userService, taskService, reportingHelperService), "TaskReportDB", typeof(ITaskReportDB));
 
       RemotingServices.Marshal(
         new InvoiceReportDB(asyncRequestCache, contactService, invoiceToContactService,
-          userService, invoiceBaseService, reportingHelperService), PELDEBEX_Language.UPYHCT44,
+          userService, invoiceBaseService, reportingHelperService), "InvoiceReportDB",
         typeof(IInvoiceReportDB));
 
       var entityRelationService1 = applicationContext.GetObject<PELDEBEX.ServerCluster.Relation.IEntityRelationService>();
       RemotingServices.Marshal(
         new OpportunityReportDB(asyncRequestCache, opportunityService, contactService, projectService,
           entityRelationService1, opportunityMetaService, contactMetaService, projectMetaService,
-          reportingHelperService), PELDEBEX_Language.UPYHCT44, typeof(IOpportunityReportDB));
+          reportingHelperService), "OpportunityReportDB", typeof(IOpportunityReportDB));
 
-      RemotingServices.Marshal(new LocalSettingDB(localAppSettingsDao), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new LocalSettingDB(localAppSettingsDao), "LocalSettingDB",
         typeof(ILocalSettingDB));
 
       RemotingServices.Marshal(
         new Microsoft365AuthDB(applicationContext.GetObject<IMicrosoft365AuthService>()),
-        PELDEBEX_Language.UPYHCT44, typeof(IMicrosoft365AuthDB));
+        "Microsoft365AuthDB", typeof(IMicrosoft365AuthDB));
 
       var microsoft365AccountService = applicationContext.GetObject<IMicrosoft365AccountService>();
       var microsoft365AccountInfoService = applicationContext.GetObject<IMicrosoft365AccountInfoService>();
       RemotingServices.Marshal(
         new Microsoft365AccountDB(microsoft365AccountService, microsoft365AccountInfoService),
-        PELDEBEX_Language.UPYHCT44, typeof(IMicrosoft365AccountDB));
+        "Microsoft365AccountDB", typeof(IMicrosoft365AccountDB));
     }
 
     private void RemoteServerObjects() {
@@ -661,51 +661,51 @@ namespace PELDEBEX.ServerCluster.Application {
         new MessageServer(msgQueueFactory, localAppSettingsDao, PELDEBEX.Utils.Common.Constants.ToClientMsmqName), Constants.MsgServerUri,
         typeof(IMessageServer));
       RemotingServices.Marshal(MessageProxy.InstanceOf(PELDEBEX.Utils.Common.Constants.ToMessageServerMsmqName),
-        PELDEBEX_Language.UPYHCT44,
+        "MessageProxy",
         typeof(IMessageProxy));
-      RemotingServices.Marshal(new AppLoginService(channelSettings), PELDEBEX_Language.UPYHCT44, typeof(ILoginService));
-      RemotingServices.Marshal(fileServerProxy, PELDEBEX_Language.UPYHCT44, typeof(IFileTransferServer));
+      RemotingServices.Marshal(new AppLoginService(channelSettings), "AppLoginService", typeof(ILoginService));
+      RemotingServices.Marshal(fileServerProxy, "FileServerProxy", typeof(IFileTransferServer));
       RemotingServices.Marshal(
         new FileServerProxy(emailGatewayFileTransferServer),
-        PELDEBEX_Language.UPYHCT44, typeof(IFileTransferServer));
+        "EmailGatewayFileServerProxy", typeof(IFileTransferServer));
 
-      RemotingConfiguration.RegisterWellKnownServiceType(typeof(PELDEBEX.ServerCluster.Application.Catalog.CatalogStore), PELDEBEX_Language.UPYHCT44, WellKnownObjectMode.Singleton);
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(PELDEBEX.ServerCluster.Application.Catalog.CatalogStore), "CatalogStore", WellKnownObjectMode.Singleton);
 
-      var bufferedEventTarget = applicationContext.GetObject<IBufferedEventTarget>(PELDEBEX_Language.UPYHCT44);
-      var bufferedEventSource1 = applicationContext.GetObject<IBufferedEventSource>(PELDEBEX_Language.UPYHCT17);
+      var bufferedEventTarget = applicationContext.GetObject<IBufferedEventTarget>("MessageServerEventTarget");
+      var bufferedEventSource1 = applicationContext.GetObject<IBufferedEventSource>("ItemNewEventSource");
 
       var buffedEventSourceList = new List<IBufferedEventSource> { bufferedEventSource1 };
-      var buffedEventMonitor = new BufferedEventMonitor(PELDEBEX_Language.UPYHCT44, bufferedEventTarget, buffedEventSourceList);
+      var buffedEventMonitor = new BufferedEventMonitor("ItemNewEventMonitor", bufferedEventTarget, buffedEventSourceList);
       buffedEventMonitor.Start();
 
-      var bufferedEventMonitor2 = applicationContext.GetObject<IBufferedEventMonitor>(PELDEBEX_Language.UPYHCT44);
+      var bufferedEventMonitor2 = applicationContext.GetObject<IBufferedEventMonitor>("SharingEventMonitor");
 
       bufferedEventMonitor2.Start();
 
-      var bufferedEventMonitor3 = applicationContext.GetObject<IBufferedEventMonitor>(PELDEBEX_Language.UPYHCT44);
+      var bufferedEventMonitor3 = applicationContext.GetObject<IBufferedEventMonitor>("SyncAccountEventMonitor");
       bufferedEventMonitor3.Start();
 
       var bufferedEventMonitor4 =
-        applicationContext.GetObject<IBufferedEventMonitor>(PELDEBEX_Language.UPYHCT44);
+        applicationContext.GetObject<IBufferedEventMonitor>("ReminderEventMonitor");
       bufferedEventMonitor4.Start();
     }
 
     private void RemoteDBObjects() {
-      EncryptedClientChannel.RegisterEncryptedTcpChannel(PELDEBEX_Language.UPYHCT44, 60000, 600000);
-      EncryptedServerChannel.RegisterEncryptedTcpChannel(PELDEBEX_Language.UPYHCT44, 24124);
+      EncryptedClientChannel.RegisterEncryptedTcpChannel("EncryptedClientChannel", 60000, 600000);
+      EncryptedServerChannel.RegisterEncryptedTcpChannel("EncryptedServerChannel", 24124);
 
-      RemotingServices.Marshal(new OfflineSyncService(), PELDEBEX_Language.UPYHCT44, typeof(OfflineSyncService));
-      RemotingServices.Marshal(applicationContext.GetObject<OfflineSyncProcess>(), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(new OfflineSyncService(), "OfflineSyncService", typeof(OfflineSyncService));
+      RemotingServices.Marshal(applicationContext.GetObject<OfflineSyncProcess>(), "OfflineSyncProcess",
         typeof(IOfflineSyncProcess));
 
-      RemotingServices.Marshal(applicationContext.GetObject<OfflineSyncScheduleDao>(), PELDEBEX_Language.UPYHCT44,
+      RemotingServices.Marshal(applicationContext.GetObject<OfflineSyncScheduleDao>(), "OfflineSyncScheduleDao",
         typeof(IOfflineSyncScheduleDao));
     }
 
 
     private void ServicesBroadcast() {
       var localAppSettingsDao =
-        (IConfigurationManager)ContextRegistry.GetContext().GetObject(PELDEBEX_Language.UPYHCT44);
+        (IConfigurationManager)ContextRegistry.GetContext().GetObject("LocalAppSettingsDao");
       availableBroadcast = new AvailableBroadcast(localAppSettingsDao.ApplicationServerDB.Config);
       availableBroadcast.Start();
     }

@@ -16,15 +16,15 @@ namespace PELDEBEX.ServerCluster.Application
 {
     public class ReportingHelperService : IReportingHelperService
     {
-        private readonly ICategoryService _categoryService;
-        private readonly ICompanyService _companyService;
-        private readonly IEntityRelationService _entityRelationService;
+        private readonly Client.ICategoryService _categoryService;
+        private readonly Client.ICompanyService _companyService;
+        private readonly Client.IEntityRelationService _entityRelationService;
         private readonly IPhoneNumberService _phoneNumberService;
         private readonly IPostAddressService _postAddressService;
 
-        public ReportingHelperService(IEntityRelationService entityRelationService,
+        public ReportingHelperService(Client.IEntityRelationService entityRelationService,
                                       IPhoneNumberService phoneNumberService, IPostAddressService postAddressService,
-                                      ICategoryService categoryService, ICompanyService companyService)
+                                      Client.ICategoryService categoryService, Client.ICompanyService companyService)
         {
             ContactColumnKeys = new[]
                                 {
@@ -42,7 +42,7 @@ namespace PELDEBEX.ServerCluster.Application
         public string[] ContactColumnKeys { get; }
 
         public void FillContactData(CustomReport customReport, ReportField reportField, ReportFields reportFields,
-                                    Dictionary<string, object> dataDictionary, Contact contact,
+                                    Dictionary<string, object> dataDictionary, Module.Contact contact,
                                     ReportHelperData reportHelperData)
         {
             if (!reportHelperData.PhoneNumberListByEntityIdDictionary.TryGetValue(contact.Id, out var phoneNumberList))
@@ -516,7 +516,7 @@ namespace PELDEBEX.ServerCluster.Application
             customReport.ColumnMetas.Add(columnMeta);
         }
 
-        public ReportHelperData BuildReportHelperData(IList<Contact> contacts)
+        public ReportHelperData BuildReportHelperData(IList<Module.Contact> contacts)
         {
             var reportHelperData = new ReportHelperData
                                    {
@@ -606,7 +606,7 @@ namespace PELDEBEX.ServerCluster.Application
                    .ToList();
         }
 
-        private (IDictionary<Guid, IList<PhoneNumber>> dic, int max) GetPhoneNumbersInformation(IEnumerable<Contact> c)
+        private (IDictionary<Guid, IList<PhoneNumber>> dic, int max) GetPhoneNumbersInformation(IEnumerable<Module.Contact> c)
         {
             var phoneNumberList = _phoneNumberService.LoadAllPhoneNumbers(EntityType.Contact);
             var max = c.Select(contact =>
@@ -628,7 +628,7 @@ namespace PELDEBEX.ServerCluster.Application
             return (phoneNumberList, max);
         }
 
-        private (IDictionary<Guid, IList<PostAddress>> dic, int max) GetPostAddressesInformation(IEnumerable<Contact> c)
+        private (IDictionary<Guid, IList<PostAddress>> dic, int max) GetPostAddressesInformation(IEnumerable<Module.Contact> c)
         {
             var postAddressList = _postAddressService.LoadAllPostAddresses(EntityType.Contact);
             var max = c.Select(contact =>
@@ -658,7 +658,7 @@ namespace PELDEBEX.ServerCluster.Application
                    .ToList();
         }
 
-        private int GetMaxEmailCount(IEnumerable<Contact> c)
+        private int GetMaxEmailCount(IEnumerable<Module.Contact> c)
         {
             return c.Select(c1 => c1?.EmailAddresses?.Count ?? 0).DefaultIfEmpty().Max();
         }

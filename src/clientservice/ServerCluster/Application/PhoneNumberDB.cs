@@ -17,7 +17,7 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
 
-        public IList<PhoneNumber> ReadAll(Entity entity)
+        public IList<PhoneNumber> ReadAll(Object.Entity entity)
         {
             using (Access access = Access.NewAccess(ProductConfig.AccessConnectString))
             {
@@ -25,7 +25,7 @@ namespace PELDEBEX.ServerCluster.Application
             }
         }
 
-        public PhoneNumber ReadDefault(Entity entity)
+        public PhoneNumber ReadDefault(Object.Entity entity)
         {
             using (Access access = Access.NewAccess(ProductConfig.AccessConnectString))
             {
@@ -34,7 +34,7 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
 
-        public IList<Entity> FindCallers(Guid userId, PhoneNumber phoneNumber)
+        public IList<Object.Entity> FindCallers(Guid userId, PhoneNumber phoneNumber)
         {
             using (Access access = Access.NewAccess(ProductConfig.AccessConnectString))
             {

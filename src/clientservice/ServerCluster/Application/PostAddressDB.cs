@@ -21,7 +21,7 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
 
-        public IList<PostAddress> ReadAll(Entity entity)
+        public IList<PostAddress> ReadAll(Object.Entity entity)
         {
             using (Access access = Access.NewAccess(ProductConfig.AccessConnectString))
             {

@@ -17,16 +17,16 @@ namespace PELDEBEX.ServerCluster.Application
     public class TaskReportDB : MarshalByRefObject, ITaskReportDB
     {
         private readonly IAsyncRequestCache asyncRequestCache;
-        private readonly IContactService contactService;
+        private readonly Client.IContactService contactService;
         private readonly ITaskService taskService;
         private readonly ITaskToContactService taskToContactService;
-        private readonly IUserService userService;
+        private readonly Module.IUserService userService;
         private readonly ITaskMetaService taskMetaService;
 
         private readonly IReportingHelperService reportingHelperService;
 
-        public TaskReportDB(IAsyncRequestCache asyncRequestCache, IContactService contactService,
-            ITaskToContactService taskToContactService, ITaskMetaService taskMetaService, IUserService userService,
+        public TaskReportDB(IAsyncRequestCache asyncRequestCache, Client.IContactService contactService,
+            ITaskToContactService taskToContactService, ITaskMetaService taskMetaService, Module.IUserService userService,
             ITaskService taskService, IReportingHelperService reportingHelperService)
         {
             this.asyncRequestCache = asyncRequestCache;
@@ -79,7 +79,7 @@ namespace PELDEBEX.ServerCluster.Application
 
             foreach (var task in tasks)
             {
-                var taskProps = typeof(Task)
+                var taskProps = typeof(Module.Task)
                     .GetProperties().ToDictionary(e => e.Name, StringComparer.OrdinalIgnoreCase);
                 if (!taskExtensions.TryGetValue(task.Id, out var taskExtension))
                 {
@@ -88,7 +88,7 @@ namespace PELDEBEX.ServerCluster.Application
 
                 taskToContacts.TryGetValue(task.Id, out var contactIds);
                 contactIds ??= new HashSet<Guid>();
-                IList<Contact> taskToContactList = new List<Contact>();
+                IList<Module.Contact> taskToContactList = new List<Module.Contact>();
                 foreach (var contactId in contactIds)
                 {
                     if (contactDict.TryGetValue(contactId, out var c))
@@ -210,7 +210,7 @@ namespace PELDEBEX.ServerCluster.Application
             return taskMetaService.LoadAll(false).ToDictionary(e => e.Name, e => (EntityMeta)e);
         }
 
-        private IList<Task> GetTasks(int pageSize)
+        private IList<Module.Task> GetTasks(int pageSize)
         {
             var size = pageSize == 0 ? 500 : pageSize; //default page size
             var filter = new PageSortFilter
@@ -218,7 +218,7 @@ namespace PELDEBEX.ServerCluster.Application
                 PageSize = size,
                 PageNumber = 1
             };
-            var list = new List<Task>();
+            var list = new List<Module.Task>();
             var res = taskService.LoadAll(filter);
             list.AddRange(res.Data);
             var pages = (res.Total + size - 1) / size;
@@ -232,7 +232,7 @@ namespace PELDEBEX.ServerCluster.Application
             return list;
         }
 
-        private IList<Contact> GetContacts()
+        private IList<Module.Contact> GetContacts()
         {
             return contactService.LoadAll(new PageSortFilter()).Data
                 .Where(m => !m.IsRemoved).ToList();
@@ -262,7 +262,7 @@ namespace PELDEBEX.ServerCluster.Application
             return dict;
         }
 
-        private IDictionary<Guid, IList<TaskAssignee>> GetTaskAssignees(IList<Task> tasks)
+        private IDictionary<Guid, IList<TaskAssignee>> GetTaskAssignees(IList<Module.Task> tasks)
         {
             IDictionary<Guid, IList<TaskAssignee>> dict = new Dictionary<Guid, IList<TaskAssignee>>();
             foreach (var task in tasks)

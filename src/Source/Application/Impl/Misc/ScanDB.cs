@@ -97,7 +97,7 @@ namespace PELDEBEX.ServerCluster.Application
                 var savedScan = EntityDao<Scan.Scan>.Read(access, scan.Id);
                 if (savedScan.CommentId != Guid.Empty && savedScan.CommentId != scan.CommentId)
                 {
-                    EntityDao<BinaryFile>.Delete(access, savedScan.CommentId);
+                    EntityDao<BinaryFile.BinaryFile>.Delete(access, savedScan.CommentId);
                 }
 
                 EntityDao<Scan.Scan>.Update(access, scan);

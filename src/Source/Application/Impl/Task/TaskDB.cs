@@ -6,7 +6,7 @@ using PELDEBEX.ServerCluster.Module;
 
 namespace PELDEBEX.ServerCluster.Application
 {
-    public class TaskDB : EntityDB<Task, TaskListView, ITaskService>, ITaskDB
+    public class TaskDB : EntityDB<Module.Task, TaskListView, ITaskService>, ITaskDB
     {
         public TaskDB(ITaskService taskService) : base(taskService)
         {

@@ -20,21 +20,21 @@ namespace PELDEBEX.ServerCluster.Application
 	public class ProjectReportDB : MarshalByRefObject, IProjectReportDB
 	{
 		private readonly IAsyncRequestCache _asyncRequestCache;
-		private readonly IProjectService _projectService;
+		private readonly Client.IProjectService _projectService;
 		private readonly IProjectMetaService _projectMetaService;
-		private readonly IContactService _contactService;
-		private readonly IEntityRelationService _entityRelationService;
+		private readonly Client.IContactService _contactService;
+		private readonly Client.IEntityRelationService _entityRelationService;
 		private readonly IReportingHelperService _reportingHelperService;
-		private readonly IUserService _userService;
+		private readonly Module.IUserService _userService;
 
 		public ProjectReportDB(
 			IAsyncRequestCache asyncRequestCache
-			, IProjectService projectService
+			, Client.IProjectService projectService
 			, IProjectMetaService projectMetaService
-			, IContactService contactService
-			, IEntityRelationService entityRelationService
+			, Client.IContactService contactService
+			, Client.IEntityRelationService entityRelationService
 			, IReportingHelperService reportingHelperService
-			, IUserService userService
+			, Module.IUserService userService
 			)
 		{
 			_asyncRequestCache = asyncRequestCache;
@@ -75,8 +75,8 @@ namespace PELDEBEX.ServerCluster.Application
 			IDictionary<Guid, string> usersDict = GetUsers();
 			IDictionary<string, MetaData.EntityMeta> customFieldsDict = GetCustomFields();
 			IList<Project> projects = GetProjects();
-			IList<Contact> contacts = GetContacts();
-			IDictionary<Guid, Contact> contactsDict = contacts.ToDictionary(m => m.Id);
+			IList<Module.Contact> contacts = GetContacts();
+			IDictionary<Guid, Module.Contact> contactsDict = contacts.ToDictionary(m => m.Id);
 
 			IDictionary<Guid, ISet<Guid>> projectContactRelationsDict = GetRelations();
 
@@ -99,7 +99,7 @@ namespace PELDEBEX.ServerCluster.Application
 				{
 					contactIds = new HashSet<Guid>();
 				}
-				IList<Contact> selectedContacts = new List<Contact>();
+				IList<Module.Contact> selectedContacts = new List<Module.Contact>();
 				foreach (Guid contactId in contactIds)
 				{
 					if (contactsDict.TryGetValue(contactId, out var contact))
@@ -111,7 +111,7 @@ namespace PELDEBEX.ServerCluster.Application
 				{
 					selectedContacts.Add(null);
 				}
-				foreach (Contact selectedContact in selectedContacts)
+				foreach (Module.Contact selectedContact in selectedContacts)
 				{
 					var row = new Dictionary<string, object>();
 					customReport.Rows.Add(row);
@@ -204,10 +204,10 @@ namespace PELDEBEX.ServerCluster.Application
 			return projects;
 		}
 
-		private IList<Contact> GetContacts()
+		private IList<Module.Contact> GetContacts()
 		{
 			PELDEBEX.ServerCluster.Object.PageSortFilter psf = new PELDEBEX.ServerCluster.Object.PageSortFilter();
-			IList<Contact> contacts = this._contactService.LoadAll(psf).Data;
+			IList<Module.Contact> contacts = this._contactService.LoadAll(psf).Data;
 			contacts = contacts.Where(m => !m.IsRemoved).ToList();
 
 			var relations = this._entityRelationService.ListAllRelations(PELDEBEX.ServerCluster.Object.EntityType.Contact, PELDEBEX.ServerCluster.Object.EntityType.Contact, PELDEBEX.ServerCluster.Object.EntityRelationType.Reference);

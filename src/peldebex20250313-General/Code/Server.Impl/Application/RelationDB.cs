@@ -27,17 +27,17 @@ namespace PELDEBEX.ServerCluster.Application
 			return null;
 		}
 
-		public void Delete(Entity entity, ItemType itemType, IList<Guid> itemIds)
+		public void Delete(Object.Entity entity, ItemType itemType, IList<Guid> itemIds)
 		{
 			_relationService.Delete(entity, itemType, itemIds);
 		}
 
-		public void Save(Entity entity, ItemType itemType, IList<Guid> itemIds)
+		public void Save(Object.Entity entity, ItemType itemType, IList<Guid> itemIds)
 		{
 			_relationService.Save(entity, itemType, itemIds);
 		}
 
-		public void Move(Entity srcEntity, Entity destEntity, ItemType itemType, IList<Guid> itemIds)
+		public void Move(Object.Entity srcEntity, Object.Entity destEntity, ItemType itemType, IList<Guid> itemIds)
 		{
 			_relationService.Move(srcEntity, destEntity, itemType, itemIds);
 		}

@@ -48,11 +48,11 @@ namespace PELDEBEX.ServerCluster.Application
             {
                 try
                 {
-                    foreach (Opportunity t in _opportunityService.GetPendingNotifyOpportunities(ReminderType.Email))
+                    foreach (Module.Opportunity t in _opportunityService.GetPendingNotifyOpportunities(ReminderType.Email))
                     {
                         HandleEmailReminder(t);
                     }
-                    foreach (Opportunity t in _opportunityService.GetPendingNotifyOpportunities(ReminderType.Popup))
+                    foreach (Module.Opportunity t in _opportunityService.GetPendingNotifyOpportunities(ReminderType.Popup))
                     {
                         SendReminderMessage(t);
                     }
@@ -68,7 +68,7 @@ namespace PELDEBEX.ServerCluster.Application
             }
         }
 
-        private void SendReminderMessage(Opportunity o)
+        private void SendReminderMessage(Module.Opportunity o)
         {
             IList<System.Guid> sendUserIdList = o.Assignees.Select(e => e.User.Id).ToList<System.Guid>();
             if (sendUserIdList.Count == 0)
@@ -84,7 +84,7 @@ namespace PELDEBEX.ServerCluster.Application
             string from = string.Format("From OpportunityReminderManager (MessageType = {0}, MessageActionType = {1})", MessageType.Opportunity,EntityMessageType.OpportunityReminder);
             ProcessMessage.SendMessage(PELDEBEX.Utils.Common.Constants.ToMessageServerMsmqName,from, eventArgs);
         }
-        private void HandleEmailReminder(Opportunity o)
+        private void HandleEmailReminder(Module.Opportunity o)
         {
 
             string emailBody = BuildEmailBody(o);
@@ -112,7 +112,7 @@ namespace PELDEBEX.ServerCluster.Application
             _opportunityService.RemoveReminder(reminder);
         }
 
-        private IList<System.Guid> GetRecipientUserIds(Opportunity o)
+        private IList<System.Guid> GetRecipientUserIds(Module.Opportunity o)
         {
             IList<System.Guid> sendUserIdList = o.Assignees.Select(e => e.User.Id).ToList<System.Guid>();
             if (sendUserIdList.Count == 0)
@@ -122,7 +122,7 @@ namespace PELDEBEX.ServerCluster.Application
             return sendUserIdList;
         }
 
-        private static string BuildEmailBody(Opportunity o)
+        private static string BuildEmailBody(Module.Opportunity o)
         {
             StringBuilder buildBody = new StringBuilder();
 

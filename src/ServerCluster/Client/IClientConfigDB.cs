@@ -1,0 +1,9 @@
+using PELDEBEX.ServerCluster.Property;
+
+namespace PELDEBEX.ServerCluster.Client
+{
+    public interface IClientConfigDB
+    {
+        object GetConfig(ClientConfigType t);
+    }
+}

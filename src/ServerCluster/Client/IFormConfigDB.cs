@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Server.Config;
+
+namespace PELDEBEX.ServerCluster.Client
+{
+    public interface IFormConfigDB
+    {
+        IList<FormConfig> LoadAll();
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Object;
+using PELDEBEX.ServerCluster.Outlook.SyncHeader;
+
+namespace PELDEBEX.ServerCluster.Client
+{
+    public interface IOutlookCategoryExclusionService : IObjectService<OutlookCategoryExclusion>
+    {
+        IList<OutlookCategoryExclusion> LoadAll(Guid ownerId);
+        int Count(Guid ownerId);
+    }
+}

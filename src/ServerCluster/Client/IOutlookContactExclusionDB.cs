@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Object;
+using PELDEBEX.ServerCluster.Outlook.SyncHeader;
+
+namespace PELDEBEX.ServerCluster.Client
+{
+    public interface IOutlookContactExclusionDB : IObjectDB<OutlookContactExclusion>
+    {
+        IList<OutlookContactExclusion> LoadAll(Guid ownerId);
+        int Count(Guid ownerId);
+        void Delete(Guid id);
+    }
+}

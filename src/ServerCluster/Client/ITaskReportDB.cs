@@ -1,0 +1,12 @@
+using System;
+using PELDEBEX.Utils.Common;
+
+namespace PELDEBEX.ServerCluster.Client
+{
+    public interface ITaskReportDB
+    {
+        AsyncRequestProgress GetProgress(Guid requestId);
+        Guid BeginCreateReport();
+        CustomReport EndCreateReport(Guid requestId);
+    }
+}

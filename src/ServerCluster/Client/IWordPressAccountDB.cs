@@ -1,0 +1,10 @@
+using PELDEBEX.ServerCluster.Sync.WordPress;
+
+namespace PELDEBEX.ServerCluster.Client
+{
+    public interface IWordPressAccountDB
+    {
+        WordPressAccount Get();
+        VerifyResult Verify(WordPressAccount wordPressAccount);
+    }
+}

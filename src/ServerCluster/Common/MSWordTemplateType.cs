@@ -1,0 +1,7 @@
+namespace PELDEBEX.ServerCluster.Common
+{
+    public enum MSWordTemplateType
+    {
+        None = 0
+    }
+}

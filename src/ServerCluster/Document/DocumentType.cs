@@ -1,0 +1,11 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Document
+{
+    /// <summary>A type a document can have.</summary>
+    [Serializable]
+    public class DocumentType : EntityBase
+    {
+    }
+}

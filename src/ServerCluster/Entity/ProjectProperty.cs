@@ -1,0 +1,10 @@
+using System;
+
+namespace PELDEBEX.ServerCluster.Entity
+{
+    /// <summary>A property a project can have.</summary>
+    [Serializable]
+    public class ProjectProperty : EntityBase
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Module
+{
+    /// <summary>The company that issues the invoices.</summary>
+    [Serializable]
+    public class InvoiceCompany : EntityBase
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Module
+{
+    /// <summary>A discount offered on invoices.</summary>
+    [Serializable]
+    public class InvoiceDiscount : EntityBase
+    {
+        public decimal Value { get; set; }
+    }
+}

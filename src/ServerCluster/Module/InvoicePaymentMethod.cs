@@ -1,0 +1,11 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Module
+{
+    /// <summary>A way an invoice can be paid.</summary>
+    [Serializable]
+    public class InvoicePaymentMethod : EntityBase
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Module
+{
+    /// <summary>A product that can be put on an invoice.</summary>
+    [Serializable]
+    public class InvoiceProduct : EntityBase
+    {
+    }
+}

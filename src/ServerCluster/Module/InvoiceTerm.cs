@@ -1,0 +1,11 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Module
+{
+    /// <summary>A payment term of an invoice.</summary>
+    [Serializable]
+    public class InvoiceTerm : EntityBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace PELDEBEX.ServerCluster.Module
+{
+    public enum InvoiceType
+    {
+        Invoice = 0
+    }
+}

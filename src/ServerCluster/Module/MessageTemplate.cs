@@ -1,0 +1,11 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Module
+{
+    /// <summary>A text template of SMS messages.</summary>
+    [Serializable]
+    public class MessageTemplate : EntityBase
+    {
+    }
+}

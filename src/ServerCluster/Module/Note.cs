@@ -1,0 +1,29 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Module
+{
+    [Serializable]
+    public class Note : EntityBase
+    {
+        public string Subject { get; set; }
+        public string Content { get; set; }
+    }
+
+    [Serializable]
+    public class NoteListView
+    {
+        public NoteListView()
+        {
+        }
+
+        public NoteListView(Note note)
+        {
+            Id = note.Id;
+            Subject = note.Subject;
+        }
+
+        public Guid Id { get; set; }
+        public string Subject { get; set; }
+    }
+}

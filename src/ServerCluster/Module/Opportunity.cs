@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Module
+{
+    [Serializable]
+    public class Opportunity : EntityBase
+    {
+        public string Name { get; set; }
+        public Guid OwnerId { get; set; }
+        public DateTime? FollowUpDate { get; set; }
+        public IList<OpportunityAssignee> Assignees { get; set; } = new List<OpportunityAssignee>();
+        public OpportunityReminder EmailReminder { get; set; }
+
+        /// <summary>The projects the opportunity belongs to.</summary>
+        public IList<Object.Entity> Projects { get; set; } = new List<Object.Entity>();
+
+        /// <summary>The contacts of the opportunity.</summary>
+        public IList<Object.Entity> Contacts { get; set; } = new List<Object.Entity>();
+    }
+
+    [Serializable]
+    public class OpportunityListView
+    {
+        public OpportunityListView()
+        {
+        }
+
+        public OpportunityListView(Opportunity opportunity)
+        {
+            Id = opportunity.Id;
+            Name = opportunity.Name;
+            OwnerId = opportunity.OwnerId;
+            FollowUpDate = opportunity.FollowUpDate;
+        }
+
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public Guid OwnerId { get; set; }
+        public DateTime? FollowUpDate { get; set; }
+    }
+}

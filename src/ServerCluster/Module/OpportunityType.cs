@@ -1,0 +1,11 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Module
+{
+    /// <summary>A type an opportunity can have.</summary>
+    [Serializable]
+    public class OpportunityType : EntityBase
+    {
+    }
+}

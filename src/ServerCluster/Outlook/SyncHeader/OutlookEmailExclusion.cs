@@ -1,0 +1,12 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Outlook.SyncHeader
+{
+    /// <summary>An e-mail of a user left out of the Outlook synchronisation.</summary>
+    [Serializable]
+    public class OutlookEmailExclusion : EntityBase
+    {
+        public Guid OwnerId { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using PELDEBEX.ServerCluster.Database;
+
+namespace PELDEBEX.ServerCluster.Property
+{
+    /// <summary>
+    /// Data access for the client configurations.
+    /// </summary>
+    public static class ClientConfigOps
+    {
+        /// <summary>The stored configuration of that kind, or null.</summary>
+        public static object ReadConfig(Access access, ClientConfigType configType)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

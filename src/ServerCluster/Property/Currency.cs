@@ -1,0 +1,12 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Property
+{
+    /// <summary>A currency with its exchange rate.</summary>
+    [Serializable]
+    public class Currency : EntityBase
+    {
+        public decimal Rate { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Database;
+
+namespace PELDEBEX.ServerCluster.Property
+{
+    /// <summary>Data access for the postal addresses of entities.</summary>
+    public static class PostAddressOps
+    {
+        public static IList<PostAddress> ReadAll(Access access, Object.Entity entity)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

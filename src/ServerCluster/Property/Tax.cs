@@ -1,0 +1,11 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Property
+{
+    /// <summary>A tax rate offered on invoices.</summary>
+    [Serializable]
+    public class Tax : EntityBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace PELDEBEX.ServerCluster.Relation
+{
+    [Serializable]
+    public class ItemNew : ItemNewBase
+    {
+    }
+}

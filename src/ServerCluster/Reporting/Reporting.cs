@@ -1,0 +1,11 @@
+using System;
+using PELDEBEX.ServerCluster.Entity;
+
+namespace PELDEBEX.ServerCluster.Reporting
+{
+    /// <summary>A saved report definition.</summary>
+    [Serializable]
+    public class Reporting : EntityBase
+    {
+    }
+}

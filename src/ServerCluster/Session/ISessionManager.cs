@@ -1,0 +1,22 @@
+using System;
+
+namespace PELDEBEX.ServerCluster.Session
+{
+    /// <summary>
+    /// Look-up, keep-alive and removal of the sessions.
+    /// </summary>
+    public interface ISessionManager
+    {
+        void RemoveSessionByUri(string sessionUri);
+
+        void RemoveSessionBySessionId(Guid sessionId);
+
+        void UpdateSessionStatus(Guid sessionId);
+
+        SessionInfo GetSessionByUri(string sessionUri);
+
+        SessionInfo GetSessionBySessionId(Guid sessionId);
+
+        SessionInfo GetSessionFromHostUri(string hostUri);
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace PELDEBEX.ServerCluster.Sync.Google
+{
+    /// <summary>A calendar of a Google account.</summary>
+    [Serializable]
+    public class GoogleCalendarFolder
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace PELDEBEX.ServerCluster.Sync.Integration
+{
+    public interface ISyncAccountEventTriggerService
+    {
+        void TriggerAccountSyncStatusManageEvent(AccountSyncStatusManageEventArgs e);
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using PELDEBEX.Utils.Common;
+
+namespace PELDEBEX.ServerCluster.Sync.Integration
+{
+    /// <summary>The progress messages of one account's synchronisation.</summary>
+    public interface ISyncAccountProgressService
+    {
+        (long, IList<AsyncRequestProgress>) GetProgressList(long startId);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace PELDEBEX.ServerCluster.Sync.Integration
+{
+    public interface ISyncAccountProgressServiceFactory
+    {
+        ISyncAccountProgressService Get(Guid accountId);
+    }
+}
