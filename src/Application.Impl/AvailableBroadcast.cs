@@ -105,7 +105,7 @@ namespace PELDEBEX.ServerCluster.Application
 
             using (var udpClient = new UdpClient())
             {
-                var endpoint = new IPEndPoint(IPAddress.Broadcast, 8083);
+                var endpoint = new IPEndPoint(Constants.AvailableBroadcastAddress, 8083);
                 udpClient.Connect(endpoint);
 
                 var sendData = Encoding.UTF8.GetBytes(xmlData);

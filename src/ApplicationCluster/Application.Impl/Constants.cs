@@ -5,6 +5,8 @@ namespace PELDEBEX.ServerCluster.Application {
 		public static int AppTcpPort =
 			int.TryParse(System.Configuration.ConfigurationManager.AppSettings["AppTcpPort"], out int port) ? port : 8737;
 		public static string MsgServerUri = "MessageServer";
+		public static System.Net.IPAddress AvailableBroadcastAddress =
+			System.Net.IPAddress.Parse(System.Configuration.ConfigurationManager.AppSettings["AvailableBroadcastAddress"] ?? "127.0.0.1");
 		public static bool SendNotifyEmail;
 		public static bool SendUserNotifyEmail;
 		public static string TempFolderPath = string.Empty;
