@@ -392,6 +392,8 @@ namespace PELDEBEX.ServerCluster.Database
                     return Convert.ToInt32(e);
                 case DateTime dateTime:
                     return DateTime.SpecifyKind(dateTime, DateTimeKind.Unspecified);
+                case DateTimeOffset dateTimeOffset:
+                    return dateTimeOffset.ToUniversalTime();
                 case char c:
                     return c.ToString();
                 case uint u:
