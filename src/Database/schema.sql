@@ -4,6 +4,13 @@
 
 CREATE SCHEMA IF NOT EXISTS dbo;
 
+-- crypt()/gen_salt() of the stored user passwords (bcrypt).
+CREATE EXTENSION IF NOT EXISTS pgcrypto;
+
 CREATE OR REPLACE FUNCTION getdate() RETURNS timestamp
     LANGUAGE sql STABLE
     AS $$ SELECT now()::timestamp $$;
+
+-- DocumentDB.Load: the task a document is attached to.
+CREATE TABLE IF NOT EXISTS task (id uuid PRIMARY KEY);
+ALTER TABLE task ADD COLUMN IF NOT EXISTS documentid uuid;

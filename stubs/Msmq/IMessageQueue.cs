@@ -11,8 +11,6 @@ namespace PELDEBEX.ServerCluster.Message.Queue
     {
         string Name { get; }
 
-        int Count { get; }
-
         void Send(object body, string label);
 
         /// <summary>The oldest message, waiting up to the timeout for one; null when none arrived in time.</summary>

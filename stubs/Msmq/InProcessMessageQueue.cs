@@ -20,17 +20,6 @@ namespace PELDEBEX.ServerCluster.Message.Queue
 
         public string Name { get; }
 
-        public int Count
-        {
-            get
-            {
-                lock (_messages)
-                {
-                    return _messages.Count;
-                }
-            }
-        }
-
         public void Send(object body, string label)
         {
             lock (_messages)

@@ -1,6 +1,30 @@
 using System;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using PELDEBEX.Library.Broadcast;
+using PELDEBEX.Library.Version;
+using PELDEBEX.ServerCluster.Application;
 using PELDEBEX.ServerCluster.Application.BandwidthTest;
 using PELDEBEX.ServerCluster.Application.Catalog;
+using PELDEBEX.ServerCluster.Client;
+using PELDEBEX.ServerCluster.Core;
+using PELDEBEX.ServerCluster.CustomException;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.License;
+using PELDEBEX.ServerCluster.Message.Delegate;
+using PELDEBEX.ServerCluster.Module;
+using PELDEBEX.ServerCluster.Permission;
+using PELDEBEX.ServerCluster.Property;
+using PELDEBEX.ServerCluster.Server;
+using PELDEBEX.ServerCluster.Server.Config;
+using PELDEBEX.ServerCluster.Session;
+using PELDEBEX.Utils.Common;
+using Spring.Context;
 using Xunit;
 
 namespace PELDEBEX.AppServer.Tests
@@ -8,6 +32,13 @@ namespace PELDEBEX.AppServer.Tests
     [Collection("Server")]
     public class ServerJobsTests
     {
+        private readonly IApplicationContext _context;
+
+        public ServerJobsTests(ServerFixture fixture)
+        {
+            _context = fixture.Context;
+        }
+
         [Fact]
         public void CatalogStoreKeepsRetrievesReplacesAndDeletes()
         {
@@ -41,6 +72,219 @@ namespace PELDEBEX.AppServer.Tests
             Assert.Contains(data, b => b != 0);
             Assert.Throws<ApplicationException>(() => test.DownloadTest(1048577));
             Assert.Throws<ApplicationException>(() => test.UploadTest(new byte[1048577]));
+        }
+    
+        [Fact]
+        public void ClientLicenseOfAUserHasNoLicenceAndHasExpiredAsTheLicenceServerRefuses()
+        {
+            var userId = Guid.NewGuid();
+            ((UserLicenseService)_context.GetObject<IUserLicenseService>()).Save(new UserLicense
+            {
+                UserId = userId,
+                ClientLicense = new ClientLicense { ClientFeatureTypes = { ClientFeatureType.Backup, ClientFeatureType.QBOSync } }
+            });
+            var manager = new ClientLicenseManager(_context.GetObject<IUserLicenseService>(), _context.GetObject<ILicenseProxy>());
+
+            using (new LicenseServer.LicenseServer(ConfigurationManager.AppSettings["LicenseServerUrl"]))
+            {
+                var license = manager.GetUserLicense(userId);
+
+                Assert.True(license.Expried);
+                Assert.Equal(ClientFeatureType.Backup, Assert.Single(license.ClientFeatureTypes));
+                Assert.False(license.HasMobileLicense);
+                Assert.Null(license.SerialNumber);
+                Assert.Empty(manager.GetUserLicense(Guid.NewGuid()).ClientFeatureTypes);
+                Assert.Equal(0, manager.GetLicenseFileItem().UserUpperLimit);
+            }
+        }
+
+        [Fact]
+        public void AvailableBroadcastSendsTheServerAvailableXmlToTheConfiguredAddress()
+        {
+            using (var receiver = new UdpClient(new IPEndPoint(IPAddress.Loopback, 8083)))
+            {
+                receiver.Client.ReceiveTimeout = 10000;
+                var config = ((IConfigurationManager)_context.GetObject("LocalAppSettingsDao")).ApplicationServerDB.Config;
+                var broadcast = new AvailableBroadcast(config);
+                broadcast.Start();
+                var sender = new IPEndPoint(IPAddress.Any, 0);
+                string xml = Encoding.UTF8.GetString(receiver.Receive(ref sender));
+                broadcast.Stop();
+
+                var announced = XmlDataClass.FromXml<ServerAvailable>(xml);
+                Assert.Equal(Dns.GetHostName(), announced.Hostname);
+                Assert.Equal(PELDEBEX.ServerCluster.Application.Constants.AppTcpPort, announced.TcpPort);
+                Assert.Equal(announced.ToXml(), xml);
+            }
+        }
+
+        [Fact]
+        public void AutoCleanTempEmptiesTheTempFolderOfTheServer()
+        {
+            string root = Path.GetTempPath();
+            Assert.Contains("peldebex-tests-tmp", root);
+            Directory.CreateDirectory(Path.Combine(root, "upload", "part"));
+            File.WriteAllText(Path.Combine(root, "download.tmp"), "data");
+
+            typeof(AutoCleanTemp).GetMethod("CleanTempFilesNow", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new AutoCleanTemp(), null);
+
+            Assert.Empty(Directory.GetFileSystemEntries(root));
+        }
+
+        [Fact]
+        public void CleanUpRemovesTheStoredSessionsThatAreNoLongerActive()
+        {
+            var active = Guid.NewGuid();
+            AppSrvSessionManager.Instance.AddSession(new SessionInfo(active, null, "tcp://127.0.0.1:1", "127.0.0.1"));
+            AppSrvSessionManager.Instance.StoreSession(active, Guid.NewGuid(), "Standard", "tcp://apphost:1");
+            var stale = new Session { SessionId = Guid.NewGuid(), ServerName = Dns.GetHostName(), LoginTime = DateTime.UtcNow };
+            using (var access = Access.NewAccess())
+            {
+                SessionOps.Insert(access, stale);
+            }
+
+            CleanUp.InstanceOf().Run();
+
+            using (var access = Access.NewAccess())
+            {
+                Assert.Null(SessionOps.ReadFromSessionId(access, stale.SessionId));
+                Assert.NotNull(SessionOps.ReadFromSessionId(access, active));
+            }
+        }
+
+        [Fact]
+        public void AutoUpdateOffersTheShippedVersionToOlderClients()
+        {
+            var update = new AutoUpdateDB();
+
+            var shipped = update.CheckVersionInfo(new VersionInfo { Version = "0.9" });
+
+            Assert.Equal("1.0.0.0", shipped.Version);
+            Assert.Null(update.CheckVersionInfo(shipped));
+            string package = update.GetPackagePath(shipped.PackageName);
+            Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(package), "Version.xml")));
+        }
+
+        [Fact]
+        public void LocalSettingsAndPbxSettingsComeFromTheConfiguration()
+        {
+            var local = new LocalSettingDB(_context.GetObject<ILocalAppSettingsDao>());
+            var pbx = new AudioVisualServerDB((IConfigurationManager)_context.GetObject("LocalAppSettingsDao"))
+                .GetAudioVisualConfiguration();
+
+            Assert.False(local.IsShowInternalPhoneCalls());
+            Assert.Equal(0.2, local.GetClientMessageMaxCachedTime());
+            Assert.Equal(1, local.GetClientMessageTimeCheckInterval());
+            Assert.Equal(("PELDEBEX", "1", "011"), (pbx.CompanyName, pbx.CurrentCountryCode, pbx.InternationalDirectDialingPrefix));
+        }
+
+        [Fact]
+        public void ServerSettingChangesAreStoredAndBroadcastToAllUsers()
+        {
+            var user = LoginTests.NewUser("Eve Ernst", "pw", true);
+            var db = new ServerSettingDB(_context.GetObject<IPermissionService>());
+
+            db.SaveOrUpdate(new ServerSetting { Key = ServerSettingKey.PhysicalSql, Value = ";" });
+            db.SaveOrUpdate(new ServerSetting { Key = ServerSettingKey.PhysicalSql, Value = "|" });
+            Assert.Equal("|", db.Get(ServerSettingKey.PhysicalSql).Value);
+            db.Delete(ServerSettingKey.PhysicalSql);
+            Assert.Null(db.Get(ServerSettingKey.PhysicalSql));
+
+            var queue = ProcessMessage.QueueFactory.GetQueue(ConfigurationManager.AppSettings["ClusterName"]);
+            var sent = Enumerable.Range(0, 3).Select(i => (MessageEventArgs)queue.Receive(TimeSpan.FromSeconds(5)).Body).ToList();
+            Assert.All(sent, message => Assert.Contains(user.Id, message.ToUserIds));
+            Assert.Equal("SaveOrUpdate SaveOrUpdate Delete",
+                string.Join(" ", sent.Select(message => ((ServerSettingMessage)message.Record).MessageType)));
+        }
+
+        [Fact]
+        public void UserSettingsAreKeptOnePerUserAndKey()
+        {
+            var db = new UserSettingDB();
+            var userId = Guid.NewGuid();
+
+            Guid id = db.SaveOrUpdate(new UserSetting { UserId = userId, Key = "Theme", Value = "dark" });
+            Assert.Equal(id, db.SaveOrUpdate(new UserSetting { UserId = userId, Key = "Theme", Value = "light" }));
+            db.SaveOrUpdate(new UserSetting { UserId = userId, Key = "Zoom", Value = "2" });
+
+            Assert.Equal("light", db.Get(userId, "Theme").Value);
+            db.Remove(userId, "Zoom");
+            Assert.Equal(new[] { "Theme" }, db.LoadAll(userId).Select(setting => setting.Key));
+        }
+
+        [Fact]
+        public void UserExtensionsAreAddedUpdatedAndRead()
+        {
+            var db = new UserExtensionDB();
+            var extension = new UserExtension { Id = Guid.NewGuid(), UserId = Guid.NewGuid(), Name = "Phone", Value = "100" };
+
+            db.Update(extension);
+            extension.Value = "200";
+            db.Update(extension);
+
+            Assert.Equal("200", db.Read(extension.UserId).Single().Value);
+        }
+
+        [Fact]
+        public void ClientAndFormConfigsAreReadFromTheStore()
+        {
+            var form = new FormConfig { Name = "ContactForm", Value = "<layout/>" };
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<ClientConfig>.Insert(access, new ClientConfig { ConfigType = ClientConfigType.General, Value = "<general/>" });
+                EntityDao<FormConfig>.Insert(access, form);
+            }
+
+            Assert.Equal("<general/>", new ClientConfigDB().GetConfig(ClientConfigType.General));
+            Assert.Contains(new FormConfigDB().LoadAll(), config => config.Id == form.Id && config.Value == "<layout/>");
+        }
+
+        [Fact]
+        public void UsersAreReadUpdatedListedLookedUpAndTheirPasswordsChecked()
+        {
+            var user = LoginTests.NewUser("Finn Fox", "old", true);
+            var disabled = LoginTests.NewUser("Gil Grey", "pw", false);
+            var db = new UserDB();
+
+            var read = db.Read(user.Id);
+            Assert.StartsWith("$2a$", read.PasswordHash);
+            read.FullName = "Finn Fuchs";
+            db.Update(read);
+            db.ChangePassword(user.Id, "new");
+
+            Assert.Null(db.UserFromEmailAddressPassword(user.EmailAddress, "old"));
+            Assert.Equal("Finn Fuchs", db.UserFromEmailAddressPassword(user.EmailAddress.ToUpperInvariant(), "new").FullName);
+            Assert.Equal(user.Id, db.UserFromEmailAddress(user.EmailAddress).Id);
+            Assert.Equal(user.Id, db.UserFromContactId(user.SystemContactId).Id);
+            Assert.Null(db.UserFromUserId(disabled.Id));
+            Assert.Contains(db.ReadAll(), shortUser => shortUser.Id == disabled.Id);
+            Assert.DoesNotContain(_context.GetObject<PELDEBEX.ServerCluster.Client.IUserService>().LoadAll(false), enabled => enabled.Id == disabled.Id);
+            Assert.Throws<PELDEBEXApplicationException>(() => db.ChangePassword(Guid.NewGuid(), "pw"));
+        }
+
+        [Fact]
+        public void UserGroupsAreListedReadAndDeleted()
+        {
+            var service = _context.GetObject<IUserGroupService>("UserGroupService");
+            var group = service.Save(new UserGroup { Name = "Sales" });
+            var db = new UserGroupDB(service);
+
+            Assert.Equal("Sales", db.Get(group.Id).Name);
+            Assert.Contains(db.LoadAll(), stored => stored.Id == group.Id);
+            db.Delete(group.Id);
+            Assert.Null(db.Get(group.Id));
+        }
+
+        [Fact]
+        public void UserSmsNumbersAreReadPerUser()
+        {
+            var service = _context.GetObject<IUserSMSNumberService>("UserSMSNumberService");
+            var number = service.Save(new UserSMSNumber { UserId = Guid.NewGuid(), Number = "+15550100" });
+            var db = new UserSMSNumberDB(service);
+
+            Assert.Equal("+15550100", db.Read(number.UserId).Single().Number);
+            Assert.Contains(db.LoadAll(), stored => stored.Id == number.Id);
         }
     }
 }

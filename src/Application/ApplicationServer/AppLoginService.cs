@@ -138,7 +138,7 @@ namespace PELDEBEX.ServerCluster.Application
             context.AddProfile(Constants.CLIENTUSERID, Convert.ToString(logonUid));
             var cci = EncryptedClientChannel.GetChannelPrefix(ServerType.ApplicationServer);
             var channel = $"{cci}://{Dns.GetHostName()}:{Constants.AppTcpPort}";
-            channel = channel.Replace(Dns.GetHostName() + "://", appSrvHostName + "://");
+            channel = channel.Replace("://" + Dns.GetHostName(), "://" + appSrvHostName);
             context.AddProfile(Constants.CLIENTRESOURCEHOST, channel);
 
             s_logger.LogInformation("Create new session sessionId: {sessionId}, app server host name: {appSrvHostName}, channel url: {channelUrl}", sessionId, appSrvHostName, channel);

@@ -14,9 +14,9 @@ namespace PELDEBEX.ServerCluster.Application{
 		public AutoUpdateDB()
 		{
 			_fastRandom = new FastRandom();
-			string appPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-			_packagePath = appPath + @"\..\Packages";
-			_versionFilePath = _packagePath + @"\Version.xml";
+			string appPath = AppDomain.CurrentDomain.BaseDirectory;
+			_packagePath = Path.Combine(appPath, "Packages");
+			_versionFilePath = Path.Combine(_packagePath, "Version.xml");
 		}
 
 		public override object InitializeLifetimeService()
@@ -51,7 +51,7 @@ namespace PELDEBEX.ServerCluster.Application{
 
 		public string GetPackagePath(string package)
 		{
-			return string.Format(@"{0}\{1}", _packagePath, package);
+			return Path.Combine(_packagePath, package);
 		}
 
 		public byte[] DownloadTest(int size)

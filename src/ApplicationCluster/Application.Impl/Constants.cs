@@ -7,7 +7,8 @@ namespace PELDEBEX.ServerCluster.Application {
 		public static string MsgServerUri = "MessageServer";
 		public static System.Net.IPAddress AvailableBroadcastAddress =
 			System.Net.IPAddress.Parse(System.Configuration.ConfigurationManager.AppSettings["AvailableBroadcastAddress"] ?? "127.0.0.1");
-		public static bool SendNotifyEmail;
+		public static bool SendNotifyEmail =
+			bool.TryParse(System.Configuration.ConfigurationManager.AppSettings["SendNotifyEmail"], out bool sendNotifyEmail) && sendNotifyEmail;
 		public static bool SendUserNotifyEmail;
 		public static string TempFolderPath = string.Empty;
 		public const string TempFolderName = "tempFile";

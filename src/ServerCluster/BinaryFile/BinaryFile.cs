@@ -3,9 +3,11 @@ using PELDEBEX.ServerCluster.Entity;
 
 namespace PELDEBEX.ServerCluster.BinaryFile
 {
-    /// <summary>A file stored in the database (template, attachment, scan content).</summary>
+    /// <summary>A stored file (template, attachment, document version, scan content); its content is in the file depot.</summary>
     [Serializable]
     public class BinaryFile : EntityBase
     {
+        public string FileName { get; set; }
+        public long FileSize { get; set; }
     }
 }

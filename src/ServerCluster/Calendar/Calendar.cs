@@ -14,5 +14,8 @@ namespace PELDEBEX.ServerCluster.Calendar
         public DateTime StartTime { get; set; }
         public DateTime EndTime { get; set; }
         public bool IsPrivate { get; set; }
+
+        /// <summary>The recurrence pattern of the item, or empty.</summary>
+        public Guid RecurrenceId { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Calendar
     [Serializable]
     public class CalendarCategory : EntityBase
     {
+        public string Name { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace PELDEBEX.ServerCluster.Calendar
     {
         public static IList<Recurrence> ReadAll(Access access, Guid userId)
         {
-            throw new NotImplementedException();
+            return EntityDao<Recurrence>.LoadWhere(access, "UserId = @userId", new Parameters { { "@userId", userId } });
         }
     }
 }

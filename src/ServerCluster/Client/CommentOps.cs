@@ -1,5 +1,6 @@
-using System;
 using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.Client
 {
@@ -8,7 +9,10 @@ namespace PELDEBEX.ServerCluster.Client
     {
         public static IList<Comment> GetComents(Object.Entity entity)
         {
-            throw new NotImplementedException();
+            using (var access = Access.NewAccess())
+            {
+                return EntityRecordOps.LoadAll<Comment>(access, entity);
+            }
         }
     }
 }

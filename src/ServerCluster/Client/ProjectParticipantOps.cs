@@ -10,12 +10,13 @@ namespace PELDEBEX.ServerCluster.Client
         /// <summary>The participants of all projects the user takes part in.</summary>
         public static IList<ProjectParticipant> FindAllProjectParticipants(Access access, Guid userId)
         {
-            throw new NotImplementedException();
+            return EntityDao<ProjectParticipant>.LoadWhere(access, "ProjectId = ANY(@ids)",
+                new Parameters { { "@ids", ProjectOps.LoadAllIdsByUserId(access, userId) } });
         }
 
         public static IList<ProjectParticipant> ReadProjectParticipants(Access access, Guid projectId)
         {
-            throw new NotImplementedException();
+            return EntityDao<ProjectParticipant>.LoadWhere(access, "ProjectId = @projectId", new Parameters { { "@projectId", projectId } });
         }
     }
 }

@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Common
     [Serializable]
     public class MSWordField : EntityBase
     {
+        public string Name { get; set; }
     }
 }

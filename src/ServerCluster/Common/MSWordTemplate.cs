@@ -7,6 +7,7 @@ namespace PELDEBEX.ServerCluster.Common
     [Serializable]
     public class MSWordTemplate : EntityBase
     {
+        public string Name { get; set; }
         public Guid BinaryFileId { get; set; }
         public MSWordTemplateType TemplateType { get; set; }
         public bool IsDefault { get; set; }

@@ -9,32 +9,38 @@ namespace PELDEBEX.ServerCluster.Common
     {
         public static MSWordTemplate LoadByTemplateId(Access access, Guid templateId)
         {
-            throw new NotImplementedException();
+            return EntityDao<MSWordTemplate>.Read(access, templateId);
         }
 
+        /// <summary>The default template of the type, or null.</summary>
         public static MSWordTemplate ReadDefault(Access access, MSWordTemplateType templateType)
         {
-            throw new NotImplementedException();
+            return EntityDao<MSWordTemplate>.LoadFirst(access, "TemplateType = @type AND IsDefault", TypeParameter(templateType));
         }
 
         public static IList<MSWordTemplate> LoadByTemplateType(Access access, MSWordTemplateType templateType)
         {
-            throw new NotImplementedException();
+            return EntityDao<MSWordTemplate>.LoadWhere(access, "TemplateType = @type ORDER BY Name", TypeParameter(templateType));
         }
 
         public static Guid Insert(Access access, MSWordTemplate template)
         {
-            throw new NotImplementedException();
+            return EntityDao<MSWordTemplate>.Insert(access, template);
         }
 
         public static void Update(Access access, MSWordTemplate template)
         {
-            throw new NotImplementedException();
+            EntityDao<MSWordTemplate>.Update(access, template);
         }
 
         public static void Delete(Access access, MSWordTemplate template)
         {
-            throw new NotImplementedException();
+            EntityDao<MSWordTemplate>.Delete(access, template);
+        }
+
+        private static Parameters TypeParameter(MSWordTemplateType templateType)
+        {
+            return new Parameters { { "@type", (int)templateType } };
         }
     }
 }

@@ -14,6 +14,9 @@ namespace PELDEBEX.ServerCluster.Document
         /// <summary>The user who has the document checked out, or empty.</summary>
         public Guid CheckedOutUserId { get; set; }
 
+        /// <summary>The copy of the latest version's file the user who checked the document out works on.</summary>
+        public Guid CheckOutBinaryFileId { get; set; }
+
         /// <summary>The task the document is attached to, or empty.</summary>
         public Guid TaskId { get; set; }
     }

@@ -11,13 +11,22 @@ namespace PELDEBEX.ServerCluster.Document
     {
         public static IList<DocumentCategory> ReadAll(Access access)
         {
-            throw new NotImplementedException();
+            return EntityDao<DocumentCategory>.LoadWhere(access, "ORDER BY Name");
         }
 
-        /// <summary>Brings the document categories in line with the document folders.</summary>
+        /// <summary>Brings the document categories in line with the document folders: one category per folder, same id, name and parent.</summary>
         public static void SyncFolder(IProgress<AsyncRequestProgress> progress, CancellationToken cancellationToken)
         {
-            throw new NotImplementedException();
+            using (Access access = Access.NewAccess())
+            {
+                IList<Folder> folders = EntityDao<Folder>.LoadAll(access);
+                for (int i = 0; i < folders.Count; i++)
+                {
+                    cancellationToken.ThrowIfCancellationRequested();
+                    EntityDao<DocumentCategory>.Save(access, new DocumentCategory { Id = folders[i].Id, Name = folders[i].Name, ParentId = folders[i].ParentId });
+                    progress.Report(new AsyncRequestProgress(100 * (i + 1) / folders.Count, folders[i].Name));
+                }
+            }
         }
     }
 }

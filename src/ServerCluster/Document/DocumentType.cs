@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Document
     [Serializable]
     public class DocumentType : EntityBase
     {
+        public string Name { get; set; }
     }
 }

@@ -9,27 +9,27 @@ namespace PELDEBEX.ServerCluster.Document
     {
         public static DocumentType Read(Access access, Guid documentTypeId)
         {
-            throw new NotImplementedException();
+            return EntityDao<DocumentType>.Read(access, documentTypeId);
         }
 
         public static IList<DocumentType> ReadAll(Access access)
         {
-            throw new NotImplementedException();
+            return EntityDao<DocumentType>.LoadWhere(access, "ORDER BY Name");
         }
 
         public static Guid Insert(Access access, DocumentType documentType)
         {
-            throw new NotImplementedException();
+            return EntityDao<DocumentType>.Insert(access, documentType);
         }
 
         public static void Update(Access access, DocumentType documentType)
         {
-            throw new NotImplementedException();
+            EntityDao<DocumentType>.Update(access, documentType);
         }
 
         public static void Delete(Access access, Guid documentTypeId)
         {
-            throw new NotImplementedException();
+            EntityDao<DocumentType>.Delete(access, documentTypeId);
         }
     }
 }

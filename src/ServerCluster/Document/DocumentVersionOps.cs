@@ -7,9 +7,10 @@ namespace PELDEBEX.ServerCluster.Document
     /// <summary>Data access for the versions of a document.</summary>
     public static class DocumentVersionOps
     {
+        /// <summary>The versions of the document, the first one first.</summary>
         public static IList<Version> VersionsFromDocumentId(Access access, Guid documentId)
         {
-            throw new NotImplementedException();
+            return EntityDao<Version>.LoadWhere(access, "DocumentId = @DocumentId ORDER BY Number", new Parameters { { "@DocumentId", documentId } });
         }
     }
 }

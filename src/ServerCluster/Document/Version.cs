@@ -9,5 +9,8 @@ namespace PELDEBEX.ServerCluster.Document
     {
         public Guid DocumentId { get; set; }
         public Guid BinaryFileId { get; set; }
+
+        /// <summary>1 for the first version of the document, then counting up.</summary>
+        public int Number { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.Document
 {
@@ -8,7 +9,7 @@ namespace PELDEBEX.ServerCluster.Document
     {
         public static VersionLong Read(Access access, Guid versionId)
         {
-            throw new NotImplementedException();
+            return ItemOps.As<VersionLong>(EntityDao<Version>.Read(access, versionId));
         }
     }
 }

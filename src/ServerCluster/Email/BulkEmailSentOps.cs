@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Database;
 
 namespace PELDEBEX.ServerCluster.Email
 {
@@ -8,7 +9,10 @@ namespace PELDEBEX.ServerCluster.Email
     {
         public IList<BulkEmailSent> LoadAllByBulkEmailId(Guid bulkEmailId)
         {
-            throw new NotImplementedException();
+            using (Access access = Access.NewAccess())
+            {
+                return EntityDao<BulkEmailSent>.LoadWhere(access, "BulkEmailId = @BulkEmailId", new Parameters { { "@BulkEmailId", bulkEmailId } });
+            }
         }
     }
 }

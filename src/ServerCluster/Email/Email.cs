@@ -13,6 +13,11 @@ namespace PELDEBEX.ServerCluster.Email
 
         public ItemDirection Direction { get; set; }
         public DateTime SentOn { get; set; }
+        public string Sender { get; set; }
+        public string Recipients { get; set; }
+
+        /// <summary>The e-mail this one replies to, or empty.</summary>
+        public Guid ReplyToId { get; set; }
 
         /// <summary>The binary file holding the comment, or empty.</summary>
         public Guid CommentId { get; set; }

@@ -6,5 +6,6 @@ namespace PELDEBEX.ServerCluster.Entity
     [Serializable]
     public class ProjectProperty : EntityBase
     {
+        public string Name { get; set; }
     }
 }

@@ -18,8 +18,13 @@ namespace PELDEBEX.ServerCluster.Entity
         /// <summary>The users ordered by name; the disabled ones too when <paramref name="includeDisabled"/>.</summary>
         public static IList<UserShort> ReadAll(Access access, bool includeDisabled)
         {
-            string where = includeDisabled ? "TRUE ORDER BY FullName" : "IsEnabled ORDER BY FullName";
-            return EntityDao<User>.LoadWhere(access, where).Select(ToShort).ToList();
+            return LoadUsers(access, includeDisabled).Select(ToShort).ToList();
+        }
+
+        /// <summary>The users ordered by name; the disabled ones too when <paramref name="includeDisabled"/>.</summary>
+        public static IList<User> LoadUsers(Access access, bool includeDisabled)
+        {
+            return EntityDao<User>.LoadWhere(access, includeDisabled ? "TRUE ORDER BY FullName" : "IsEnabled ORDER BY FullName");
         }
 
         /// <summary>The user with that id, or null (also when disabled, unless <paramref name="includeDisabled"/>).</summary>
@@ -57,12 +62,22 @@ namespace PELDEBEX.ServerCluster.Entity
         /// <summary>The user with that e-mail address and password, or null.</summary>
         public static UserShort UserFromEmailAddressPassword(Access access, string emailAddress, string password)
         {
-            throw new NotImplementedException();
+            User user = EntityDao<User>.LoadFirst(access,
+                "lower(EmailAddress) = lower(@EmailAddress) AND PasswordHash = crypt(@Password, PasswordHash)",
+                new Parameters { { "@EmailAddress", emailAddress }, { "@Password", password ?? string.Empty } });
+            return user == null ? null : ToShort(user);
         }
 
+        /// <summary>Stores a new salted hash (bcrypt) of the password of the user.</summary>
         public static void ChangePassword(Access access, Guid userId, string newPassword)
         {
-            throw new NotImplementedException();
+            int changed = access.Execute("UPDATE " + EntityDao<User>.TableName +
+                " SET PasswordHash = crypt(@Password, gen_salt('bf', 10)) WHERE Id = @Id",
+                new Parameters { { "@Password", newPassword ?? string.Empty }, { "@Id", userId } });
+            if (changed == 0)
+            {
+                throw new ArgumentException("The user cannot be found: " + userId, nameof(userId));
+            }
         }
 
         private static UserShort ToShort(User user)

@@ -1,5 +1,6 @@
-using System;
+using System.Linq;
 using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.IM
 {
@@ -8,12 +9,12 @@ namespace PELDEBEX.ServerCluster.IM
     {
         public static IMAccount Read(Access access, Object.Entity entity)
         {
-            throw new NotImplementedException();
+            return EntityRecordOps.LoadAll<IMAccount>(access, entity).FirstOrDefault();
         }
 
         public static void Delete(Access access, Object.Entity entity)
         {
-            throw new NotImplementedException();
+            EntityRecordOps.DeleteAll<IMAccount>(access, entity);
         }
     }
 }

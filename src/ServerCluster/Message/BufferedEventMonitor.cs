@@ -19,8 +19,7 @@ namespace PELDEBEX.ServerCluster.Message
         private readonly string _name;
         private readonly IBufferedEventTarget _target;
         private readonly IList<IBufferedEventSource> _sources;
-        private readonly object _runLock = new object();
-        private CancellationTokenSource _running;
+        private int _started;
 
         public BufferedEventMonitor(string name, IBufferedEventTarget target, IList<IBufferedEventSource> sources)
         {
@@ -31,35 +30,16 @@ namespace PELDEBEX.ServerCluster.Message
 
         public void Start()
         {
-            lock (_runLock)
+            if (Interlocked.Exchange(ref _started, 1) == 1)
             {
-                if (_running != null)
-                {
-                    return;
-                }
-
-                CancellationTokenSource running = new CancellationTokenSource();
-                _running = running;
-                var thread = new Thread(() => Run(running.Token))
-                {
-                    IsBackground = true,
-                    Name = _name
-                };
-                thread.Start();
+                return;
             }
-        }
 
-        public void Stop()
-        {
-            lock (_runLock)
-            {
-                _running?.Cancel();
-                _running = null;
-            }
+            new Thread(Run) { IsBackground = true, Name = _name }.Start();
         }
 
         /// <summary>Moves the events gathered so far from the sources to the target.</summary>
-        public void Flush()
+        private void Flush()
         {
             var events = new List<MessageEventArgs>();
             foreach (IBufferedEventSource source in _sources)
@@ -77,9 +57,9 @@ namespace PELDEBEX.ServerCluster.Message
             }
         }
 
-        private void Run(CancellationToken token)
+        private void Run()
         {
-            while (!token.IsCancellationRequested)
+            while (true)
             {
                 try
                 {
@@ -90,7 +70,7 @@ namespace PELDEBEX.ServerCluster.Message
                     Logger.LogError(ex, "Event monitor {Name}: the events could not be passed on.", _name);
                 }
 
-                token.WaitHandle.WaitOne(Interval);
+                Thread.Sleep(Interval);
             }
         }
     }

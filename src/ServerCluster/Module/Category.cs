@@ -10,10 +10,11 @@ namespace PELDEBEX.ServerCluster.Module
         public Guid ParentId { get; set; }
         public string Name { get; set; }
 
-        /// <summary>The names from the root down to this category, separated by '/'.</summary>
+        /// <summary>The names from the root ("*") down to this category, separated by '/'.</summary>
         public string Path { get; set; }
 
         public Guid OwnerId { get; set; }
+        public DateTime LastModified { get; set; }
         public bool IsRemoved { get; set; }
     }
 }

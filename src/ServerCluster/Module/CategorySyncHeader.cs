@@ -1,14 +1,11 @@
 using System;
-using PELDEBEX.ServerCluster.Entity;
+using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.Module
 {
     /// <summary>What a client needs to know to synchronize a category: its id and when it last changed.</summary>
     [Serializable]
-    public class CategorySyncHeader : EntityBase
+    public class CategorySyncHeader : SyncHeader
     {
-        public Guid OwnerId { get; set; }
-        public DateTime LastModified { get; set; }
-        public bool IsRemoved { get; set; }
     }
 }

@@ -8,6 +8,7 @@ namespace PELDEBEX.ServerCluster.Module
     {
         public string Name { get; set; }
         public DateTime CreatedOn { get; set; }
+        public Guid OwnerId { get; set; }
         public bool IsRemoved { get; set; }
     }
 

@@ -16,6 +16,7 @@ namespace PELDEBEX.ServerCluster.Module
         public DateTime? Birthday { get; set; }
         public Guid OwnerId { get; set; }
         public DateTime CreatedOn { get; set; }
+        public DateTime LastModified { get; set; }
         public bool IsRemoved { get; set; }
         public IList<EmailAddress> EmailAddresses { get; set; } = new List<EmailAddress>();
 

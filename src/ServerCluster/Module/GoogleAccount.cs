@@ -4,10 +4,8 @@ namespace PELDEBEX.ServerCluster.Module
 {
     /// <summary>A Google account of a user.</summary>
     [Serializable]
-    public class GoogleAccount : AccountBase
+    public class GoogleAccount : MailAccountBase
     {
-        public string EmailAddress { get; set; }
-        public bool IsDefault { get; set; }
-        public bool IsBulkEmailAccount { get; set; }
+        public string RefreshToken { get; set; }
     }
 }

@@ -8,6 +8,7 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class InvoiceBase : EntityBase
     {
+        public Guid InvoiceTermId { get; set; }
         public InvoiceType Type { get; set; }
         public DateTime StartDateTime { get; set; }
         public InvoiceDiscount Discount { get; set; }

@@ -7,6 +7,7 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class InvoiceDiscount : EntityBase
     {
+        public string Name { get; set; }
         public decimal Value { get; set; }
     }
 }

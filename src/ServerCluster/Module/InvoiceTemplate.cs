@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class InvoiceTemplate : EntityBase
     {
+        public string Name { get; set; }
     }
 }

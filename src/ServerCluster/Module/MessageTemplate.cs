@@ -7,5 +7,7 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class MessageTemplate : EntityBase
     {
+        public string Name { get; set; }
+        public string Text { get; set; }
     }
 }

@@ -1,13 +1,12 @@
 using System;
+using PELDEBEX.ServerCluster.Sync.Microsoft365;
 
 namespace PELDEBEX.ServerCluster.Module
 {
     /// <summary>A Microsoft 365 account of a user.</summary>
     [Serializable]
-    public class Microsoft365Account : AccountBase
+    public class Microsoft365Account : MailAccountBase
     {
-        public string EmailAddress { get; set; }
-        public bool IsDefault { get; set; }
-        public bool IsBulkEmailAccount { get; set; }
+        public Microsoft365Token Token { get; set; }
     }
 }

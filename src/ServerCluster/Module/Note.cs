@@ -6,8 +6,10 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class Note : EntityBase
     {
+        public Guid NoteTypeId { get; set; }
         public string Subject { get; set; }
         public string Content { get; set; }
+        public DateTime AdditionTime { get; set; }
     }
 
     [Serializable]
@@ -21,9 +23,11 @@ namespace PELDEBEX.ServerCluster.Module
         {
             Id = note.Id;
             Subject = note.Subject;
+            AdditionTime = note.AdditionTime;
         }
 
         public Guid Id { get; set; }
         public string Subject { get; set; }
+        public DateTime AdditionTime { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class NoteSettings : EntityBase
     {
+        public Guid DefaultNoteTypeId { get; set; }
     }
 }

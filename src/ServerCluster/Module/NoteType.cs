@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class NoteType : EntityBase
     {
+        public string Name { get; set; }
     }
 }

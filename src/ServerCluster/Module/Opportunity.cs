@@ -7,6 +7,8 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class Opportunity : EntityBase
     {
+        public Guid OpportunityStageId { get; set; }
+        public Guid OpportunityTypeId { get; set; }
         public string Name { get; set; }
         public Guid OwnerId { get; set; }
         public DateTime? FollowUpDate { get; set; }

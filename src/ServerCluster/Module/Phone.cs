@@ -7,6 +7,7 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class Phone : EntityBase
     {
+        public Guid PhoneStageId { get; set; }
         public string Name { get; set; }
         public string Number { get; set; }
         public Guid OwnerId { get; set; }

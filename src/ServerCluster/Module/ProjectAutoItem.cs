@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class ProjectAutoItem : EntityBase
     {
+        public string Name { get; set; }
     }
 }

@@ -7,6 +7,9 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class Task : EntityBase
     {
+        public Guid TaskStatusId { get; set; }
+        public Guid TaskTypeId { get; set; }
+        public Guid TaskPriorityId { get; set; }
         public DateTime DateCreated { get; set; }
         public string Subject { get; set; }
         public DateTime StartDate { get; set; }

@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class TaskPriority : EntityBase
     {
+        public string Name { get; set; }
     }
 }

@@ -7,6 +7,8 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class TaskTemplate : EntityBase
     {
+        public string Subject { get; set; }
         public Guid ProjectTypeId { get; set; }
+        public Guid TaskTemplateListId { get; set; }
     }
 }

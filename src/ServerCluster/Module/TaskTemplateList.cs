@@ -7,11 +7,13 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class TaskTemplateList : EntityBase
     {
+        public string Name { get; set; }
     }
 
     [Serializable]
     public class TaskTemplateListListView
     {
         public Guid Id { get; set; }
+        public string Name { get; set; }
     }
 }

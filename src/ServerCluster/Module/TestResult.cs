@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 namespace PELDEBEX.ServerCluster.Module
 {
@@ -6,5 +7,22 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class TestResult
     {
+        public bool IsSuccess { get; set; }
+
+        /// <summary>What the service answered, or why the test failed.</summary>
+        public string Message { get; set; }
+
+        /// <summary>Runs a test that returns what the service answered; a failure becomes an unsuccessful result with its reason.</summary>
+        public static async Task<TestResult> Run(Func<Task<string>> test)
+        {
+            try
+            {
+                return new TestResult { IsSuccess = true, Message = await test().ConfigureAwait(false) };
+            }
+            catch (Exception ex)
+            {
+                return new TestResult { IsSuccess = false, Message = ex.GetBaseException().Message };
+            }
+        }
     }
 }

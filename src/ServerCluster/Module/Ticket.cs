@@ -6,6 +6,8 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class Ticket : EntityBase
     {
+        public Guid TicketStatusId { get; set; }
+        public Guid TicketCategoryId { get; set; }
         public string Subject { get; set; }
         public DateTime AdditionTime { get; set; }
     }

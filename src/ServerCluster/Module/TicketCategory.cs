@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class TicketCategory : EntityBase
     {
+        public string Name { get; set; }
     }
 }

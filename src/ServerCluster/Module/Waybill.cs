@@ -6,6 +6,10 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class Waybill : EntityBase
     {
+        public Guid WaybillStatusId { get; set; }
+        public Guid WaybillServiceTypeId { get; set; }
+        public Guid WaybillPackageTypeId { get; set; }
+        public Guid WaybillDiscountId { get; set; }
         public string Number { get; set; }
         public DateTime AdditionTime { get; set; }
     }

@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class WaybillDiscount : EntityBase
     {
+        public string Name { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Module
     [Serializable]
     public class WaybillPackageType : EntityBase
     {
+        public string Name { get; set; }
     }
 }

@@ -11,6 +11,9 @@ namespace PELDEBEX.ServerCluster.Object
         Opportunity = 5,
         Invoice = 6,
         Waybill = 7,
-        Ticket = 8
+        Ticket = 8,
+        Calendar = 9,
+        Document = 10,
+        Scan = 11
     }
 }

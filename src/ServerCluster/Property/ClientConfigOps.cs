@@ -1,4 +1,3 @@
-using System;
 using PELDEBEX.ServerCluster.Database;
 
 namespace PELDEBEX.ServerCluster.Property
@@ -11,7 +10,9 @@ namespace PELDEBEX.ServerCluster.Property
         /// <summary>The stored configuration of that kind, or null.</summary>
         public static object ReadConfig(Access access, ClientConfigType configType)
         {
-            throw new NotImplementedException();
+            ClientConfig config = EntityDao<ClientConfig>.LoadFirst(access, "ConfigType = @ConfigType",
+                new Parameters { { "@ConfigType", configType } });
+            return config?.Value;
         }
     }
 }

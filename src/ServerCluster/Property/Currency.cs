@@ -7,6 +7,7 @@ namespace PELDEBEX.ServerCluster.Property
     [Serializable]
     public class Currency : EntityBase
     {
+        public string Name { get; set; }
         public decimal Rate { get; set; }
     }
 }

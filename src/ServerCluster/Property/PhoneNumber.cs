@@ -18,6 +18,18 @@ namespace PELDEBEX.ServerCluster.Property
         public EntityType EntityType { get; set; }
         public Guid EntityId { get; set; }
 
+        /// <summary>Whether a dialled number reaches this one: its digits end with this area code and local number.</summary>
+        public bool Matches(string number)
+        {
+            var own = Digits(AreaCode + LocalNumber);
+            return own.Length > 0 && Digits(number).EndsWith(own, StringComparison.Ordinal);
+        }
+
+        private static string Digits(string text)
+        {
+            return new string((text ?? string.Empty).Where(char.IsDigit).ToArray());
+        }
+
         /// <summary>The number as dialled: "+country area local ext. extension".</summary>
         public override string ToString()
         {

@@ -1,6 +1,6 @@
-using System;
 using System.Collections.Generic;
 using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.Property
 {
@@ -9,7 +9,7 @@ namespace PELDEBEX.ServerCluster.Property
     {
         public static IList<PostAddress> ReadAll(Access access, Object.Entity entity)
         {
-            throw new NotImplementedException();
+            return EntityRecordOps.LoadAll<PostAddress>(access, entity);
         }
     }
 }

@@ -7,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Property
     [Serializable]
     public class Tax : EntityBase
     {
+        public string Name { get; set; }
     }
 }

@@ -15,9 +15,10 @@ namespace PELDEBEX.ServerCluster.Property
                 new Parameters { { "@UserId", userId } });
         }
 
+        /// <summary>Stores the extension (added when it is new).</summary>
         public static void Update(Access access, UserExtension extension)
         {
-            EntityDao<UserExtension>.Update(access, extension);
+            EntityDao<UserExtension>.Save(access, extension);
         }
     }
 }

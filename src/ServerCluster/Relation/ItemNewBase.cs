@@ -19,7 +19,8 @@ namespace PELDEBEX.ServerCluster.Relation
         /// <summary>The marker of the user for the item, or null.</summary>
         public static ItemNew Load(Access access, ItemType itemType, Guid itemId, Guid userId, ItemDirection direction)
         {
-            throw new NotImplementedException();
+            return EntityDao<ItemNew>.LoadFirst(access, "ItemType = @itemType AND ItemId = @itemId AND UserId = @userId AND Direction = @direction",
+                new Parameters { { "@itemType", itemType }, { "@itemId", itemId }, { "@userId", userId }, { "@direction", direction } });
         }
     }
 }

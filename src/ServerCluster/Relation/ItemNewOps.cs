@@ -11,22 +11,25 @@ namespace PELDEBEX.ServerCluster.Relation
         /// <summary>The markers of the user for items of the type changed since the timestamp.</summary>
         public static IList<ItemNew> LoadAll(Access access, Guid userId, ItemType itemType, DateTime timestamp, bool isRemoved)
         {
-            throw new NotImplementedException();
+            return EntityDao<ItemNew>.LoadWhere(access,
+                "UserId = @userId AND ItemType = @itemType AND Timestamp > @timestamp AND IsRemoved = @isRemoved ORDER BY Timestamp",
+                new Parameters { { "@userId", userId }, { "@itemType", itemType }, { "@timestamp", timestamp }, { "@isRemoved", isRemoved } });
         }
 
         public static IList<ItemNew> LoadAll(Access access, Guid userId, Guid itemId, ItemType itemType)
         {
-            throw new NotImplementedException();
+            return EntityDao<ItemNew>.LoadWhere(access, "UserId = @userId AND ItemId = @itemId AND ItemType = @itemType",
+                new Parameters { { "@userId", userId }, { "@itemId", itemId }, { "@itemType", itemType } });
         }
 
         public static void Update(Access access, ItemNew itemNew)
         {
-            throw new NotImplementedException();
+            EntityDao<ItemNew>.Update(access, itemNew);
         }
 
         public static Guid Insert(Access access, ItemNew itemNew)
         {
-            throw new NotImplementedException();
+            return EntityDao<ItemNew>.Insert(access, itemNew);
         }
     }
 }

@@ -7,5 +7,7 @@ namespace PELDEBEX.ServerCluster.Reporting
     [Serializable]
     public class Reporting : EntityBase
     {
+        public string Name { get; set; }
+        public string Definition { get; set; }
     }
 }

@@ -9,27 +9,29 @@ namespace PELDEBEX.ServerCluster.Reporting
     {
         public static Reporting Insert(Access access, Reporting reporting)
         {
-            throw new NotImplementedException();
+            EntityDao<Reporting>.Insert(access, reporting);
+            return reporting;
         }
 
         public static Reporting Read(Access access, Guid id)
         {
-            throw new NotImplementedException();
+            return EntityDao<Reporting>.Read(access, id);
         }
 
         public static IList<Reporting> ReadAll(Access access)
         {
-            throw new NotImplementedException();
+            return EntityDao<Reporting>.LoadWhere(access, "ORDER BY Name");
         }
 
         public static void Delete(Access access, Guid id)
         {
-            throw new NotImplementedException();
+            EntityDao<Reporting>.Delete(access, id);
         }
 
         public static Reporting Update(Access access, Reporting reporting)
         {
-            throw new NotImplementedException();
+            EntityDao<Reporting>.Update(access, reporting);
+            return Read(access, reporting.Id);
         }
     }
 }

@@ -11,6 +11,7 @@ namespace PELDEBEX.ServerCluster.Scan
         public Guid ToContactId { get; set; }
         public DateTime Time { get; set; }
         public ScanType Type { get; set; }
+        public bool IsRead { get; set; }
 
         /// <summary>The binary file holding the comment, or empty.</summary>
         public Guid CommentId { get; set; }

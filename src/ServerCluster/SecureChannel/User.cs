@@ -4,7 +4,7 @@ using PELDEBEX.ServerCluster.Entity;
 namespace PELDEBEX.ServerCluster.SecureChannel
 {
     /// <summary>
-    /// A user of the system: names, log-in e-mail address, password and whether the user may log in.
+    /// A user of the system: names, log-in e-mail address, password hash and whether the user may log in.
     /// </summary>
     [Serializable]
     public class User : EntityBase
@@ -16,7 +16,8 @@ namespace PELDEBEX.ServerCluster.SecureChannel
 
         public string EmailAddress { get; set; }
 
-        public string Password { get; set; }
+        /// <summary>The salted (bcrypt) hash of the password; the password itself is never stored.</summary>
+        public string PasswordHash { get; set; }
 
         public bool IsEnabled { get; set; }
 

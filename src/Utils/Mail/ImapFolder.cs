@@ -6,5 +6,7 @@ namespace PELDEBEX.Utils.Mail
     [Serializable]
     public class ImapFolder
     {
+        /// <summary>The full name of the folder on the server (e.g. INBOX, Archive/2024).</summary>
+        public string Name { get; set; }
     }
 }

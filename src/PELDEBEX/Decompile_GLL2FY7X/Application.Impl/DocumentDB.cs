@@ -104,7 +104,7 @@ public class DocumentDB : MarshalByRefObject, IDocumentDB
 	{
 		using Access access = Access.NewAccess();
 		PELDEBEX.ServerCluster.Document.Document document = DocumentOps.Read(access, documentId);
-		document.TaskId = EntityDao.Load<Guid>(access, "((SELECT Id FROM Task WITH(NOLOCK) WHERE [Document.Id] = @DocumentId) UNION (SELECT Id FROM [Version] WITH(NOLOCK) WHERE [Document.Id] = @DocumentId))", new Parameters { { "@DocumentId", document.Id } }, 30);
+		document.TaskId = EntityDao.Load<Guid>(access, "((SELECT Id FROM Task WHERE DocumentId = @DocumentId) UNION (SELECT Id FROM Version WHERE DocumentId = @DocumentId))", new Parameters { { "@DocumentId", document.Id } }, 30);
 		return document;
 	}
 

@@ -18,14 +18,11 @@ namespace PELDEBEX.ServerCluster.Message.Delegate
     /// </summary>
     public class MessageServer : MarshalByRefObject, IMessageServer
     {
-        private const int MaxHeldPerSession = 1000;
-
         private static readonly ILogger Logger = AppLogger.CreateLogger(MethodBase.GetCurrentMethod()?.DeclaringType);
         private static readonly TimeSpan ReceiveTimeout = TimeSpan.FromSeconds(1);
         private static readonly object SyncRoot = new object();
         private static readonly Dictionary<Guid, ClientMessages> Clients = new Dictionary<Guid, ClientMessages>();
 
-        private readonly ILocalAppSettingsDao _localAppSettingsDao;
         private readonly IMessageQueue _queue;
 
         public MessageServer(IMessageQueueFactory messageQueueFactory, ILocalAppSettingsDao localAppSettingsDao,
@@ -36,7 +33,6 @@ namespace PELDEBEX.ServerCluster.Message.Delegate
                 throw new ArgumentNullException(nameof(messageQueueFactory));
             }
 
-            _localAppSettingsDao = localAppSettingsDao;
             _queue = messageQueueFactory.GetQueue(queueName);
             var thread = new Thread(Process)
             {
@@ -163,11 +159,6 @@ namespace PELDEBEX.ServerCluster.Message.Delegate
 
             public void Add(MessageEventArgs message)
             {
-                if (_messages.Count >= MaxHeldPerSession)
-                {
-                    _messages.RemoveAt(0);
-                }
-
                 _messages.Add(message);
             }
 

@@ -25,7 +25,6 @@ namespace PELDEBEX.ServerCluster.Message.Delegate
         private readonly ILogger _log;
         private readonly IMessageServer _messageServer;
         private readonly IEmailSending _emailSending;
-        private volatile bool _stopped;
 
         public ProcessMessage(IMessageQueueFactory messageQueueFactory, string queueName, ServerLogName logName,
             ServerType serverType, IMessageServer messageServer, IEmailSending emailSending,
@@ -80,15 +79,9 @@ namespace PELDEBEX.ServerCluster.Message.Delegate
             Logger.LogDebug("Message '{Label}' put on queue {Queue}.", label, queueName);
         }
 
-        /// <summary>Stops consuming the queue.</summary>
-        public void Stop()
-        {
-            _stopped = true;
-        }
-
         private void Process()
         {
-            while (!_stopped)
+            while (true)
             {
                 QueueMessage queued = null;
                 try

@@ -1,12 +1,10 @@
 using System;
-using PELDEBEX.ServerCluster.Entity;
 
 namespace PELDEBEX.ServerCluster.Outlook.SyncHeader
 {
     /// <summary>A calendar item of a user left out of the Outlook synchronisation.</summary>
     [Serializable]
-    public class OutlookCalendarExclusion : EntityBase
+    public class OutlookCalendarExclusion : OutlookExclusion
     {
-        public Guid OwnerId { get; set; }
     }
 }

@@ -1,12 +1,10 @@
 using System;
-using PELDEBEX.ServerCluster.Entity;
 
 namespace PELDEBEX.ServerCluster.Outlook.SyncHeader
 {
     /// <summary>An Outlook calendar item of a user left out of the Outlook synchronisation.</summary>
     [Serializable]
-    public class OutlookCalendarOutlookExclusion : EntityBase
+    public class OutlookCalendarOutlookExclusion : OutlookExclusion
     {
-        public Guid OwnerId { get; set; }
     }
 }

@@ -1,12 +1,10 @@
 using System;
-using PELDEBEX.ServerCluster.Entity;
 
 namespace PELDEBEX.ServerCluster.Outlook.SyncHeader
 {
     /// <summary>An Outlook category of a user left out of the Outlook synchronisation.</summary>
     [Serializable]
-    public class OutlookCategoryOutlookExclusion : EntityBase
+    public class OutlookCategoryOutlookExclusion : OutlookExclusion
     {
-        public Guid OwnerId { get; set; }
     }
 }

@@ -1,12 +1,10 @@
 using System;
-using PELDEBEX.ServerCluster.Entity;
 
 namespace PELDEBEX.ServerCluster.Outlook.SyncHeader
 {
     /// <summary>An e-mail of a user left out of the Outlook synchronisation.</summary>
     [Serializable]
-    public class OutlookEmailExclusion : EntityBase
+    public class OutlookEmailExclusion : OutlookExclusion
     {
-        public Guid OwnerId { get; set; }
     }
 }

@@ -4,7 +4,7 @@ namespace PELDEBEX.ServerCluster.Sync.Google
 {
     /// <summary>A calendar of a Google account.</summary>
     [Serializable]
-    public class GoogleCalendarFolder
+    public class GoogleCalendarFolder : SyncFolder
     {
     }
 }

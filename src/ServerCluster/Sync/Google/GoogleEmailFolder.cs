@@ -4,7 +4,7 @@ namespace PELDEBEX.ServerCluster.Sync.Google
 {
     /// <summary>A mail folder (label) of a Google account.</summary>
     [Serializable]
-    public class GoogleEmailFolder
+    public class GoogleEmailFolder : SyncFolder
     {
     }
 }

@@ -6,5 +6,8 @@ namespace PELDEBEX.ServerCluster.Sync.Microsoft365
     [Serializable]
     public class Microsoft365Token
     {
+        public string AccessToken { get; set; }
+        public string RefreshToken { get; set; }
+        public DateTime ExpiresOn { get; set; }
     }
 }

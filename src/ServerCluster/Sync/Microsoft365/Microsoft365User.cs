@@ -6,5 +6,8 @@ namespace PELDEBEX.ServerCluster.Sync.Microsoft365
     [Serializable]
     public class Microsoft365User
     {
+        public string Id { get; set; }
+        public string DisplayName { get; set; }
+        public string EmailAddress { get; set; }
     }
 }

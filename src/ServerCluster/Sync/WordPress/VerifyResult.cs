@@ -6,5 +6,9 @@ namespace PELDEBEX.ServerCluster.Sync.WordPress
     [Serializable]
     public class VerifyResult
     {
+        public bool IsValid { get; set; }
+
+        /// <summary>Whom the site signed in, or why it refused.</summary>
+        public string Message { get; set; }
     }
 }

@@ -1,0 +1,9 @@
+using PELDEBEX.ServerCluster.Module;
+using PELDEBEX.ServerCluster.Object;
+
+namespace PELDEBEX.ServerCluster.Client
+{
+    public class OpportunityTypeService : ObjectService<OpportunityType>, IOpportunityTypeService
+    {
+    }
+}

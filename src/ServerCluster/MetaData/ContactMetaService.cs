@@ -1,0 +1,8 @@
+using PELDEBEX.ServerCluster.Client;
+
+namespace PELDEBEX.ServerCluster.MetaData
+{
+    public class ContactMetaService : MetaService<ContactMeta>, IContactMetaService
+    {
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using PELDEBEX.ServerCluster.Database;
+
+namespace PELDEBEX.ServerCluster.Module
+{
+    /// <summary>
+    /// Data access for the reminders stored per item (task and opportunity reminders, linked by the item's id).
+    /// </summary>
+    public static class EntityReminderOps
+    {
+        /// <summary>
+        /// The stored items with a reminder of the type whose time has come; a due e-mail reminder is handed to
+        /// <paramref name="setEmailReminder"/> with its item.
+        /// </summary>
+        public static IList<TItem> LoadDue<TItem, TReminder>(ReminderType reminderType, Func<TReminder, Guid> itemId,
+            Action<TItem, TReminder> setEmailReminder)
+            where TItem : class
+            where TReminder : class
+        {
+            var parameters = new Parameters { { "@type", reminderType }, { "@now", DateTime.UtcNow } };
+            var due = new List<TItem>();
+            using (var access = Access.NewAccess())
+            {
+                foreach (TReminder reminder in EntityDao<TReminder>.LoadWhere(access,
+                    "ReminderType = @type AND ReminderTime <= @now ORDER BY ReminderTime", parameters))
+                {
+                    TItem item = EntityDao<TItem>.Read(access, itemId(reminder));
+                    if (item == null)
+                    {
+                        continue;
+                    }
+
+                    if (reminderType == ReminderType.Email)
+                    {
+                        setEmailReminder(item, reminder);
+                    }
+                    due.Add(item);
+                }
+            }
+            return due;
+        }
+
+        public static void Remove<TReminder>(TReminder reminder) where TReminder : class
+        {
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<TReminder>.Delete(access, reminder);
+            }
+        }
+    }
+}

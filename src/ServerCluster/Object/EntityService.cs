@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Entity;
+using PELDEBEX.ServerCluster.Relation;
+
+namespace PELDEBEX.ServerCluster.Object
+{
+    /// <summary>
+    /// The shared members of the services of records that are related to contacts, companies, projects and
+    /// categories: list views (same-named properties copied from the stored record), the items of an entity
+    /// through the stored item relations, the entities of an item, and delete.
+    /// </summary>
+    public class EntityService<T, TListView> : ObjectService<T>, IEntityService<T, TListView>
+        where T : class, IEntityBase
+        where TListView : new()
+    {
+        /// <summary>The item type the records are related to entities by (by default the one named like T).</summary>
+        protected virtual ItemType ItemType => System.Enum.TryParse(typeof(T).Name, out ItemType itemType) ? itemType : ItemType.None;
+
+        public override void Delete(Guid id)
+        {
+            using (var access = Access.NewAccess())
+            {
+                access.BeginTransaction();
+                EntityDao<T>.Delete(access, id);
+                EntityDao<ItemRelation>.DeleteWhere(access, "RightType = @type AND RightId = @id",
+                    new Parameters { { "@type", ItemType }, { "@id", id } });
+                access.CommitTransaction();
+            }
+        }
+
+        public virtual void Delete(IList<TListView> listViews)
+        {
+            var id = typeof(TListView).GetProperty("Id");
+            foreach (var listView in listViews)
+            {
+                Delete((Guid)id.GetValue(listView));
+            }
+        }
+
+        public virtual IList<Entity> LoadAllRelatedEntities(Guid itemId)
+        {
+            using (var access = Access.NewAccess())
+            {
+                return EntityDao<ItemRelation>.LoadWhere(access, "RightType = @type AND RightId = @id",
+                        new Parameters { { "@type", ItemType }, { "@id", itemId } })
+                    .Select(r => new Entity(r.LeftType, r.LeftId)).Distinct().ToList();
+            }
+        }
+
+        public virtual bool HasRelation(Entity entity, Guid itemId)
+        {
+            return LoadAllRelatedEntities(itemId).Contains(entity);
+        }
+
+        public virtual ListResponse<TListView> LoadAllListView(PageSortFilter pageSortFilter)
+        {
+            return Page(LoadAll().Select(ToListView), pageSortFilter);
+        }
+
+        /// <summary>The items related to the entity (deep view: also those of the entities related to it).</summary>
+        public virtual ListResponse<TListView> LoadAllListView(Entity entity, bool deepView, PageSortFilter pageSortFilter)
+        {
+            IList<Guid> ids;
+            using (var access = Access.NewAccess())
+            {
+                var entities = new List<Entity> { entity };
+                if (deepView)
+                {
+                    entities.AddRange(EntityDao<EntityRelation>.LoadWhere(access, "LeftType = @type AND LeftId = @id AND NOT IsRemoved",
+                            new Parameters { { "@type", entity.Type }, { "@id", entity.Id } })
+                        .Select(r => new Entity(r.RightType, r.RightId)));
+                }
+                ids = LoadRelatedIds(access, entities);
+            }
+            return Page(LoadAllListView(ids), pageSortFilter);
+        }
+
+        public virtual IList<TListView> LoadAllListView(IList<Guid> ids)
+        {
+            return LoadAllByIds(ids).Select(ToListView).ToList();
+        }
+
+        public virtual IList<T> LoadAllByIds(IList<Guid> ids)
+        {
+            using (var access = Access.NewAccess())
+            {
+                return EntityDao<T>.LoadWhere(access, "Id = ANY(@ids)", new Parameters { { "@ids", ids.ToArray() } });
+            }
+        }
+
+        /// <summary>The ids of the records related to any of the entities.</summary>
+        protected virtual IList<Guid> LoadRelatedIds(Access access, IList<Entity> entities)
+        {
+            return EntityDao<ItemRelation>.LoadWhere(access, "RightType = @type AND LeftId = ANY(@ids)",
+                    new Parameters { { "@type", ItemType }, { "@ids", entities.Select(e => e.Id).ToArray() } })
+                .Where(r => entities.Contains(new Entity(r.LeftType, r.LeftId)))
+                .Select(r => r.RightId).Distinct().ToList();
+        }
+
+        /// <summary>Stores the list view's values on the stored record and returns the record.</summary>
+        public virtual T Update(TListView listView)
+        {
+            var item = Get((Guid)typeof(TListView).GetProperty("Id").GetValue(listView));
+            Copy(listView, item);
+            return Update(item);
+        }
+
+        public static TListView ToListView(T item)
+        {
+            var listView = new TListView();
+            Copy(item, listView);
+            return listView;
+        }
+
+        private static void Copy(object source, object target)
+        {
+            foreach (var property in target.GetType().GetProperties().Where(p => p.CanWrite))
+            {
+                var from = source.GetType().GetProperty(property.Name);
+                if (from != null && property.PropertyType.IsAssignableFrom(from.PropertyType))
+                {
+                    property.SetValue(target, from.GetValue(source));
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using PELDEBEX.ServerCluster.Client;
+
+namespace PELDEBEX.ServerCluster.Outlook.SyncHeader
+{
+    public class OutlookEmailOutlookExclusionService : OwnerObjectService<OutlookEmailOutlookExclusion>, IOutlookEmailOutlookExclusionService
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using PELDEBEX.ServerCluster.Object;
+
+namespace PELDEBEX.ServerCluster.Permission
+{
+    public class UserGroupService : ObjectService<UserGroup>, IUserGroupService
+    {
+    }
+}

@@ -1,0 +1,153 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Remoting;
+using System.Security.Cryptography;
+using System.Threading;
+using PELDEBEX.ServerCluster.Application;
+using PELDEBEX.ServerCluster.Channel.Encrypted;
+using PELDEBEX.ServerCluster.Channel.Secure;
+using PELDEBEX.ServerCluster.Client;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Login;
+using PELDEBEX.ServerCluster.SecureChannel;
+using PELDEBEX.ServerCluster.Session;
+using Xunit;
+
+namespace PELDEBEX.AppServer.Tests
+{
+    /// <summary>Handshake, log-in, calls, ping and log-out over TCP through the server's secure channel.</summary>
+    [Collection("Server")]
+    public class LoginTests
+    {
+        private static readonly object ServerLock = new object();
+        private static string _url;
+
+        public LoginTests(ServerFixture fixture)
+        {
+            lock (ServerLock)
+            {
+                if (_url == null)
+                {
+                    var channelSettings = fixture.Context.GetObject<IChannelSettings>();
+                    Constants.AppTcpPort = FreePort();
+                    AppSrvChannel.RegisterApplicationServerChannel(channelSettings);
+                    RemotingServices.Marshal(new AppLoginService(channelSettings), "AppLoginService", typeof(ILoginService));
+                    RemotingConfiguration.RegisterWellKnownServiceType(typeof(UserDB), "UserDB", WellKnownObjectMode.Singleton);
+                    EncryptedClientChannel.RegisterEncryptedTcpChannel("LoginTestsClientChannel", 60000, 600000);
+                    _url = "tcp://127.0.0.1:" + Constants.AppTcpPort + "/";
+                }
+            }
+        }
+
+        private static ILoginService LoginService => (ILoginService)Activator.GetObject(typeof(ILoginService), _url + "AppLoginService");
+
+        /// <summary>A stored user whose password is set through <see cref="UserDB.ChangePassword"/>.</summary>
+        public static User NewUser(string fullName, string password, bool enabled)
+        {
+            var user = new User
+            {
+                Name = fullName, FullName = fullName, EmailAddress = Guid.NewGuid().ToString("N") + "@example.com",
+                IsEnabled = enabled, SystemContactId = Guid.NewGuid()
+            };
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<User>.Insert(access, user);
+            }
+            new UserDB().ChangePassword(user.Id, password);
+            return user;
+        }
+
+        [Fact]
+        public void HandshakeLoginCallPingAndLogout()
+        {
+            var user = NewUser("Anna Abel", "s3cret", true);
+            var sessionId = Handshake();
+
+            Assert.True(LogIn(sessionId, user.EmailAddress.ToUpperInvariant(), "s3cret", out var context));
+            Assert.Equal(user.Id.ToString(), context.GetProfile(Constants.CLIENTUSERID));
+            Assert.Equal("tcp://apphost:" + Constants.AppTcpPort, context.GetProfile(Constants.CLIENTRESOURCEHOST));
+            using (var access = Access.NewAccess())
+            {
+                Assert.Equal(user.Id, SessionOps.ReadFromSessionId(access, sessionId).UserId);
+            }
+
+            var userDb = (IUserDB)Activator.GetObject(typeof(IUserDB), _url + "UserDB");
+            Assert.Equal("Anna Abel", userDb.UserFromUserId(user.Id).FullName);
+
+            LoginService.Ping(sessionId);
+            Assert.False(AppSrvSessionManager.Instance.GetSessionBySessionId(sessionId).IsFirstPing);
+
+            LoginService.Logout(sessionId);
+            Assert.True(SpinWait.SpinUntil(() => AppSrvSessionManager.Instance.GetSessionBySessionId(sessionId) == null, 5000));
+            Assert.Throws<RemotingException>(() => userDb.UserFromUserId(user.Id));
+        }
+
+        [Fact]
+        public void SecondLoginOfAUserEndsTheFirstSession()
+        {
+            var user = NewUser("Bob Berg", "pw", true);
+            var first = Handshake();
+            Assert.True(LogIn(first, user.EmailAddress, "pw", out _));
+
+            var second = Handshake();
+            Assert.True(LogIn(second, user.EmailAddress, "pw", out _));
+
+            Assert.Null(AppSrvSessionManager.Instance.GetSessionBySessionId(first));
+            Assert.Equal(user.Id, AppSrvSessionManager.Instance.GetSessionBySessionId(second).UserId);
+        }
+
+        [Fact]
+        public void LoginIsRefusedWithoutSessionAndForUnknownDisabledOrWrongCredentials()
+        {
+            var enabled = NewUser("Cleo Cole", "right", true);
+            var disabled = NewUser("Dan Dorn", "right", false);
+            Handshake();
+            Assert.Throws<ApplicationException>(() => LogIn(Guid.Empty, enabled.EmailAddress, "right", out _));
+
+            foreach (var (name, password, reason) in new[]
+                     {
+                         ("nobody@example.com", "right", "wrong"), (enabled.EmailAddress, "wrong", "wrong"),
+                         (disabled.EmailAddress, "right", "locked out")
+                     })
+            {
+                var sessionId = Handshake();
+                Assert.False(LogIn(sessionId, name, password, out var context));
+                Assert.Contains(reason, context.Message);
+                // The session of a refused log-in is closed: its encrypted calls are refused.
+                Assert.Contains("unknown", Assert.Throws<RemotingException>(() => LoginService.Ping(sessionId)).Message);
+            }
+        }
+
+        private static Guid Handshake()
+        {
+            EncryptedClientChannel.ClearSession();
+            using (var rsa = new RSACryptoServiceProvider(2048))
+            {
+                string encryptedSessionId = LoginService.Handshake(rsa.ToXmlString(false), out string sharedKey, out bool encrypted);
+                var sessionId = Guid.Parse(RSAEncryptionService.Decrypt(encryptedSessionId, rsa.ToXmlString(true)));
+                EncryptedClientChannel.SetSession(sessionId, RSAEncryptionService.Decrypt(sharedKey, rsa.ToXmlString(true)), encrypted);
+                Assert.True(encrypted);
+                return sessionId;
+            }
+        }
+
+        private static bool LogIn(Guid sessionId, string userName, string password, out ClientContext context)
+        {
+            var credential = new ClientCredential(userName, password);
+            credential.AddCredential(Constants.SessionId, sessionId == Guid.Empty ? null : sessionId.ToString());
+            credential.AddCredential(Constants.ClientIpAddress, "127.0.0.1");
+            credential.AddCredential(Constants.CLIENTAPPHOST, "apphost");
+            return LoginService.Login(credential, out context);
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}

@@ -1,0 +1,376 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PELDEBEX.ServerCluster.Application;
+using PELDEBEX.ServerCluster.Calendar;
+using PELDEBEX.ServerCluster.Client;
+using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Document;
+using PELDEBEX.ServerCluster.Entity;
+using PELDEBEX.ServerCluster.MetaData;
+using PELDEBEX.ServerCluster.Module;
+using PELDEBEX.ServerCluster.Object;
+using PELDEBEX.ServerCluster.Property;
+using PELDEBEX.ServerCluster.Reporting;
+using PELDEBEX.ServerCluster.Server.Config;
+using Spring.Context;
+using Xunit;
+
+namespace PELDEBEX.AppServer.Tests
+{
+    [Collection("Server")]
+    public class LookupListTests
+    {
+        private static readonly Dictionary<string, Action<IApplicationContext>> LookupLists = new Dictionary<string, Action<IApplicationContext>>
+        {
+            ["TaxDB"] = c => { var db = new TaxDB(c.GetObject<ITaxService>("TaxService")); StoresAndLoads<Tax>(db.LoadAll, db.Update, null); },
+            ["TaskStatusDB"] = c => { var db = new TaskStatusDB(c.GetObject<ITaskStatusService>("TaskStatusService")); StoresAndLoads<TaskStatus>(db.LoadAll, db.Update, db.IsUsed); },
+            ["TaskTypeDB"] = c => { var db = new TaskTypeDB(c.GetObject<ITaskTypeService>("TaskTypeService")); StoresAndLoads<TaskType>(db.LoadAll, db.Update, db.IsUsed); },
+            ["TaskPriorityDB"] = c => { var db = new TaskPriorityDB(c.GetObject<ITaskPriorityService>("TaskPriorityService")); StoresAndLoads<TaskPriority>(db.LoadAll, db.Update, db.IsUsed); },
+            ["TicketStatusDB"] = c => { var db = new TicketStatusDB(c.GetObject<ITicketStatusService>("TicketStatusService")); StoresAndLoads<TicketStatus>(db.LoadAll, db.Update, db.IsUsed); },
+            ["TicketCategoryDB"] = c => { var db = new TicketCategoryDB(c.GetObject<ITicketCategoryService>("TicketCategoryService")); StoresAndLoads<TicketCategory>(db.LoadAll, db.Update, db.IsUsed); },
+            ["WaybillStatusDB"] = c => { var db = new WaybillStatusDB(c.GetObject<IWaybillStatusService>("WaybillStatusService")); StoresAndLoads<WaybillStatus>(db.LoadAll, db.Update, db.IsUsed); },
+            ["WaybillServiceTypeDB"] = c => { var db = new WaybillServiceTypeDB(c.GetObject<IWaybillServiceTypeService>("WaybillServiceTypeService")); StoresAndLoads<WaybillServiceType>(db.LoadAll, db.Update, db.IsUsed); },
+            ["WaybillPackageTypeDB"] = c => { var db = new WaybillPackageTypeDB(c.GetObject<IWaybillPackageTypeService>("WaybillPackageTypeService")); StoresAndLoads<WaybillPackageType>(db.LoadAll, db.Update, db.IsUsed); },
+            ["WaybillDiscountDB"] = c => { var db = new WaybillDiscountDB(c.GetObject<IWaybillDiscountService>("WaybillDiscountService")); StoresAndLoads<WaybillDiscount>(db.LoadAll, db.Update, db.IsUsed); },
+            ["InvoiceTermDB"] = c => { var db = new InvoiceTermDB(c.GetObject<IInvoiceTermService>("InvoiceTermService")); StoresAndLoads<InvoiceTerm>(db.LoadAll, db.Update, db.IsUsed); },
+            ["InvoicePaymentMethodDB"] = c => { var db = new InvoicePaymentMethodDB(c.GetObject<IInvoicePaymentMethodService>("InvoicePaymentMethodService")); StoresAndLoads<InvoicePaymentMethod>(db.LoadAll, db.Update, db.IsUsed); },
+            ["InvoiceDiscountDB"] = c => { var db = new InvoiceDiscountDB(c.GetObject<IInvoiceDiscountService>("InvoiceDiscountService")); StoresAndLoads<InvoiceDiscount>(db.LoadAll, db.Update, null); },
+            ["NoteTypeDB"] = c => { var db = new NoteTypeDB(c.GetObject<INoteTypeService>("NoteTypeService")); StoresAndLoads<NoteType>(db.LoadAll, db.Update, db.IsUsed); },
+            ["OpportunityStageDB"] = c => { var db = new OpportunityStageDB(c.GetObject<IOpportunityStageService>("OpportunityStageService")); StoresAndLoads<OpportunityStage>(db.LoadAll, db.Update, db.IsInUse); },
+            ["OpportunityTypeDB"] = c => { var db = new OpportunityTypeDB(c.GetObject<IOpportunityTypeService>("OpportunityTypeService")); StoresAndLoads<OpportunityType>(db.LoadAll, db.Update, db.IsUsed); },
+            ["PhoneStageDB"] = c => { var db = new PhoneStageDB(c.GetObject<IPhoneStageService>("PhoneStageService")); StoresAndLoads<PhoneStage>(db.LoadAll, db.Update, db.IsInUse); },
+            ["CurrencyDB"] = c => { var db = new CurrencyDB(c.GetObject<ICurrencyService>("CurrencyService")); StoresAndLoads<Currency>(db.LoadAll, db.Update, null); },
+            ["EmailAccountTemplateDB"] = c => { var db = new EmailAccountTemplateDB(c.GetObject<IEmailAccountTemplateService>("EmailAccountTemplateService")); StoresAndLoads<EmailAccountTemplate>(db.LoadAll, db.Update, db.IsUsed); },
+            ["CompanyMetaDB"] = c => { var db = new CompanyMetaDB(c.GetObject<ICompanyMetaService>("CompanyMetaService")); StoresAndLoads<CompanyMeta>(db.LoadAll, db.Update, null); },
+            ["ContactMetaDB"] = c => { var db = new ContactMetaDB(c.GetObject<IContactMetaService>("ContactMetaService")); StoresAndLoads<ContactMeta>(db.LoadAll, db.Update, null); },
+            ["ProjectMetaDB"] = c => { var db = new ProjectMetaDB(c.GetObject<IProjectMetaService>("ProjectMetaService")); StoresAndLoads<ProjectMeta>(db.LoadAll, db.Update, null); },
+            ["OpportunityMetaDB"] = c => { var db = new OpportunityMetaDB(c.GetObject<IOpportunityMetaService>("OpportunityMetaService")); StoresAndLoads<OpportunityMeta>(db.LoadAll, db.Update, null); },
+            ["TaskMetaDB"] = c => { var db = new TaskMetaDB(c.GetObject<ITaskMetaService>("TaskMetaService")); StoresAndLoads<TaskMeta>(db.LoadAll, db.Update, null); },
+        };
+
+        private readonly IApplicationContext context;
+
+        public LookupListTests(ServerFixture fixture)
+        {
+            context = fixture.Context;
+        }
+
+        public static TheoryData<string> LookupListNames => new TheoryData<string>(LookupLists.Keys);
+
+        [Theory]
+        [MemberData(nameof(LookupListNames))]
+        public void LookupListStoresAnUpdateBagAndLoadsIt(string facade)
+        {
+            LookupLists[facade](context);
+        }
+
+        [Fact]
+        public void UpdateBagIsStoredWhollyOrNotAtAll()
+        {
+            var db = new TaxDB(context.GetObject<ITaxService>("TaxService"));
+            var tax = new Tax { Id = Guid.NewGuid(), Name = "twice" };
+
+            Assert.ThrowsAny<Exception>(() => db.Update(new UpdateBag<Tax> { Added = { new Tax { Name = "first" }, tax, tax } }));
+
+            Assert.DoesNotContain(db.LoadAll(), t => t.Name == "first" || t.Name == "twice");
+        }
+
+        [Fact]
+        public void RemovedCustomFieldsAreLeftOutOfTheList()
+        {
+            var db = new TaskMetaDB(context.GetObject<ITaskMetaService>("TaskMetaService"));
+            var meta = db.Update(new UpdateBag<TaskMeta> { Added = { new TaskMeta { Name = "removed later" } } }).Added.Single();
+
+            meta.IsRemoved = true;
+            db.Update(new UpdateBag<TaskMeta> { Updated = { meta } });
+
+            Assert.DoesNotContain(db.LoadAll(), m => m.Id == meta.Id);
+        }
+
+        [Fact]
+        public void IsUsedAnswersFromTheStoredReferences()
+        {
+            var types = new ProjectTypeDB(context.GetObject<IProjectTypeService>("ProjectTypeService"));
+            var used = types.Save(new ProjectType { Name = "used" });
+            var free = types.Save(new ProjectType { Name = "free" });
+
+            new TaskTemplateDB(context.GetObject<ITaskTemplateService>()).Save(new TaskTemplate { Subject = "call", ProjectTypeId = used });
+            var statuses = new TaskStatusDB(context.GetObject<ITaskStatusService>("TaskStatusService"));
+            var status = statuses.Update(new UpdateBag<TaskStatus> { Added = { new TaskStatus { Name = "done" } } }).Added.Single();
+            context.GetObject<ITaskService>("TaskService").Save(new Task { Subject = "finished", TaskStatusId = status.Id });
+
+            Assert.True(types.IsUsed(used));
+            Assert.False(types.IsUsed(free));
+            Assert.True(statuses.IsUsed(status.Id));
+        }
+
+        [Fact]
+        public void ListsArePagedAndSorted()
+        {
+            var products = new InvoiceProductDB(context.GetObject<IInvoiceProductService>("InvoiceProductService"));
+            products.Update(new UpdateBag<InvoiceProduct> { Added = { new InvoiceProduct { Name = "b" }, new InvoiceProduct { Name = "c" } } });
+            products.Save(new InvoiceProduct { Name = "a" });
+            var pageSortFilter = new PageSortFilter { PageSize = 2, PageNumber = 2, Sorters = { new Sorter("Name", SortDirection.Descending) } };
+            var currencies = new CurrencyDB(context.GetObject<ICurrencyService>("CurrencyService"));
+            currencies.Update(new UpdateBag<Currency> { Added = { new Currency { Name = "high", Rate = 3 }, new Currency { Name = "low", Rate = 0.5m } } });
+
+            Assert.Equal(new[] { "a" }, products.LoadAll(pageSortFilter).Select(p => p.Name));
+            Assert.Equal(new[] { "low", "high" }, currencies.LoadAll().Where(c => c.Rate > 0).Select(c => c.Name));
+        }
+
+        [Fact]
+        public void NextInvoiceNumberIsCountedUp()
+        {
+            var db = new InvoiceNumberDB(context.GetObject<IInvoiceNumberService>("InvoiceNumberService"));
+            var stored = db.Save(new InvoiceNumber { Type = InvoiceType.Invoice, Number = 1000 });
+
+            Assert.Equal("1000", db.GetNewInvoiceNumber(InvoiceType.Invoice));
+            Assert.Equal("1001", db.GetNewInvoiceNumber(InvoiceType.Invoice));
+            Assert.Equal(1002, db.Load(stored.Id).Number);
+        }
+
+        [Fact]
+        public void InvoiceStatusesAndTemplatesAreSavedUpdatedAndDeleted()
+        {
+            var statuses = new InvoiceStatusDB(context.GetObject<IInvoiceStatusService>("InvoiceStatusService"));
+            var templates = new InvoiceTemplateDB(context.GetObject<IInvoiceTemplateService>("InvoiceTemplateService"));
+            var paid = statuses.Save(new InvoiceStatus { Name = "paid" });
+            var open = statuses.Save(new InvoiceStatus { Name = "open" });
+            var template = templates.Save(new InvoiceTemplate { Name = "plain" });
+
+            paid.Name = "settled";
+            Assert.Equal("settled", statuses.Update(paid).Name);
+            Assert.Equal("settled", statuses.Load(paid.Id).Name);
+            statuses.Delete(open);
+            templates.Delete(template.Id);
+
+            Assert.Equal(new[] { "settled" }, statuses.LoadAll().Select(s => s.Name));
+            Assert.Null(templates.Get(template.Id));
+        }
+
+        [Fact]
+        public void InvoiceCompanyAndNoteSettingsAreKeptOnce()
+        {
+            var companies = new InvoiceCompanyDB(context.GetObject<IInvoiceCompanyService>("InvoiceCompanyService"));
+            var noteSettings = new NoteSettingsDB(context.GetObject<INoteSettingsService>("NoteSettingsService"));
+            var noteType = Guid.NewGuid();
+
+            companies.SaveOrUpdate(new InvoiceCompany { Name = "first" });
+            companies.SaveOrUpdate(new InvoiceCompany { Name = "second" });
+            noteSettings.SaveOrUpdate(new NoteSettings { DefaultNoteTypeId = noteType });
+
+            Assert.Equal("second", companies.Get().Name);
+            Assert.Single(context.GetObject<IInvoiceCompanyService>("InvoiceCompanyService").LoadAll());
+            Assert.Equal(noteType, noteSettings.Get().DefaultNoteTypeId);
+        }
+
+        [Fact]
+        public void InfoFloInvoicesAreFilteredAndVendorsAndTypesReadFromServerSettings()
+        {
+            var settings = context.GetObject<IServerSettingDao>();
+            var service = context.GetObject<IInfoFloInvoiceService>();
+            var db = new InfoFloInvoiceDB(service, settings);
+            settings.SaveOrUpdate(new ServerSetting { Key = "InfoFlo_Invoice_Vendors", Value = "[\"ACME\",\"Globex\"]" });
+            settings.SaveOrUpdate(new ServerSetting { Key = "InfoFlo_Invoice_InvoiceTypes", Value = "[\"Sale\"]" });
+            var old = service.Save(new InfoFloInvoice { Vendor = "ACME", InvoiceType = "Sale", OrderDate = new DateTime(2024, 1, 5), CreatedOn = new DateTime(2024, 1, 6) });
+            service.Save(new InfoFloInvoice { Vendor = "ACME", InvoiceType = "Sale", OrderDate = new DateTime(2024, 3, 5), CreatedOn = new DateTime(2024, 3, 6) });
+            service.Save(new InfoFloInvoice { Vendor = "Globex", InvoiceType = "Sale", OrderDate = new DateTime(2024, 1, 5), CreatedOn = new DateTime(2024, 1, 6) });
+
+            old.IsInvoiced = true;
+            db.Update(old);
+
+            Assert.Equal(new[] { "ACME", "Globex" }, db.LoadVendors());
+            Assert.Equal(new[] { "Sale" }, db.LoadInvoiceTypes());
+            Assert.Single(db.LoadAll("ACME", "Sale", null, new DateTime(2024, 2, 1), null, null, true));
+            Assert.Empty(db.LoadAll("ACME", null, null, new DateTime(2024, 2, 1), null, null, false));
+            Assert.Equal(2, db.LoadAll(null, null, null, null, new DateTime(2024, 1, 1), new DateTime(2024, 1, 31), true).Count);
+        }
+
+        [Fact]
+        public void ProjectTypesPropertiesAndAutoItemsAreStored()
+        {
+            var types = new ProjectTypeDB(context.GetObject<IProjectTypeService>("ProjectTypeService"));
+            var properties = new ProjectPropertyDB(context.GetObject<IProjectPropertyService>());
+            var autoItems = new ProjectAutoItemDB(context.GetObject<IProjectAutoItemService>());
+            var type = new ProjectType { Name = "build" };
+            var property = new ProjectProperty { Name = "budget" };
+            var autoItem = new ProjectAutoItem { Name = "kick-off" };
+            types.Save(type);
+            var propertyId = properties.Save(property);
+            autoItems.Save(autoItem);
+
+            type.Name = "construction";
+            types.Update(type);
+            property.Name = "cost";
+            properties.Update(property);
+            autoItem.Name = "start";
+            autoItems.Update(autoItem);
+
+            Assert.Contains(types.LoadAll(), t => t.Id == type.Id && t.Name == "construction");
+            Assert.Equal("cost", properties.LoadAll()[propertyId].Name);
+            Assert.False(properties.IsInUse(propertyId));
+            Assert.Contains(autoItems.LoadAll(), i => i.Name == "start");
+            types.Delete(type.Id);
+            properties.Delete(propertyId);
+            autoItems.Delete(autoItem);
+            Assert.DoesNotContain(types.LoadAll(), t => t.Id == type.Id);
+            Assert.False(properties.LoadAll().ContainsKey(propertyId));
+            Assert.Empty(autoItems.LoadAll());
+        }
+
+        [Fact]
+        public void TaskTemplatesAreLoadedByProjectType()
+        {
+            var db = new TaskTemplateDB(context.GetObject<ITaskTemplateService>());
+            var projectType = Guid.NewGuid();
+            var template = db.Save(new TaskTemplate { Subject = "plan", ProjectTypeId = projectType });
+            db.Save(new TaskTemplate { Subject = "other", ProjectTypeId = Guid.NewGuid() });
+
+            template.Subject = "plan the work";
+            db.Update(template);
+
+            Assert.Equal("plan the work", db.Load(template.Id).Subject);
+            Assert.Equal(new[] { template.Id }, db.LoadAllByProjectTypeId(projectType).Select(t => t.Id));
+            Assert.Contains(db.LoadAll(), t => t.Subject == "other");
+        }
+
+        [Fact]
+        public void TaskTemplateListBuildsTheTasksOfItsTemplatesForEachParent()
+        {
+            var listService = context.GetObject<ITaskTemplateListService>();
+            var lists = new TaskTemplateListDB(listService);
+            var list = listService.Save(new TaskTemplateList { Name = "onboarding" });
+            var templates = new TaskTemplateDB(context.GetObject<ITaskTemplateService>());
+            templates.Save(new TaskTemplate { Subject = "welcome", TaskTemplateListId = list.Id });
+            templates.Save(new TaskTemplate { Subject = "training", TaskTemplateListId = list.Id });
+            var contacts = new[] { Guid.NewGuid(), Guid.NewGuid() };
+
+            new TaskTemplateListBuildDB(context.GetObject<ITaskTemplateListBuildService>()).CreateTasks(list.Id, EntityType.Contact, contacts);
+
+            Assert.Contains(lists.LoadAllListView(), l => l.Id == list.Id && l.Name == "onboarding");
+            var tasks = context.GetObject<ITaskService>("TaskService");
+            foreach (var contact in contacts)
+            {
+                var subjects = tasks.LoadAllListView(new Entity(EntityType.Contact, contact), false, new PageSortFilter()).Data.Select(t => t.Subject);
+                Assert.Equal(new[] { "training", "welcome" }, subjects.OrderBy(s => s));
+            }
+            lists.Delete(list.Id);
+            Assert.DoesNotContain(lists.LoadAll(), l => l.Id == list.Id);
+        }
+
+        [Fact]
+        public void SmsTemplatesAreListedAndDeleted()
+        {
+            var service = context.GetObject<IMessageTemplateService>("MessageTemplateService");
+            var db = new SMSTemplateDB(service);
+            var kept = service.Save(new MessageTemplate { Name = "hello", Text = "Hello {0}" });
+            var deleted = service.Save(new MessageTemplate { Name = "bye", Text = "Bye" });
+
+            db.Delete(deleted.Id);
+
+            Assert.Equal(new[] { "Hello {0}" }, db.LoadAll().Select(t => t.Text));
+            Assert.Equal("hello", db.Get(kept.Id).Name);
+        }
+
+        [Fact]
+        public void CalendarCategoriesDocumentTypesAndWordFieldsAreStored()
+        {
+            var categories = new CalendarCategoryDB();
+            var category = new CalendarCategory { Name = "travel" };
+            categories.Insert(category);
+            category.Name = "trips";
+            categories.Update(category);
+            var documentTypes = new DocumentTypeDB();
+            var documentTypeId = documentTypes.Insert(new DocumentType { Name = "contract" });
+            documentTypes.Update(new DocumentType { Id = documentTypeId, Name = "agreement" });
+            var fields = new MSWordFieldDB();
+            var fieldId = fields.Insert(new MSWordField { Name = "FirstName" });
+
+            Assert.Equal("trips", categories.Read(category.Id).Name);
+            Assert.Equal("agreement", documentTypes.ReadAll().Single().Name);
+            Assert.Equal("FirstName", fields.LoadAll().Single().Name);
+            categories.Delete(category);
+            documentTypes.Delete(documentTypeId);
+            fields.Delete(fieldId);
+            Assert.Empty(categories.ReadAll());
+            Assert.Null(documentTypes.Read(documentTypeId));
+            Assert.Empty(fields.LoadAll());
+        }
+
+        [Fact]
+        public void DocumentTemplatesAreStoredPerExtension()
+        {
+            var db = new DocumentTemplateDB();
+            var template = new DocumentTemplate { Extension = "docx" };
+
+            db.Insert(new DocumentTemplateLong { DocumentTemplate = template }, null);
+
+            Assert.Equal(template.Id, db.Read("docx").DocumentTemplate.Id);
+            Assert.Null(db.Read("xlsx"));
+            db.Delete("docx");
+            Assert.Null(db.Read("docx"));
+        }
+
+        [Fact]
+        public void WordTemplatesAreStoredWithTheirDefault()
+        {
+            var db = new MSWordTemplateDB();
+            var defaultId = db.Insert(new MSWordTemplate { Name = "default", IsDefault = true });
+            var other = new MSWordTemplate { Name = "other", BinaryFileId = Guid.NewGuid() };
+            db.Insert(other);
+
+            other.Name = "renamed";
+            db.Update(other);
+
+            Assert.Equal(defaultId, db.ReadDefault(MSWordTemplateType.None).Id);
+            Assert.Equal(new[] { "default", "renamed" }, db.ReadAll(MSWordTemplateType.None).Select(t => t.Name));
+            db.Delete(other.Id);
+            Assert.Null(db.Read(other.Id));
+        }
+
+        [Fact]
+        public void SavedReportsAndRecurrencesAreRead()
+        {
+            var reports = new ReportingDB();
+            var report = reports.Save(new Reporting { Name = "sales", Definition = "{}" });
+            report.Name = "monthly sales";
+            var userId = Guid.NewGuid();
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<Recurrence>.Insert(access, new Recurrence { UserId = userId });
+                EntityDao<Recurrence>.Insert(access, new Recurrence { UserId = Guid.NewGuid() });
+            }
+
+            Assert.Equal("monthly sales", reports.Update(report).Name);
+            Assert.Equal("{}", reports.Read(report.Id).Definition);
+            Assert.Single(reports.ReadAll());
+            reports.Delete(report.Id);
+            Assert.Empty(reports.ReadAll());
+            Assert.Equal(userId, new RecurrenceDB().ReadAll(userId).Single().UserId);
+        }
+
+        private static void StoresAndLoads<T>(Func<IList<T>> loadAll, Func<UpdateBag<T>, UpdateBag<T>> update, Func<Guid, bool> isUsed)
+            where T : EntityBase, new()
+        {
+            var name = typeof(T).GetProperty("Name");
+            T Named(string value)
+            {
+                var item = new T();
+                name.SetValue(item, value);
+                return item;
+            }
+
+            var added = update(new UpdateBag<T> { Added = { Named("kept"), Named("old"), Named("gone") } }).Added;
+            name.SetValue(added[1], "new");
+            var stored = update(new UpdateBag<T> { Added = { Named("more") }, Updated = { added[1] }, Deleted = { added[2] } });
+
+            Assert.Equal(new[] { "more", "new" }, stored.Added.Concat(stored.Updated).Select(i => (string)name.GetValue(i)));
+            var ids = added.Concat(stored.Added).Select(i => i.Id).ToList();
+            Assert.Equal(new[] { "kept", "more", "new" },
+                loadAll().Where(i => ids.Contains(i.Id)).Select(i => (string)name.GetValue(i)).OrderBy(n => n));
+            Assert.False(isUsed?.Invoke(added[0].Id) ?? false);
+        }
+    }
+}
