@@ -20,6 +20,7 @@ namespace PELDEBEX.AppServer.Tests
     [Collection("Server")]
     public class LoginTests
     {
+        private static readonly RSACryptoServiceProvider ClientKey = new RSACryptoServiceProvider(2048);
         private static readonly object ServerLock = new object();
         private static string _url;
 
@@ -122,14 +123,11 @@ namespace PELDEBEX.AppServer.Tests
         private static Guid Handshake()
         {
             EncryptedClientChannel.ClearSession();
-            using (var rsa = new RSACryptoServiceProvider(2048))
-            {
-                string encryptedSessionId = LoginService.Handshake(rsa.ToXmlString(false), out string sharedKey, out bool encrypted);
-                var sessionId = Guid.Parse(RSAEncryptionService.Decrypt(encryptedSessionId, rsa.ToXmlString(true)));
-                EncryptedClientChannel.SetSession(sessionId, RSAEncryptionService.Decrypt(sharedKey, rsa.ToXmlString(true)), encrypted);
-                Assert.True(encrypted);
-                return sessionId;
-            }
+            string encryptedSessionId = LoginService.Handshake(ClientKey.ToXmlString(false), out string sharedKey, out bool encrypted);
+            var sessionId = Guid.Parse(RSAEncryptionService.Decrypt(encryptedSessionId, ClientKey.ToXmlString(true)));
+            EncryptedClientChannel.SetSession(sessionId, RSAEncryptionService.Decrypt(sharedKey, ClientKey.ToXmlString(true)), encrypted);
+            Assert.True(encrypted);
+            return sessionId;
         }
 
         private static bool LogIn(Guid sessionId, string userName, string password, out ClientContext context)

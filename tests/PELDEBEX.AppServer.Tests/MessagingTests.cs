@@ -71,6 +71,7 @@ namespace PELDEBEX.AppServer.Tests
             MessageServer.SendMessage(new MessageEventArgs(MessageType.NoticeMessage, "held") { SessionId = session });
             MessageServer.RemoveClient(session);
             Assert.Empty(Fetch(session));
+            Assert.Throws<InvalidOperationException>(() => _messageServer.GetMessages());
         }
 
         [Fact]

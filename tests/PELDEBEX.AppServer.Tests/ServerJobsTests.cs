@@ -108,12 +108,17 @@ namespace PELDEBEX.AppServer.Tests
                 var broadcast = new AvailableBroadcast(config);
                 broadcast.Start();
                 var sender = new IPEndPoint(IPAddress.Any, 0);
-                string xml = Encoding.UTF8.GetString(receiver.Receive(ref sender));
+                string xml;
+                ServerAvailable announced;
+                do
+                {
+                    // Another server running on this machine may announce itself on the same port.
+                    xml = Encoding.UTF8.GetString(receiver.Receive(ref sender));
+                    announced = XmlDataClass.FromXml<ServerAvailable>(xml);
+                } while (announced.TcpPort != PELDEBEX.ServerCluster.Application.Constants.AppTcpPort);
                 broadcast.Stop();
 
-                var announced = XmlDataClass.FromXml<ServerAvailable>(xml);
                 Assert.Equal(Dns.GetHostName(), announced.Hostname);
-                Assert.Equal(PELDEBEX.ServerCluster.Application.Constants.AppTcpPort, announced.TcpPort);
                 Assert.Equal(announced.ToXml(), xml);
             }
         }

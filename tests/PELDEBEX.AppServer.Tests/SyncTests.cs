@@ -5,7 +5,17 @@ using System.Linq;
 using PELDEBEX.ServerCluster.Application;
 using PELDEBEX.ServerCluster.Application.ItemsImpl;
 using PELDEBEX.ServerCluster.Client;
+using PELDEBEX.ServerCluster.Module;
+using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Outlook.SyncHeader;
+using PELDEBEX.ServerCluster.Server.Config;
+using PELDEBEX.ServerCluster.Sync.Integration;
+using PELDEBEX.ServerCluster.Sync.Microsoft365;
+using PELDEBEX.ServerCluster.Sync.QuickBooks;
+using PELDEBEX.ServerCluster.Sync.WordPress;
+using PELDEBEX.OutsideHosts;
+using PELDEBEX.Utils.Mail;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace PELDEBEX.AppServer.Tests
@@ -62,7 +72,7 @@ namespace PELDEBEX.AppServer.Tests
                 {
                     var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(((object)pair).GetType()));
                     list.Add(pair);
-                    db.Update(list, null, null);
+                    db.Update((dynamic)list, null, null);
                 }
             }
 
@@ -128,6 +138,169 @@ namespace PELDEBEX.AppServer.Tests
 
             Assert.Equal(1, (int)db.Count(ownerId));
             Assert.Equal((Guid)kept.Id, (Guid)((IEnumerable<dynamic>)db.LoadAll(ownerId)).Single().Id);
+        }
+
+        private T Service<T>(string id = null)
+        {
+            return id == null ? _fixture.Context.GetObject<T>() : _fixture.Context.GetObject<T>(id);
+        }
+
+        [Fact]
+        public void AccountsOfAUserAreSavedWithOneDefaultAccount()
+        {
+            var db = new AccountDB(Service<IAccountService>("AccountService"), Service<IAccountAggregateService>());
+            var ownerId = Guid.NewGuid();
+            var first = new EmailAccount { OwnerId = ownerId, EmailAddress = "first@example.com", IsDefault = true };
+            var second = new GoogleAccount { OwnerId = ownerId, EmailAddress = "second@example.com", IsDefault = true };
+            db.Update(new UpdateBag<AccountBase> { Added = new List<AccountBase> { first } });
+
+            db.Update(new UpdateBag<AccountBase> { Added = new List<AccountBase> { second, new WordPressAccount { OwnerId = ownerId, IsDisabled = true } } });
+
+            var accounts = db.LoadAll(ownerId, false);
+            Assert.Equal(new[] { second.Id }, accounts.OfType<MailAccountBase>().Where(a => a.IsDefault).Select(a => a.Id));
+            Assert.Equal(2, accounts.Count);
+            Assert.Equal(3, db.LoadAll(ownerId, true).Count);
+            Assert.True(db.HasAccount<GoogleAccount>());
+        }
+
+        [Fact]
+        public void AccountSyncIsForcedAndCancelledWithItsProgress()
+        {
+            var account = Service<IEmailAccountService>().Save(new EmailAccount { OwnerId = Guid.NewGuid(), EmailAddress = "sync@example.com" });
+            var db = new AccountSyncDB(Service<ISyncAccountEventTriggerService>(), Service<ISyncAccountProgressServiceFactory>());
+
+            db.ForceSync(account.Id);
+            db.Cancel(account.Id);
+
+            var (lastId, progress) = db.GetProgressList(account.Id, 0);
+            Assert.Equal(2, lastId);
+            Assert.Equal(new[] { false, true }, progress.Select(p => p.IsCompleted));
+            Assert.Empty(db.GetProgressList(account.Id, lastId).Item2);
+        }
+
+        [Fact]
+        public void EmailAccountIsFoundAndItsServersAreTested()
+        {
+            using (var server = new MailServer())
+            {
+                server.AddMailbox("ann@example.com", "secret", "Archive");
+                var account = Service<IEmailAccountService>().Save(new EmailAccount
+                {
+                    OwnerId = Guid.NewGuid(), EmailAddress = "ann@example.com", UserName = "ann@example.com", Password = "secret",
+                    SmtpServer = "127.0.0.1", SmtpPort = server.SmtpPort, ImapServer = "127.0.0.1", ImapPort = server.ImapPort
+                });
+                var db = new EmailAccountDB(Service<IEmailAccountService>(), new MailServerUtils());
+
+                var sent = db.TestOutgoing(account);
+                var folders = db.LoadAllImapMailFolders(account);
+                var received = db.TestIncoming(account, folders.First(f => f.Name == "INBOX"));
+                account.Password = "wrong";
+                var refused = db.TestIncoming(account, folders[0]);
+
+                Assert.Equal(account.Id, db.FindByEmailAddress("ANN@example.com").Id);
+                Assert.True(sent.IsSuccess, sent.Message);
+                Assert.Contains("Subject: Test message", server.Messages("ann@example.com", "INBOX").Single());
+                Assert.Equal(new[] { "INBOX", "Archive" }, folders.Select(f => f.Name));
+                Assert.True(received.IsSuccess, received.Message);
+                Assert.Contains(" 1 messages", received.Message);
+                Assert.False(refused.IsSuccess);
+                Assert.Contains("AUTHENTICATIONFAILED", refused.Message);
+            }
+        }
+
+        [Fact]
+        public void WordPressAccountIsReadAndVerified()
+        {
+            using (var site = new WordPressHost("http://127.0.0.1:18804/"))
+            {
+                site.AddUser("editor", "app password", "Site Editor");
+                var account = new WordPressAccount { OwnerId = Guid.NewGuid(), SiteUrl = "http://127.0.0.1:18804", UserName = "editor", Password = "app password" };
+                Service<IAccountService>("AccountService").Update(new UpdateBag<AccountBase> { Added = new List<AccountBase> { account } });
+                var db = new WordPressAccountDB(Service<IWordPressConfigService>(), Service<IAccountService>("AccountService"));
+
+                var verified = db.Verify(db.Get());
+                account.Password = "wrong";
+                var refused = db.Verify(account);
+
+                Assert.True(verified.IsValid, verified.Message);
+                Assert.Equal("Signed in as Site Editor.", verified.Message);
+                Assert.False(refused.IsValid);
+                Assert.Contains("401", refused.Message);
+            }
+        }
+
+        [Fact]
+        public void Microsoft365SignInGivesATokenThatReadsTheAccount()
+        {
+            using (var host = new Microsoft365Host("http://127.0.0.1:18801/"))
+            {
+                var code = host.SignIn("bob@example.com", "Bob");
+                host.AddCalendar("bob@example.com", "Calendar");
+                host.AddMailFolder("bob@example.com", "Inbox");
+                var auth = new Microsoft365AuthDB(Service<IMicrosoft365AuthService>());
+                var db = new Microsoft365AccountDB(Service<IMicrosoft365AccountService>(), Service<IMicrosoft365AccountInfoService>());
+                var account = Service<IMicrosoft365AccountService>().Save(new Microsoft365Account { OwnerId = Guid.NewGuid(), EmailAddress = "bob@example.com" });
+
+                var url = auth.GetAuthenticationUrl("state 1");
+                var token = auth.GetToken(code);
+
+                Assert.StartsWith("http://127.0.0.1:18801/common/oauth2/v2.0/authorize?client_id=peldebex-crm&response_type=code", url);
+                Assert.Contains("state=state+1", url);
+                Assert.True(db.Test(token).IsSuccess);
+                Assert.Equal("Bob", db.GetUser(token).DisplayName);
+                Assert.Equal("Calendar", db.LoadAllCalendarFolders(token).Single().Name);
+                Assert.Equal("Inbox", db.LoadAllEmailFolders(token).Single().Name);
+                Assert.Equal(account.Id, db.GetAccountByEmailAddress("bob@example.com").Id);
+                Assert.False(db.Test(new Microsoft365Token { AccessToken = "expired" }).IsSuccess);
+                Assert.ThrowsAny<Exception>(() => auth.GetToken(code));
+            }
+        }
+
+        [Fact]
+        public void GoogleRefreshTokenReadsTheAccountsFolders()
+        {
+            using (var host = new GoogleHost("http://127.0.0.1:18802/"))
+            {
+                var refreshToken = host.Consent("carol@example.com");
+                host.AddCalendar("carol@example.com", "Work");
+                host.AddLabel("carol@example.com", "Clients");
+                var db = new GoogleAccountDB(Service<IGoogleAccountService>(), Service<IGoogleAuthInfoService>(), Service<IGoogleAccountInfoService>());
+                var account = Service<IGoogleAccountService>().Save(new GoogleAccount { OwnerId = Guid.NewGuid(), EmailAddress = "carol@example.com" });
+
+                Assert.True(db.Test(refreshToken).IsSuccess);
+                Assert.False(db.Test("revoked").IsSuccess);
+                Assert.Equal("Work", db.LoadCalendarFolders(refreshToken).Single().Name);
+                Assert.Equal("Clients", db.LoadMailFolders(refreshToken).Single().Name);
+                Assert.Equal("peldebex-crm.apps.googleusercontent.com", db.GetClientId());
+                Assert.Equal("peldebex-crm-secret", db.GetClientSecret());
+                Assert.Equal(account.Id, db.GetAccountByEmailAddress("carol@example.com").Id);
+            }
+        }
+
+        [Fact]
+        public void QuickBooksOnlineConnectionIsTestedAndItsSyncControlled()
+        {
+            using (var host = new QuickBooksHost("http://127.0.0.1:18803/", "peldebex-crm", "peldebex-crm-secret"))
+            {
+                var (accessToken, secret, realmId) = host.Connect("Acme Ltd");
+                var account = new QuickBooksOnlineAccount
+                {
+                    OwnerId = Guid.NewGuid(),
+                    Token = new JObject { ["AccessToken"] = accessToken, ["AccessTokenSecret"] = secret, ["RealmId"] = realmId }.ToString()
+                };
+                Service<IAccountService>("AccountService").Update(new UpdateBag<AccountBase> { Added = new List<AccountBase> { account } });
+                var db = new QuickBooksOnlineAccountDB(Service<ILocalAppSettingsDao>(), Service<IQuickBooksOnlineContactEntityService>());
+                var sync = new QuickBooksSyncDB(Service<IQuickBooksSyncControlService>());
+
+                var connected = db.Test(account);
+                sync.ForceSync();
+
+                Assert.True(connected.IsSuccess, connected.Message);
+                Assert.Equal("Connected to Acme Ltd.", connected.Message);
+                Assert.Single(sync.GetProgressList(0).Item2);
+                account.Token = new JObject { ["AccessToken"] = accessToken, ["AccessTokenSecret"] = "guess", ["RealmId"] = realmId }.ToString();
+                Assert.False(db.Test(account).IsSuccess);
+            }
         }
     }
 }

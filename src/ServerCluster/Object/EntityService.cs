@@ -9,8 +9,9 @@ namespace PELDEBEX.ServerCluster.Object
 {
     /// <summary>
     /// The shared members of the services of records that are related to contacts, companies, projects and
-    /// categories: list views (same-named properties copied from the stored record), the items of an entity
-    /// through the stored item relations, the entities of an item, and delete.
+    /// categories: list views (same-named properties copied from the stored record), the records of an entity
+    /// through the stored item relations (entity relations for contacts, companies and projects), the entities
+    /// of a record, and delete.
     /// </summary>
     public class EntityService<T, TListView> : ObjectService<T>, IEntityService<T, TListView>
         where T : class, IEntityBase
@@ -18,6 +19,9 @@ namespace PELDEBEX.ServerCluster.Object
     {
         /// <summary>The item type the records are related to entities by (by default the one named like T).</summary>
         protected virtual ItemType ItemType => System.Enum.TryParse(typeof(T).Name, out ItemType itemType) ? itemType : ItemType.None;
+
+        /// <summary>The entity type of records that are entities themselves (related to others by entity relations).</summary>
+        protected virtual EntityType EntityType => System.Enum.TryParse(typeof(T).Name, out EntityType entityType) ? entityType : EntityType.None;
 
         public override void Delete(Guid id)
         {
@@ -44,9 +48,7 @@ namespace PELDEBEX.ServerCluster.Object
         {
             using (var access = Access.NewAccess())
             {
-                return EntityDao<ItemRelation>.LoadWhere(access, "RightType = @type AND RightId = @id",
-                        new Parameters { { "@type", ItemType }, { "@id", itemId } })
-                    .Select(r => new Entity(r.LeftType, r.LeftId)).Distinct().ToList();
+                return LoadRelations(access, "RightId = @id", new Parameters { { "@id", itemId } }).Select(r => r.Left).Distinct().ToList();
             }
         }
 
@@ -94,10 +96,22 @@ namespace PELDEBEX.ServerCluster.Object
         /// <summary>The ids of the records related to any of the entities.</summary>
         protected virtual IList<Guid> LoadRelatedIds(Access access, IList<Entity> entities)
         {
-            return EntityDao<ItemRelation>.LoadWhere(access, "RightType = @type AND LeftId = ANY(@ids)",
-                    new Parameters { { "@type", ItemType }, { "@ids", entities.Select(e => e.Id).ToArray() } })
-                .Where(r => entities.Contains(new Entity(r.LeftType, r.LeftId)))
-                .Select(r => r.RightId).Distinct().ToList();
+            return LoadRelations(access, "LeftId = ANY(@ids)", new Parameters { { "@ids", entities.Select(e => e.Id).ToArray() } })
+                .Where(r => entities.Contains(r.Left)).Select(r => r.RightId).Distinct().ToList();
+        }
+
+        /// <summary>The stored relations to records of T: item relations, or entity relations where T is an entity but no item.</summary>
+        private IList<(Entity Left, Guid RightId)> LoadRelations(Access access, string condition, Parameters parameters)
+        {
+            if (ItemType == ItemType.None && EntityType != EntityType.None)
+            {
+                parameters.Add("@rightType", EntityType);
+                return EntityDao<EntityRelation>.LoadWhere(access, "RightType = @rightType AND NOT IsRemoved AND " + condition, parameters)
+                    .Select(r => (new Entity(r.LeftType, r.LeftId), r.RightId)).ToList();
+            }
+            parameters.Add("@rightType", ItemType);
+            return EntityDao<ItemRelation>.LoadWhere(access, "RightType = @rightType AND " + condition, parameters)
+                .Select(r => (new Entity(r.LeftType, r.LeftId), r.RightId)).ToList();
         }
 
         /// <summary>Stores the list view's values on the stored record and returns the record.</summary>

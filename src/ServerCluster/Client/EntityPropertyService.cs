@@ -6,11 +6,17 @@ using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.Client
 {
-    public class PhoneNumberService : IPhoneNumberService
+    /// <summary>The phone numbers and postal addresses of all entities of a type.</summary>
+    public class EntityPropertyService : IPhoneNumberService, IPostAddressService
     {
         public IDictionary<Guid, IList<PhoneNumber>> LoadAllPhoneNumbers(EntityType entityType)
         {
             return EntityRecordOps.LoadAllByEntityId<PhoneNumber>(entityType);
+        }
+
+        public IDictionary<Guid, IList<PostAddress>> LoadAllPostAddresses(EntityType entityType)
+        {
+            return EntityRecordOps.LoadAllByEntityId<PostAddress>(entityType);
         }
     }
 }
