@@ -1,5 +1,7 @@
 using System;
 using System.Threading;
+using Mono.Unix;
+using Mono.Unix.Native;
 using PELDEBEX.ServerCluster.BinaryFile.Delegate;
 using PELDEBEX.ServerCluster.Channel.Secure;
 using PELDEBEX.ServerCluster.Message;
@@ -22,13 +24,13 @@ namespace PELDEBEX.ServerCluster.Application
             server.Start();
 
             var stopped = new ManualResetEvent(false);
-            AppDomain.CurrentDomain.ProcessExit += (sender, args) => stopped.Set();
-            Console.WriteLine("Application server running. Press Enter to stop.");
-            if (Console.ReadLine() == null)
-            {
-                stopped.WaitOne();
-            }
+            var signals = new[] { new UnixSignal(Signum.SIGTERM), new UnixSignal(Signum.SIGINT) };
+            new Thread(() => { UnixSignal.WaitAny(signals); stopped.Set(); }) { IsBackground = true }.Start();
+            new Thread(() => { if (Console.ReadLine() != null) stopped.Set(); }) { IsBackground = true }.Start();
+            Console.WriteLine("Application server running. Press Enter or send SIGTERM to stop.");
+            stopped.WaitOne();
             server.Stop();
+            Environment.Exit(0);
         }
     }
 }

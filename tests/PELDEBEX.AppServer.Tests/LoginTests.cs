@@ -1,9 +1,12 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.Remoting;
 using System.Security.Cryptography;
 using System.Threading;
+using System.Xml.Linq;
 using PELDEBEX.ServerCluster.Application;
 using PELDEBEX.ServerCluster.Channel.Encrypted;
 using PELDEBEX.ServerCluster.Channel.Secure;
@@ -82,6 +85,61 @@ namespace PELDEBEX.AppServer.Tests
             LoginService.Logout(sessionId);
             Assert.True(SpinWait.SpinUntil(() => AppSrvSessionManager.Instance.GetSessionBySessionId(sessionId) == null, 5000));
             Assert.Throws<RemotingException>(() => userDb.UserFromUserId(user.Id));
+        }
+
+        [Fact]
+        public void ProgramStartsTheServerThatServesLoggedInClientsAndStopsOnEnter()
+        {
+            var bin = AppDomain.CurrentDomain.BaseDirectory;
+            var folder = Path.Combine(Path.GetTempPath(), "peldebex-start-" + Guid.NewGuid().ToString("N"));
+            foreach (var file in Directory.GetFiles(bin, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(folder, file.Substring(bin.Length).TrimStart('/'));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            int port = FreePort();
+            var config = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+            config.Root.Element("appSettings").Add(new XElement("add", new XAttribute("key", "AppTcpPort"), new XAttribute("value", port)));
+            config.Save(Path.Combine(folder, "PELDEBEX.AppServer.exe.config"));
+            var start = new ProcessStartInfo("mono", Path.Combine(folder, "PELDEBEX.AppServer.exe"))
+            {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = folder
+            };
+            start.EnvironmentVariables["TMPDIR"] = Directory.CreateDirectory(Path.Combine(folder, "tmp")).FullName;
+            var user = NewUser("Eva Eck", "pw", true);
+            var url = _url;
+            using (var server = Process.Start(start))
+            {
+                try
+                {
+                    string line;
+                    while ((line = server.StandardOutput.ReadLine()) != null && !line.Contains("Application server running"))
+                    {
+                        Assert.DoesNotContain("could not start", line);
+                    }
+                    Assert.NotNull(line);
+                    _url = "tcp://127.0.0.1:" + port + "/";
+                    var sessionId = Handshake();
+                    Assert.True(LogIn(sessionId, user.EmailAddress, "pw", out _));
+                    var taxDb = (ITaxDB)Activator.GetObject(typeof(ITaxDB), _url + "TaxDB");
+                    Assert.NotNull(taxDb.LoadAll());
+                    LoginService.Logout(sessionId);
+
+                    server.StandardInput.WriteLine();
+                    Assert.True(server.WaitForExit(30000));
+                    Assert.Contains("Application server stopped.", server.StandardOutput.ReadToEnd());
+                }
+                finally
+                {
+                    _url = url;
+                    if (!server.HasExited)
+                    {
+                        server.Kill();
+                    }
+                    Directory.Delete(folder, true);
+                }
+            }
         }
 
         [Fact]

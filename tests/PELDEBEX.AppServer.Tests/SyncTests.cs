@@ -2,9 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
+using PELDEBEX.OutsideHosts;
 using PELDEBEX.ServerCluster.Application;
 using PELDEBEX.ServerCluster.Application.ItemsImpl;
 using PELDEBEX.ServerCluster.Client;
+using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Outlook.SyncHeader;
@@ -13,9 +16,6 @@ using PELDEBEX.ServerCluster.Sync.Integration;
 using PELDEBEX.ServerCluster.Sync.Microsoft365;
 using PELDEBEX.ServerCluster.Sync.QuickBooks;
 using PELDEBEX.ServerCluster.Sync.WordPress;
-using PELDEBEX.OutsideHosts;
-using PELDEBEX.Utils.Mail;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace PELDEBEX.AppServer.Tests
@@ -145,6 +145,15 @@ namespace PELDEBEX.AppServer.Tests
             return id == null ? _fixture.Context.GetObject<T>() : _fixture.Context.GetObject<T>(id);
         }
 
+        /// <summary>Stores an account of a kind that has no service of its own (the clients store them through AccountDB).</summary>
+        private static void Store<T>(T account) where T : AccountBase
+        {
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<T>.Insert(access, account);
+            }
+        }
+
         [Fact]
         public void AccountsOfAUserAreSavedWithOneDefaultAccount()
         {
@@ -215,7 +224,7 @@ namespace PELDEBEX.AppServer.Tests
             {
                 site.AddUser("editor", "app password", "Site Editor");
                 var account = new WordPressAccount { OwnerId = Guid.NewGuid(), SiteUrl = "http://127.0.0.1:18804", UserName = "editor", Password = "app password" };
-                Service<IAccountService>("AccountService").Update(new UpdateBag<AccountBase> { Added = new List<AccountBase> { account } });
+                Store(account);
                 var db = new WordPressAccountDB(Service<IWordPressConfigService>(), Service<IAccountService>("AccountService"));
 
                 var verified = db.Verify(db.Get());
@@ -288,7 +297,7 @@ namespace PELDEBEX.AppServer.Tests
                     OwnerId = Guid.NewGuid(),
                     Token = new JObject { ["AccessToken"] = accessToken, ["AccessTokenSecret"] = secret, ["RealmId"] = realmId }.ToString()
                 };
-                Service<IAccountService>("AccountService").Update(new UpdateBag<AccountBase> { Added = new List<AccountBase> { account } });
+                Store(account);
                 var db = new QuickBooksOnlineAccountDB(Service<ILocalAppSettingsDao>(), Service<IQuickBooksOnlineContactEntityService>());
                 var sync = new QuickBooksSyncDB(Service<IQuickBooksSyncControlService>());
 
