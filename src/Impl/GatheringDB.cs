@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PELDEBEX.ServerCluster.Client;
-using PELDEBEX.ServerCluster.Client.Common;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.Utils.Common;

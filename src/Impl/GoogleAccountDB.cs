@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PELDEBEX.ServerCluster.Client;
-using PELDEBEX.ServerCluster.Client.Module;
 using PELDEBEX.ServerCluster.Email;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Sync.Google;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PELDEBEX.ServerCluster.Client;
-using PELDEBEX.ServerCluster.InfoFloInvoice;
 using PELDEBEX.Utils.Json;
 using PELDEBEX.Library.ChannelLibrary;
 using PELDEBEX.ServerCluster.Server.Config;

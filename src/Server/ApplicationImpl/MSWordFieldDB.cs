@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Extensions.Logging;
 using PELDEBEX.Library.ChannelLibrary;
-using PELDEBEX.Library.Utils.Debug;
 using PELDEBEX.ServerCluster.CustomException;
 using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Common;

@@ -1,4 +1,3 @@
-using PELDEBEX.Library.Utils.Debug;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Database;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PELDEBEX.Library.Utils.Debug;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Database;

@@ -14,7 +14,6 @@ using PELDEBEX.ServerCluster.BinaryFile.Delegate;
 using PELDEBEX.ServerCluster.BinaryFile.Local;
 using PELDEBEX.Utils.Common;
 using PELDEBEX.Utils.ObjectPool;
-using PELDEBEX.ServerCluster.Management;
 
 namespace PELDEBEX.ServerCluster.Application
 {

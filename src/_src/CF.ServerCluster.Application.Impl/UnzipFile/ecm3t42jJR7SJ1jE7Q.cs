@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Reflection;
 using PELDEBEX.ServerCluster.Client;
-using PELDEBEX.ServerCluster.Contact.Core.Client;
 using PELDEBEX.ServerCluster.Core;
 using PELDEBEX.ServerCluster.Entity;
 using PELDEBEX.ServerCluster.Extension;

@@ -3,7 +3,6 @@ using System.Runtime.Remoting;
 using System.Collections.Generic;
 using PELDEBEX.Utils.Common; 
 using PELDEBEX.ServerCluster.Object; 
-using PELDEBEX.ServerCluster.Enum; 
 using PELDEBEX.ServerCluster.Entity;
 using PELDEBEX.ServerCluster.Client; 
 
