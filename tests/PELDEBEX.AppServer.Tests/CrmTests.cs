@@ -10,6 +10,7 @@ using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Property;
 using PELDEBEX.ServerCluster.Relation;
+using PELDEBEX.ServerCluster.SecureChannel;
 using PELDEBEX.Utils.Common;
 using Spring.Context;
 using Xunit;
@@ -283,6 +284,88 @@ namespace PELDEBEX.AppServer.Tests
             var thread = mainDb.LoadAllListView(new Entity(EntityType.Contact, contact), false, new PageSortFilter()).Data.Single();
             Assert.Equal(detail.SMSMainId, thread.Id);
             Assert.Equal("Dan", thread.EntityName);
+        }
+
+        [Fact]
+        public void TaskDBMarksTasksCompletedAndCountsTheUsersTasksPerStatus()
+        {
+            var tasks = context.GetObject<ITaskService>("TaskService");
+            var db = new TaskDB(tasks);
+            var statuses = context.GetObject<ITaskStatusService>("TaskStatusService");
+            var open = statuses.Save(new TaskStatus { Name = "Open " + Guid.NewGuid() });
+            var done = statuses.Save(new TaskStatus { Name = "Done " + Guid.NewGuid(), IsCompleted = true });
+            var user = Guid.NewGuid();
+            var own = tasks.Save(new Task { Subject = "own", OwnerId = user, TaskStatusId = open.Id });
+            tasks.Save(new Task { Subject = "assigned", TaskStatusId = open.Id, Assignees = { new TaskAssignee { User = new User { Id = user } } } });
+            tasks.Save(new Task { Subject = "another's", OwnerId = Guid.NewGuid(), TaskStatusId = open.Id });
+
+            Assert.Equal(new Dictionary<string, int> { [open.Name] = 2 }, db.GetTaskStatusReport(user));
+            Assert.Equal(done.Id, db.MarkAsCompleted(new List<TaskListView> { new TaskListView(own) }).Single().TaskStatusId);
+            Assert.Equal(new Dictionary<string, int> { [open.Name] = 1, [done.Name] = 1 }, db.GetTaskStatusReport(user));
+        }
+
+        [Fact]
+        public void OpportunityDBTotalsTheUsersExpiringOpportunitiesAndFindsTheirContacts()
+        {
+            var service = context.GetObject<IOpportunityService>("OpportunityService");
+            var db = new OpportunityDB(service);
+            var stages = context.GetObject<IOpportunityStageService>("OpportunityStageService");
+            var open = stages.Save(new OpportunityStage { Name = "Open " + Guid.NewGuid() });
+            var won = stages.Save(new OpportunityStage { Name = "Won " + Guid.NewGuid(), IsWon = true });
+            var type = context.GetObject<IOpportunityTypeService>("OpportunityTypeService").Save(new OpportunityType { Name = "New " + Guid.NewGuid() });
+            Guid user = Guid.NewGuid(), colleague = Guid.NewGuid();
+            Opportunity Save(Guid owner, OpportunityStage stage, decimal amount, int days) => service.Save(new Opportunity
+            {
+                OwnerId = owner, OpportunityStageId = stage.Id, OpportunityTypeId = type.Id, Amount = amount, ExpiryDate = DateTime.UtcNow.AddDays(days)
+            });
+            var sale = Save(user, won, 100, 2);
+            var lead = Save(user, open, 50, 3);
+            Save(colleague, won, 30, 4);
+            Save(user, won, 1000, 40);
+            var week = new DateRange { Name = "Week", Start = DateTime.UtcNow, End = DateTime.UtcNow.AddDays(7) };
+            var users = new List<Guid> { user, colleague };
+            var ann = Guid.NewGuid();
+            var bob = Guid.NewGuid();
+            context.GetObject<IOpportunityToContactService>().Save(new OpportunityToContact { OpportunityId = sale.Id, ContactId = ann });
+            new RelationService().Save(new Entity(EntityType.Contact, bob), ItemType.Opportunity, new List<Guid> { lead.Id });
+
+            Assert.Equal(new[] { sale.Id, lead.Id }, db.LoadAllListViews(user, TimeSpan.FromDays(7)).Select(o => o.Id));
+            Assert.Equal(new Dictionary<string, decimal> { ["Week"] = 100, ["Quarter"] = 1100 }, db.LoadTotalSales(user,
+                new List<DateRange> { week, new DateRange { Name = "Quarter", Start = week.Start, End = week.Start.AddDays(90) } }));
+            Assert.Equal(new Dictionary<string, decimal> { [open.Name] = 50, [won.Name] = 130 }, db.LoadTotalOpportunitiesByStage(users, week));
+            Assert.Equal(new Dictionary<string, decimal> { [type.Name] = 130 }, db.LoadTotalSalesByType(users, week));
+            Assert.Equal(new Dictionary<string, decimal> { [type.Name] = 180 }, db.LoadTotalOpportunitiesByType(users, week));
+            Assert.Equal(new[] { ann, bob }.OrderBy(i => i), db.LoadAllRelatedContactIds(new List<Guid> { sale.Id, lead.Id }).OrderBy(i => i));
+        }
+
+        /// <summary>Pop-up reminders stay due (re-sent every run) until dismissed or snoozed; other reminders stay.</summary>
+        [Fact]
+        public void DismissedAndSnoozedPopupRemindersAreNoLongerDue()
+        {
+            var tasks = context.GetObject<ITaskService>("TaskService");
+            var opportunities = context.GetObject<IOpportunityService>("OpportunityService");
+            var task = tasks.Save(new Task { Subject = "call back", OwnerId = Guid.NewGuid() });
+            var opportunity = opportunities.Save(new Opportunity { Name = "renewal", OwnerId = Guid.NewGuid() });
+            var email = new TaskReminder { TaskId = task.Id, ReminderType = ReminderType.Email, ReminderTime = DateTime.UtcNow.AddHours(1) };
+            var popup = new OpportunityReminder { OpportunityId = opportunity.Id, ReminderType = ReminderType.Popup, ReminderTime = DateTime.UtcNow };
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<TaskReminder>.Insert(access, new TaskReminder { TaskId = task.Id, ReminderType = ReminderType.Popup, ReminderTime = DateTime.UtcNow });
+                EntityDao<TaskReminder>.Insert(access, email);
+                EntityDao<OpportunityReminder>.Insert(access, popup);
+            }
+            Assert.Contains(tasks.GetPendingNotifyTasks(ReminderType.Popup), t => t.Id == task.Id);
+
+            new TaskDB(tasks).DismissPopupReminders(new List<Guid> { task.Id });
+            new OpportunityDB(opportunities).Snooze(new List<Guid> { opportunity.Id }, TimeSpan.FromMinutes(10));
+
+            Assert.DoesNotContain(tasks.GetPendingNotifyTasks(ReminderType.Popup), t => t.Id == task.Id);
+            Assert.DoesNotContain(opportunities.GetPendingNotifyOpportunities(ReminderType.Popup), o => o.Id == opportunity.Id);
+            using (var access = Access.NewAccess())
+            {
+                Assert.NotNull(EntityDao<TaskReminder>.Read(access, email.Id));
+                Assert.InRange(EntityDao<OpportunityReminder>.Read(access, popup.Id).ReminderTime, DateTime.UtcNow.AddMinutes(9), DateTime.UtcNow.AddMinutes(10));
+            }
         }
 
         private static void ListsRelatedLatestAndDeletes<T, TListView>(IEntityDB<T, TListView> db, IEntityService<T, TListView> service, ItemType itemType,

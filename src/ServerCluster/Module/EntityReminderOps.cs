@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PELDEBEX.ServerCluster.Database;
 
 namespace PELDEBEX.ServerCluster.Module
@@ -47,6 +48,34 @@ namespace PELDEBEX.ServerCluster.Module
             {
                 EntityDao<TReminder>.Delete(access, reminder);
             }
+        }
+
+        /// <summary>Removes the pop-up reminders of the items (<paramref name="itemIdColumn"/>: the reminder's link to its item).</summary>
+        public static void Dismiss<TReminder>(string itemIdColumn, IList<Guid> itemIds) where TReminder : class
+        {
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<TReminder>.DeleteWhere(access, "ReminderType = @type AND " + itemIdColumn + " = ANY(@ids)", PopupsOf(itemIds));
+            }
+        }
+
+        /// <summary>Moves the pop-up reminders of the items to the given time from now.</summary>
+        public static void Snooze<TReminder>(string itemIdColumn, IList<Guid> itemIds, TimeSpan duration, Action<TReminder, DateTime> setTime)
+            where TReminder : class
+        {
+            using (var access = Access.NewAccess())
+            {
+                foreach (TReminder reminder in EntityDao<TReminder>.LoadWhere(access, "ReminderType = @type AND " + itemIdColumn + " = ANY(@ids)", PopupsOf(itemIds)))
+                {
+                    setTime(reminder, DateTime.UtcNow + duration);
+                    EntityDao<TReminder>.Update(access, reminder);
+                }
+            }
+        }
+
+        private static Parameters PopupsOf(IList<Guid> itemIds)
+        {
+            return new Parameters { { "@type", ReminderType.Popup }, { "@ids", itemIds.ToArray() } };
         }
     }
 }

@@ -6,9 +6,10 @@ namespace PELDEBEX.ServerCluster.Module
 {
     public interface IOpportunityService : IEntityService<Opportunity, OpportunityListView>
     {
-        /// <summary>The user's opportunities whose follow-up date is within the given time from now.</summary>
+        /// <summary>The user's opportunities (owned or assigned) that expire within the given time from now.</summary>
         IList<OpportunityListView> LoadAllListView(Guid userId, TimeSpan expiryTimeSpan);
 
+        /// <summary>Per range name: the amount of the user's won opportunities that expire in the range.</summary>
         IDictionary<string, decimal> LoadTotalSales(Guid userId, IList<DateRange> ranges);
         IDictionary<string, decimal> LoadTotalOpportunitiesByStage(IList<Guid> userIds, DateRange range);
         IDictionary<string, decimal> LoadTotalSalesByType(IList<Guid> userIds, DateRange range);

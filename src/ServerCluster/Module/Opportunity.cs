@@ -12,6 +12,13 @@ namespace PELDEBEX.ServerCluster.Module
         public string Name { get; set; }
         public Guid OwnerId { get; set; }
         public DateTime? FollowUpDate { get; set; }
+
+        /// <summary>The date the opportunity closes (is won or lost) by.</summary>
+        public DateTime? ExpiryDate { get; set; }
+
+        /// <summary>The value of the sale.</summary>
+        public decimal Amount { get; set; }
+
         public IList<OpportunityAssignee> Assignees { get; set; } = new List<OpportunityAssignee>();
         public OpportunityReminder EmailReminder { get; set; }
 
@@ -35,11 +42,13 @@ namespace PELDEBEX.ServerCluster.Module
             Name = opportunity.Name;
             OwnerId = opportunity.OwnerId;
             FollowUpDate = opportunity.FollowUpDate;
+            ExpiryDate = opportunity.ExpiryDate;
         }
 
         public Guid Id { get; set; }
         public string Name { get; set; }
         public Guid OwnerId { get; set; }
         public DateTime? FollowUpDate { get; set; }
+        public DateTime? ExpiryDate { get; set; }
     }
 }

@@ -8,5 +8,8 @@ namespace PELDEBEX.ServerCluster.Module
     public class OpportunityStage : EntityBase
     {
         public string Name { get; set; }
+
+        /// <summary>Whether an opportunity in this stage is a sale (won).</summary>
+        public bool IsWon { get; set; }
     }
 }

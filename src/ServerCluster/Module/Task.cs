@@ -29,6 +29,7 @@ namespace PELDEBEX.ServerCluster.Module
         public TaskListView(Task task)
         {
             Id = task.Id;
+            TaskStatusId = task.TaskStatusId;
             DateCreated = task.DateCreated;
             Subject = task.Subject;
             StartDate = task.StartDate;
@@ -37,6 +38,7 @@ namespace PELDEBEX.ServerCluster.Module
         }
 
         public Guid Id { get; set; }
+        public Guid TaskStatusId { get; set; }
         public DateTime DateCreated { get; set; }
         public string Subject { get; set; }
         public DateTime StartDate { get; set; }

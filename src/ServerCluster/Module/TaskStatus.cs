@@ -8,5 +8,8 @@ namespace PELDEBEX.ServerCluster.Module
     public class TaskStatus : EntityBase
     {
         public string Name { get; set; }
+
+        /// <summary>Whether a task with this status is done.</summary>
+        public bool IsCompleted { get; set; }
     }
 }

@@ -35,7 +35,7 @@ namespace PELDEBEX.ServerCluster.BinaryFile.Delegate
                 {
                     return call();
                 }
-                catch (Exception ex) when (attempt < _retryCount && !(ex is NotImplementedException))
+                catch (Exception ex) when (attempt < _retryCount)
                 {
                     Logger.LogWarning(ex, "File transfer call failed, trying again ({Attempt} of {Retries}).",
                         attempt + 1, _retryCount);
