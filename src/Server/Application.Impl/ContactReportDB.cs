@@ -238,8 +238,8 @@ namespace PELDEBEX.ServerCluster.Application
         {
             string sql = @"
 SELECT
-	ContactId,
-	Accounting.[Money] AS MoneyPaid
+	ContractToContact.ContactId,
+	Accounting.Money AS MoneyPaid
 FROM
 	Document
 INNER JOIN Contract ON Contract.Id = Document.ContractId
@@ -256,8 +256,8 @@ AND
 
 UNION 
 SELECT
-	ContactId,
-	Accounting.[Money] AS MoneyPaid
+	Accounting.ContactId,
+	Accounting.Money AS MoneyPaid
 FROM
 	Document
 INNER JOIN Contract ON Contract.Id = Document.ContractId
