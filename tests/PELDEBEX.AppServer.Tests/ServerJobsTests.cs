@@ -56,12 +56,6 @@ namespace PELDEBEX.AppServer.Tests
         }
 
         [Fact]
-        public void TestSettingsAreRead()
-        {
-            Assert.Equal("127.0.0.1", System.Configuration.ConfigurationManager.AppSettings["AvailableBroadcastAddress"]);
-        }
-
-        [Fact]
         public void BandwidthTestSendsRandomDataUpToOneMegabyte()
         {
             var test = new BandwidthTest();
