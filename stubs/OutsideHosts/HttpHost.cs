@@ -1,4 +1,4 @@
-// Base of the stand-ins for the outside web services (Microsoft 365, Google, QuickBooks Online, WordPress), which
+// Base of the stand-ins for the outside web services (Microsoft 365, Google, QuickBooks Online, WordPress, the SMS gateway), which
 // cannot be had here: an HttpListener on a loopback address that answers JSON from the stand-in's own state.
 using System;
 using System.Collections.Generic;

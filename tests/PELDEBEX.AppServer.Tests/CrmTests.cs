@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
+using PELDEBEX.OutsideHosts;
 using PELDEBEX.ServerCluster.Application;
 using PELDEBEX.ServerCluster.Application.ItemsImpl;
 using PELDEBEX.ServerCluster.Client;
@@ -284,6 +286,22 @@ namespace PELDEBEX.AppServer.Tests
             var thread = mainDb.LoadAllListView(new Entity(EntityType.Contact, contact), false, new PageSortFilter()).Data.Single();
             Assert.Equal(detail.SMSMainId, thread.Id);
             Assert.Equal("Dan", thread.EntityName);
+        }
+
+        [Fact]
+        public void SMSDetailDBSendsAMessageThroughTheGateway()
+        {
+            var detailDb = new SMSDetailDB(context.GetObject<ISMSDetailService>("SMSDetailService"), context.GetObject<ISMSMessageSendService>());
+            var number = "+1 555 " + new Random().Next(1000000, 9999999);
+            using (var gateway = new SmsGatewayHost(ConfigurationManager.AppSettings["SmsGatewayUrl"]))
+            {
+                var info = detailDb.Send(new SMSSendDetailArgs { PhoneNumber = number, Content = "Hello" });
+
+                Assert.Equal((number, "Hello"), gateway.Messages.Single());
+                Assert.True(info.IsSent);
+                Assert.Null(info.ErrorMessage);
+                Assert.Equal("Hello", detailDb.Get(info.SMSDetailId).Content);
+            }
         }
 
         [Fact]
