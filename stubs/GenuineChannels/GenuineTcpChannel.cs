@@ -10,9 +10,8 @@ namespace Belikov.GenuineChannels.GenuineTcp
 {
     /// <summary>
     /// A TCP channel that hands the work to the framework's <see cref="TcpChannel"/>.
-    /// Properties: <c>listenPort</c> (or <c>port</c>) - listen on that port (no server part without it);
-    /// <c>channelName</c> (or <c>name</c>); <c>priority</c>; <c>bindTo</c> - the address to listen on
-    /// (default: appSettings <c>GenuineChannels.BindTo</c>, else every address). Other GenuineChannels
+    /// Properties: <c>listenPort</c> - listen on that port (no server part without it), on the address of
+    /// appSettings <c>GenuineChannels.BindTo</c> (else every address); <c>channelName</c>. Other GenuineChannels
     /// properties are accepted and ignored. Every call that comes in sets
     /// <see cref="GenuineUtility.CurrentRemoteHost"/> before it reaches the given server sink chain.
     /// </summary>
@@ -45,24 +44,15 @@ namespace Belikov.GenuineChannels.GenuineTcp
                 switch (key)
                 {
                     case "listenPort":
-                    case "port":
                         result["port"] = value;
                         break;
                     case "channelName":
-                    case "name":
                         result["name"] = value;
-                        break;
-                    case "priority":
-                    case "bindTo":
-                    case "machineName":
-                    case "useIpAddress":
-                    case "rejectRemoteRequests":
-                        result[key] = value;
                         break;
                 }
             }
 
-            if (result.Contains("port") && !result.Contains("bindTo"))
+            if (result.Contains("port"))
             {
                 string bindTo = ReadBindToSetting();
                 if (!string.IsNullOrWhiteSpace(bindTo))

@@ -12,14 +12,8 @@ namespace Belikov.GenuineChannels
     {
         public HostInformation(IPAddress address, int port)
         {
-            Address = address;
-            Port = port;
             Uri = "tcp://" + (address == null ? "unknown" : address.ToString()) + ":" + port;
         }
-
-        public IPAddress Address { get; }
-
-        public int Port { get; }
 
         public string Uri { get; }
 

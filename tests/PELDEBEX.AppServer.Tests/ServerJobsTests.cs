@@ -108,7 +108,7 @@ namespace PELDEBEX.AppServer.Tests
                 {
                     // Another server running on this machine may announce itself on the same port.
                     xml = Encoding.UTF8.GetString(receiver.Receive(ref sender));
-                    announced = XmlDataClass.FromXml<ServerAvailable>(xml);
+                    announced = (ServerAvailable)new System.Xml.Serialization.XmlSerializer(typeof(ServerAvailable)).Deserialize(new StringReader(xml));
                 } while (announced.TcpPort != PELDEBEX.ServerCluster.Application.Constants.AppTcpPort);
                 broadcast.Stop();
 

@@ -21,7 +21,6 @@ namespace PELDEBEX.ServerCluster.Database
 
         private const string FallbackConnectionString = "Host=127.0.0.1;Database=peldebex;Username=peldebex;Password=peldebex";
         private const string SchemaFileName = "schema.sql";
-        private const long SchemaLockKey = 0x50454C4445424558;
 
         private static readonly ILogger Logger = AppLogger.CreateLogger(MethodBase.GetCurrentMethod()?.DeclaringType);
         private static readonly ConcurrentDictionary<string, bool> PreparedDatabases = new ConcurrentDictionary<string, bool>();
@@ -32,8 +31,6 @@ namespace PELDEBEX.ServerCluster.Database
         private NpgsqlConnection _connection;
         private AccessConnection _accessConnection;
         private NpgsqlTransaction _transaction;
-        private int _transactionDepth;
-        private Exception _transactionFailure;
         private NpgsqlCommand _readerCommand;
         private NpgsqlDataReader _reader;
         private bool _disposed;
@@ -73,8 +70,6 @@ namespace PELDEBEX.ServerCluster.Database
             }
         }
 
-        public bool InTransaction => _transaction != null;
-
         public static Access NewAccess()
         {
             return new Access(ConnectionString);
@@ -106,40 +101,16 @@ namespace PELDEBEX.ServerCluster.Database
             BeginTransaction(IsolationLevel.ReadCommitted);
         }
 
-        /// <summary>
-        /// Starts a transaction; a nested call joins the open one (committed by the outermost commit).
-        /// </summary>
         public void BeginTransaction(IsolationLevel isolationLevel)
         {
-            if (_transaction != null)
-            {
-                _transactionDepth++;
-                return;
-            }
-
             CloseReader();
-            _transactionFailure = null;
             _transaction = Open().BeginTransaction(ToDataIsolationLevel(isolationLevel));
             _accessConnection.Transaction = _transaction;
-            _transactionDepth = 1;
         }
 
         public void CommitTransaction()
         {
-            if (_transactionFailure != null)
-            {
-                Exception failure = _transactionFailure;
-                _transactionFailure = null;
-                _transactionDepth = 0;
-                throw new InvalidOperationException("The transaction was rolled back because a statement in it failed: " + failure.Message, failure);
-            }
-
             if (_transaction == null)
-            {
-                return;
-            }
-
-            if (--_transactionDepth > 0)
             {
                 return;
             }
@@ -157,10 +128,8 @@ namespace PELDEBEX.ServerCluster.Database
 
         public void RollbackTransaction()
         {
-            _transactionFailure = null;
             if (_transaction == null)
             {
-                _transactionDepth = 0;
                 return;
             }
 
@@ -183,7 +152,7 @@ namespace PELDEBEX.ServerCluster.Database
             NpgsqlCommand command = CreateCommand(sql, parameters, timeout);
             try
             {
-                _reader = Run(() => command.ExecuteReader());
+                _reader = command.ExecuteReader();
                 _readerCommand = command;
                 _accessConnection.ADOReader = _reader;
             }
@@ -199,7 +168,7 @@ namespace PELDEBEX.ServerCluster.Database
         {
             using (NpgsqlCommand command = CreateCommand(sql, parameters, timeout))
             {
-                return Run(() => command.ExecuteNonQuery());
+                return command.ExecuteNonQuery();
             }
         }
 
@@ -208,7 +177,7 @@ namespace PELDEBEX.ServerCluster.Database
         {
             using (NpgsqlCommand command = CreateCommand(sql, parameters, timeout))
             {
-                object value = Run(() => command.ExecuteScalar());
+                object value = command.ExecuteScalar();
                 return value == DBNull.Value ? null : value;
             }
         }
@@ -268,38 +237,10 @@ namespace PELDEBEX.ServerCluster.Database
             return command;
         }
 
-        internal T Run<T>(Func<T> action)
-        {
-            try
-            {
-                return action();
-            }
-            catch (NpgsqlException ex) when (_transaction != null)
-            {
-                _transactionFailure = ex;
-                try
-                {
-                    _transaction.Rollback();
-                }
-                catch (Exception rollbackException)
-                {
-                    Logger.LogWarning(rollbackException, "Rolling back the failed transaction failed.");
-                }
-
-                EndTransaction();
-                throw;
-            }
-        }
-
         internal static NpgsqlConnection OpenMaintenanceConnection(string connectionString)
         {
             var connection = new NpgsqlConnection(connectionString);
             connection.Open();
-            using (var command = new NpgsqlCommand("SET lock_timeout = '15s'", connection))
-            {
-                command.ExecuteNonQuery();
-            }
-
             return connection;
         }
 
@@ -364,7 +305,6 @@ namespace PELDEBEX.ServerCluster.Database
         {
             _transaction?.Dispose();
             _transaction = null;
-            _transactionDepth = 0;
             if (_accessConnection != null)
             {
                 _accessConnection.Transaction = null;
@@ -392,20 +332,6 @@ namespace PELDEBEX.ServerCluster.Database
                     return Convert.ToInt32(e);
                 case DateTime dateTime:
                     return DateTime.SpecifyKind(dateTime, DateTimeKind.Unspecified);
-                case DateTimeOffset dateTimeOffset:
-                    return dateTimeOffset.ToUniversalTime();
-                case char c:
-                    return c.ToString();
-                case uint u:
-                    return (long)u;
-                case ushort us:
-                    return (int)us;
-                case byte b:
-                    return (short)b;
-                case sbyte sb:
-                    return (short)sb;
-                case ulong ul:
-                    return (decimal)ul;
                 default:
                     return value;
             }
@@ -468,28 +394,10 @@ namespace PELDEBEX.ServerCluster.Database
                 if (script != null)
                 {
                     using (NpgsqlConnection connection = OpenMaintenanceConnection(connectionString))
+                    using (var command = new NpgsqlCommand(script, connection) { CommandTimeout = 300 })
                     {
-                        using (var lockCommand = new NpgsqlCommand("SELECT pg_advisory_lock(" + SchemaLockKey + ")", connection))
-                        {
-                            lockCommand.ExecuteNonQuery();
-                        }
-
-                        try
-                        {
-                            using (var command = new NpgsqlCommand(script, connection) { CommandTimeout = 300 })
-                            {
-                                command.ExecuteNonQuery();
-                            }
-
-                            Logger.LogInformation("The database schema script was applied to {Database}.", connection.Database);
-                        }
-                        finally
-                        {
-                            using (var unlockCommand = new NpgsqlCommand("SELECT pg_advisory_unlock(" + SchemaLockKey + ")", connection))
-                            {
-                                unlockCommand.ExecuteNonQuery();
-                            }
-                        }
+                        command.ExecuteNonQuery();
+                        Logger.LogInformation("The database schema script was applied to {Database}.", connection.Database);
                     }
                 }
 

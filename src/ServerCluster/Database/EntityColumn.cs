@@ -19,21 +19,10 @@ namespace PELDEBEX.ServerCluster.Database
             { typeof(string), "text" },
             { typeof(int), "integer" },
             { typeof(long), "bigint" },
-            { typeof(short), "smallint" },
-            { typeof(byte), "smallint" },
-            { typeof(sbyte), "smallint" },
-            { typeof(ushort), "integer" },
-            { typeof(uint), "bigint" },
-            { typeof(ulong), "numeric" },
             { typeof(decimal), "numeric" },
             { typeof(double), "double precision" },
-            { typeof(float), "real" },
             { typeof(bool), "boolean" },
-            { typeof(DateTime), "timestamp" },
-            { typeof(DateTimeOffset), "timestamptz" },
-            { typeof(TimeSpan), "interval" },
-            { typeof(byte[]), "bytea" },
-            { typeof(char), "text" }
+            { typeof(DateTime), "timestamp" }
         };
 
         private readonly Type _valueType;
@@ -116,20 +105,9 @@ namespace PELDEBEX.ServerCluster.Database
                 return value is string name ? System.Enum.Parse(type, name, true) : System.Enum.ToObject(type, Convert.ToInt64(value, CultureInfo.InvariantCulture));
             }
 
-            if (type == typeof(char))
-            {
-                string text = Convert.ToString(value, CultureInfo.InvariantCulture);
-                return string.IsNullOrEmpty(text) ? '\0' : text[0];
-            }
-
             if (type == typeof(Guid))
             {
                 return Guid.Parse(Convert.ToString(value, CultureInfo.InvariantCulture));
-            }
-
-            if (type == typeof(DateTimeOffset) && value is DateTime dateTime)
-            {
-                return new DateTimeOffset(dateTime);
             }
 
             if (type == typeof(string))

@@ -19,19 +19,13 @@ namespace PELDEBEX.ServerCluster.Database
             return rows.Count > 0 ? rows[0] : default(T);
         }
 
-        /// <summary>All rows of the query, as <see cref="Load{T}"/> maps one.</summary>
-        public static IList<T> LoadList<T>(Access access, string sql, Parameters parameters, int timeout)
-        {
-            return LoadList<T>(access, sql, parameters, timeout, int.MaxValue);
-        }
-
         private static IList<T> LoadList<T>(Access access, string sql, Parameters parameters, int timeout, int maxRows)
         {
             var result = new List<T>();
             bool simple = IsSimple(typeof(T));
             EntityTable table = simple ? null : EntityTable.For(typeof(T));
             using (NpgsqlCommand command = access.CreateCommand(sql, parameters, timeout))
-            using (NpgsqlDataReader reader = access.Run(() => command.ExecuteReader()))
+            using (NpgsqlDataReader reader = command.ExecuteReader())
             {
                 EntityColumn[] map = simple ? null : table.MapColumns(reader);
                 while (result.Count < maxRows && reader.Read())

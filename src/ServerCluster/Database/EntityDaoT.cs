@@ -133,7 +133,7 @@ namespace PELDEBEX.ServerCluster.Database
             table.Ensure(access);
             var result = new List<T>();
             using (NpgsqlCommand command = access.CreateCommand(sql, parameters, timeout))
-            using (NpgsqlDataReader reader = access.Run(() => command.ExecuteReader()))
+            using (NpgsqlDataReader reader = command.ExecuteReader())
             {
                 EntityColumn[] map = table.MapColumns(reader);
                 while (reader.Read())
@@ -161,7 +161,7 @@ namespace PELDEBEX.ServerCluster.Database
                     command.Parameters.Add(table.Columns[i].ToParameter("p" + i, item));
                 }
 
-                access.Run(() => command.ExecuteNonQuery());
+                command.ExecuteNonQuery();
             }
         }
 

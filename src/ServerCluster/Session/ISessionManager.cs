@@ -7,13 +7,9 @@ namespace PELDEBEX.ServerCluster.Session
     /// </summary>
     public interface ISessionManager
     {
-        void RemoveSessionByUri(string sessionUri);
-
         void RemoveSessionBySessionId(Guid sessionId);
 
         void UpdateSessionStatus(Guid sessionId);
-
-        SessionInfo GetSessionByUri(string sessionUri);
 
         SessionInfo GetSessionBySessionId(Guid sessionId);
 

@@ -41,11 +41,6 @@ namespace PELDEBEX.Utils.Common
             return Factory.CreateLogger(type?.FullName ?? "PELDEBEX");
         }
 
-        public static ILogger CreateLogger(string category)
-        {
-            return Factory.CreateLogger(category ?? "PELDEBEX");
-        }
-
         private static ILoggerFactory CreateDefaultFactory()
         {
             LogLevel level = LogLevel.Information;

@@ -20,8 +20,6 @@ namespace PELDEBEX.Utils.Common
             _stopwatch = Stopwatch.StartNew();
         }
 
-        public TimeSpan Elapsed => _stopwatch.Elapsed;
-
         public void Dispose()
         {
             if (_stopwatch.IsRunning)

@@ -25,15 +25,6 @@ namespace PELDEBEX.Utils.Common
             }
         }
 
-        public static T FromXml<T>(string xml)
-        {
-            var serializer = new XmlSerializer(typeof(T));
-            using (var reader = new StringReader(xml))
-            {
-                return (T)serializer.Deserialize(reader);
-            }
-        }
-
         public static T FromXmlFile<T>(string path)
         {
             var serializer = new XmlSerializer(typeof(T));

@@ -9,11 +9,6 @@ namespace PELDEBEX.Utils.Json
     /// </summary>
     public static class JsonUtils
     {
-        public static string ToJson(object value, JsonSerializerSettings settings = null)
-        {
-            return JsonConvert.SerializeObject(value, settings);
-        }
-
         public static T FromJson<T>(string json, JsonSerializerSettings settings = null)
         {
             if (string.IsNullOrWhiteSpace(json))
