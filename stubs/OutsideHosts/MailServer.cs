@@ -17,23 +17,21 @@ namespace PELDEBEX.OutsideHosts
     {
         private static readonly Regex Token = new Regex("\"((?:[^\"\\\\]|\\\\.)*)\"|(\\S+)");
 
-        private readonly TcpListener _smtp = new TcpListener(IPAddress.Loopback, 0);
-        private readonly TcpListener _imap = new TcpListener(IPAddress.Loopback, 0);
+        private readonly TcpListener _smtp;
+        private readonly TcpListener _imap;
         private readonly Dictionary<string, string> _passwords = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, Dictionary<string, List<string>>> _mailboxes =
             new Dictionary<string, Dictionary<string, List<string>>>(StringComparer.OrdinalIgnoreCase);
 
-        public MailServer()
+        public MailServer(int smtpPort, int imapPort)
         {
+            _smtp = new TcpListener(IPAddress.Loopback, smtpPort);
+            _imap = new TcpListener(IPAddress.Loopback, imapPort);
             _smtp.Start();
             _imap.Start();
             Accept(_smtp, ServeSmtp);
             Accept(_imap, ServeImap);
         }
-
-        public int SmtpPort => ((IPEndPoint)_smtp.LocalEndpoint).Port;
-
-        public int ImapPort => ((IPEndPoint)_imap.LocalEndpoint).Port;
 
         /// <summary>Adds a mailbox (the address is its IMAP user name) with an INBOX and the given folders.</summary>
         public void AddMailbox(string address, string password, params string[] folders)

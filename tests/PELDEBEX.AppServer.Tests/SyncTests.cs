@@ -190,13 +190,13 @@ namespace PELDEBEX.AppServer.Tests
         [Fact]
         public void EmailAccountIsFoundAndItsServersAreTested()
         {
-            using (var server = new MailServer())
+            using (var server = new MailServer(18805, 18806))
             {
                 server.AddMailbox("ann@example.com", "secret", "Archive");
                 var account = Service<IEmailAccountService>().Save(new EmailAccount
                 {
                     OwnerId = Guid.NewGuid(), EmailAddress = "ann@example.com", UserName = "ann@example.com", Password = "secret",
-                    SmtpServer = "127.0.0.1", SmtpPort = server.SmtpPort, ImapServer = "127.0.0.1", ImapPort = server.ImapPort
+                    SmtpServer = "127.0.0.1", SmtpPort = 18805, ImapServer = "127.0.0.1", ImapPort = 18806
                 });
                 var db = new EmailAccountDB(Service<IEmailAccountService>(), new MailServerUtils());
 
