@@ -27,6 +27,16 @@ namespace PELDEBEX.ServerCluster.Application
             return null;
         }
 
+        public Guid BeginCreateGathering(Gathering gathering)
+        {
+            return this.m_asyncRequestCache.BeginRun((progress, token) => this.m_entityService.CreateGathering(gathering, progress, token));
+        }
+
+        public Guid BeginUpdateAttendees(Guid gatheringId, IList<GatheringAttendee> attendees)
+        {
+            return this.m_asyncRequestCache.BeginRun((progress, token) => this.m_entityService.UpdateAttendees(gatheringId, attendees, progress, token));
+        }
+
         public Gathering EndCreateGathering(Guid requestId)
         {
             Gathering result = this.m_asyncRequestCache.EndRun<Gathering>(requestId);

@@ -8,6 +8,8 @@ namespace PELDEBEX.ServerCluster.Client
 {
     public interface IGatheringDB : IEntityDB<Gathering, GatheringListView>
     {
+        Guid BeginCreateGathering(Gathering gathering);
+        Guid BeginUpdateAttendees(Guid gatheringId, IList<GatheringAttendee> attendees);
         Gathering EndCreateGathering(Guid requestId);
         IList<GatheringAttendee> EndUpdateAttendees(Guid requestId);
         new ListResponse<GatheringListView> LoadAll(PageSortFilter pageSortFilter);

@@ -9,6 +9,12 @@ namespace PELDEBEX.ServerCluster.Client
     public interface IRosterDB : IEntityDB<Roster, RosterListView>
     {
         new ListResponse<RosterListView> LoadAll(PageSortFilter pageSortFilter);
+        Guid BeginCreateContactRoster(Roster roster, IList<Guid> contactIds);
+        Guid BeginAddContactToRoster(Guid rosterId, IList<Guid> contactIds);
+        Guid BeginAddCompanyToRoster(Guid rosterId, IList<Guid> companyIds);
+        Guid BeginUpdateRosterMembers(Guid rosterId, IList<RosterMember> members);
+        Guid BeginCreateCompanyRoster(Roster roster, IList<Guid> companyIds);
+        Guid BeginMerge(Roster roster, IList<Guid> rosterIds);
         Roster EndCreateContactRoster(Guid requestId);
         Roster EndAddContactToRoster(Guid requestId);
         Roster EndAddCompanyToRoster(Guid requestId);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -8,17 +7,12 @@ using Microsoft.Extensions.Logging;
 
 namespace PELDEBEX.Utils.Common
 {
-    /// <summary>
-    /// In-memory, thread-safe <see cref="IAsyncRequestCache"/>. Finished requests nobody ends are dropped
-    /// after <see cref="Retention"/>.
-    /// </summary>
+    /// <summary>In-memory, thread-safe <see cref="IAsyncRequestCache"/>.</summary>
     public class AsyncRequestCache : IAsyncRequestCache
     {
         private static readonly ILogger Logger = AppLogger.CreateLogger(typeof(AsyncRequestCache));
 
         private readonly ConcurrentDictionary<Guid, Request> _requests = new ConcurrentDictionary<Guid, Request>();
-
-        public TimeSpan Retention { get; set; } = TimeSpan.FromHours(1);
 
         public Guid BeginRun<TResult>(Func<IProgress<AsyncRequestProgress>, CancellationToken, TResult> run)
         {
@@ -28,36 +22,6 @@ namespace PELDEBEX.Utils.Common
             }
 
             return Start((progress, token) => run(progress, token));
-        }
-
-        public Guid BeginRun<T1, TResult>(Func<T1, IProgress<AsyncRequestProgress>, CancellationToken, TResult> run, T1 arg1)
-        {
-            if (run == null)
-            {
-                throw new ArgumentNullException(nameof(run));
-            }
-
-            return Start((progress, token) => run(arg1, progress, token));
-        }
-
-        public Guid BeginRun<T1, T2, TResult>(Func<T1, T2, IProgress<AsyncRequestProgress>, CancellationToken, TResult> run, T1 arg1, T2 arg2)
-        {
-            if (run == null)
-            {
-                throw new ArgumentNullException(nameof(run));
-            }
-
-            return Start((progress, token) => run(arg1, arg2, progress, token));
-        }
-
-        public Guid BeginRun<T1, T2, T3, TResult>(Func<T1, T2, T3, IProgress<AsyncRequestProgress>, CancellationToken, TResult> run, T1 arg1, T2 arg2, T3 arg3)
-        {
-            if (run == null)
-            {
-                throw new ArgumentNullException(nameof(run));
-            }
-
-            return Start((progress, token) => run(arg1, arg2, arg3, progress, token));
         }
 
         public Guid BeginRun<T1, T2, T3, T4, TResult>(Func<T1, T2, T3, T4, IProgress<AsyncRequestProgress>, CancellationToken, TResult> run, T1 arg1, T2 arg2, T3 arg3, T4 arg4)
@@ -125,7 +89,6 @@ namespace PELDEBEX.Utils.Common
 
         private Guid Start(Func<IProgress<AsyncRequestProgress>, CancellationToken, object> run)
         {
-            Purge();
             var request = new Request(Guid.NewGuid());
             _requests[request.Id] = request;
             Task.Factory.StartNew(() => request.Execute(run), CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default);
@@ -150,16 +113,6 @@ namespace PELDEBEX.Utils.Common
             }
         }
 
-        private void Purge()
-        {
-            DateTime limit = DateTime.UtcNow - Retention;
-            foreach (Request request in _requests.Values.Where(r => r.CompletedAt.HasValue && r.CompletedAt.Value < limit).ToList())
-            {
-                Logger.LogInformation("Asynchronous request {RequestId} was dropped: nobody ended it.", request.Id);
-                Forget(request);
-            }
-        }
-
         private sealed class Request : IProgress<AsyncRequestProgress>, IDisposable
         {
             private readonly object _sync = new object();
@@ -177,8 +130,6 @@ namespace PELDEBEX.Utils.Common
             public Guid Id { get; }
 
             public object Result { get; private set; }
-
-            public DateTime? CompletedAt { get; private set; }
 
             public AsyncRequestStatus Status
             {
@@ -248,7 +199,6 @@ namespace PELDEBEX.Utils.Common
                     }
                 }
 
-                CompletedAt = DateTime.UtcNow;
                 _done.Set();
             }
 

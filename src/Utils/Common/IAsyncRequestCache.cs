@@ -11,12 +11,6 @@ namespace PELDEBEX.Utils.Common
     {
         Guid BeginRun<TResult>(Func<IProgress<AsyncRequestProgress>, CancellationToken, TResult> run);
 
-        Guid BeginRun<T1, TResult>(Func<T1, IProgress<AsyncRequestProgress>, CancellationToken, TResult> run, T1 arg1);
-
-        Guid BeginRun<T1, T2, TResult>(Func<T1, T2, IProgress<AsyncRequestProgress>, CancellationToken, TResult> run, T1 arg1, T2 arg2);
-
-        Guid BeginRun<T1, T2, T3, TResult>(Func<T1, T2, T3, IProgress<AsyncRequestProgress>, CancellationToken, TResult> run, T1 arg1, T2 arg2, T3 arg3);
-
         Guid BeginRun<T1, T2, T3, T4, TResult>(Func<T1, T2, T3, T4, IProgress<AsyncRequestProgress>, CancellationToken, TResult> run, T1 arg1, T2 arg2, T3 arg3, T4 arg4);
 
         Guid BeginRunAction(Action<IProgress<AsyncRequestProgress>, CancellationToken> run);

@@ -6,6 +6,7 @@ using PELDEBEX.Utils.Common;
 using PELDEBEX.Library.ChannelLibrary;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace PELDEBEX.ServerCluster.Application
 {
@@ -32,6 +33,47 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         #region IAsyncMethods
+
+        public Guid BeginCreateContactRoster(Roster roster, IList<Guid> contactIds)
+        {
+            return BeginAdd(() => roster, EntityType.Contact, contactIds);
+        }
+
+        public Guid BeginAddContactToRoster(Guid rosterId, IList<Guid> contactIds)
+        {
+            return BeginAdd(() => m_entityService.Get(rosterId), EntityType.Contact, contactIds);
+        }
+
+        public Guid BeginAddCompanyToRoster(Guid rosterId, IList<Guid> companyIds)
+        {
+            return BeginAdd(() => m_entityService.Get(rosterId), EntityType.Company, companyIds);
+        }
+
+        public Guid BeginUpdateRosterMembers(Guid rosterId, IList<RosterMember> members)
+        {
+            return asyncRequestCache.BeginRun((progress, token) => m_entityService.UpdateRosterMembers(m_entityService.Get(rosterId), members, progress, token));
+        }
+
+        public Guid BeginCreateCompanyRoster(Roster roster, IList<Guid> companyIds)
+        {
+            return BeginAdd(() => roster, EntityType.Company, companyIds);
+        }
+
+        public Guid BeginMerge(Roster roster, IList<Guid> rosterIds)
+        {
+            return asyncRequestCache.BeginRun((progress, token) => m_entityService.Merge(roster, rosterIds, progress, token));
+        }
+
+        /// <summary>Puts the entities on the roster in the background; the result is the stored roster.</summary>
+        private Guid BeginAdd(Func<Roster> roster, EntityType entityType, IList<Guid> entityIds)
+        {
+            return asyncRequestCache.BeginRun((progress, token) =>
+            {
+                var stored = roster();
+                m_entityService.UpdateRosterMembers(stored, entityIds.Select(id => new RosterMember { EntityType = entityType, EntityId = id }).ToList(), progress, token);
+                return m_entityService.Get(stored.Id);
+            });
+        }
 
         public Roster EndCreateContactRoster(Guid requestId)
         {
