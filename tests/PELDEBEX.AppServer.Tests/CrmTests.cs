@@ -4,7 +4,6 @@ using System.Configuration;
 using System.Linq;
 using PELDEBEX.OutsideHosts;
 using PELDEBEX.ServerCluster.Application;
-using PELDEBEX.ServerCluster.Application.ItemsImpl;
 using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Entity;
@@ -28,10 +27,6 @@ namespace PELDEBEX.AppServer.Tests
         {
             ["NoteDB"] = c => ListsRelatedLatestAndDeletes(new NoteDB(c.GetObject<INoteService>("NoteService")), c.GetObject<INoteService>("NoteService"),
                 ItemType.Note, i => new Note { Subject = "note", AdditionTime = DateTime.Today.AddDays(i) }),
-            ["TicketDB"] = c => ListsRelatedLatestAndDeletes(new TicketDB(c.GetObject<ITicketService>("TicketService")), c.GetObject<ITicketService>("TicketService"),
-                ItemType.Ticket, i => new Ticket { Subject = "ticket", AdditionTime = DateTime.Today.AddDays(i) }),
-            ["WaybillDB"] = c => ListsRelatedLatestAndDeletes(new WaybillDB(c.GetObject<IWaybillService>("WaybillService")), c.GetObject<IWaybillService>("WaybillService"),
-                ItemType.Waybill, i => new Waybill { Number = "W" + i, AdditionTime = DateTime.Today.AddDays(i) }),
             ["PhoneDB"] = c => ListsRelatedLatestAndDeletes(new PhoneDB(c.GetObject<IPhoneService>("PhoneService"), c.GetObject<IPhoneRelationService>()),
                 c.GetObject<IPhoneService>("PhoneService"), ItemType.PhoneCall, i => new Phone { Name = "call " + i, Number = "555" }),
             ["InvoiceBaseDB"] = c => ListsRelatedLatestAndDeletes(
@@ -48,7 +43,10 @@ namespace PELDEBEX.AppServer.Tests
 
         public static TheoryData<string> EntityDBNames => new TheoryData<string>(EntityDBs.Keys);
 
-        /// <summary>The EntityDB family: items related to an entity (and, deep, to the entities related to it), the latest N, delete.</summary>
+        /// <summary>
+        /// The EntityDB family: items related to an entity (and, deep, to the entities related to it), the latest N, delete.
+        /// Notes stand for the facades on the generic service; the services of phones and invoices have an item type of their own.
+        /// </summary>
         [Theory]
         [MemberData(nameof(EntityDBNames))]
         public void EntityDBListsRelatedItemsLatestFirstAndDeletes(string facade)

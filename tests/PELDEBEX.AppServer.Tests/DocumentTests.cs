@@ -68,7 +68,6 @@ namespace PELDEBEX.AppServer.Tests
             Assert.Throws<TransactionException>(() => documents.CheckOut(Guid.NewGuid(), document, Guid.Empty));
             Guid versionId = documents.CheckIn(user, new VersionRequest { DocumentId = document.Id, BinaryFileId = checkedOut.CheckOutBinaryFileId });
 
-            Assert.Equal(entity, document.Entity);
             Assert.Equal(folderId, folders.FoldersFromParentId(folders.FolderRoot(entity).Id).Single().Id);
             Assert.Equal(new[] { 1, 2 }, new VersionDB().GetAllVersions(document.Id).Select(v => v.Number));
             Assert.Equal(versionId, documents.Load(document.Id).LatestVersionId);

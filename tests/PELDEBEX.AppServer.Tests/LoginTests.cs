@@ -13,6 +13,7 @@ using PELDEBEX.ServerCluster.Channel.Secure;
 using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Login;
+using PELDEBEX.ServerCluster.Property;
 using PELDEBEX.ServerCluster.SecureChannel;
 using PELDEBEX.ServerCluster.Session;
 using Xunit;
@@ -108,6 +109,11 @@ namespace PELDEBEX.AppServer.Tests
             };
             start.EnvironmentVariables["TMPDIR"] = Directory.CreateDirectory(Path.Combine(folder, "tmp")).FullName;
             var user = NewUser("Eva Eck", "pw", true);
+            var tax = new Tax { Name = "VAT" };
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<Tax>.Insert(access, tax);
+            }
             var url = _url;
             using (var server = Process.Start(start))
             {
@@ -123,7 +129,7 @@ namespace PELDEBEX.AppServer.Tests
                     var sessionId = Handshake();
                     Assert.True(LogIn(sessionId, user.EmailAddress, "pw", out _));
                     var taxDb = (ITaxDB)Activator.GetObject(typeof(ITaxDB), _url + "TaxDB");
-                    Assert.NotNull(taxDb.LoadAll());
+                    Assert.Contains(taxDb.LoadAll(), stored => stored.Id == tax.Id && stored.Name == "VAT");
                     LoginService.Logout(sessionId);
 
                     server.StandardInput.WriteLine();

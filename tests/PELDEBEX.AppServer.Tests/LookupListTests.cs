@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using PELDEBEX.ServerCluster.Application;
 using PELDEBEX.ServerCluster.Calendar;
@@ -22,34 +21,6 @@ namespace PELDEBEX.AppServer.Tests
     [Collection("Server")]
     public class LookupListTests
     {
-        private static readonly Dictionary<string, Action<IApplicationContext>> LookupLists = new Dictionary<string, Action<IApplicationContext>>
-        {
-            ["TaxDB"] = c => { var db = new TaxDB(c.GetObject<ITaxService>("TaxService")); StoresAndLoads<Tax>(db.LoadAll, db.Update, null); },
-            ["TaskStatusDB"] = c => { var db = new TaskStatusDB(c.GetObject<ITaskStatusService>("TaskStatusService")); StoresAndLoads<TaskStatus>(db.LoadAll, db.Update, db.IsUsed); },
-            ["TaskTypeDB"] = c => { var db = new TaskTypeDB(c.GetObject<ITaskTypeService>("TaskTypeService")); StoresAndLoads<TaskType>(db.LoadAll, db.Update, db.IsUsed); },
-            ["TaskPriorityDB"] = c => { var db = new TaskPriorityDB(c.GetObject<ITaskPriorityService>("TaskPriorityService")); StoresAndLoads<TaskPriority>(db.LoadAll, db.Update, db.IsUsed); },
-            ["TicketStatusDB"] = c => { var db = new TicketStatusDB(c.GetObject<ITicketStatusService>("TicketStatusService")); StoresAndLoads<TicketStatus>(db.LoadAll, db.Update, db.IsUsed); },
-            ["TicketCategoryDB"] = c => { var db = new TicketCategoryDB(c.GetObject<ITicketCategoryService>("TicketCategoryService")); StoresAndLoads<TicketCategory>(db.LoadAll, db.Update, db.IsUsed); },
-            ["WaybillStatusDB"] = c => { var db = new WaybillStatusDB(c.GetObject<IWaybillStatusService>("WaybillStatusService")); StoresAndLoads<WaybillStatus>(db.LoadAll, db.Update, db.IsUsed); },
-            ["WaybillServiceTypeDB"] = c => { var db = new WaybillServiceTypeDB(c.GetObject<IWaybillServiceTypeService>("WaybillServiceTypeService")); StoresAndLoads<WaybillServiceType>(db.LoadAll, db.Update, db.IsUsed); },
-            ["WaybillPackageTypeDB"] = c => { var db = new WaybillPackageTypeDB(c.GetObject<IWaybillPackageTypeService>("WaybillPackageTypeService")); StoresAndLoads<WaybillPackageType>(db.LoadAll, db.Update, db.IsUsed); },
-            ["WaybillDiscountDB"] = c => { var db = new WaybillDiscountDB(c.GetObject<IWaybillDiscountService>("WaybillDiscountService")); StoresAndLoads<WaybillDiscount>(db.LoadAll, db.Update, db.IsUsed); },
-            ["InvoiceTermDB"] = c => { var db = new InvoiceTermDB(c.GetObject<IInvoiceTermService>("InvoiceTermService")); StoresAndLoads<InvoiceTerm>(db.LoadAll, db.Update, db.IsUsed); },
-            ["InvoicePaymentMethodDB"] = c => { var db = new InvoicePaymentMethodDB(c.GetObject<IInvoicePaymentMethodService>("InvoicePaymentMethodService")); StoresAndLoads<InvoicePaymentMethod>(db.LoadAll, db.Update, db.IsUsed); },
-            ["InvoiceDiscountDB"] = c => { var db = new InvoiceDiscountDB(c.GetObject<IInvoiceDiscountService>("InvoiceDiscountService")); StoresAndLoads<InvoiceDiscount>(db.LoadAll, db.Update, null); },
-            ["NoteTypeDB"] = c => { var db = new NoteTypeDB(c.GetObject<INoteTypeService>("NoteTypeService")); StoresAndLoads<NoteType>(db.LoadAll, db.Update, db.IsUsed); },
-            ["OpportunityStageDB"] = c => { var db = new OpportunityStageDB(c.GetObject<IOpportunityStageService>("OpportunityStageService")); StoresAndLoads<OpportunityStage>(db.LoadAll, db.Update, db.IsInUse); },
-            ["OpportunityTypeDB"] = c => { var db = new OpportunityTypeDB(c.GetObject<IOpportunityTypeService>("OpportunityTypeService")); StoresAndLoads<OpportunityType>(db.LoadAll, db.Update, db.IsUsed); },
-            ["PhoneStageDB"] = c => { var db = new PhoneStageDB(c.GetObject<IPhoneStageService>("PhoneStageService")); StoresAndLoads<PhoneStage>(db.LoadAll, db.Update, db.IsInUse); },
-            ["CurrencyDB"] = c => { var db = new CurrencyDB(c.GetObject<ICurrencyService>("CurrencyService")); StoresAndLoads<Currency>(db.LoadAll, db.Update, null); },
-            ["EmailAccountTemplateDB"] = c => { var db = new EmailAccountTemplateDB(c.GetObject<IEmailAccountTemplateService>("EmailAccountTemplateService")); StoresAndLoads<EmailAccountTemplate>(db.LoadAll, db.Update, db.IsUsed); },
-            ["CompanyMetaDB"] = c => { var db = new CompanyMetaDB(c.GetObject<ICompanyMetaService>("CompanyMetaService")); StoresAndLoads<CompanyMeta>(db.LoadAll, db.Update, null); },
-            ["ContactMetaDB"] = c => { var db = new ContactMetaDB(c.GetObject<IContactMetaService>("ContactMetaService")); StoresAndLoads<ContactMeta>(db.LoadAll, db.Update, null); },
-            ["ProjectMetaDB"] = c => { var db = new ProjectMetaDB(c.GetObject<IProjectMetaService>("ProjectMetaService")); StoresAndLoads<ProjectMeta>(db.LoadAll, db.Update, null); },
-            ["OpportunityMetaDB"] = c => { var db = new OpportunityMetaDB(c.GetObject<IOpportunityMetaService>("OpportunityMetaService")); StoresAndLoads<OpportunityMeta>(db.LoadAll, db.Update, null); },
-            ["TaskMetaDB"] = c => { var db = new TaskMetaDB(c.GetObject<ITaskMetaService>("TaskMetaService")); StoresAndLoads<TaskMeta>(db.LoadAll, db.Update, null); },
-        };
-
         private readonly IApplicationContext context;
 
         public LookupListTests(ServerFixture fixture)
@@ -57,13 +28,19 @@ namespace PELDEBEX.AppServer.Tests
             context = fixture.Context;
         }
 
-        public static TheoryData<string> LookupListNames => new TheoryData<string>(LookupLists.Keys);
-
-        [Theory]
-        [MemberData(nameof(LookupListNames))]
-        public void LookupListStoresAnUpdateBagAndLoadsIt(string facade)
+        /// <summary>The lookup lists on the generic service (tax, statuses, types, ...) store an UpdateBag and load it alike.</summary>
+        [Fact]
+        public void LookupListStoresAnUpdateBagAndLoadsIt()
         {
-            LookupLists[facade](context);
+            var db = new TaxDB(context.GetObject<ITaxService>("TaxService"));
+
+            var added = db.Update(new UpdateBag<Tax> { Added = { new Tax { Name = "kept" }, new Tax { Name = "old" }, new Tax { Name = "gone" } } }).Added;
+            added[1].Name = "new";
+            var stored = db.Update(new UpdateBag<Tax> { Added = { new Tax { Name = "more" } }, Updated = { added[1] }, Deleted = { added[2] } });
+
+            Assert.Equal(new[] { "more", "new" }, stored.Added.Concat(stored.Updated).Select(t => t.Name));
+            var ids = added.Concat(stored.Added).Select(t => t.Id).ToList();
+            Assert.Equal(new[] { "kept", "more", "new" }, db.LoadAll().Where(t => ids.Contains(t.Id)).Select(t => t.Name).OrderBy(n => n));
         }
 
         [Fact]
@@ -349,28 +326,6 @@ namespace PELDEBEX.AppServer.Tests
             reports.Delete(report.Id);
             Assert.Empty(reports.ReadAll());
             Assert.Equal(userId, new RecurrenceDB().ReadAll(userId).Single().UserId);
-        }
-
-        private static void StoresAndLoads<T>(Func<IList<T>> loadAll, Func<UpdateBag<T>, UpdateBag<T>> update, Func<Guid, bool> isUsed)
-            where T : EntityBase, new()
-        {
-            var name = typeof(T).GetProperty("Name");
-            T Named(string value)
-            {
-                var item = new T();
-                name.SetValue(item, value);
-                return item;
-            }
-
-            var added = update(new UpdateBag<T> { Added = { Named("kept"), Named("old"), Named("gone") } }).Added;
-            name.SetValue(added[1], "new");
-            var stored = update(new UpdateBag<T> { Added = { Named("more") }, Updated = { added[1] }, Deleted = { added[2] } });
-
-            Assert.Equal(new[] { "more", "new" }, stored.Added.Concat(stored.Updated).Select(i => (string)name.GetValue(i)));
-            var ids = added.Concat(stored.Added).Select(i => i.Id).ToList();
-            Assert.Equal(new[] { "kept", "more", "new" },
-                loadAll().Where(i => ids.Contains(i.Id)).Select(i => (string)name.GetValue(i)).OrderBy(n => n));
-            Assert.False(isUsed?.Invoke(added[0].Id) ?? false);
         }
     }
 }

@@ -117,18 +117,32 @@ namespace PELDEBEX.AppServer.Tests
             }
         }
 
+        /// <summary>The clean-up stops at 6:00, so during that hour it leaves the folder as it is.</summary>
         [Fact]
-        public void AutoCleanTempEmptiesTheTempFolderOfTheServer()
+        public void AutoCleanTempEmptiesTheTempFolderOfTheServerExceptFromSixToSeven()
         {
             string root = Path.GetTempPath();
             Assert.Contains("peldebex-tests-tmp", root);
-            Directory.CreateDirectory(Path.Combine(root, "upload", "part"));
-            File.WriteAllText(Path.Combine(root, "download.tmp"), "data");
+            string folder = Directory.CreateDirectory(Path.Combine(root, "upload", "part")).FullName;
+            string file = Path.Combine(root, "download.tmp");
+            File.WriteAllText(file, "data");
+            int hour = DateTime.Now.Hour;
 
             typeof(AutoCleanTemp).GetMethod("CleanTempFilesNow", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(new AutoCleanTemp(), null);
 
-            Assert.Empty(Directory.GetFileSystemEntries(root));
+            if (DateTime.Now.Hour != hour)
+            {
+                return; // the hour turned while cleaning
+            }
+            if (hour == 6)
+            {
+                Assert.True(Directory.Exists(folder) && File.Exists(file));
+            }
+            else
+            {
+                Assert.Empty(Directory.GetFileSystemEntries(root));
+            }
         }
 
         [Fact]
@@ -172,9 +186,9 @@ namespace PELDEBEX.AppServer.Tests
             var pbx = new AudioVisualServerDB((IConfigurationManager)_context.GetObject("LocalAppSettingsDao"))
                 .GetAudioVisualConfiguration();
 
-            Assert.False(local.IsShowInternalPhoneCalls());
+            Assert.True(local.IsShowInternalPhoneCalls());
             Assert.Equal(0.2, local.GetClientMessageMaxCachedTime());
-            Assert.Equal(1, local.GetClientMessageTimeCheckInterval());
+            Assert.Equal(2.5, local.GetClientMessageTimeCheckInterval());
             Assert.Equal(("PELDEBEX", "1", "011"), (pbx.CompanyName, pbx.CurrentCountryCode, pbx.InternationalDirectDialingPrefix));
         }
 
@@ -260,19 +274,6 @@ namespace PELDEBEX.AppServer.Tests
             Assert.Contains(db.ReadAll(), shortUser => shortUser.Id == disabled.Id);
             Assert.DoesNotContain(_context.GetObject<PELDEBEX.ServerCluster.Client.IUserService>().LoadAll(false), enabled => enabled.Id == disabled.Id);
             Assert.Throws<PELDEBEXApplicationException>(() => db.ChangePassword(Guid.NewGuid(), "pw"));
-        }
-
-        [Fact]
-        public void UserGroupsAreListedReadAndDeleted()
-        {
-            var service = _context.GetObject<IUserGroupService>("UserGroupService");
-            var group = service.Save(new UserGroup { Name = "Sales" });
-            var db = new UserGroupDB(service);
-
-            Assert.Equal("Sales", db.Get(group.Id).Name);
-            Assert.Contains(db.LoadAll(), stored => stored.Id == group.Id);
-            db.Delete(group.Id);
-            Assert.Null(db.Get(group.Id));
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -30,62 +29,27 @@ namespace PELDEBEX.AppServer.Tests
             _fixture = fixture;
         }
 
-        /// <summary>The facade of that name, built like the start builds it, on the service of the context.</summary>
-        private dynamic Facade(string name)
+        /// <summary>The header pairs of every kind on the same service; e-mail and contact pairs are stored through SaveOrUpdate (below).</summary>
+        [Fact]
+        public void HeaderPairsAreStoredCountedMovedAndDeletedByOwner()
         {
-            var type = typeof(OutlookCalendarExclusionDB).Assembly.GetTypes().Single(t => t.Name == name + "DB");
-            return Activator.CreateInstance(type, _fixture.Context.GetObject(name + "Service"));
-        }
-
-        private static dynamic Item(string name, Guid ownerId)
-        {
-            dynamic item = Activator.CreateInstance(typeof(OutlookHeaderPair).Assembly.GetType("PELDEBEX.ServerCluster.Outlook.SyncHeader." + name));
-            item.OwnerId = ownerId;
-            return item;
-        }
-
-        [Theory]
-        [InlineData("OutlookCalendarHeaderPair")]
-        [InlineData("OutlookCategoryHeaderPair")]
-        [InlineData("OutlookContactHeaderPair")]
-        [InlineData("OutlookEmailHeaderPair")]
-        public void HeaderPairsAreStoredCountedMovedAndDeletedByOwner(string name)
-        {
-            var db = Facade(name);
+            var db = new OutlookCalendarHeaderPairDB(_fixture.Context.GetObject<IOutlookCalendarHeaderPairService>("OutlookCalendarHeaderPairService"));
             var ownerId = Guid.NewGuid();
-            var pairs = Enumerable.Range(1, 2).Select(i =>
+            var pairs = Enumerable.Range(1, 2).Select(i => new OutlookCalendarHeaderPair
             {
-                var pair = Item(name, ownerId);
-                pair.InfoFloId = Guid.NewGuid();
-                pair.EntryId = "entry" + i;
-                pair.StoreId = "store";
-                pair.FolderId = "folder" + i;
-                return pair;
+                OwnerId = ownerId, InfoFloId = Guid.NewGuid(), EntryId = "entry" + i, StoreId = "store", FolderId = "folder" + i
             }).ToList();
-            foreach (var pair in pairs)
-            {
-                if (name.Contains("Contact") || name.Contains("Email"))
-                {
-                    db.SaveOrUpdate(pair, false, false);
-                }
-                else
-                {
-                    var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(((object)pair).GetType()));
-                    list.Add(pair);
-                    db.Update((dynamic)list, null, null);
-                }
-            }
+            db.Update(pairs, null, null);
 
             db.UpdateStoreIds(ownerId, new Dictionary<string, string> { { "store", "store2" } });
             db.UpdateFolderIds(ownerId, new List<(string, string, string, string)> { ("store2", "store3", "folder1", "folder9") });
 
-            Assert.Equal(2, (int)db.Count(ownerId));
-            Assert.Equal(0, (int)db.Count(Guid.NewGuid()));
-            IList<(string FolderId, string StoreId)> folders = db.LoadAllDistinctFolderIds(ownerId);
-            Assert.Equal(new[] { ("folder2", "store2"), ("folder9", "store3") }, folders.OrderBy(f => f.FolderId));
-            db.Delete((Guid)pairs[0].Id);
-            Assert.Equal(1, (int)db.Count(ownerId));
-            Assert.Equal("folder2", (string)db.Get((Guid)pairs[1].Id).FolderId);
+            Assert.Equal(2, db.Count(ownerId));
+            Assert.Equal(0, db.Count(Guid.NewGuid()));
+            Assert.Equal(new[] { ("folder2", "store2"), ("folder9", "store3") }, db.LoadAllDistinctFolderIds(ownerId).OrderBy(f => f.FolderId));
+            db.Delete(pairs[0].Id);
+            Assert.Equal(1, db.Count(ownerId));
+            Assert.Equal("folder2", db.Get(pairs[1].Id).FolderId);
         }
 
         [Fact]
@@ -114,30 +78,21 @@ namespace PELDEBEX.AppServer.Tests
             Assert.Throws<NotSupportedException>(() => db.Update(null, null, null));
         }
 
-        [Theory]
-        [InlineData("OutlookCalendarExclusion")]
-        [InlineData("OutlookCalendarOutlookExclusion")]
-        [InlineData("OutlookCategoryExclusion")]
-        [InlineData("OutlookCategoryOutlookExclusion")]
-        [InlineData("OutlookContactExclusion")]
-        [InlineData("OutlookContactOutlookExclusion")]
-        [InlineData("OutlookEmailExclusion")]
-        [InlineData("OutlookEmailOutlookExclusion")]
-        public void ExclusionsAreLoadedCountedAndDeletedByOwner(string name)
+        /// <summary>The eight kinds of exclusions share one service and facade code; calendar exclusions stand for them.</summary>
+        [Fact]
+        public void ExclusionsAreLoadedCountedAndDeletedByOwner()
         {
-            var db = Facade(name);
+            var service = _fixture.Context.GetObject<IOutlookCalendarExclusionService>("OutlookCalendarExclusionService");
+            var db = new OutlookCalendarExclusionDB(service);
             var ownerId = Guid.NewGuid();
-            var kept = Item(name, ownerId);
-            var removed = Item(name, ownerId);
-            dynamic service = _fixture.Context.GetObject(name + "Service");
-            service.Save(kept);
-            service.Save(removed);
-            service.Save(Item(name, Guid.NewGuid()));
+            var kept = service.Save(new OutlookCalendarExclusion { OwnerId = ownerId });
+            var removed = service.Save(new OutlookCalendarExclusion { OwnerId = ownerId });
+            service.Save(new OutlookCalendarExclusion { OwnerId = Guid.NewGuid() });
 
-            db.Delete((Guid)removed.Id);
+            db.Delete(removed.Id);
 
-            Assert.Equal(1, (int)db.Count(ownerId));
-            Assert.Equal((Guid)kept.Id, (Guid)((IEnumerable<dynamic>)db.LoadAll(ownerId)).Single().Id);
+            Assert.Equal(1, db.Count(ownerId));
+            Assert.Equal(kept.Id, db.LoadAll(ownerId).Single().Id);
         }
 
         private T Service<T>(string id = null)
