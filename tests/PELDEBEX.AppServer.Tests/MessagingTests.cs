@@ -31,7 +31,7 @@ namespace PELDEBEX.AppServer.Tests
     [Collection("Server")]
     public class MessagingTests
     {
-        private static readonly SmtpReceiver Smtp = new SmtpReceiver(int.Parse(ConfigurationManager.AppSettings["SmtpPort"]));
+        internal static readonly SmtpReceiver Smtp = new SmtpReceiver(int.Parse(ConfigurationManager.AppSettings["SmtpPort"]));
         private static readonly object StartLock = new object();
         private static MessageServer _messageServer;
 
@@ -44,15 +44,21 @@ namespace PELDEBEX.AppServer.Tests
             _context = fixture.Context;
             _accountService = _context.GetObject<IAccountService>("AccountService");
             _taskService = _context.GetObject<ITaskService>("TaskService");
+            StartMessaging(_context);
+        }
+
+        /// <summary>Starts (once) the e-mail gateway queue, the message proxy and the message server as the start does.</summary>
+        internal static void StartMessaging(IApplicationContext context)
+        {
             lock (StartLock)
             {
                 if (_messageServer == null)
                 {
-                    new ProcessMessage(_context.GetObject<IMessageQueueFactory>(), Constants.ToEmailGatewayServerMsmqName,
-                        ServerLogName.PolicyLog, ServerType.EmailGatewayServer, null, _context.GetObject<IEmailSending>(), null);
+                    new ProcessMessage(context.GetObject<IMessageQueueFactory>(), Constants.ToEmailGatewayServerMsmqName,
+                        ServerLogName.PolicyLog, ServerType.EmailGatewayServer, null, context.GetObject<IEmailSending>(), null);
                     MessageProxy.InstanceOf(Constants.ToMessageServerMsmqName);
-                    _messageServer = new MessageServer(_context.GetObject<IMessageQueueFactory>(),
-                        _context.GetObject<ILocalAppSettingsDao>(), Constants.ToClientMsmqName);
+                    _messageServer = new MessageServer(context.GetObject<IMessageQueueFactory>(),
+                        context.GetObject<ILocalAppSettingsDao>(), Constants.ToClientMsmqName);
                 }
             }
         }
@@ -176,7 +182,7 @@ namespace PELDEBEX.AppServer.Tests
         }
 
         /// <summary>Runs a manager until the mail came from the sender and the reminder is gone; a second run sends nothing.</summary>
-        private static string MailedOnce<TReminder>(string from, string to, TReminder reminder, Action start, Action stop)
+        internal static string MailedOnce<TReminder>(string from, string to, TReminder reminder, Action start, Action stop)
             where TReminder : ServerCluster.Entity.EntityBase
         {
             start();
@@ -202,7 +208,7 @@ namespace PELDEBEX.AppServer.Tests
         }
 
         /// <summary>Gives the user a plain e-mail account and a default Microsoft 365 account; returns the address to use.</summary>
-        private static string AddAccounts(Guid userId)
+        internal static string AddAccounts(Guid userId)
         {
             Store(new EmailAccount { OwnerId = userId, EmailAddress = userId.ToString("N") + "@mail.example.test" });
             return Store(new Microsoft365Account { OwnerId = userId, EmailAddress = userId.ToString("N") + "@m365.example.test", IsDefault = true })
@@ -226,7 +232,7 @@ namespace PELDEBEX.AppServer.Tests
             }
         }
 
-        private static Guid OpenSession(Guid userId)
+        internal static Guid OpenSession(Guid userId)
         {
             Guid sessionId = Guid.NewGuid();
             AppSrvSessionManager.Instance.AddSession(new SessionInfo(sessionId, "key", "tcp://127.0.0.1:1", "127.0.0.1") { UserId = userId });
@@ -247,13 +253,14 @@ namespace PELDEBEX.AppServer.Tests
             }
         }
 
-        private static IList<MessageEventArgs> AwaitMessages(Guid sessionId)
+        /// <summary>Fetches the session's messages until there are some (of each of the types, when given).</summary>
+        internal static IList<MessageEventArgs> AwaitMessages(Guid sessionId, params MessageType[] types)
         {
             var messages = new List<MessageEventArgs>();
             WaitUntil(() =>
             {
                 messages.AddRange(Fetch(sessionId));
-                return messages.Count > 0;
+                return messages.Count > 0 && types.All(t => messages.Any(m => m.MessageType == t));
             });
             return messages;
         }
@@ -269,7 +276,7 @@ namespace PELDEBEX.AppServer.Tests
         }
 
         /// <summary>A small SMTP server on 127.0.0.1 that keeps the recipients and the text of each mail.</summary>
-        private sealed class SmtpReceiver
+        internal sealed class SmtpReceiver
         {
             private readonly List<Tuple<string, string>> _mails = new List<Tuple<string, string>>();
 

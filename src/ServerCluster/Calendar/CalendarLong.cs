@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace PELDEBEX.ServerCluster.Calendar
 {
@@ -6,5 +7,7 @@ namespace PELDEBEX.ServerCluster.Calendar
     [Serializable]
     public class CalendarLong : Calendar
     {
+        /// <summary>Reminders to store with the item (kept apart, where the reminder manager reads them).</summary>
+        public IList<Reminder> Reminders { get; set; } = new List<Reminder>();
     }
 }

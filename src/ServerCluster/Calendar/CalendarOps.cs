@@ -1,14 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PELDEBEX.Library.ChannelLibrary;
+using PELDEBEX.ServerCluster.Application;
 using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Event;
+using PELDEBEX.ServerCluster.Message.Delegate;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.Calendar
 {
     /// <summary>
-    /// Data access for calendar items (stored as CalendarLong, as the calendar service keeps them), their sharing and
+    /// Data access for calendar items (stored as Calendar, as the reminder manager reads them), their sharing and
     /// the availability of users. Private items are seen by their owner only.
     /// </summary>
     public static class CalendarOps
@@ -32,7 +36,29 @@ namespace PELDEBEX.ServerCluster.Calendar
 
         public static IList<Calendar> ReadTopLatest(Access access, Object.Entity entity, Object.Entity parentEntity, int latestNumber)
         {
-            return Related(access, entity, "StartTime DESC").Take(latestNumber).ToList<Calendar>();
+            Guid currentUserId = CheckRights.GetUserIdFromSessionId(access, SessionContext.GetSessionContext().SessionId);
+            return Visible(Related(access, entity, "StartTime DESC"), currentUserId).Take(latestNumber).ToList();
+        }
+
+        public static CalendarLong Read(Access access, Guid calendarId)
+        {
+            return ItemOps.As<CalendarLong>(EntityDao<Calendar>.Read(access, calendarId));
+        }
+
+        /// <summary>Stores the item, the recurrence it has (for its owner) and its reminders; the owner hears of the reminders.</summary>
+        public static void Store(Access access, CalendarLong calendar)
+        {
+            EntityDao<Calendar>.Save(access, calendar);
+            if (calendar.RecurrenceId != Guid.Empty)
+            {
+                EntityDao<Recurrence>.Save(access, new Recurrence { Id = calendar.RecurrenceId, UserId = calendar.OwnerId });
+            }
+            foreach (Reminder reminder in calendar.Reminders)
+            {
+                reminder.CalendarId = calendar.Id;
+                EntityDao<Reminder>.Save(access, reminder);
+                EventBuffer.Raise("ReminderEventSource", MessageType.Reminder, reminder, new[] { calendar.OwnerId });
+            }
         }
 
         /// <summary>The calendar items of the owner changed since the timestamp, as seen by the user.</summary>
@@ -44,7 +70,8 @@ namespace PELDEBEX.ServerCluster.Calendar
 
         public static IList<CalendarLong> ReadAllCalendarLong(Access access, Guid ownerId, DateTime startTime, DateTime endTime)
         {
-            return Load(access, "OwnerId = @Value ORDER BY StartTime", ownerId).Where(c => c.StartTime < endTime && c.EndTime > startTime).ToList();
+            return Load(access, "OwnerId = @Value ORDER BY StartTime", ownerId).Where(c => c.StartTime < endTime && c.EndTime > startTime)
+                .Select(ItemOps.As<CalendarLong>).ToList();
         }
 
         public static IList<ItemNew> LoadAllItemNew(Access access, Guid userId, DateTime lastSyncTime)
@@ -59,7 +86,7 @@ namespace PELDEBEX.ServerCluster.Calendar
 
         public static void SetPrivacyStatus(Access access, Guid userId, Guid calendarId, bool isPrivate)
         {
-            ItemOps.Change<CalendarLong>(access, calendarId, c => c.IsPrivate = isPrivate);
+            ItemOps.Change<Calendar>(access, calendarId, c => c.IsPrivate = isPrivate);
             ItemOps.TouchMarkers(access, calendarId, false);
         }
 
@@ -72,14 +99,14 @@ namespace PELDEBEX.ServerCluster.Calendar
 
         public static IList<CalendarLong> GetRecurrentCalendars(Access access, Guid userId)
         {
-            return Load(access, "OwnerId = @Value ORDER BY StartTime", userId).Where(c => c.RecurrenceId != Guid.Empty).ToList();
+            return Load(access, "OwnerId = @Value ORDER BY StartTime", userId).Where(c => c.RecurrenceId != Guid.Empty).Select(ItemOps.As<CalendarLong>).ToList();
         }
 
         /// <summary>Deletes a calendar item, marks it removed for the users who synchronize it and returns it.</summary>
         public static Calendar DeleteSyncedItem(Access access, Guid calendarId)
         {
-            CalendarLong calendar = EntityDao<CalendarLong>.Read(access, calendarId);
-            EntityDao<CalendarLong>.Delete(access, calendarId);
+            Calendar calendar = EntityDao<Calendar>.Read(access, calendarId);
+            EntityDao<Calendar>.Delete(access, calendarId);
             ItemOps.TouchMarkers(access, calendarId, true);
             return calendar;
         }
@@ -100,7 +127,9 @@ namespace PELDEBEX.ServerCluster.Calendar
         {
             if (!GetSubscribers(access, ownerUserId).Contains(subscriberUserId))
             {
-                EntityDao<CalendarShare>.Insert(access, new CalendarShare { OwnerId = ownerUserId, SubscriberId = subscriberUserId });
+                var share = new CalendarShare { OwnerId = ownerUserId, SubscriberId = subscriberUserId };
+                EntityDao<CalendarShare>.Insert(access, share);
+                EventBuffer.Raise("SharingEventSource", MessageType.Shared, share, new[] { subscriberUserId });
             }
         }
 
@@ -108,19 +137,21 @@ namespace PELDEBEX.ServerCluster.Calendar
         {
             EntityDao<CalendarShare>.DeleteWhere(access, "OwnerId = @OwnerId AND SubscriberId = @SubscriberId",
                 new Parameters { { "@OwnerId", ownerUserId }, { "@SubscriberId", subscriberUserId } });
+            EventBuffer.Raise("SharingEventSource", MessageType.Unshared, new CalendarShare { OwnerId = ownerUserId, SubscriberId = subscriberUserId },
+                new[] { subscriberUserId });
         }
 
-        private static IList<CalendarLong> Load(Access access, string where, object value)
+        private static IList<Calendar> Load(Access access, string where, object value)
         {
-            return EntityDao<CalendarLong>.LoadWhere(access, where, new Parameters { { "@Value", value } });
+            return EntityDao<Calendar>.LoadWhere(access, where, new Parameters { { "@Value", value } });
         }
 
-        private static IList<CalendarLong> Related(Access access, Object.Entity entity, string order)
+        private static IList<Calendar> Related(Access access, Object.Entity entity, string order)
         {
             return Load(access, "Id = ANY(@Value) ORDER BY " + order, ItemOps.RelatedIds(access, entity, ItemType.Calendar));
         }
 
-        private static IList<Calendar> Visible(IEnumerable<CalendarLong> calendars, Guid userId)
+        private static IList<Calendar> Visible(IEnumerable<Calendar> calendars, Guid userId)
         {
             return calendars.Where(c => !c.IsPrivate || c.OwnerId == userId).ToList<Calendar>();
         }

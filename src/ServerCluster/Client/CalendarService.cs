@@ -14,11 +14,19 @@ namespace PELDEBEX.ServerCluster.Client
             using (var access = Access.NewAccess())
             {
                 access.BeginTransaction();
-                EntityDao<CalendarLong>.Save(access, calendar);
+                CalendarOps.Store(access, calendar);
                 ItemOps.AddMarker(access, itemNew, calendar.Id, ItemType.Calendar);
                 access.CommitTransaction();
             }
             return calendar;
+        }
+
+        public override CalendarLong Get(Guid id)
+        {
+            using (var access = Access.NewAccess())
+            {
+                return CalendarOps.Read(access, id);
+            }
         }
 
         public override CalendarLong Update(CalendarLong calendar)
@@ -26,8 +34,9 @@ namespace PELDEBEX.ServerCluster.Client
             using (var access = Access.NewAccess())
             {
                 ItemOps.TouchMarkers(access, calendar.Id, false);
+                CalendarOps.Store(access, calendar);
             }
-            return base.Update(calendar);
+            return Get(calendar.Id);
         }
 
         public override void Delete(Guid id)

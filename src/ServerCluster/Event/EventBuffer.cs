@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using PELDEBEX.ServerCluster.Core;
 using PELDEBEX.ServerCluster.Message;
+using PELDEBEX.ServerCluster.Message.Delegate;
+using Spring.Context.Support;
 
 namespace PELDEBEX.ServerCluster.Event
 {
@@ -22,6 +26,13 @@ namespace PELDEBEX.ServerCluster.Event
             {
                 _events.Add(e);
             }
+        }
+
+        /// <summary>Adds an event about the record for the users to the source of that name in the object context.</summary>
+        public static void Raise(string sourceName, MessageType messageType, object record, IEnumerable<Guid> userIds)
+        {
+            ContextRegistry.GetContext().GetObject<EventBuffer>(sourceName)
+                .Add(new MessageEventArgs(messageType, record) { ToUserIds = userIds.ToList() });
         }
 
         public IList<MessageEventArgs> TakeEvents()

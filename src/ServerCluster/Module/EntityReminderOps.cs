@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Event;
+using PELDEBEX.ServerCluster.Message.Delegate;
 
 namespace PELDEBEX.ServerCluster.Module
 {
@@ -50,17 +52,25 @@ namespace PELDEBEX.ServerCluster.Module
             }
         }
 
-        /// <summary>Removes the pop-up reminders of the items (<paramref name="itemIdColumn"/>: the reminder's link to its item).</summary>
-        public static void Dismiss<TReminder>(string itemIdColumn, IList<Guid> itemIds) where TReminder : class
+        /// <summary>
+        /// Removes the pop-up reminders of the items (<paramref name="itemIdColumn"/>: the reminder's link to its item) and
+        /// tells the item's users (<paramref name="users"/>).
+        /// </summary>
+        public static void Dismiss<TItem, TReminder>(string itemIdColumn, IList<Guid> itemIds, Func<TItem, IEnumerable<Guid>> users)
+            where TItem : class
+            where TReminder : class
         {
             using (var access = Access.NewAccess())
             {
                 EntityDao<TReminder>.DeleteWhere(access, "ReminderType = @type AND " + itemIdColumn + " = ANY(@ids)", PopupsOf(itemIds));
+                Tell(access, MessageType.ReminderDismissed, itemIds, users);
             }
         }
 
-        /// <summary>Moves the pop-up reminders of the items to the given time from now.</summary>
-        public static void Snooze<TReminder>(string itemIdColumn, IList<Guid> itemIds, TimeSpan duration, Action<TReminder, DateTime> setTime)
+        /// <summary>Moves the pop-up reminders of the items to the given time from now and tells the item's users.</summary>
+        public static void Snooze<TItem, TReminder>(string itemIdColumn, IList<Guid> itemIds, TimeSpan duration, Action<TReminder, DateTime> setTime,
+            Func<TItem, IEnumerable<Guid>> users)
+            where TItem : class
             where TReminder : class
         {
             using (var access = Access.NewAccess())
@@ -70,6 +80,15 @@ namespace PELDEBEX.ServerCluster.Module
                     setTime(reminder, DateTime.UtcNow + duration);
                     EntityDao<TReminder>.Update(access, reminder);
                 }
+                Tell(access, MessageType.ReminderSnoozed, itemIds, users);
+            }
+        }
+
+        private static void Tell<TItem>(Access access, MessageType messageType, IList<Guid> itemIds, Func<TItem, IEnumerable<Guid>> users) where TItem : class
+        {
+            foreach (TItem item in itemIds.Select(id => EntityDao<TItem>.Read(access, id)).Where(i => i != null))
+            {
+                EventBuffer.Raise("ReminderEventSource", messageType, item, users(item));
             }
         }
 

@@ -68,13 +68,18 @@ namespace PELDEBEX.ServerCluster.Module
 
         public void DismissPopupReminders(IList<Guid> opportunityIds)
         {
-            EntityReminderOps.Dismiss<OpportunityReminder>(nameof(OpportunityReminder.OpportunityId), opportunityIds);
+            EntityReminderOps.Dismiss<Opportunity, OpportunityReminder>(nameof(OpportunityReminder.OpportunityId), opportunityIds, UsersOf);
         }
 
         public void Snooze(IList<Guid> opportunityIds, TimeSpan snoozeDuration)
         {
-            EntityReminderOps.Snooze<OpportunityReminder>(nameof(OpportunityReminder.OpportunityId), opportunityIds, snoozeDuration,
-                (r, time) => r.ReminderTime = time);
+            EntityReminderOps.Snooze<Opportunity, OpportunityReminder>(nameof(OpportunityReminder.OpportunityId), opportunityIds, snoozeDuration,
+                (r, time) => r.ReminderTime = time, UsersOf);
+        }
+
+        private static IEnumerable<Guid> UsersOf(Opportunity opportunity)
+        {
+            return opportunity.Assignees.Select(a => a.User.Id).Append(opportunity.OwnerId);
         }
 
         /// <summary>The users' opportunities (owned or assigned) that expire in the range; with <paramref name="wonOnly"/> only those in a won stage.</summary>

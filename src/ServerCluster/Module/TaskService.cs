@@ -53,12 +53,17 @@ namespace PELDEBEX.ServerCluster.Module
 
         public void DismissPopupReminders(IList<Guid> taskIds)
         {
-            EntityReminderOps.Dismiss<TaskReminder>(nameof(TaskReminder.TaskId), taskIds);
+            EntityReminderOps.Dismiss<Task, TaskReminder>(nameof(TaskReminder.TaskId), taskIds, UsersOf);
         }
 
         public void Snooze(IList<Guid> taskIds, TimeSpan snoozeDuration)
         {
-            EntityReminderOps.Snooze<TaskReminder>(nameof(TaskReminder.TaskId), taskIds, snoozeDuration, (r, time) => r.ReminderTime = time);
+            EntityReminderOps.Snooze<Task, TaskReminder>(nameof(TaskReminder.TaskId), taskIds, snoozeDuration, (r, time) => r.ReminderTime = time, UsersOf);
+        }
+
+        private static IEnumerable<Guid> UsersOf(Task task)
+        {
+            return task.Assignees.Select(a => a.User.Id).Append(task.OwnerId);
         }
     }
 }

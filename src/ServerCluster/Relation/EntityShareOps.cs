@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Event;
+using PELDEBEX.ServerCluster.Message.Delegate;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
 
@@ -16,14 +18,17 @@ namespace PELDEBEX.ServerCluster.Relation
             return EntityRecordOps.LoadAll<EntityShare>(access, entity).Select(s => s.UserId).ToList();
         }
 
-        /// <summary>Replaces the users the entity is shared to.</summary>
+        /// <summary>Replaces the users the entity is shared to; those given or losing the share hear of it.</summary>
         public static void Replace(Access access, Object.Entity entity, IEnumerable<Guid> userIds)
         {
+            var before = LoadUserIds(access, entity);
             EntityRecordOps.DeleteAll<EntityShare>(access, entity);
             foreach (var userId in userIds.Distinct())
             {
                 EntityDao<EntityShare>.Insert(access, new EntityShare { EntityType = entity.Type, EntityId = entity.Id, UserId = userId });
             }
+            EventBuffer.Raise("SharingEventSource", MessageType.Shared, entity, userIds.Except(before));
+            EventBuffer.Raise("SharingEventSource", MessageType.Unshared, entity, before.Except(userIds));
         }
 
         /// <summary>The entities visible to the user: those the user owns or takes part in, and those shared to the user.</summary>

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Event;
+using PELDEBEX.ServerCluster.Message.Delegate;
 using PELDEBEX.ServerCluster.Object;
 
 namespace PELDEBEX.ServerCluster.Relation
@@ -22,14 +24,19 @@ namespace PELDEBEX.ServerCluster.Relation
                 new Parameters { { "@userId", userId }, { "@itemId", itemId }, { "@itemType", itemType } });
         }
 
+        /// <summary>Stores the changed marker; its user hears of it.</summary>
         public static void Update(Access access, ItemNew itemNew)
         {
             EntityDao<ItemNew>.Update(access, itemNew);
+            EventBuffer.Raise("ItemNewEventSource", MessageType.ItemNew, itemNew, new[] { itemNew.UserId });
         }
 
+        /// <summary>Stores the new marker; its user hears of it.</summary>
         public static Guid Insert(Access access, ItemNew itemNew)
         {
-            return EntityDao<ItemNew>.Insert(access, itemNew);
+            Guid id = EntityDao<ItemNew>.Insert(access, itemNew);
+            EventBuffer.Raise("ItemNewEventSource", MessageType.ItemNew, itemNew, new[] { itemNew.UserId });
+            return id;
         }
     }
 }

@@ -55,7 +55,7 @@ namespace PELDEBEX.ServerCluster.Relation
             marker.ItemId = itemId;
             marker.ItemType = itemType;
             marker.Timestamp = DateTime.UtcNow;
-            EntityDao<ItemNew>.Insert(access, marker);
+            ItemNewOps.Insert(access, marker);
         }
 
         /// <summary>Marks the item as changed (or removed) for every user who has a marker for it.</summary>
@@ -65,7 +65,7 @@ namespace PELDEBEX.ServerCluster.Relation
             {
                 marker.Timestamp = DateTime.UtcNow;
                 marker.IsRemoved = isRemoved;
-                EntityDao<ItemNew>.Update(access, marker);
+                ItemNewOps.Update(access, marker);
             }
         }
     }

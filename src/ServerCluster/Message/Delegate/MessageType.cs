@@ -12,6 +12,12 @@ namespace PELDEBEX.ServerCluster.Message.Delegate
         CalendarClientMsg,
         ServerSetting,
         Opportunity,
-        Email
+        Email,
+        ItemNew,
+        Shared,
+        Unshared,
+        Reminder,
+        ReminderDismissed,
+        ReminderSnoozed
     }
 }
