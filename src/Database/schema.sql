@@ -6,6 +6,9 @@ CREATE SCHEMA IF NOT EXISTS dbo;
 
 -- crypt()/gen_salt() of the stored user passwords (bcrypt).
 CREATE EXTENSION IF NOT EXISTS pgcrypto;
+-- UserOps: the salted (bcrypt) password hash, which the User entity does not carry.
+CREATE TABLE IF NOT EXISTS "user" (id uuid PRIMARY KEY);
+ALTER TABLE "user" ADD COLUMN IF NOT EXISTS passwordhash text;
 
 CREATE OR REPLACE FUNCTION getdate() RETURNS timestamp
     LANGUAGE sql STABLE

@@ -268,30 +268,10 @@ namespace PELDEBEX.AppServer.Tests
         }
 
         [Fact]
-        public void SMSDetailDBStoresAMessageItCannotSendAndSMSMainDBNamesTheThread()
+        public void SMSDetailDBSendsAMessageThroughTheGatewayAndSMSMainDBNamesTheThread()
         {
             var detailDb = new SMSDetailDB(context.GetObject<ISMSDetailService>("SMSDetailService"), context.GetObject<ISMSMessageSendService>());
             var mainDb = new SMSMainDB(context.GetObject<ISMSMainService>("SMSMainService"), context.GetObject<ISMSMainRelationService>());
-            var number = "+1 555 " + new Random().Next(1000000, 9999999);
-
-            var info = detailDb.Send(new SMSSendDetailArgs { PhoneNumber = number, Content = "Hello" });
-
-            Assert.False(info.IsSent);
-            Assert.NotEmpty(info.ErrorMessage);
-            var detail = detailDb.Get(info.SMSDetailId);
-            Assert.Equal("Hello", detail.Content);
-            var contact = Guid.NewGuid();
-            mainDb.ScanAndAddRelatedSMSToContact(Guid.Empty, contact, "Dan",
-                new List<PhoneNumber> { new PhoneNumber { AreaCode = "555", LocalNumber = number.Substring(7) } });
-            var thread = mainDb.LoadAllListView(new Entity(EntityType.Contact, contact), false, new PageSortFilter()).Data.Single();
-            Assert.Equal(detail.SMSMainId, thread.Id);
-            Assert.Equal("Dan", thread.EntityName);
-        }
-
-        [Fact]
-        public void SMSDetailDBSendsAMessageThroughTheGateway()
-        {
-            var detailDb = new SMSDetailDB(context.GetObject<ISMSDetailService>("SMSDetailService"), context.GetObject<ISMSMessageSendService>());
             var number = "+1 555 " + new Random().Next(1000000, 9999999);
             using (var gateway = new SmsGatewayHost(ConfigurationManager.AppSettings["SmsGatewayUrl"]))
             {
@@ -300,7 +280,14 @@ namespace PELDEBEX.AppServer.Tests
                 Assert.Equal((number, "Hello"), gateway.Messages.Single());
                 Assert.True(info.IsSent);
                 Assert.Null(info.ErrorMessage);
-                Assert.Equal("Hello", detailDb.Get(info.SMSDetailId).Content);
+                var detail = detailDb.Get(info.SMSDetailId);
+                Assert.Equal("Hello", detail.Content);
+                var contact = Guid.NewGuid();
+                mainDb.ScanAndAddRelatedSMSToContact(Guid.Empty, contact, "Dan",
+                    new List<PhoneNumber> { new PhoneNumber { AreaCode = "555", LocalNumber = number.Substring(7) } });
+                var thread = mainDb.LoadAllListView(new Entity(EntityType.Contact, contact), false, new PageSortFilter()).Data.Single();
+                Assert.Equal(detail.SMSMainId, thread.Id);
+                Assert.Equal("Dan", thread.EntityName);
             }
         }
 

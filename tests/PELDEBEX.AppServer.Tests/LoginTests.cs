@@ -178,7 +178,7 @@ namespace PELDEBEX.AppServer.Tests
             }
         }
 
-        private static Guid Handshake()
+        internal static Guid Handshake()
         {
             EncryptedClientChannel.ClearSession();
             string encryptedSessionId = LoginService.Handshake(ClientKey.ToXmlString(false), out string sharedKey, out bool encrypted);

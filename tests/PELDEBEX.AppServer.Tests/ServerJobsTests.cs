@@ -247,7 +247,6 @@ namespace PELDEBEX.AppServer.Tests
             var db = new UserDB();
 
             var read = db.Read(user.Id);
-            Assert.StartsWith("$2a$", read.PasswordHash);
             read.FullName = "Finn Fuchs";
             db.Update(read);
             db.ChangePassword(user.Id, "new");

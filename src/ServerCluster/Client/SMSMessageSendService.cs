@@ -19,20 +19,11 @@ namespace PELDEBEX.ServerCluster.Client
     {
         private static readonly string GatewayUrl = ConfigurationManager.AppSettings["SmsGatewayUrl"];
 
-        /// <summary>Stores the message in the caller's thread with the number (a new thread when there is none) and sends it.</summary>
+        /// <summary>Sends the message; one the gateway took is stored in the caller's thread with the number (a new thread when there is none).</summary>
         public async Task<SMSInfo> Send(SMSSendDetailArgs smsSendDetailArgs)
         {
-            var detail = new SMSDetail { Content = smsSendDetailArgs.Content, IsRead = true };
-            using (var access = Access.NewAccess())
-            {
-                var ownerId = CheckRights.GetUserIdFromSessionId(access, SessionContext.GetSessionContext().SessionId);
-                var thread = EntityDao<SMSMain>.LoadFirst(access, "OwnerId = @ownerId AND PhoneNumber = @number",
-                                 new Parameters { { "@ownerId", ownerId }, { "@number", smsSendDetailArgs.PhoneNumber } })
-                             ?? new SMSMain { OwnerId = ownerId, PhoneNumber = smsSendDetailArgs.PhoneNumber, DateCreated = DateTime.Now };
-                detail.SMSMainId = EntityDao<SMSMain>.Save(access, thread);
-                EntityDao<SMSDetail>.Insert(access, detail);
-            }
-            var info = new SMSInfo { SMSDetailId = detail.Id };
+            var sessionId = SessionContext.GetSessionContext().SessionId;
+            var info = new SMSInfo();
             try
             {
                 using (var client = new WebClient())
@@ -48,6 +39,21 @@ namespace PELDEBEX.ServerCluster.Client
             {
                 info.ErrorMessage = ex.Message;
             }
+            if (!info.IsSent)
+            {
+                return info;
+            }
+            var detail = new SMSDetail { Content = smsSendDetailArgs.Content, IsRead = true };
+            using (var access = Access.NewAccess())
+            {
+                var ownerId = CheckRights.GetUserIdFromSessionId(access, sessionId);
+                var thread = EntityDao<SMSMain>.LoadFirst(access, "OwnerId = @ownerId AND PhoneNumber = @number",
+                                 new Parameters { { "@ownerId", ownerId }, { "@number", smsSendDetailArgs.PhoneNumber } })
+                             ?? new SMSMain { OwnerId = ownerId, PhoneNumber = smsSendDetailArgs.PhoneNumber, DateCreated = DateTime.Now };
+                detail.SMSMainId = EntityDao<SMSMain>.Save(access, thread);
+                EntityDao<SMSDetail>.Insert(access, detail);
+            }
+            info.SMSDetailId = detail.Id;
             return info;
         }
     }

@@ -30,10 +30,10 @@ namespace PELDEBEX.ServerCluster.Entity
             return EntityDao<Category>.LoadWhere(access, "ParentId = @id AND NOT IsRemoved ORDER BY Name", new Parameters { { "@id", parentId } });
         }
 
-        /// <summary>The ids of the categories below the parent, at any depth.</summary>
+        /// <summary>The id of the parent and the ids of the categories below it, at any depth.</summary>
         public static IList<Guid> LoadAllIdsByParentIdRecursive(Access access, Guid parentId)
         {
-            var ids = new List<Guid>();
+            var ids = new List<Guid> { parentId };
             var parents = new Queue<Guid>(new[] { parentId });
             while (parents.Count > 0)
             {

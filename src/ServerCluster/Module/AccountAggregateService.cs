@@ -18,9 +18,12 @@ namespace PELDEBEX.ServerCluster.Module
         public UpdateBag<AccountBase> Update(UpdateBag<AccountBase> accounts)
         {
             var result = _accountService.Update(accounts);
-            foreach (var account in result.Added.Concat(result.Updated).OfType<MailAccountBase>().Where(a => a.IsDefault || a.IsBulkEmailAccount))
+            var changed = result.Added.Concat(result.Updated).OfType<MailAccountBase>();
+            // The last of the bag keeps the mark; the others lose it in the returned bag as well.
+            foreach (var account in changed.Reverse().Where(a => a.IsDefault || a.IsBulkEmailAccount))
             {
                 var others = _accountService.LoadAll(account.OwnerId, true).OfType<MailAccountBase>()
+                    .Select(a => changed.FirstOrDefault(c => c.Id == a.Id) ?? a)
                     .Where(a => a.Id != account.Id && (account.IsDefault && a.IsDefault || account.IsBulkEmailAccount && a.IsBulkEmailAccount));
                 foreach (var other in others)
                 {

@@ -50,7 +50,7 @@ namespace PELDEBEX.ServerCluster.Module
         {
             using (var access = Access.NewAccess())
             {
-                var ids = Entity.CategoryOps.LoadAllIdsByParentIdRecursive(access, id).Concat(new[] { id }).ToArray();
+                var ids = Entity.CategoryOps.LoadAllIdsByParentIdRecursive(access, id).ToArray();
                 access.Execute("UPDATE " + EntityDao<Category>.TableName + " SET IsRemoved = TRUE WHERE Id = ANY(@ids)", new Parameters { { "@ids", ids } });
             }
         }

@@ -4,7 +4,7 @@ using PELDEBEX.ServerCluster.Entity;
 namespace PELDEBEX.ServerCluster.SecureChannel
 {
     /// <summary>
-    /// A user of the system: names, log-in e-mail address, password hash and whether the user may log in.
+    /// A user of the system: names, log-in e-mail address and whether the user may log in (the password hash stays on the server).
     /// </summary>
     [Serializable]
     public class User : EntityBase
@@ -15,9 +15,6 @@ namespace PELDEBEX.ServerCluster.SecureChannel
         public string FullName { get; set; }
 
         public string EmailAddress { get; set; }
-
-        /// <summary>The salted (bcrypt) hash of the password; the password itself is never stored.</summary>
-        public string PasswordHash { get; set; }
 
         public bool IsEnabled { get; set; }
 

@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
+using PELDEBEX.ServerCluster.CustomException;
 
 namespace PELDEBEX.ServerCluster.Sync
 {
@@ -28,7 +29,7 @@ namespace PELDEBEX.ServerCluster.Sync
             return Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(form) });
         }
 
-        /// <summary>Sends the request; the JSON answer, or an HttpRequestException naming the status and the answer.</summary>
+        /// <summary>Sends the request; the JSON answer, or an exception (one that crosses remoting) naming the status and the answer.</summary>
         private static async Task<JObject> Send(HttpRequestMessage request)
         {
             request.Headers.Accept.ParseAdd("application/json");
@@ -38,7 +39,7 @@ namespace PELDEBEX.ServerCluster.Sync
                 var body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                 if (!response.IsSuccessStatusCode)
                 {
-                    throw new HttpRequestException("The service answered " + (int)response.StatusCode + ": " + body);
+                    throw new PELDEBEXApplicationException("The service answered " + (int)response.StatusCode + ": " + body);
                 }
                 return JObject.Parse(body);
             }

@@ -16,12 +16,12 @@ namespace PELDEBEX.Utils.Common
         {
             var serializer = new XmlSerializer(GetType());
             var settings = new XmlWriterSettings { Encoding = new UTF8Encoding(false), Indent = false };
-            using (var writer = new StringWriter())
-            using (XmlWriter xmlWriter = XmlWriter.Create(writer, settings))
+            using (var stream = new MemoryStream())
+            using (XmlWriter xmlWriter = XmlWriter.Create(stream, settings))
             {
                 serializer.Serialize(xmlWriter, this);
                 xmlWriter.Flush();
-                return writer.ToString();
+                return settings.Encoding.GetString(stream.ToArray());
             }
         }
 
