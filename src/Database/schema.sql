@@ -48,10 +48,11 @@ CREATE TABLE IF NOT EXISTS contracttocontact (contractid uuid, departmentid uuid
 CREATE TABLE IF NOT EXISTS department (id uuid PRIMARY KEY, companyid uuid, issoleproprietorship integer);
 CREATE TABLE IF NOT EXISTS accounting (documentid uuid, contactid uuid, companyid uuid, money numeric);
 
--- Report settings read by ContactReportDB and CustomReportDB, shipped with their defaults.
+-- Settings read by ContactReportDB, CustomReportDB and InfoFloInvoiceDB, shipped with their defaults.
 CREATE TABLE IF NOT EXISTS serversetting (id uuid PRIMARY KEY);
 ALTER TABLE serversetting ADD COLUMN IF NOT EXISTS key text, ADD COLUMN IF NOT EXISTS value text;
 INSERT INTO serversetting (id, key, value)
 SELECT gen_random_uuid(), d.key, d.value
-FROM (VALUES ('Report_MultipleSelectSeparator', ','), ('General_Reporting_PermissionalUser', '')) AS d (key, value)
+FROM (VALUES ('Report_MultipleSelectSeparator', ','), ('General_Reporting_PermissionalUser', ''),
+    ('InfoFlo_Invoice_Vendors', '[]'), ('InfoFlo_Invoice_InvoiceTypes', '[]')) AS d (key, value)
 WHERE NOT EXISTS (SELECT 1 FROM serversetting s WHERE s.key = d.key);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Npgsql;
 using PELDEBEX.ServerCluster.Application;
 using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Database;
@@ -90,16 +91,21 @@ namespace PELDEBEX.AppServer.Tests
             },
             ["OpportunityReportDB"] = (c, contact) =>
             {
+                var modifiedFrom = DateTime.Now;
                 var opportunity = c.GetObject<IOpportunityService>("OpportunityService").Save(new Opportunity
                 {
-                    Name = "Deal " + contact.LastName, Contacts = { new PELDEBEX.ServerCluster.Object.Entity(EntityType.Contact, contact.Id) }
+                    Name = "Deal " + contact.LastName, Contacts = { new PELDEBEX.ServerCluster.Object.Entity(EntityType.Contact, contact.Id) },
+                    Projects = { new PELDEBEX.ServerCluster.Object.Entity(EntityType.Project, NewProject(c, contact, EntityRelationType.Link).Id) }
                 });
                 var db = new OpportunityReportDB(c.GetObject<IAsyncRequestCache>(), c.GetObject<IOpportunityService>("OpportunityService"),
                     c.GetObject<IContactService>(), c.GetObject<IProjectService>(),
                     c.GetObject<PELDEBEX.ServerCluster.Relation.IEntityRelationService>(), c.GetObject<IOpportunityMetaService>("OpportunityMetaService"),
                     c.GetObject<IContactMetaService>("ContactMetaService"), c.GetObject<IProjectMetaService>("ProjectMetaService"),
                     c.GetObject<IReportingHelperService>());
-                return (Run(() => db.BeginCreateReport(null, null, null, null), db.GetProgress, db.EndCreateReport), opportunity.Name);
+                var report = Run(() => db.BeginCreateReport(modifiedFrom, null, null, null), db.GetProgress, db.EndCreateReport);
+                var column = report.ColumnMetas.Single(m => m.ColumnCaption == "Opportunity").ColumnName;
+                Assert.Contains(report.Rows, r => r.TryGetValue(column, out var name) && Equals(name, opportunity.Name));
+                return (report, opportunity.Name);
             },
         };
 
@@ -151,6 +157,64 @@ namespace PELDEBEX.AppServer.Tests
             Assert.Equal((new DateTime(2024, 1, 4), "PhoneCall", "Rex Reporter", contact.ToString()),
                 (item.ActivityDate1, item.ActivityType1, item.UserName1, item.FirmContact1));
             Assert.Equal(("Note", "Task"), (item.ActivityType2, item.ActivityType3));
+        }
+
+        [Fact]
+        public void ContactReportPutsEachCompanyAndCategoryOfTheContactInAColumnOfItsOwn()
+        {
+            var contact = context.GetObject<IContactService>().Save(new Contact { FirstName = "Kim", LastName = Guid.NewGuid().ToString("N") });
+            var names = new[] { "Acme ", "Globex ", "Clients ", "Suppliers " }.Select(n => n + contact.LastName).ToList();
+            var companies = context.GetObject<PELDEBEX.ServerCluster.Module.ICompanyService>();
+            var categories = context.GetObject<ICategoryService>();
+            foreach (var (type, id) in names.Take(2).Select(n => (EntityType.Company, companies.Save(new Company { Name = n }).Id))
+                         .Concat(names.Skip(2).Select(n => (EntityType.Category, categories.Save(new Category { Name = n }).Id))))
+            {
+                context.GetObject<IEntityRelationService>().Insert(new EntityRelation
+                {
+                    LeftType = type, LeftId = id, RightType = EntityType.Contact, RightId = contact.Id, Type = EntityRelationType.EMPLOYMENT
+                });
+            }
+
+            var (report, _) = Reports["ContactReportDB"](context, contact);
+
+            var row = Assert.Single(report.Rows, r => r.Values.Contains(contact.LastName));
+            Assert.Equal(names.OrderBy(n => n), new[] { "Company 1", "Company 2", "Category 1", "Category 2" }.Select(k => (string)row[k]).OrderBy(n => n));
+        }
+
+        /// <summary>A report and the InfoFlo vendors and invoice types read on a database made anew: nothing stored yet.</summary>
+        [Fact]
+        public void TaskWithLatestActivitiesReportAndInfoFloListsAreEmptyOnANewDatabase()
+        {
+            var settings = context.GetObject<IServerSettingDao>();
+            var saved = Access.ConnectionString;
+            var builder = new NpgsqlConnectionStringBuilder(saved);
+            builder.Database += "_new";
+            Execute(saved, "DROP DATABASE IF EXISTS " + builder.Database + " WITH (FORCE); CREATE DATABASE " + builder.Database);
+            try
+            {
+                Access.ConnectionString = builder.ConnectionString;
+                var db = new CustomReportDB(context.GetObject<IAsyncRequestCache>(), settings);
+                var invoices = new InfoFloInvoiceDB(context.GetObject<IInfoFloInvoiceService>(), settings);
+
+                Assert.Empty(Run(db.BeginCreateTaskWithLatestActivitiesReport, db.GetProgress, db.EndCreateTaskWithLatestActivitiesReport));
+                Assert.Empty(invoices.LoadVendors());
+                Assert.Empty(invoices.LoadInvoiceTypes());
+            }
+            finally
+            {
+                Access.ConnectionString = saved;
+                Execute(saved, "DROP DATABASE IF EXISTS " + builder.Database + " WITH (FORCE)");
+            }
+        }
+
+        private static void Execute(string connectionString, string sql)
+        {
+            using (var connection = new NpgsqlConnection(connectionString))
+            using (var command = new NpgsqlCommand(sql, connection))
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
         }
 
         private static TResult Run<TResult>(Func<Guid> begin, Func<Guid, AsyncRequestProgress> progress, Func<Guid, TResult> end)

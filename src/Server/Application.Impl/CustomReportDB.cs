@@ -55,6 +55,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             using (var access = Access.NewAccess(1352))
             {
+                foreach (Type type in new[] { typeof(Module.Category), typeof(Module.Contact), typeof(Module.Task) }) EntityTable.For(type).Ensure(access);
                 IDictionary<Guid, UserShort> users = Entity.UserOps.ReadAll(access, true).ToDictionary(e => e.Id);
                 IList<Firm> firms = LoadFirms(access);
                 IDictionary<Guid, Category> categories = LoadCategories(access);

@@ -19,6 +19,9 @@ namespace PELDEBEX.ServerCluster.Module
         /// <summary>The value of the sale.</summary>
         public decimal Amount { get; set; }
 
+        public DateTime AdditionTime { get; set; }
+        public DateTime ModifiedOn { get; set; }
+
         public IList<OpportunityAssignee> Assignees { get; set; } = new List<OpportunityAssignee>();
         public OpportunityReminder EmailReminder { get; set; }
 
@@ -50,5 +53,6 @@ namespace PELDEBEX.ServerCluster.Module
         public Guid OwnerId { get; set; }
         public DateTime? FollowUpDate { get; set; }
         public DateTime? ExpiryDate { get; set; }
+        public DateTime AdditionTime { get; set; }
     }
 }

@@ -92,7 +92,7 @@ namespace PELDEBEX.ServerCluster.Object
             }
         }
 
-        /// <summary>True when a stored object of another type holds the id in a property named after T (e.g. TaxId).</summary>
+        /// <summary>True when a stored object of another type holds the id in a property named after T (e.g. TaxId), or holds a T with that id.</summary>
         public virtual bool IsUsed(Guid id)
         {
             using (var access = Access.NewAccess())
@@ -102,7 +102,7 @@ namespace PELDEBEX.ServerCluster.Object
                     var table = EntityTable.For(property.DeclaringType);
                     table.Ensure(access);
                     var column = table.Columns.First(c => c.Property.Name == property.Name).Name;
-                    var count = access.ExecuteScalar("SELECT COUNT(*) FROM " + table.TableName + " WHERE " + column + " = @id",
+                    var count = access.ExecuteScalar("SELECT COUNT(*) FROM " + table.TableName + " WHERE " + column + (property.PropertyType == typeof(T) ? "->>'Id' = @id::text" : " = @id"),
                         new Parameters { { "@id", id } });
                     if (Convert.ToInt64(count) > 0)
                     {
@@ -182,8 +182,8 @@ namespace PELDEBEX.ServerCluster.Object
             return type.Assembly.GetTypes()
                 .Where(t => t.IsClass && !t.IsAbstract && t != type && typeof(IObjectBase).IsAssignableFrom(t))
                 .SelectMany(t => t.GetProperties().Where(p => p.DeclaringType == t || p.DeclaringType.IsAbstract))
-                .Where(p => p.CanRead && p.CanWrite && (p.PropertyType == typeof(Guid) || p.PropertyType == typeof(Guid?)) &&
-                            p.Name.EndsWith(type.Name + "Id", StringComparison.Ordinal))
+                .Where(p => p.CanRead && p.CanWrite && (p.PropertyType == type || (p.PropertyType == typeof(Guid) || p.PropertyType == typeof(Guid?)) &&
+                            p.Name.EndsWith(type.Name + "Id", StringComparison.Ordinal)))
                 .ToList();
         }
     }

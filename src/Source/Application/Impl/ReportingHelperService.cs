@@ -67,7 +67,7 @@ namespace PELDEBEX.ServerCluster.Application
                         {
                             var columnKey = reportHelperData.MaxCategory == 1
                                                 ? reportField.Name
-                                                : $"{reportField.Name}_{c + 1}";
+                                                : $"{reportField.Name} {c + 1}";
                             SetValueIfColumnExist(customReport, dataDictionary, category.Name, columnKey);
                         }
 
@@ -86,7 +86,7 @@ namespace PELDEBEX.ServerCluster.Application
                         {
                             var columnKey = reportHelperData.MaxCompany == 1
                                                 ? reportField.Name
-                                                : $"{reportField.Name}_{c + 1}";
+                                                : $"{reportField.Name} {c + 1}";
                             SetValueIfColumnExist(customReport, dataDictionary, company.Name, columnKey);
                         }
 
@@ -793,7 +793,7 @@ namespace PELDEBEX.ServerCluster.Application
                              {
                                  ColumnName = string.IsNullOrWhiteSpace(reportField.EntityType)
                                                   ? reportField.Name
-                                                  : reportField.EntityType + "." + reportField.Name,
+                                                  : reportField.FullName,
                                  ColumnType = reportField.FieldType,
                                  ColumnCaption =
                                      !string.IsNullOrWhiteSpace(reportField.Caption)
