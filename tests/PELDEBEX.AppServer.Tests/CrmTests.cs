@@ -344,7 +344,7 @@ namespace PELDEBEX.AppServer.Tests
             var users = new List<Guid> { user, colleague };
             var ann = Guid.NewGuid();
             var bob = Guid.NewGuid();
-            context.GetObject<IOpportunityToContactService>().Save(new OpportunityToContact { OpportunityId = sale.Id, ContactId = ann });
+            new RelationService().Save(new Entity(EntityType.Contact, ann), ItemType.Opportunity, new List<Guid> { sale.Id });
             new RelationService().Save(new Entity(EntityType.Contact, bob), ItemType.Opportunity, new List<Guid> { lead.Id });
 
             Assert.Equal(new[] { sale.Id, lead.Id }, db.LoadAllListViews(user, TimeSpan.FromDays(7)).Select(o => o.Id));

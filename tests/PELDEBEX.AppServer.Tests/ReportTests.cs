@@ -70,7 +70,7 @@ namespace PELDEBEX.AppServer.Tests
             ["TaskReportDB"] = (c, contact) =>
             {
                 var task = c.GetObject<ITaskService>("TaskService").Save(new Task { Subject = "Call " + contact.LastName });
-                c.GetObject<ITaskToContactService>().Save(new TaskToContact { TaskId = task.Id, ContactId = contact.Id });
+                new RelationService().Save(new PELDEBEX.ServerCluster.Object.Entity(EntityType.Contact, contact.Id), ItemType.Task, new List<Guid> { task.Id });
                 var db = new TaskReportDB(c.GetObject<IAsyncRequestCache>(), c.GetObject<IContactService>(),
                     c.GetObject<ITaskToContactService>(), c.GetObject<ITaskMetaService>("TaskMetaService"),
                     c.GetObject<IUserService>(), c.GetObject<ITaskService>("TaskService"), c.GetObject<IReportingHelperService>());
@@ -82,7 +82,7 @@ namespace PELDEBEX.AppServer.Tests
                 {
                     Items = { new InvoiceItem { Name = "Item " + contact.LastName, UnitPrice = 5, Quantity = 2, Total = 10 } }
                 });
-                c.GetObject<IInvoiceToContactService>().Save(new InvoiceToContact { InvoiceId = invoice.Id, ContactId = contact.Id });
+                new RelationService().Save(new PELDEBEX.ServerCluster.Object.Entity(EntityType.Contact, contact.Id), ItemType.Invoice, new List<Guid> { invoice.Id });
                 var db = new InvoiceReportDB(c.GetObject<IAsyncRequestCache>(), c.GetObject<IContactService>(),
                     c.GetObject<IInvoiceToContactService>(), c.GetObject<IUserService>(),
                     c.GetObject<IInvoiceBaseService>("InvoiceBaseService"), c.GetObject<IReportingHelperService>());

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
@@ -13,15 +12,7 @@ namespace PELDEBEX.ServerCluster.Application
     {
         private readonly Client.IEntityRelationService m_entityRelationService;
         private readonly IAsyncRequestCache m_asyncRequestCache;
-        private readonly ITaskToCompanyService m_taskToCompanyService;
-        private readonly IOpportunityToCompanyService m_opportunityToCompanyService;
-        private readonly IInvoiceToCompanyService m_invoiceToCompanyService;
-        private readonly IWaybillToCompanyService m_waybillToCompanyService;
-        private readonly ITicketToCompanyService m_ticketToCompanyService;
-        private readonly INoteToCompanyService m_noteToCompanyService;
-        private readonly IPhoneToCompanyService m_phoneToCompanyService;
         private readonly ISharingMonitorService m_sharingMonitorService;
-        private readonly IContactToCompanyDateRangeService m_contactToCompanyDateRangeService;
 
         public CompanyDB(
             Client.IEntityRelationService entityRelationService,
@@ -40,15 +31,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             m_entityRelationService = entityRelationService;
             m_asyncRequestCache = asyncRequestCache;
-            m_taskToCompanyService = taskToCompanyService;
-            m_opportunityToCompanyService = opportunityToCompanyService;
-            m_invoiceToCompanyService = invoiceToCompanyService;
-            m_waybillToCompanyService = waybillToCompanyService;
-            m_ticketToCompanyService = ticketToCompanyService;
-            m_noteToCompanyService = noteToCompanyService;
-            m_phoneToCompanyService = phoneToCompanyService;
             m_sharingMonitorService = sharingMonitorService;
-            m_contactToCompanyDateRangeService = contactToCompanyDateRangeService;
         }
 
         protected override string TopLatestDefaultSortField => "CreatedOn";
@@ -68,26 +51,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// <summary>The ids of the items of the given type linked to the company.</summary>
         public IList<Guid> LoadAllRelatedItemIds(Guid companyId, ItemType itemType)
         {
-            var filter = new PageSortFilter { Filters = { new Filter("CompanyId", companyId.ToString()) } };
-            switch (itemType)
-            {
-                case ItemType.Task:
-                    return m_taskToCompanyService.LoadAll(filter).Data.Select(l => l.TaskId).ToList();
-                case ItemType.Opportunity:
-                    return m_opportunityToCompanyService.LoadAll(filter).Data.Select(l => l.OpportunityId).ToList();
-                case ItemType.Invoice:
-                    return m_invoiceToCompanyService.LoadAll(filter).Data.Select(l => l.InvoiceId).ToList();
-                case ItemType.Waybill:
-                    return m_waybillToCompanyService.LoadAll(filter).Data.Select(l => l.WaybillId).ToList();
-                case ItemType.Ticket:
-                    return m_ticketToCompanyService.LoadAll(filter).Data.Select(l => l.TicketId).ToList();
-                case ItemType.Note:
-                    return m_noteToCompanyService.LoadAll(filter).Data.Select(l => l.NoteId).ToList();
-                case ItemType.PhoneCall:
-                    return m_phoneToCompanyService.LoadAll(filter).Data.Select(l => l.PhoneId).ToList();
-                default:
-                    throw new ArgumentOutOfRangeException(nameof(itemType), itemType, "Companies are not linked to items of this type.");
-            }
+            return m_entityService.LoadAllRelatedItemIds(companyId, itemType);
         }
 
         /// <summary>The users the company is shared to.</summary>

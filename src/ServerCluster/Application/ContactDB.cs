@@ -15,19 +15,8 @@ namespace PELDEBEX.ServerCluster.Application
         private readonly Client.IEntityRelationService m_entityRelationService;
         private readonly IAsyncRequestCache m_asyncRequestCache;
         private readonly Module.IContactService m_contactService;
-        private readonly ITaskToContactService m_taskToContactService;
-        private readonly IOpportunityToContactService m_opportunityToContactService;
-        private readonly IInvoiceToContactService m_invoiceToContactService;
-        private readonly IWaybillToContactService m_waybillToContactService;
-        private readonly ITicketToContactService m_ticketToContactService;
-        private readonly INoteToContactService m_noteToContactService;
-        private readonly IPhoneToContactService m_phoneToContactService;
         private readonly ISharingMonitorService m_sharingMonitorService;
         private readonly IContactSyncHeaderService m_contactSyncHeaderService;
-        private readonly IOutlookContactHeaderPairService m_outlookContactHeaderPairService;
-        private readonly IQuickBooksContactHeaderPairRepositoryService m_quickBooksHeaderPairRepositoryService;
-        private readonly IQuickBooksContactHeaderPairRepositoryService m_quickBooksEntityMetaRepositoryService;
-        private readonly IContactToCompanyDateRangeService m_contactToCompanyDateRangeService;
 
         public ContactDB(
             Client.IEntityRelationService entityRelationService,
@@ -52,19 +41,8 @@ namespace PELDEBEX.ServerCluster.Application
             m_entityRelationService = entityRelationService;
             m_asyncRequestCache = asyncRequestCache;
             m_contactService = contactService;
-            m_taskToContactService = taskToContactService;
-            m_opportunityToContactService = opportunityToContactService;
-            m_invoiceToContactService = invoiceToContactService;
-            m_waybillToContactService = waybillToContactService;
-            m_ticketToContactService = ticketToContactService;
-            m_noteToContactService = noteToContactService;
-            m_phoneToContactService = phoneToContactService;
             m_sharingMonitorService = sharingMonitorService;
             m_contactSyncHeaderService = contactSyncHeaderService;
-            m_outlookContactHeaderPairService = outlookContactHeaderPairService;
-            m_quickBooksHeaderPairRepositoryService = quickBooksHeaderPairRepositoryService;
-            m_quickBooksEntityMetaRepositoryService = quickBooksEntityMetaRepositoryService;
-            m_contactToCompanyDateRangeService = contactToCompanyDateRangeService;
         }
 
         protected override string TopLatestDefaultSortField => "CreatedOn";
@@ -95,26 +73,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// <summary>The ids of the items of the given type linked to the contact.</summary>
         public IList<Guid> LoadAllRelatedItemIds(Guid contactId, ItemType itemType)
         {
-            var filter = new PageSortFilter { Filters = { new Filter("ContactId", contactId.ToString()) } };
-            switch (itemType)
-            {
-                case ItemType.Task:
-                    return m_taskToContactService.LoadAll(filter).Data.Select(l => l.TaskId).ToList();
-                case ItemType.Opportunity:
-                    return m_opportunityToContactService.LoadAll(filter).Data.Select(l => l.OpportunityId).ToList();
-                case ItemType.Invoice:
-                    return m_invoiceToContactService.LoadAll(filter).Data.Select(l => l.InvoiceId).ToList();
-                case ItemType.Waybill:
-                    return m_waybillToContactService.LoadAll(filter).Data.Select(l => l.WaybillId).ToList();
-                case ItemType.Ticket:
-                    return m_ticketToContactService.LoadAll(filter).Data.Select(l => l.TicketId).ToList();
-                case ItemType.Note:
-                    return m_noteToContactService.LoadAll(filter).Data.Select(l => l.NoteId).ToList();
-                case ItemType.PhoneCall:
-                    return m_phoneToContactService.LoadAll(filter).Data.Select(l => l.PhoneId).ToList();
-                default:
-                    throw new ArgumentOutOfRangeException(nameof(itemType), itemType, "Contacts are not linked to items of this type.");
-            }
+            return m_entityService.LoadAllRelatedItemIds(contactId, itemType);
         }
 
         /// <summary>The users the contact is shared to.</summary>

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Module;
+using PELDEBEX.ServerCluster.Object;
+using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.Client
 {
@@ -18,21 +20,15 @@ namespace PELDEBEX.ServerCluster.Client
             return Load(userId, c => idList.Contains(c.Id));
         }
 
+        /// <summary>The headers of the categories the user owns or that are shared to the user, removed ones included.</summary>
         private static IDictionary<Guid, CategorySyncHeader> Load(Guid userId, Func<Category, bool> wanted)
         {
-            var headers = new Dictionary<Guid, CategorySyncHeader>();
             using (var access = Access.NewAccess())
             {
-                foreach (Category category in Entity.CategoryOps.LoadAllCategoriesByUserId(access, userId)
-                             .Concat(Entity.CategoryOps.LoadSharedCategoriesByUserId(access, userId)).Where(wanted))
-                {
-                    headers[category.Id] = new CategorySyncHeader
-                    {
-                        Id = category.Id, OwnerId = category.OwnerId, LastModified = category.LastModified, IsRemoved = category.IsRemoved
-                    };
-                }
+                var visible = EntityShareOps.LoadVisible(access, userId);
+                return EntityDao<Category>.LoadAll(access).Where(c => wanted(c) && visible.Contains(new Object.Entity(EntityType.Category, c.Id)))
+                    .ToDictionary(c => c.Id, c => new CategorySyncHeader { Id = c.Id, OwnerId = c.OwnerId, LastModified = c.LastModified, IsRemoved = c.IsRemoved });
             }
-            return headers;
         }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
 
@@ -5,5 +7,6 @@ namespace PELDEBEX.ServerCluster.Client
 {
     public interface ICompanyService : IEntityService<Company, CompanyListView>
     {
+        IList<Guid> LoadAllRelatedItemIds(Guid companyId, ItemType itemType);
     }
 }

@@ -8,5 +8,6 @@ namespace PELDEBEX.ServerCluster.Client
     public interface IContactService : IEntityService<PELDEBEX.ServerCluster.Module.Contact, ContactListView>
     {
         IList<PELDEBEX.ServerCluster.Module.Contact> LoadAllByIds(IList<Guid> contactIds);
+        IList<Guid> LoadAllRelatedItemIds(Guid contactId, ItemType itemType);
     }
 }

@@ -1,9 +1,7 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public interface INoteToCompanyService : IObjectService<NoteToCompany>
+    /// <summary>Asked for by the start for CompanyDB; the note-to-company links are item relations (ItemRelationOps).</summary>
+    public interface INoteToCompanyService
     {
     }
 }

@@ -1,9 +1,7 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public interface INoteToContactService : IObjectService<NoteToContact>
+    /// <summary>Asked for by the start for ContactDB; the note-to-contact links are item relations (ItemRelationOps).</summary>
+    public interface INoteToContactService
     {
     }
 }

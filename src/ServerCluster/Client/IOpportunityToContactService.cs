@@ -1,9 +1,7 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public interface IOpportunityToContactService : IObjectService<OpportunityToContact>
+    /// <summary>Asked for by the start for ContactDB; the opportunity-to-contact links are item relations (ItemRelationOps).</summary>
+    public interface IOpportunityToContactService
     {
     }
 }

@@ -1,9 +1,7 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public interface IPhoneToCompanyService : IObjectService<PhoneToCompany>
+    /// <summary>Asked for by the start for CompanyDB; the phone-to-company links are item relations (ItemRelationOps).</summary>
+    public interface IPhoneToCompanyService
     {
     }
 }

@@ -1,9 +1,7 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public interface IPhoneToContactService : IObjectService<PhoneToContact>
+    /// <summary>Asked for by the start for ContactDB; the phone-to-contact links are item relations (ItemRelationOps).</summary>
+    public interface IPhoneToContactService
     {
     }
 }

@@ -1,9 +1,7 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public interface ITaskToCompanyService : IObjectService<TaskToCompany>
+    /// <summary>Asked for by the start for CompanyDB; the task-to-company links are item relations (ItemRelationOps).</summary>
+    public interface ITaskToCompanyService
     {
     }
 }

@@ -3,7 +3,8 @@ using PELDEBEX.ServerCluster.Object;
 
 namespace PELDEBEX.ServerCluster.Client
 {
-    public interface ITaskToContactService : IObjectService<TaskToContact>
+    public interface ITaskToContactService
     {
+        ListResponse<TaskToContact> LoadAll(PageSortFilter pageSortFilter);
     }
 }

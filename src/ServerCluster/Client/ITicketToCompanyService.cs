@@ -1,9 +1,7 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public interface ITicketToCompanyService : IObjectService<TicketToCompany>
+    /// <summary>Asked for by the start for CompanyDB; the ticket-to-company links are item relations (ItemRelationOps).</summary>
+    public interface ITicketToCompanyService
     {
     }
 }

@@ -1,9 +1,7 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public interface ITicketToContactService : IObjectService<TicketToContact>
+    /// <summary>Asked for by the start for ContactDB; the ticket-to-contact links are item relations (ItemRelationOps).</summary>
+    public interface ITicketToContactService
     {
     }
 }

@@ -1,9 +1,7 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public interface IWaybillToCompanyService : IObjectService<WaybillToCompany>
+    /// <summary>Asked for by the start for CompanyDB; the waybill-to-company links are item relations (ItemRelationOps).</summary>
+    public interface IWaybillToCompanyService
     {
     }
 }

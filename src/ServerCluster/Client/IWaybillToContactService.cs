@@ -1,9 +1,7 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public interface IWaybillToContactService : IObjectService<WaybillToContact>
+    /// <summary>Asked for by the start for ContactDB; the waybill-to-contact links are item relations (ItemRelationOps).</summary>
+    public interface IWaybillToContactService
     {
     }
 }

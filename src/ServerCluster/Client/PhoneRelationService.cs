@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Module;
+using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Property;
+using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.Client
 {
@@ -22,27 +24,22 @@ namespace PELDEBEX.ServerCluster.Client
 
         public void ScanAndAddRelatedPhoneToContact(Guid phoneOwnerId, Guid contactId, IList<PhoneNumber> phoneNumbers)
         {
-            Link(phoneOwnerId, phoneNumbers, "ContactId", contactId, phoneId => new PhoneToContact { PhoneId = phoneId, ContactId = contactId });
+            Link(phoneOwnerId, phoneNumbers, EntityType.Contact, contactId);
         }
 
         public void ScanAndAddRelatedPhoneToCompany(Guid phoneOwnerId, Guid companyId, IList<PhoneNumber> phoneNumbers)
         {
-            Link(phoneOwnerId, phoneNumbers, "CompanyId", companyId, phoneId => new PhoneToCompany { PhoneId = phoneId, CompanyId = companyId });
+            Link(phoneOwnerId, phoneNumbers, EntityType.Company, companyId);
         }
 
-        private static void Link<TLink>(Guid ownerId, IList<PhoneNumber> phoneNumbers, string entityColumn, Guid entityId, Func<Guid, TLink> link)
-            where TLink : class
+        private static void Link(Guid ownerId, IList<PhoneNumber> phoneNumbers, EntityType entityType, Guid entityId)
         {
             using (var access = Access.NewAccess())
             {
                 foreach (var phone in EntityDao<Phone>.LoadWhere(access, "OwnerId = @ownerId", new Parameters { { "@ownerId", ownerId } })
                              .Where(p => phoneNumbers.Any(n => n.Matches(p.Number))))
                 {
-                    var keys = new Parameters { { "@phoneId", phone.Id }, { "@entityId", entityId } };
-                    if (EntityDao<TLink>.Count(access, "PhoneId = @phoneId AND " + entityColumn + " = @entityId", keys) == 0)
-                    {
-                        EntityDao<TLink>.Insert(access, link(phone.Id));
-                    }
+                    ItemRelationOps.Insert(access, new ItemRelation { LeftType = entityType, LeftId = entityId, RightType = ItemType.PhoneCall, RightId = phone.Id });
                 }
             }
         }

@@ -1,9 +1,6 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public class PhoneToContactService : ObjectService<PhoneToContact>, IPhoneToContactService
+    public class PhoneToContactService : IPhoneToContactService
     {
     }
 }

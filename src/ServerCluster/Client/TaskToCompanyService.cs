@@ -1,9 +1,6 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public class TaskToCompanyService : ObjectService<TaskToCompany>, ITaskToCompanyService
+    public class TaskToCompanyService : ITaskToCompanyService
     {
     }
 }

@@ -1,9 +1,14 @@
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
+using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.Client
 {
-    public class TaskToContactService : ObjectService<TaskToContact>, ITaskToContactService
+    public class TaskToContactService : ItemLinkService<TaskToContact>, ITaskToContactService
     {
+        public TaskToContactService()
+            : base(EntityType.Contact, ItemType.Task, r => new TaskToContact { TaskId = r.RightId, ContactId = r.LeftId })
+        {
+        }
     }
 }

@@ -1,9 +1,6 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public class TicketToCompanyService : ObjectService<TicketToCompany>, ITicketToCompanyService
+    public class TicketToCompanyService : ITicketToCompanyService
     {
     }
 }

@@ -1,9 +1,6 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public class TicketToContactService : ObjectService<TicketToContact>, ITicketToContactService
+    public class TicketToContactService : ITicketToContactService
     {
     }
 }

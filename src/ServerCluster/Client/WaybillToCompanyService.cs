@@ -1,9 +1,6 @@
-using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.ServerCluster.Object;
-
 namespace PELDEBEX.ServerCluster.Client
 {
-    public class WaybillToCompanyService : ObjectService<WaybillToCompany>, IWaybillToCompanyService
+    public class WaybillToCompanyService : IWaybillToCompanyService
     {
     }
 }

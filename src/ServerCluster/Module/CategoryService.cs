@@ -51,7 +51,8 @@ namespace PELDEBEX.ServerCluster.Module
             using (var access = Access.NewAccess())
             {
                 var ids = Entity.CategoryOps.LoadAllIdsByParentIdRecursive(access, id).Concat(new[] { id }).ToArray();
-                access.Execute("UPDATE " + EntityDao<Category>.TableName + " SET IsRemoved = TRUE WHERE Id = ANY(@ids)", new Parameters { { "@ids", ids } });
+                access.Execute("UPDATE " + EntityDao<Category>.TableName + " SET IsRemoved = TRUE, LastModified = @now WHERE Id = ANY(@ids)",
+                    new Parameters { { "@ids", ids }, { "@now", DateTime.Now } });
             }
         }
 

@@ -8,7 +8,10 @@ using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.Module
 {
-    /// <summary>Contacts; their e-mail addresses are kept as the contact's <see cref="EmailAddress"/> records.</summary>
+    /// <summary>
+    /// Contacts; their e-mail addresses are kept as the contact's <see cref="EmailAddress"/> records. A deleted contact stays
+    /// stored, marked removed, for the sync headers only.
+    /// </summary>
     public class ContactService : EntityService<Contact, ContactListView>, IContactService
     {
         public override IList<Contact> LoadAll()
@@ -24,7 +27,7 @@ namespace PELDEBEX.ServerCluster.Module
         public override Contact Get(Guid id)
         {
             var contact = base.Get(id);
-            return contact == null ? null : WithEmailAddresses(new List<Contact> { contact })[0];
+            return contact == null ? null : WithEmailAddresses(new List<Contact> { contact }).FirstOrDefault();
         }
 
         public override Contact Save(Contact contact)
@@ -40,6 +43,11 @@ namespace PELDEBEX.ServerCluster.Module
             contact.LastModified = DateTime.Now;
             SaveEmailAddresses(contact);
             return base.Update(contact);
+        }
+
+        protected override void Remove(Access access, Guid id)
+        {
+            ItemOps.Change<Contact>(access, id, c => { c.IsRemoved = true; c.LastModified = DateTime.Now; });
         }
 
         private static void SaveEmailAddresses(Contact contact)
@@ -59,6 +67,7 @@ namespace PELDEBEX.ServerCluster.Module
 
         private static IList<Contact> WithEmailAddresses(IList<Contact> contacts)
         {
+            contacts = contacts.Where(c => !c.IsRemoved).ToList();
             using (var access = Access.NewAccess())
             {
                 var emailAddresses = EntityDao<EmailAddress>.LoadWhere(access, "EntityType = @type AND EntityId = ANY(@ids)",

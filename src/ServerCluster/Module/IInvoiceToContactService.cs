@@ -2,7 +2,8 @@ using PELDEBEX.ServerCluster.Object;
 
 namespace PELDEBEX.ServerCluster.Module
 {
-    public interface IInvoiceToContactService : IObjectService<InvoiceToContact>
+    public interface IInvoiceToContactService
     {
+        ListResponse<InvoiceToContact> LoadAll(PageSortFilter pageSortFilter);
     }
 }

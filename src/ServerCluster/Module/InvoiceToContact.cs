@@ -1,11 +1,10 @@
 using System;
-using PELDEBEX.ServerCluster.Entity;
 
 namespace PELDEBEX.ServerCluster.Module
 {
     /// <summary>A link between an invoice and a contact.</summary>
     [Serializable]
-    public class InvoiceToContact : EntityBase
+    public class InvoiceToContact
     {
         public Guid InvoiceId { get; set; }
         public Guid ContactId { get; set; }

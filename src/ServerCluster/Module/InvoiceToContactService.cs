@@ -1,8 +1,13 @@
 using PELDEBEX.ServerCluster.Object;
+using PELDEBEX.ServerCluster.Relation;
 
 namespace PELDEBEX.ServerCluster.Module
 {
-    public class InvoiceToContactService : ObjectService<InvoiceToContact>, IInvoiceToContactService
+    public class InvoiceToContactService : ItemLinkService<InvoiceToContact>, IInvoiceToContactService
     {
+        public InvoiceToContactService()
+            : base(EntityType.Contact, ItemType.Invoice, r => new InvoiceToContact { InvoiceId = r.RightId, ContactId = r.LeftId })
+        {
+        }
     }
 }

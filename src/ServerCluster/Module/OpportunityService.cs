@@ -51,16 +51,14 @@ namespace PELDEBEX.ServerCluster.Module
             return TotalBy<OpportunityType>(LoadExpiring(userIds, range, false), o => o.OpportunityTypeId, t => t.Name);
         }
 
-        /// <summary>The contacts linked to the opportunities (opportunity-to-contact links and item relations).</summary>
+        /// <summary>The contacts linked to the opportunities (item relations).</summary>
         public IList<Guid> LoadAllRelatedContactIds(IList<Guid> opportunityIds)
         {
             using (var access = Access.NewAccess())
             {
-                return EntityDao<OpportunityToContact>.LoadWhere(access, "OpportunityId = ANY(@ids)", new Parameters { { "@ids", opportunityIds.ToArray() } })
-                    .Select(l => l.ContactId)
-                    .Concat(EntityDao<ItemRelation>.LoadWhere(access, "LeftType = @contact AND RightType = @opportunity AND RightId = ANY(@ids)",
+                return EntityDao<ItemRelation>.LoadWhere(access, "LeftType = @contact AND RightType = @opportunity AND RightId = ANY(@ids)",
                         new Parameters { { "@contact", EntityType.Contact }, { "@opportunity", ItemType.Opportunity }, { "@ids", opportunityIds.ToArray() } })
-                        .Select(r => r.LeftId))
+                    .Select(r => r.LeftId)
                     .Distinct()
                     .ToList();
             }

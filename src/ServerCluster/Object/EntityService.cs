@@ -23,16 +23,24 @@ namespace PELDEBEX.ServerCluster.Object
         /// <summary>The entity type of records that are entities themselves (related to others by entity relations).</summary>
         protected virtual EntityType EntityType => System.Enum.TryParse(typeof(T).Name, out EntityType entityType) ? entityType : EntityType.None;
 
+        /// <summary>Deletes the record and its relations (to entities, and to items where it is an entity).</summary>
         public override void Delete(Guid id)
         {
             using (var access = Access.NewAccess())
             {
                 access.BeginTransaction();
-                EntityDao<T>.Delete(access, id);
-                EntityDao<ItemRelation>.DeleteWhere(access, "RightType = @type AND RightId = @id",
-                    new Parameters { { "@type", ItemType }, { "@id", id } });
+                Remove(access, id);
+                var keys = new Parameters { { "@type", ItemType }, { "@entityType", EntityType }, { "@id", id } };
+                EntityDao<ItemRelation>.DeleteWhere(access, "(RightType = @type AND RightId = @id) OR (LeftType = @entityType AND LeftId = @id)", keys);
+                EntityDao<EntityRelation>.DeleteWhere(access, "(LeftType = @entityType AND LeftId = @id) OR (RightType = @entityType AND RightId = @id)", keys);
                 access.CommitTransaction();
             }
+        }
+
+        /// <summary>Removes the stored record.</summary>
+        protected virtual void Remove(Access access, Guid id)
+        {
+            EntityDao<T>.Delete(access, id);
         }
 
         public virtual void Delete(IList<TListView> listViews)
@@ -78,6 +86,15 @@ namespace PELDEBEX.ServerCluster.Object
                 ids = LoadRelatedIds(access, entities);
             }
             return Page(LoadAllListView(ids), pageSortFilter);
+        }
+
+        /// <summary>The ids of the items of the type related to the record (an entity).</summary>
+        public IList<Guid> LoadAllRelatedItemIds(Guid id, ItemType itemType)
+        {
+            using (var access = Access.NewAccess())
+            {
+                return ItemOps.RelatedIds(access, new Entity(EntityType, id), itemType);
+            }
         }
 
         public virtual IList<TListView> LoadAllListView(IList<Guid> ids)
