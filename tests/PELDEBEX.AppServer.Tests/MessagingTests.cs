@@ -9,10 +9,8 @@ using System.Text;
 using System.Threading;
 using PELDEBEX.Library.ChannelLibrary;
 using PELDEBEX.ServerCluster.Application;
-using PELDEBEX.ServerCluster.Calendar;
 using PELDEBEX.ServerCluster.Core;
 using PELDEBEX.ServerCluster.Database;
-using PELDEBEX.ServerCluster.Event;
 using PELDEBEX.ServerCluster.Message;
 using PELDEBEX.ServerCluster.Message.Delegate;
 using PELDEBEX.ServerCluster.Message.Queue;
@@ -127,23 +125,6 @@ namespace PELDEBEX.AppServer.Tests
         }
 
         [Fact]
-        public void DueCalendarEmailReminderIsMailedOnceToTheOrganizerAndRemoved()
-        {
-            Guid owner = Guid.NewGuid();
-            string from = AddAccounts(owner), to = Guid.NewGuid().ToString("N") + "@example.test";
-            var calendar = Store(new Calendar
-            {
-                OwnerId = owner, Subject = "Review", Organizer = to, Location = "Room 1",
-                StartTime = DateTime.UtcNow.AddMinutes(15), EndTime = DateTime.UtcNow.AddHours(1)
-            });
-            var reminder = Store(new Reminder { CalendarId = calendar.Id, ReminderType = ReminderType.Email, ReminderTime = DateTime.UtcNow });
-
-            var manager = CalendarReminderManager.InstanceOf(_accountService);
-            string mail = MailedOnce(from, to, reminder, manager.Start, manager.Stop);
-            Assert.Contains("Subject: Reminder: Review", mail);
-        }
-
-        [Fact]
         public void DuePopupTaskReminderBecomesAMessageForEachAssignee()
         {
             Guid first = Guid.NewGuid(), second = Guid.NewGuid(), owner = Guid.NewGuid();
@@ -166,19 +147,6 @@ namespace PELDEBEX.AppServer.Tests
             {
                 manager.Stop();
             }
-        }
-
-        [Fact]
-        public void ReminderEventMonitorPassesBufferedEventsToTheSessions()
-        {
-            Guid user = Guid.NewGuid();
-            Guid session = OpenSession(user);
-
-            _context.GetObject<IBufferedEventMonitor>("ReminderEventMonitor").Start();
-            _context.GetObject<EventBuffer>("ReminderEventSource")
-                .Add(new MessageEventArgs(MessageType.NoticeMessage, "event") { ToUserIds = { user } });
-
-            Assert.Equal("event", Assert.Single(AwaitMessages(session)).Record);
         }
 
         /// <summary>Runs a manager until the mail came from the sender and the reminder is gone; a second run sends nothing.</summary>

@@ -107,8 +107,10 @@ namespace PELDEBEX.AppServer.Tests
                 do
                 {
                     // Another server running on this machine may announce itself on the same port.
-                    xml = Encoding.UTF8.GetString(receiver.Receive(ref sender));
-                    announced = (ServerAvailable)new System.Xml.Serialization.XmlSerializer(typeof(ServerAvailable)).Deserialize(new StringReader(xml));
+                    var datagram = receiver.Receive(ref sender);
+                    xml = Encoding.UTF8.GetString(datagram);
+                    // Loaded from the bytes, as a receiver does: the declaration must state the encoding sent.
+                    announced = (ServerAvailable)new System.Xml.Serialization.XmlSerializer(typeof(ServerAvailable)).Deserialize(new MemoryStream(datagram));
                 } while (announced.TcpPort != PELDEBEX.ServerCluster.Application.Constants.AppTcpPort);
                 broadcast.Stop();
 
@@ -263,6 +265,7 @@ namespace PELDEBEX.AppServer.Tests
             var read = db.Read(user.Id);
             read.FullName = "Finn Fuchs";
             db.Update(read);
+            Assert.Equal("Finn Fuchs", db.UserFromEmailAddressPassword(user.EmailAddress, "old").FullName);
             db.ChangePassword(user.Id, "new");
 
             Assert.Null(db.UserFromEmailAddressPassword(user.EmailAddress, "old"));

@@ -116,14 +116,17 @@ namespace PELDEBEX.AppServer.Tests
             var ownerId = Guid.NewGuid();
             var first = new EmailAccount { OwnerId = ownerId, EmailAddress = "first@example.com", IsDefault = true };
             var second = new GoogleAccount { OwnerId = ownerId, EmailAddress = "second@example.com", IsDefault = true };
+            var last = new EmailAccount { OwnerId = ownerId, EmailAddress = "last@example.com", IsDefault = true };
             db.Update(new UpdateBag<AccountBase> { Added = new List<AccountBase> { first } });
 
-            db.Update(new UpdateBag<AccountBase> { Added = new List<AccountBase> { second, new WordPressAccount { OwnerId = ownerId, IsDisabled = true } } });
+            // Of the accounts marked default, the last one in the bag stays default.
+            var bag = db.Update(new UpdateBag<AccountBase> { Added = new List<AccountBase> { second, last, new WordPressAccount { OwnerId = ownerId, IsDisabled = true } } });
 
             var accounts = db.LoadAll(ownerId, false);
-            Assert.Equal(new[] { second.Id }, accounts.OfType<MailAccountBase>().Where(a => a.IsDefault).Select(a => a.Id));
-            Assert.Equal(2, accounts.Count);
-            Assert.Equal(3, db.LoadAll(ownerId, true).Count);
+            Assert.Equal(new[] { last.Id }, accounts.OfType<MailAccountBase>().Where(a => a.IsDefault).Select(a => a.Id));
+            Assert.Equal(new[] { false, true }, bag.Added.OfType<MailAccountBase>().Select(a => a.IsDefault));
+            Assert.Equal(3, accounts.Count);
+            Assert.Equal(4, db.LoadAll(ownerId, true).Count);
             Assert.True(db.HasAccount<GoogleAccount>());
         }
 

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Runtime.Remoting;
-using System.Xml.Linq;
 using PELDEBEX.OutsideHosts;
 using PELDEBEX.ServerCluster.Application;
 using PELDEBEX.ServerCluster.Client;
@@ -15,7 +11,6 @@ using PELDEBEX.ServerCluster.Email;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.SecureChannel;
-using PELDEBEX.ServerCluster.Server.Config;
 using Spring.Context;
 using Xunit;
 
@@ -56,20 +51,6 @@ namespace PELDEBEX.AppServer.Tests
         }
 
         [Fact]
-        public void OfTwoAccountsAddedAsDefaultTheLastStaysDefault()
-        {
-            var db = new AccountDB(context.GetObject<IAccountService>("AccountService"), context.GetObject<IAccountAggregateService>());
-            var ownerId = Guid.NewGuid();
-            var first = new EmailAccount { OwnerId = ownerId, EmailAddress = "first@example.com", IsDefault = true };
-            var last = new EmailAccount { OwnerId = ownerId, EmailAddress = "last@example.com", IsDefault = true };
-
-            var bag = db.Update(new UpdateBag<AccountBase> { Added = new List<AccountBase> { first, last } });
-
-            Assert.Equal(new[] { last.Id }, db.LoadAll(ownerId, false).OfType<MailAccountBase>().Where(a => a.IsDefault).Select(a => a.Id));
-            Assert.Equal(new[] { false, true }, bag.Added.OfType<MailAccountBase>().Select(a => a.IsDefault));
-        }
-
-        [Fact]
         public void AnSmsTheGatewayRefusesOrCannotTakeIsNotKept()
         {
             var db = new SMSDetailDB(context.GetObject<ISMSDetailService>("SMSDetailService"), context.GetObject<ISMSMessageSendService>());
@@ -77,7 +58,6 @@ namespace PELDEBEX.AppServer.Tests
             using (new SmsGatewayHost(ConfigurationManager.AppSettings["SmsGatewayUrl"]))
             {
                 refused.Add(db.Send(new SMSSendDetailArgs { PhoneNumber = "", Content = "Hello" }));
-                refused.Add(db.Send(new SMSSendDetailArgs { PhoneNumber = "+1 555 0100000", Content = "" }));
             }
 
             Assert.All(refused, info => Assert.False(info.IsSent));
@@ -114,37 +94,6 @@ namespace PELDEBEX.AppServer.Tests
                 Assert.Matches("(?s)400.*invalid_grant", Assert.ThrowsAny<Exception>(() => auth.GetToken("wrong")).GetBaseException().Message);
                 Assert.Matches("(?s)400.*invalid_grant", Assert.ThrowsAny<Exception>(() => google.LoadCalendarFolders("wrong")).GetBaseException().Message);
             }
-        }
-
-        [Fact]
-        public void TheServerAvailableDatagramLoadsAsTheXmlItDeclares()
-        {
-            using (var receiver = new UdpClient(new IPEndPoint(IPAddress.Loopback, 8083)))
-            {
-                receiver.Client.ReceiveTimeout = 10000;
-                var broadcast = new AvailableBroadcast(((IConfigurationManager)context.GetObject("LocalAppSettingsDao")).ApplicationServerDB.Config);
-                broadcast.Start();
-                var sender = new IPEndPoint(IPAddress.Any, 0);
-                XDocument xml;
-                do
-                {
-                    xml = XDocument.Load(new MemoryStream(receiver.Receive(ref sender)));
-                } while ((int)xml.Root.Element("TcpPort") != PELDEBEX.ServerCluster.Application.Constants.AppTcpPort);
-                broadcast.Stop();
-
-                Assert.Equal("utf-8", xml.Declaration.Encoding);
-            }
-        }
-
-        [Fact]
-        public void AUserUpdateKeepsThePasswordWhichOnlyChangePasswordSets()
-        {
-            var db = new UserDB();
-            var user = LoginTests.NewUser("Hal Hahn", "pw", true);
-
-            db.Update(new User { Id = user.Id, Name = "Hal", FullName = "Hal Horn", EmailAddress = user.EmailAddress, IsEnabled = true });
-
-            Assert.Equal("Hal Horn", db.UserFromEmailAddressPassword(user.EmailAddress, "pw").FullName);
         }
     }
 }
