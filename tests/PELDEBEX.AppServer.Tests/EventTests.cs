@@ -44,16 +44,32 @@ namespace PELDEBEX.AppServer.Tests
         }
 
         [Fact]
-        public void CalendarItemStoredWithAnEmailReminderIsMailedOnceToTheOrganizer()
+        public void CalendarItemKeepsTheRemindersAndRecurrenceItIsGivenUntilItIsDeleted()
         {
             Guid owner = Guid.NewGuid();
             string from = MessagingTests.AddAccounts(owner);
-            var reminder = new Reminder { ReminderType = ReminderType.Email, ReminderTime = DateTime.UtcNow };
+            CalendarLong item = Item(owner, "Board meeting", false, EmailReminder(1), EmailReminder(2));
+            item.RecurrenceId = Guid.NewGuid();
+            _calendar.Insert(item, new ItemNew { UserId = owner });
 
-            CalendarLong item = _calendar.Insert(Item(owner, "Board meeting", false, reminder), new ItemNew { UserId = owner });
-
+            CalendarLong read = _calendar.Read(item.Id);
+            Assert.Equal(item.Reminders.Select(r => r.Id), read.Reminders.Select(r => r.Id));
+            read.Reminders.RemoveAt(1);
+            read.Reminders[0].ReminderTime = DateTime.UtcNow;
+            read.RecurrenceId = Guid.NewGuid();
+            Reminder moved = _calendar.Update(read).Reminders.Single();
+            Assert.Equal(read.RecurrenceId, new RecurrenceDB().ReadAll(owner).Single().Id);
             var manager = CalendarReminderManager.InstanceOf(_context.GetObject<IAccountService>("AccountService"));
-            Assert.Contains("Subject: Reminder: Board meeting", MessagingTests.MailedOnce(from, item.Organizer, reminder, manager.Start, manager.Stop));
+            Assert.Contains("Subject: Reminder: Board meeting", MessagingTests.MailedOnce(from, item.Organizer, moved, manager.Start, manager.Stop));
+
+            read.Reminders = new List<Reminder> { EmailReminder(1) };
+            _calendar.Update(read);
+            _calendar.Delete(item.Id);
+            Assert.Empty(new RecurrenceDB().ReadAll(owner));
+            using (var access = Access.NewAccess())
+            {
+                Assert.Equal(0, EntityDao<Reminder>.Count(access, "CalendarId = @Value", new Parameters { { "@Value", item.Id } }));
+            }
         }
 
         [Fact]
@@ -131,18 +147,6 @@ namespace PELDEBEX.AppServer.Tests
             }
         }
 
-        [Fact]
-        public void StoringARecurringItemStoresItsRecurrenceForTheOwner()
-        {
-            Guid owner = Guid.NewGuid();
-            CalendarLong item = Item(owner, "Weekly", false);
-            item.RecurrenceId = Guid.NewGuid();
-
-            _calendar.Insert(item, new ItemNew { UserId = owner });
-
-            Assert.Equal(item.RecurrenceId, new RecurrenceDB().ReadAll(owner).Single().Id);
-        }
-
         private static CalendarLong Item(Guid owner, string subject, bool isPrivate, params Reminder[] reminders)
         {
             return new CalendarLong
@@ -150,6 +154,11 @@ namespace PELDEBEX.AppServer.Tests
                 OwnerId = owner, Subject = subject, IsPrivate = isPrivate, Organizer = Guid.NewGuid().ToString("N") + "@example.test",
                 StartTime = DateTime.UtcNow.AddMinutes(15), EndTime = DateTime.UtcNow.AddHours(1), Reminders = reminders.ToList()
             };
+        }
+
+        private static Reminder EmailReminder(int hoursAhead)
+        {
+            return new Reminder { ReminderType = ReminderType.Email, ReminderTime = DateTime.UtcNow.AddHours(hoursAhead) };
         }
     }
 }

@@ -42,10 +42,13 @@ namespace PELDEBEX.ServerCluster.Calendar
 
         public static CalendarLong Read(Access access, Guid calendarId)
         {
-            return ItemOps.As<CalendarLong>(EntityDao<Calendar>.Read(access, calendarId));
+            return WithReminders(access, EntityDao<Calendar>.Read(access, calendarId));
         }
 
-        /// <summary>Stores the item, the recurrence it has (for its owner) and its reminders; the owner hears of the reminders.</summary>
+        /// <summary>
+        /// Stores the item, the recurrence it has (for its owner) and its reminders, which replace those stored before;
+        /// the owner hears of the reminders.
+        /// </summary>
         public static void Store(Access access, CalendarLong calendar)
         {
             EntityDao<Calendar>.Save(access, calendar);
@@ -53,6 +56,8 @@ namespace PELDEBEX.ServerCluster.Calendar
             {
                 EntityDao<Recurrence>.Save(access, new Recurrence { Id = calendar.RecurrenceId, UserId = calendar.OwnerId });
             }
+            DeleteUnusedRecurrences(access);
+            EntityDao<Reminder>.DeleteWhere(access, "CalendarId = @Value", new Parameters { { "@Value", calendar.Id } });
             foreach (Reminder reminder in calendar.Reminders)
             {
                 reminder.CalendarId = calendar.Id;
@@ -71,7 +76,7 @@ namespace PELDEBEX.ServerCluster.Calendar
         public static IList<CalendarLong> ReadAllCalendarLong(Access access, Guid ownerId, DateTime startTime, DateTime endTime)
         {
             return Load(access, "OwnerId = @Value ORDER BY StartTime", ownerId).Where(c => c.StartTime < endTime && c.EndTime > startTime)
-                .Select(ItemOps.As<CalendarLong>).ToList();
+                .Select(c => WithReminders(access, c)).ToList();
         }
 
         public static IList<ItemNew> LoadAllItemNew(Access access, Guid userId, DateTime lastSyncTime)
@@ -99,14 +104,16 @@ namespace PELDEBEX.ServerCluster.Calendar
 
         public static IList<CalendarLong> GetRecurrentCalendars(Access access, Guid userId)
         {
-            return Load(access, "OwnerId = @Value ORDER BY StartTime", userId).Where(c => c.RecurrenceId != Guid.Empty).Select(ItemOps.As<CalendarLong>).ToList();
+            return Load(access, "OwnerId = @Value ORDER BY StartTime", userId).Where(c => c.RecurrenceId != Guid.Empty).Select(c => WithReminders(access, c)).ToList();
         }
 
-        /// <summary>Deletes a calendar item, marks it removed for the users who synchronize it and returns it.</summary>
+        /// <summary>Deletes a calendar item with its reminders (and its recurrence, when no other item has it), marks it removed for the users who synchronize it and returns it.</summary>
         public static Calendar DeleteSyncedItem(Access access, Guid calendarId)
         {
             Calendar calendar = EntityDao<Calendar>.Read(access, calendarId);
             EntityDao<Calendar>.Delete(access, calendarId);
+            EntityDao<Reminder>.DeleteWhere(access, "CalendarId = @Value", new Parameters { { "@Value", calendarId } });
+            DeleteUnusedRecurrences(access);
             ItemOps.TouchMarkers(access, calendarId, true);
             return calendar;
         }
@@ -149,6 +156,24 @@ namespace PELDEBEX.ServerCluster.Calendar
         private static IList<Calendar> Related(Access access, Object.Entity entity, string order)
         {
             return Load(access, "Id = ANY(@Value) ORDER BY " + order, ItemOps.RelatedIds(access, entity, ItemType.Calendar));
+        }
+
+        /// <summary>The item as a client reads it, with its stored reminders.</summary>
+        private static CalendarLong WithReminders(Access access, Calendar calendar)
+        {
+            CalendarLong item = ItemOps.As<CalendarLong>(calendar);
+            if (item != null)
+            {
+                item.Reminders = EntityDao<Reminder>.LoadWhere(access, "CalendarId = @Value ORDER BY ReminderTime", new Parameters { { "@Value", item.Id } });
+            }
+            return item;
+        }
+
+        /// <summary>Deletes the recurrences that no stored item of their user has.</summary>
+        private static void DeleteUnusedRecurrences(Access access)
+        {
+            EntityDao<Recurrence>.DeleteWhere(access, "Id NOT IN (SELECT RecurrenceId FROM " + EntityDao<Calendar>.TableName + " WHERE OwnerId = "
+                + EntityDao<Recurrence>.TableName + ".UserId)");
         }
 
         private static IList<Calendar> Visible(IEnumerable<Calendar> calendars, Guid userId)
