@@ -290,6 +290,25 @@ namespace PELDEBEX.AppServer.Tests
         }
 
         [Fact]
+        public void AnSmsTheGatewayRefusesOrCannotTakeIsNotKept()
+        {
+            var db = new SMSDetailDB(context.GetObject<ISMSDetailService>("SMSDetailService"), context.GetObject<ISMSMessageSendService>());
+            var refused = new List<SMSInfo> { db.Send(new SMSSendDetailArgs { PhoneNumber = "+1 555 0100000", Content = "Hello" }) };
+            using (new SmsGatewayHost(ConfigurationManager.AppSettings["SmsGatewayUrl"]))
+            {
+                refused.Add(db.Send(new SMSSendDetailArgs { PhoneNumber = "", Content = "Hello" }));
+            }
+
+            Assert.All(refused, info => Assert.False(info.IsSent));
+            Assert.All(refused, info => Assert.Equal(Guid.Empty, info.SMSDetailId));
+            Assert.Contains("number is missing", refused[1].ErrorMessage);
+            using (var access = Access.NewAccess())
+            {
+                Assert.Equal(0, EntityDao<SMSMain>.Count(access, "PhoneNumber = '' OR PhoneNumber = '+1 555 0100000'"));
+            }
+        }
+
+        [Fact]
         public void TaskDBMarksTasksCompletedAndCountsTheUsersTasksPerStatus()
         {
             var tasks = context.GetObject<ITaskService>("TaskService");

@@ -147,6 +147,25 @@ namespace PELDEBEX.AppServer.Tests
         }
 
         [Fact]
+        public void BulkEmailsOfACategoryRecursiveAreItsOwnAndThoseOfItsSubCategories()
+        {
+            var categories = new CategoryDB(context.GetObject<PELDEBEX.ServerCluster.Client.ICategoryService>(), context.GetObject<ICategorySyncHeaderService>());
+            var top = categories.Insert(new Module.CategoryLong { Category = new Module.Category { ParentId = categories.CategoryRoot().Id, Name = "Top" } });
+            var sub = categories.Insert(new Module.CategoryLong { Category = new Module.Category { ParentId = top, Name = "Sub" } });
+            var own = new BulkEmail { CategoryId = top };
+            var below = new BulkEmail { CategoryId = sub };
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<BulkEmail>.Insert(access, own);
+                EntityDao<BulkEmail>.Insert(access, below);
+            }
+            var db = new BulkEmailDB();
+
+            Assert.Equal(new[] { own.Id, below.Id }.OrderBy(i => i), db.LoadAllByCategoryId(top, true).Select(b => b.Id).OrderBy(i => i));
+            Assert.Equal(new[] { own.Id }, db.LoadAllByCategoryId(top, false).Select(b => b.Id));
+        }
+
+        [Fact]
         public void CalendarItemLivesThroughCrudPrivacyAndAvailability()
         {
             var calendar = new CalendarDB(context.GetObject<ICalendarService>(), context.GetObject<ICalendarSyncHeaderService>());

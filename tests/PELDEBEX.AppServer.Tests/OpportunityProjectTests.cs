@@ -39,7 +39,7 @@ namespace PELDEBEX.AppServer.Tests
         {
             var service = context.GetObject<IOpportunityService>("OpportunityService");
             var company = new Entity(EntityType.Company, Guid.NewGuid());
-            var ids = Enumerable.Range(1, 3).Select(i => service.Save(new Opportunity { Name = "Deal " + i }).Id).ToList();
+            var ids = Enumerable.Range(1, 3).Select(i => service.Save(new Opportunity { Name = "Deal " + i, AdditionTime = DateTime.Today.AddDays(i) }).Id).ToList();
             new RelationService().Save(company, ItemType.Opportunity, ids);
 
             var latest = new OpportunityDB(service).LoadAllLatest(company, false, 2);

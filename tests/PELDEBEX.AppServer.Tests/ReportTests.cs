@@ -94,7 +94,7 @@ namespace PELDEBEX.AppServer.Tests
                 var modifiedFrom = DateTime.Now;
                 var opportunity = c.GetObject<IOpportunityService>("OpportunityService").Save(new Opportunity
                 {
-                    Name = "Deal " + contact.LastName, Contacts = { new PELDEBEX.ServerCluster.Object.Entity(EntityType.Contact, contact.Id) },
+                    Name = "Deal " + contact.LastName, ModifiedOn = modifiedFrom, Contacts = { new PELDEBEX.ServerCluster.Object.Entity(EntityType.Contact, contact.Id) },
                     Projects = { new PELDEBEX.ServerCluster.Object.Entity(EntityType.Project, NewProject(c, contact, EntityRelationType.Link).Id) }
                 });
                 var db = new OpportunityReportDB(c.GetObject<IAsyncRequestCache>(), c.GetObject<IOpportunityService>("OpportunityService"),

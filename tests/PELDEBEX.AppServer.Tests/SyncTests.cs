@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Remoting;
 using Newtonsoft.Json.Linq;
 using PELDEBEX.OutsideHosts;
 using PELDEBEX.ServerCluster.Application;
@@ -22,6 +23,8 @@ namespace PELDEBEX.AppServer.Tests
     [Collection("Server")]
     public class SyncTests
     {
+        private static readonly object PublishLock = new object();
+        private static bool _published;
         private readonly ServerFixture _fixture;
 
         public SyncTests(ServerFixture fixture)
@@ -241,6 +244,33 @@ namespace PELDEBEX.AppServer.Tests
                 Assert.Equal("peldebex-crm.apps.googleusercontent.com", db.GetClientId());
                 Assert.Equal("peldebex-crm-secret", db.GetClientSecret());
                 Assert.Equal(account.Id, db.GetAccountByEmailAddress("carol@example.com").Id);
+            }
+        }
+
+        [Fact]
+        public void AWrongCodeOrTokenReachesTheClientOverTcpWithTheHostsAnswer()
+        {
+            new LoginTests(_fixture); // the server channel with its log-in service, and the client channel
+            lock (PublishLock)
+            {
+                if (!_published)
+                {
+                    RemotingServices.Marshal(new Microsoft365AuthDB(Service<IMicrosoft365AuthService>()), "Microsoft365AuthDB", typeof(IMicrosoft365AuthDB));
+                    RemotingServices.Marshal(new GoogleAccountDB(Service<IGoogleAccountService>(), Service<IGoogleAuthInfoService>(),
+                        Service<IGoogleAccountInfoService>()), "GoogleAccountDB", typeof(IGoogleAccountDB));
+                    _published = true;
+                }
+            }
+            var url = "tcp://127.0.0.1:" + PELDEBEX.ServerCluster.Application.Constants.AppTcpPort + "/";
+            using (new Microsoft365Host("http://127.0.0.1:18801/"))
+            using (new GoogleHost("http://127.0.0.1:18802/"))
+            {
+                LoginTests.Handshake();
+                var auth = (IMicrosoft365AuthDB)Activator.GetObject(typeof(IMicrosoft365AuthDB), url + "Microsoft365AuthDB");
+                var google = (IGoogleAccountDB)Activator.GetObject(typeof(IGoogleAccountDB), url + "GoogleAccountDB");
+
+                Assert.Matches("(?s)400.*invalid_grant", Assert.ThrowsAny<Exception>(() => auth.GetToken("wrong")).GetBaseException().Message);
+                Assert.Matches("(?s)400.*invalid_grant", Assert.ThrowsAny<Exception>(() => google.LoadCalendarFolders("wrong")).GetBaseException().Message);
             }
         }
 

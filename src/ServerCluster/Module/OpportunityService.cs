@@ -15,22 +15,6 @@ namespace PELDEBEX.ServerCluster.Module
     /// </summary>
     public class OpportunityService : EntityService<Opportunity, OpportunityListView>, IOpportunityService
     {
-        public override Opportunity Save(Opportunity opportunity)
-        {
-            opportunity.ModifiedOn = DateTime.Now;
-            if (opportunity.AdditionTime == default(DateTime))
-            {
-                opportunity.AdditionTime = opportunity.ModifiedOn;
-            }
-            return base.Save(opportunity);
-        }
-
-        public override Opportunity Update(Opportunity opportunity)
-        {
-            opportunity.ModifiedOn = DateTime.Now;
-            return base.Update(opportunity);
-        }
-
         public IList<Opportunity> GetPendingNotifyOpportunities(ReminderType reminderType)
         {
             return EntityReminderOps.LoadDue<Opportunity, OpportunityReminder>(reminderType, r => r.OpportunityId, (o, r) => o.EmailReminder = r);
