@@ -424,6 +424,7 @@ namespace PELDEBEX.ServerCluster.Application
             }
             else
             {
+                var lockCookie = _rwLock.UpgradeToWriterLock(TimeOut);
                 try
                 {
                     _activeTable.Remove(sessionId);
@@ -433,6 +434,10 @@ namespace PELDEBEX.ServerCluster.Application
                 {
                     Logger.LogError(ex, "<-> ClearSession({SessionId}) FAILED", sessionId);
                     throw;
+                }
+                finally
+                {
+                    _rwLock.DowngradeFromWriterLock(ref lockCookie);
                 }
             }
 

@@ -43,8 +43,10 @@ namespace PELDEBEX.ServerCluster.Application
                 var filePaths = Directory.GetFiles(_tempRootPath);
                 Logger.LogDebug("Obtained {FilePaths} files from temp root folder: {RootFolder}.", filePaths.Length, _tempRootPath);
 
-                if (folderPaths.Length + filePaths.Length < 100)
+                if (folderPaths.Length + filePaths.Length < 100) {
                     Logger.LogDebug("The temporary folders and files are lesser than {Less}. All files in {RootFolder} will be remained to support some older clients, all files will be deleted when next system restarting.", 100, _tempRootPath);
+                    return;
+                }
 
                 foreach (var folderPath in folderPaths) {
                     if (DateTime.Now.Hour == 6) break;

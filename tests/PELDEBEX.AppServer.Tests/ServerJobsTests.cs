@@ -119,32 +119,25 @@ namespace PELDEBEX.AppServer.Tests
             }
         }
 
-        /// <summary>The clean-up stops at 6:00, so during that hour it leaves the folder as it is.</summary>
+        /// <summary>The clean-up works on the server's temp folder; one of fewer than 100 folders and files it keeps.</summary>
         [Fact]
-        public void AutoCleanTempEmptiesTheTempFolderOfTheServerExceptFromSixToSeven()
+        public void AutoCleanTempKeepsATempFolderOfTheServerWithFewerThanAHundredEntries()
         {
-            string root = Path.GetTempPath();
-            Assert.Contains("peldebex-tests-tmp", root);
+            var rootField = typeof(AutoCleanTemp).GetField("_tempRootPath", BindingFlags.Instance | BindingFlags.NonPublic);
+            var cleaner = new AutoCleanTemp();
+            Assert.Equal(Path.GetTempPath(), rootField.GetValue(cleaner));
+            Assert.Contains("peldebex-tests-tmp", Path.GetTempPath());
+            string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "clean-" + Guid.NewGuid().ToString("N"))).FullName;
             string folder = Directory.CreateDirectory(Path.Combine(root, "upload", "part")).FullName;
             string file = Path.Combine(root, "download.tmp");
             File.WriteAllText(file, "data");
-            int hour = DateTime.Now.Hour;
+            rootField.SetValue(cleaner, root);
 
             typeof(AutoCleanTemp).GetMethod("CleanTempFilesNow", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(new AutoCleanTemp(), null);
+                .Invoke(cleaner, null);
 
-            if (DateTime.Now.Hour != hour)
-            {
-                return; // the hour turned while cleaning
-            }
-            if (hour == 6)
-            {
-                Assert.True(Directory.Exists(folder) && File.Exists(file));
-            }
-            else
-            {
-                Assert.Empty(Directory.GetFileSystemEntries(root));
-            }
+            Assert.True(Directory.Exists(folder) && File.Exists(file));
+            Directory.Delete(root, true);
         }
 
         [Fact]
