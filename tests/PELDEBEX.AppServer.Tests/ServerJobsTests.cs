@@ -140,6 +140,31 @@ namespace PELDEBEX.AppServer.Tests
             Directory.Delete(root, true);
         }
 
+        /// <summary>Limiting on and the total throughput over the threshold: a session that sent nothing yet waits nothing.</summary>
+        [Fact]
+        public void ThroughputLimitingLetsASessionWithoutAnalyzerRespondAtOnce()
+        {
+            Assembly server = typeof(AutoCleanTemp).Assembly;
+            Type limiterType = server.GetType("ThroughputLimiting.ClientThroughputLimiter");
+            object limiter = limiterType.GetProperty("Instance").GetValue(null);
+            string busy = Guid.NewGuid().ToString();
+            limiterType.GetMethod("AddClientAnalyzeItem").Invoke(limiter, new[] { Activator.CreateInstance(server.GetType("ClientAnalysis.ClientAnalyzeItem"), busy) });
+            limiterType.GetMethod("SetResponseLength", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(limiter, new object[] { busy, 100000000 });
+            limiterType.GetMethod("EndResponse").Invoke(limiter, new object[] { busy });
+            System.Threading.Thread.Sleep(10);
+            limiterType.GetMethod("EndResponse").Invoke(limiter, new object[] { busy });
+            limiterType.GetProperty("IsEnabled").SetValue(limiter, true);
+            try
+            {
+                limiterType.GetMethod("LimitThroughput").Invoke(limiter, new object[] { Guid.NewGuid().ToString() });
+            }
+            finally
+            {
+                limiterType.GetProperty("IsEnabled").SetValue(limiter, false);
+                limiterType.GetMethod("RemoveClientAnalyzeItem").Invoke(limiter, new object[] { busy });
+            }
+        }
+
         [Fact]
         public void CleanUpRemovesTheStoredSessionsThatAreNoLongerActive()
         {

@@ -99,11 +99,13 @@ namespace ThroughputLimiting
                 Logger.LogDebug("EngineThroughput = {0} (bits per second)", _bps);
                 if (_bps < ThroughputThreshold)
                     return 0;//不需要计算，直接返回，不控制。
+                //防止该会话的分析器从未添加过
+                if (!ClientAnalyzeItems.TryGetValue(clientKey, out ClientAnalyzeItem clientAnalyzeItem) || clientAnalyzeItem == null) return 0;
                 //Calculated the refresh rate
                 Logger.LogDebug("EngineThroughput[{0}] > {1}K, so Control the Flow and Calc the Refresh Rate. baseRefreshTime = {2}",
-                    ClientAnalyzeItems[clientKey].Throughput, ThroughputThreshold, BaseRefreshTime);
+                    clientAnalyzeItem.Throughput, ThroughputThreshold, BaseRefreshTime);
                 int _refreshRate = (int)(ActiveRequestCount * Math.Log(ActiveRequestCount, 2)
-                    * BaseRefreshTime * ClientAnalyzeItems[clientKey].Throughput / _bps);
+                    * BaseRefreshTime * clientAnalyzeItem.Throughput / _bps);
                 return _refreshRate;
             }
         }
