@@ -23,7 +23,8 @@ namespace NetworkMonitoring
 		public long GetSpeed()
 		{
             if (_lastWork == DateTime.MaxValue) return 0;
-            else if ((DateTime.UtcNow - _lastWork).TotalSeconds > _kbSize / 1024) return 0;
+            else if ((DateTime.UtcNow - _lastWork).TotalSeconds > _kbSize / 1024.0) return 0;
+            else if (_lastWork == _previousWork) return 0;
             else return (long)((_kbSize * 8) / (_lastWork - _previousWork).TotalSeconds);
 		}
 

@@ -83,8 +83,11 @@ namespace PELDEBEX.ServerCluster.Application
             {
                 m_logger.Error(ex.ToString());
             }
-            if(!IfStop)
-                m_timer.Enabled = true;
+            using (var listLock = TimedLock.Lock(m_ifStopLock))
+            {
+                if (!m_ifStop)
+                    m_timer.Enabled = true;
+            }
         }
 
         public void Start()
@@ -114,7 +117,7 @@ namespace PELDEBEX.ServerCluster.Application
 
             var versionList = XmlDataClass.FromXmlFile<VersionList>(fileName);
             Disk.SafeDelete(fileName);
-            var versionInfo = versionList.Versions.SingleOrDefault(v => m_currentVersion.Product == v.Product && v.CompareTo(m_currentVersion) == 1);
+            var versionInfo = versionList.Versions.Where(v => m_currentVersion.Product == v.Product && v.CompareTo(m_currentVersion) == 1).Max();
             if (versionInfo != null)
             {
                 var clientRecord = new NewVersionClientRecord("InfoFlo", versionInfo.Version);
@@ -180,7 +183,14 @@ namespace PELDEBEX.ServerCluster.Application
                                     smtp.SmtpPassword = account.OutgoingPassword;
                                 }
                             }
-                            smtp.SendEmail(msg);
+                            try
+                            {
+                                smtp.SendEmail(msg);
+                            }
+                            catch (Exception ex)
+                            {
+                                m_logger.Error(ex.ToString());
+                            }
                         }
                     }
                 }
@@ -189,10 +199,20 @@ namespace PELDEBEX.ServerCluster.Application
 
         private string DownloadFile(string url)
         {
-            var wc = new WebClient();
-            var tempFilnaem = Path.GetTempFileName();
-            wc.DownloadFile(url,tempFilnaem);
-            return tempFilnaem;
+            using (var wc = new WebClient())
+            {
+                var tempFilnaem = Path.GetTempFileName();
+                try
+                {
+                    wc.DownloadFile(url,tempFilnaem);
+                }
+                catch
+                {
+                    Disk.SafeDelete(tempFilnaem);
+                    throw;
+                }
+                return tempFilnaem;
+            }
         }
 
         private readonly object m_ifStopLock = new object();

@@ -26,6 +26,7 @@ namespace PELDEBEX.ServerCluster.Application
             catch (Exception ex)
             {
                 m_logger.Error("Error occurred when connecting Mail pool proxy", ex);
+                throw;
             }
         }
         public void CheckIn(Guid emailCaptureFolderId)

@@ -23,7 +23,9 @@ namespace PELDEBEX.ServerCluster.Application
                 if (m_lastEndTime == DateTime.MaxValue)
                     return 0;
                 else if ((DateTime.UtcNow - m_lastEndTime).TotalSeconds >
-                         m_chunkSize / 1024)
+                         m_chunkSize / 1024.0)
+                    return 0;
+                else if (m_lastEndTime == m_lastStartTime)
                     return 0;
                 else
                     return (long) (m_chunkSize*8/(m_lastEndTime - m_lastStartTime).TotalSeconds);

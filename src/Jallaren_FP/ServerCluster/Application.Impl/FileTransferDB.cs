@@ -110,10 +110,11 @@ namespace PELDEBEX.ServerCluster.Application
         public DataObj ReadChunk(string fileId, long offset, int size, out  bool isComplete, out  int readBytes)
         {
             logger.LogDebug("calling fileTransfer ReadChunk fileid:{0}", fileId);
-            _transferMonitor.AddTransferredBytes(fileId, size);
+            DataObj chunk = _fileTransferServer.ReadChunk(fileId, offset, size, out isComplete, out readBytes);
+            _transferMonitor.AddTransferredBytes(fileId, readBytes);
             _transferMonitor.UpdateSpeed(fileId);
             _transferMonitor.UpdateLastAccess(fileId);
-            return _fileTransferServer.ReadChunk(fileId, offset, size, out isComplete, out readBytes);
+            return chunk;
         }
 
         public string OpenWriteFile(TransferFileInfo transferFileInfo, out long offset)
@@ -142,7 +143,10 @@ namespace PELDEBEX.ServerCluster.Application
                 logger.LogError(ex, "calling fileTransfer CloseReadFile failed");
                 throw;
             }
-            _transferMonitor.Unregister(fileId);
+            finally
+            {
+                _transferMonitor.Unregister(fileId);
+            }
         }
 
         public Guid Duplicate(Guid binaryFileId)

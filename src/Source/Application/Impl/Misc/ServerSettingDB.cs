@@ -46,7 +46,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             // notify users about new or updated server setting
             var allUserIds = this.permissionService.LoadAllUserIds();
-            var txtSubject = $"New Server Setting: id={ MessageType.ServerSetting }";
+            var txtSubject = $"New Server Setting: id={ serverSetting.Key }";
             var serverSettingMessage = new ServerSettingMessage(serverSetting, ServerSettingMessageType.SaveOrUpdate);
             var e = new MessageEventArgs(MessageType.ServerSetting, serverSettingMessage)
             {
@@ -60,7 +60,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             // notify users about deleted server setting
             var allUserIds = this.permissionService.LoadAllUserIds();
-            var txtSubject = $"Server Setting Removed: id={ MessageType.ServerSetting }";
+            var txtSubject = $"Server Setting Removed: id={ serverSetting.Key }";
             var serverSettingMessage = new ServerSettingMessage(serverSetting, ServerSettingMessageType.Delete);
             var e = new MessageEventArgs(MessageType.ServerSetting, serverSettingMessage)
             {
