@@ -222,11 +222,11 @@ namespace PELDEBEX.ServerCluster.Application
                                 row["公司名称"] = company.Name;
                             }
                         }
-
-                        row["行业"] = projectCategory;
-                        row["事件种类"] = projectNumberValue;
-                        row["更多"] = projectTalkingContactValue;
                     }
+
+                    row["行业"] = projectCategory;
+                    row["事件种类"] = projectNumberValue;
+                    row["更多"] = projectTalkingContactValue;
                 }
             }
 

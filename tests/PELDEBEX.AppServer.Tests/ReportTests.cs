@@ -21,6 +21,7 @@ using IEntityRelationService = PELDEBEX.ServerCluster.Client.IEntityRelationServ
 using IProjectService = PELDEBEX.ServerCluster.Module.IProjectService;
 using IUserService = PELDEBEX.ServerCluster.Client.IUserService;
 using Task = PELDEBEX.ServerCluster.Module.Task;
+using User = PELDEBEX.ServerCluster.SecureChannel.User;
 
 namespace PELDEBEX.AppServer.Tests
 {
@@ -35,11 +36,11 @@ namespace PELDEBEX.AppServer.Tests
                 c.GetObject<IServerSettingDao>().SaveOrUpdate(new ServerSetting { Key = ServerSettingKey.PhysicalSql, Value = "," });
                 Sql("INSERT INTO contract VALUES (@k); INSERT INTO document (id, contractid) VALUES (@d, @k);" +
                     " INSERT INTO department VALUES (@p, @x, 1); INSERT INTO contracttocontact VALUES (@k, @p, @x, @c);" +
-                    " INSERT INTO accounting VALUES (@d, NULL, @x, 12.5), (@d, @c, NULL, 7.25)", contact.Id);
+                    " INSERT INTO accounting VALUES (@d, NULL, @x, 12.5), (@d, @c, NULL, 7.25), (@d, @c, NULL, 7.25)", contact.Id);
                 var db = new ContactReportDB(c.GetObject<IAsyncRequestCache>(), c.GetObject<IContactService>(),
                     c.GetObject<IEntityRelationService>(), c.GetObject<IContactMetaService>("ContactMetaService"),
                     c.GetObject<IUserService>(), c.GetObject<IReportingHelperService>(), c.GetObject<IServerSettingDao>());
-                return (Run(db.BeginCreateReport, db.GetProgress, db.EndCreateReport), 19.75m);
+                return (Run(db.BeginCreateReport, db.GetProgress, db.EndCreateReport), 27m);
             },
             ["CustomReport1DB"] = (c, contact) =>
             {
@@ -53,11 +54,14 @@ namespace PELDEBEX.AppServer.Tests
             ["CustomReport2DB"] = (c, contact) =>
             {
                 var project = NewProject(c, contact, EntityRelationType.Visibility);
+                var alone = c.GetObject<IProjectService>().Save(new Project { Name = "Solo " + contact.LastName, Type = new ProjectType { Name = "Retail" } });
                 var db = new CustomReport2DB(c.GetObject<IAsyncRequestCache>(), c.GetObject<IProjectService>(),
                     c.GetObject<IProjectMetaService>("ProjectMetaService"), c.GetObject<IContactService>(),
                     c.GetObject<IEntityRelationService>(), c.GetObject<PELDEBEX.ServerCluster.Module.ICompanyService>(),
                     c.GetObject<IContactMetaService>("ContactMetaService"), c.GetObject<IPostAddressService>());
-                return (Run(db.BeginCreateReport, db.GetProgress, db.EndCreateReport), project.Name);
+                var report = Run(db.BeginCreateReport, db.GetProgress, db.EndCreateReport);
+                Assert.Equal("Retail", Assert.Single(report.Rows, r => r.Values.Contains(alone.Name))["行业"]);
+                return (report, project.Name);
             },
             ["ProjectReportDB"] = (c, contact) =>
             {
@@ -72,10 +76,16 @@ namespace PELDEBEX.AppServer.Tests
             {
                 var task = c.GetObject<ITaskService>("TaskService").Save(new Task { Subject = "Call " + contact.LastName });
                 new RelationService().Save(new PELDEBEX.ServerCluster.Object.Entity(EntityType.Contact, contact.Id), ItemType.Task, new List<Guid> { task.Id });
+                var unlinked = c.GetObject<ITaskService>("TaskService").Save(new Task
+                {
+                    Subject = "Plan " + contact.LastName, Assignees = { new TaskAssignee { User = new User { Name = "Ann" } }, new TaskAssignee { User = new User { Name = "Bo" } } }
+                });
                 var db = new TaskReportDB(c.GetObject<IAsyncRequestCache>(), c.GetObject<IContactService>(),
                     c.GetObject<ITaskToContactService>(), c.GetObject<ITaskMetaService>("TaskMetaService"),
                     c.GetObject<IUserService>(), c.GetObject<ITaskService>("TaskService"), c.GetObject<IReportingHelperService>());
-                return (Run(db.BeginCreateReport, db.GetProgress, db.EndCreateReport), task.Subject);
+                var report = Run(db.BeginCreateReport, db.GetProgress, db.EndCreateReport);
+                Assert.Equal("Ann,Bo", Assert.Single(report.Rows, r => r.Values.Contains(unlinked.Subject))[TaskColumnKeys.ASSIGNEES]);
+                return (report, task.Subject);
             },
             ["InvoiceReportDB"] = (c, contact) =>
             {
@@ -87,7 +97,9 @@ namespace PELDEBEX.AppServer.Tests
                 var db = new InvoiceReportDB(c.GetObject<IAsyncRequestCache>(), c.GetObject<IContactService>(),
                     c.GetObject<IInvoiceToContactService>(), c.GetObject<IUserService>(),
                     c.GetObject<IInvoiceBaseService>("InvoiceBaseService"), c.GetObject<IReportingHelperService>());
-                return (Run(db.BeginCreateReport, db.GetProgress, db.EndCreateReport), invoice.Items[0].Name);
+                var report = Run(db.BeginCreateReport, db.GetProgress, db.EndCreateReport);
+                Assert.StartsWith(invoice.Items[0].Name, (string)Assert.Single(report.Rows, r => r.Values.Contains(invoice.Items[0].Name))["Invoice_Quotation.Items"]);
+                return (report, invoice.Items[0].Name);
             },
             ["OpportunityReportDB"] = (c, contact) =>
             {
@@ -148,6 +160,10 @@ namespace PELDEBEX.AppServer.Tests
                 " UPDATE note SET firmid = @x, contactid = @c, date = '2024-01-03', ownerid = @u WHERE id = @n;" +
                 " INSERT INTO phonecall VALUES (gen_random_uuid(), @x, @c, '2024-01-04', @u)",
                 contact.Id, new Parameters { { "@k", category.Id }, { "@t", task.Id }, { "@n", note.Id }, { "@u", user.Id } });
+            var busy = context.GetObject<IContactService>().Save(new Contact { FirstName = "Bo", LastName = Guid.NewGuid().ToString("N") });
+            Sql("INSERT INTO firm (id, name) VALUES (@x, 'Firm ' || @c); UPDATE contact SET firmid = @x, coreobjecttypeid = 1 WHERE id = @c;" +
+                " INSERT INTO phonecall SELECT gen_random_uuid(), @x, @c, timestamp '2024-02-01' + n * interval '1 day', @u FROM generate_series(1, 30) n",
+                busy.Id, new Parameters { { "@u", user.Id } });
             var db = new CustomReportDB(context.GetObject<IAsyncRequestCache>(), context.GetObject<IServerSettingDao>());
 
             var report = Run(db.BeginCreateTaskWithLatestActivitiesReport, db.GetProgress, db.EndCreateTaskWithLatestActivitiesReport);
@@ -157,6 +173,8 @@ namespace PELDEBEX.AppServer.Tests
             Assert.Equal((new DateTime(2024, 1, 4), "PhoneCall", "Rex Reporter", contact.ToString()),
                 (item.ActivityDate1, item.ActivityType1, item.UserName1, item.FirmContact1));
             Assert.Equal(("Note", "Task"), (item.ActivityType2, item.ActivityType3));
+            var busyItem = Assert.Single(report, r => r.CompanyName == "Firm " + busy.Id);
+            Assert.Equal(new[] { 30, 29, 28 }.Select(n => new DateTime(2024, 2, 1).AddDays(n)), new[] { busyItem.ActivityDate1, busyItem.ActivityDate2, busyItem.ActivityDate3 });
         }
 
         [Fact]
@@ -179,6 +197,27 @@ namespace PELDEBEX.AppServer.Tests
 
             var row = Assert.Single(report.Rows, r => r.Values.Contains(contact.LastName));
             Assert.Equal(names.OrderBy(n => n), new[] { "Company 1", "Company 2", "Category 1", "Category 2" }.Select(k => (string)row[k]).OrderBy(n => n));
+
+            // Fields of a definition that names their entity type: columns and values carry the type.
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<PostAddress>.Insert(access, new PostAddress { EntityType = EntityType.Contact, EntityId = contact.Id, IsDefault = true, Street1 = "1 Main St", City = "Springfield" });
+            }
+            var helper = context.GetObject<IReportingHelperService>();
+            var fields = new ReportFields { Fields = new[] { "Company", "Category", "FullPostAddress" }.Select(n => new ReportField { EntityType = "Contact", Name = n, Max = -1 }).ToList() };
+            var data = helper.BuildReportHelperData(new List<Contact> { contact });
+            var typed = new CustomReport();
+            var typedRow = new Dictionary<string, object>();
+            foreach (var field in fields.Fields)
+            {
+                helper.BuildReportColumns(typed, fields, field, data);
+            }
+            foreach (var field in fields.Fields)
+            {
+                helper.FillContactData(typed, field, fields, typedRow, contact, data);
+            }
+            Assert.Equal(names.OrderBy(n => n), new[] { "Company 1", "Company 2", "Category 1", "Category 2" }.Select(k => (string)typedRow["Contact." + k]).OrderBy(n => n));
+            Assert.Equal("1 Main St, Springfield", typedRow["Contact.FullAddress"]);
         }
 
         /// <summary>A report and the InfoFlo vendors and invoice types read on a database made anew: nothing stored yet.</summary>

@@ -254,7 +254,7 @@ AND
 AND
 	Department.IsSoleProprietorship = 1
 
-UNION 
+UNION ALL
 SELECT
 	Accounting.ContactId,
 	Accounting.Money AS MoneyPaid

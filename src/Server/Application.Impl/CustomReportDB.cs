@@ -289,7 +289,7 @@ namespace PELDEBEX.ServerCluster.Application
 
         private IDictionary<Guid, IList<Activity>> OpenActivity(Access access, string sql, ItemType type)
         {
-            access.Query(sql, null, 30);
+            access.Query(sql + " ORDER BY Date DESC", null, 30);
             IDictionary<Guid, IList<Activity>> activities = new Dictionary<Guid, IList<Activity>>();
             using (IDataReader reader = access.Connection.ADOReader)
             {

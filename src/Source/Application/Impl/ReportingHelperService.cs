@@ -65,10 +65,8 @@ namespace PELDEBEX.ServerCluster.Application
                     {
                         if (reportHelperData.Categories.TryGetValue(categoryId, out var category))
                         {
-                            var columnKey = reportHelperData.MaxCategory == 1
-                                                ? reportField.Name
-                                                : $"{reportField.Name} {c + 1}";
-                            SetValueIfColumnExist(customReport, dataDictionary, category.Name, columnKey);
+                            AddReportFieldEx(customReport, dataDictionary, reportField.EntityType, reportField.Name,
+                                             category.Name, reportHelperData.MaxCategory, c);
                         }
 
                         c++;
@@ -84,10 +82,8 @@ namespace PELDEBEX.ServerCluster.Application
                     {
                         if (reportHelperData.Companies.TryGetValue(companyId, out var company))
                         {
-                            var columnKey = reportHelperData.MaxCompany == 1
-                                                ? reportField.Name
-                                                : $"{reportField.Name} {c + 1}";
-                            SetValueIfColumnExist(customReport, dataDictionary, company.Name, columnKey);
+                            AddReportFieldEx(customReport, dataDictionary, reportField.EntityType, reportField.Name,
+                                             company.Name, reportHelperData.MaxCompany, c);
                         }
 
                         c++;
@@ -311,7 +307,7 @@ namespace PELDEBEX.ServerCluster.Application
                     }
                 }
             }
-            else if (StringUtils.EqualsInvariant(reportField.FullName, ReportFields.PostAddressFullCaption))
+            else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PostAddressFullCaption))
             {
                 IList<PostAddress> postAddressListx = new List<PostAddress>(postAddressList);
                 var postAddress = postAddressListx.FirstOrDefault(e => e.IsDefault);
@@ -391,7 +387,7 @@ namespace PELDEBEX.ServerCluster.Application
             var category = reportField.Name.Contains(".")
                                ? reportField.Name.Substring(reportField.Name.IndexOf(".", StringComparison.Ordinal) + 1)
                                : string.Empty;
-            if (StringUtils.EqualsInvariant(reportField.FullName, ReportFields.CategoryCaption))
+            if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.CategoryCaption))
             {
                 if (reportField.Max > -1)
                 {

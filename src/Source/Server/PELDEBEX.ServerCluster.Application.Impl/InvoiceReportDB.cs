@@ -142,10 +142,6 @@ namespace PELDEBEX.ServerCluster.Application
                             string quoteItem = quoteItemBuilder.ToString();
 
                             string fullName = "Invoice_Quotation.Items";
-                            if (!string.IsNullOrWhiteSpace(jsonInfo.ItemsCaption))
-                            {
-                                fullName = jsonInfo.ItemsCaption;
-                            }
                             _reportingHelperService.SetValueIfColumnExist(result, dic, quoteItem, fullName);
                         }
                         else if (f.Name.EqualsInvariant("Invoice_Quotation.ListItems"))

@@ -150,11 +150,10 @@ namespace PELDEBEX.ServerCluster.Application
                         }
                     }
 
-                    if (c == null) continue;
-
                     foreach (var reportField in taskReportFields.Fields)
                     {
-                        reportingHelperService.FillContactData(report, reportField, taskReportFields, row, c,helperData);
+                        if (c == null && !StringUtils.EqualsInvariant(reportField.Name, TaskColumnKeys.ASSIGNEES)) continue;
+                        if (c != null) reportingHelperService.FillContactData(report, reportField, taskReportFields, row, c,helperData);
                         if (StringUtils.EqualsInvariant(reportField.Name, ContactColumnKeys.FIRST_NAME))
                             row[ContactColumnKeys.FIRST_NAME] = c.FirstName;
                         else if (StringUtils.EqualsInvariant(reportField.Name, ContactColumnKeys.LAST_NAME))
