@@ -137,6 +137,7 @@ namespace PELDEBEX.AppServer.Tests
             Assert.Equal(root.Id, db.CategoryRoot().Id);
             Assert.Equal("*/Public", db.GetPublicCategory().Path);
             db.Move(b, a);
+            Assert.Throws<InvalidOperationException>(() => db.Move(a, c));
             Assert.Equal("*/A/B/C", db.CategoryFromCategoryId(c).Path);
             Assert.Equal(new[] { b }, db.CategoriesFromParentId(a).Select(x => x.Id));
             Assert.Equal(new[] { b }, db.LoadAllCategoriesByUserId(friend).Select(x => x.Id));

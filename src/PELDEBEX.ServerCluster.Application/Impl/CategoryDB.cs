@@ -99,7 +99,7 @@ namespace PELDEBEX.ServerCluster.Application
             var c = Read(srcId);
             var p = Read(c.Category.ParentId);
 
-            using (var access = Access.NewAccess(AccessType.Readonly))
+            using (var access = Access.NewAccess(AccessType.ReadWrite))
             {
                 Client.CategoryOps.Move(access, srcId, dstId);
             }

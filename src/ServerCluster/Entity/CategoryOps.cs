@@ -64,6 +64,13 @@ namespace PELDEBEX.ServerCluster.Entity
         /// <summary>Moves a category (with its sub-tree) below another one.</summary>
         public static void Move(Access access, Guid sourceId, Guid destinationId)
         {
+            for (var parent = EntityDao<Category>.Read(access, destinationId); parent != null; parent = EntityDao<Category>.Read(access, parent.ParentId))
+            {
+                if (parent.Id == sourceId)
+                {
+                    throw new InvalidOperationException("A category cannot be moved below itself or one of its sub-categories.");
+                }
+            }
             var category = EntityDao<Category>.Read(access, sourceId);
             category.ParentId = destinationId;
             Store(access, category);
