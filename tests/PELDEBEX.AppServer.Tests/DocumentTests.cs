@@ -69,8 +69,11 @@ namespace PELDEBEX.AppServer.Tests
             Guid versionId = documents.CheckIn(user, new VersionRequest { DocumentId = document.Id, BinaryFileId = checkedOut.CheckOutBinaryFileId });
 
             Assert.Equal(folderId, folders.FoldersFromParentId(folders.FolderRoot(entity).Id).Single().Id);
+            Guid subId = folders.Insert(new Folder { Name = "Old offers", ParentId = folderId }, entity);
+            Assert.Throws<InvalidOperationException>(() => folders.Move(folderId, subId));
             Assert.Equal(new[] { 1, 2 }, new VersionDB().GetAllVersions(document.Id).Select(v => v.Number));
             Assert.Equal(versionId, documents.Load(document.Id).LatestVersionId);
+            Assert.Equal(Guid.Empty, documents.Load(document.Id).TaskId);
             Assert.Equal(checkedOut.CheckOutBinaryFileId, documents.Read(user, document.Id, Guid.Empty).BinaryFileId);
             Assert.Empty(documents.LoadAllCheckedOut(user));
             Assert.Equal(document.Id, folders.DocumentsFromEntity(entity).Single().Id);

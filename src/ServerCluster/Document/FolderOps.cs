@@ -67,10 +67,17 @@ namespace PELDEBEX.ServerCluster.Document
 
         public static void Move(Access access, Guid folderId, Guid parentId)
         {
+            for (Folder parent = EntityDao<Folder>.Read(access, parentId); parent != null; parent = EntityDao<Folder>.Read(access, parent.ParentId))
+            {
+                if (parent.Id == folderId)
+                {
+                    throw new InvalidOperationException("A folder cannot be moved below itself or one of its sub-folders.");
+                }
+            }
             ItemOps.Change<Folder>(access, folderId, f => f.ParentId = parentId);
         }
 
-        /// <summary>Deletes the folder of the entity with its sub-folders and their documents.</summary>
+        /// <summary>Deletes the folder of the entity with its sub-folders, their documents and their document categories.</summary>
         public static void Delete(Access access, Guid folderId, Object.Entity entity)
         {
             IList<Folder> folders = ReadAll(access, entity);
@@ -81,6 +88,7 @@ namespace PELDEBEX.ServerCluster.Document
             }
             DocumentOps.Delete(access, Documents(access, "FolderId = ANY(@Value)", ids.ToArray()).Select(d => d.Id).ToArray());
             EntityDao<Folder>.DeleteWhere(access, "Id = ANY(@Ids)", new Parameters { { "@Ids", ids.ToArray() } });
+            EntityDao<DocumentCategory>.DeleteWhere(access, "Id = ANY(@Ids)", new Parameters { { "@Ids", ids.ToArray() } });
         }
 
         private static IList<Document> Documents(Access access, string where, object value)

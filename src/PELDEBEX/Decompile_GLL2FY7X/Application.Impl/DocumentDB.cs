@@ -104,7 +104,7 @@ public class DocumentDB : MarshalByRefObject, IDocumentDB
 	{
 		using Access access = Access.NewAccess();
 		PELDEBEX.ServerCluster.Document.Document document = DocumentOps.Read(access, documentId);
-		document.TaskId = EntityDao.Load<Guid>(access, "((SELECT Id FROM Task WHERE DocumentId = @DocumentId) UNION (SELECT Id FROM Version WHERE DocumentId = @DocumentId))", new Parameters { { "@DocumentId", document.Id } }, 30);
+		document.TaskId = EntityDao.Load<Guid>(access, "SELECT Id FROM Task WHERE DocumentId = @DocumentId", new Parameters { { "@DocumentId", document.Id } }, 30);
 		return document;
 	}
 
@@ -130,6 +130,7 @@ public class DocumentDB : MarshalByRefObject, IDocumentDB
 		}
 		catch (Exception exception)
 		{
+			access.RollbackTransaction();
 			string transactionExceptionMessage = CheckRights.GetTransactionExceptionMessage(CheckRights.GetUserIdFromSessionId(access, SessionContext.GetSessionContext().SessionId), 46809, GetType().Name);
 			Log.LogError(exception, transactionExceptionMessage);
 			throw new TransactionException(transactionExceptionMessage, exception);
