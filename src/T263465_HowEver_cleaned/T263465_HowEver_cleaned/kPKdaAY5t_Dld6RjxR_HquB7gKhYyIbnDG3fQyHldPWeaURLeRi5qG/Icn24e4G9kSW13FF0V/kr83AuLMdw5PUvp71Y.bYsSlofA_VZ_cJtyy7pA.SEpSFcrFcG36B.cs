@@ -33,7 +33,9 @@ namespace ClientAnalysis
                 if (_endTime == DateTime.MaxValue)//返回0表示没有响应任何请求
                     return 0;
                 if ((DateTime.UtcNow - _endTime).TotalSeconds
-                    > _responseLength / 1024)
+                    > _responseLength / 1024.0)
+                    return 0;
+                if (_endTime == _startTime)
                     return 0;
 
                 return (long)(_responseLength * 8
