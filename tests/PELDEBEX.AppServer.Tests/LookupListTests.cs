@@ -106,6 +106,28 @@ namespace PELDEBEX.AppServer.Tests
             Assert.Equal("1000", db.GetNewInvoiceNumber(InvoiceType.Invoice));
             Assert.Equal("1001", db.GetNewInvoiceNumber(InvoiceType.Invoice));
             Assert.Equal(1002, db.Load(stored.Id).Number);
+
+            // Two requests at the same time (both wait until the number may be written): each gets a number of its own.
+            System.Threading.Tasks.Task<string>[] requests;
+            using (var access = Access.NewAccess())
+            {
+                access.BeginTransaction();
+                access.Execute("SELECT Number FROM " + EntityDao<InvoiceNumber>.TableName + " WHERE Id = @id FOR UPDATE", new Parameters { { "@id", stored.Id } });
+                requests = new[] { 1, 2 }.Select(_ => System.Threading.Tasks.Task.Run(() => db.GetNewInvoiceNumber(InvoiceType.Invoice))).ToArray();
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => WaitingWriters(EntityDao<InvoiceNumber>.TableName) == 2, 60000));
+            }
+            Assert.Equal(new[] { "1002", "1003" }, requests.Select(r => r.Result).OrderBy(n => n));
+            Assert.Equal(1004, db.Load(stored.Id).Number);
+        }
+
+        /// <summary>How many statements writing to the table wait for a lock.</summary>
+        private static long WaitingWriters(string tableName)
+        {
+            using (var access = Access.NewAccess())
+            {
+                return Convert.ToInt64(access.ExecuteScalar("SELECT COUNT(*) FROM pg_stat_activity WHERE wait_event_type = 'Lock' AND query LIKE @update",
+                    new Parameters { { "@update", "UPDATE " + tableName + " %" } }));
+            }
         }
 
         [Fact]

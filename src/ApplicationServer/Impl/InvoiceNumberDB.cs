@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PELDEBEX.ServerCluster.Client;
+using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
 using System.Linq;
@@ -59,10 +60,14 @@ namespace PELDEBEX.ServerCluster.Application
                 return string.Empty;
             }
 
-            int number = invoiceNumber.Number;
+            int number;
+            using (Access access = Access.NewAccess())
+            {
+                // Counted up and read in one statement: two requests at the same time never get the same number.
+                number = Convert.ToInt32(access.ExecuteScalar("UPDATE " + EntityDao<InvoiceNumber>.TableName + " SET Number = Number + 1 WHERE Id = @id RETURNING Number - 1",
+                    new Parameters { { "@id", invoiceNumber.Id } }));
+            }
             string result = number.ToString();
-            invoiceNumber.Number += 1;
-            this.Update(invoiceNumber);
 
             return result;
         }
