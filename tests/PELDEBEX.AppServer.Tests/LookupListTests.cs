@@ -81,6 +81,28 @@ namespace PELDEBEX.AppServer.Tests
             Assert.True(types.IsUsed(used));
             Assert.False(types.IsUsed(free));
             Assert.True(statuses.IsUsed(status.Id));
+
+            // A stored type that refers to the item through a property of its abstract base.
+            var regions = new ObjectService<Region>();
+            var region = regions.Save(new Region());
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<PostalAddress>.Insert(access, new PostalAddress { RegionId = region.Id });
+            }
+            Assert.True(regions.IsUsed(region.Id));
+        }
+
+        public class Region : EntityBase
+        {
+        }
+
+        public abstract class AddressBase : EntityBase
+        {
+            public Guid RegionId { get; set; }
+        }
+
+        public class PostalAddress : AddressBase
+        {
         }
 
         [Fact]

@@ -99,7 +99,7 @@ namespace PELDEBEX.ServerCluster.Object
             {
                 foreach (var property in References.GetOrAdd(typeof(T), FindReferences))
                 {
-                    var table = EntityTable.For(property.DeclaringType);
+                    var table = EntityTable.For(property.ReflectedType);
                     table.Ensure(access);
                     var column = table.Columns.First(c => c.Property.Name == property.Name).Name;
                     var count = access.ExecuteScalar("SELECT COUNT(*) FROM " + table.TableName + " WHERE " + column + (property.PropertyType == typeof(T) ? "->>'Id' = @id::text" : " = @id"),
