@@ -42,11 +42,14 @@ namespace PELDEBEX.OutsideHosts
             }
         }
 
-        public void AddMailFolder(string emailAddress, string displayName)
+        /// <summary>Adds a mail folder (below the folder of that id when one is given); returns its id.</summary>
+        public string AddMailFolder(string emailAddress, string displayName, string parentFolderId = null)
         {
             lock (this)
             {
-                _users[emailAddress].MailFolders.Add(new JObject { ["id"] = Guid.NewGuid().ToString(), ["displayName"] = displayName });
+                var id = Guid.NewGuid().ToString();
+                _users[emailAddress].MailFolders.Add(new JObject { ["id"] = id, ["displayName"] = displayName, ["parentFolderId"] = parentFolderId });
+                return id;
             }
         }
 
@@ -72,17 +75,46 @@ namespace PELDEBEX.OutsideHosts
             {
                 return Error(401, "InvalidAuthenticationToken");
             }
-            switch (path.Substring(Math.Max(0, path.IndexOf("/me", StringComparison.Ordinal))))
+            var route = path.Substring(Math.Max(0, path.IndexOf("/me", StringComparison.Ordinal)));
+            var parts = route.Split('/');
+            if (parts.Length == 5 && parts[2] == "mailFolders" && parts[4] == "childFolders")
+            {
+                return (200, MailFolders(request, user, parts[3]));
+            }
+            switch (route)
             {
                 case "/me":
                     return (200, new JObject { ["id"] = user.Id, ["displayName"] = user.DisplayName, ["mail"] = user.Mail, ["userPrincipalName"] = user.Mail });
                 case "/me/calendars":
                     return (200, new JObject { ["value"] = new JArray(user.Calendars.Select(c => c.DeepClone())) });
                 case "/me/mailFolders":
-                    return (200, new JObject { ["value"] = new JArray(user.MailFolders.Select(f => f.DeepClone())) });
+                    return (200, MailFolders(request, user, null));
                 default:
                     return Error(404, "ResourceNotFound");
             }
+        }
+
+        /// <summary>
+        /// A page of the folders below the parent (the top-level ones for null), each with its number of child folders:
+        /// $top of them (10 unless asked) from $skip, and the link to the next page while there are more.
+        /// </summary>
+        private static JObject MailFolders(HttpListenerRequest request, User user, string parentFolderId)
+        {
+            int top = int.TryParse(request.QueryString["$top"], out var given) ? given : 10;
+            int skip = int.TryParse(request.QueryString["$skip"], out var skipped) ? skipped : 0;
+            var folders = user.MailFolders.Where(f => (string)f["parentFolderId"] == parentFolderId).ToList();
+            var page = new JObject
+            {
+                ["value"] = new JArray(folders.Skip(skip).Take(top).Select(f => new JObject(f)
+                {
+                    ["childFolderCount"] = user.MailFolders.Count(c => (string)c["parentFolderId"] == (string)f["id"])
+                }))
+            };
+            if (skip + top < folders.Count)
+            {
+                page["@odata.nextLink"] = request.Url.GetLeftPart(UriPartial.Path) + "?%24top=" + top + "&%24skip=" + (skip + top);
+            }
+            return page;
         }
 
         private sealed class User

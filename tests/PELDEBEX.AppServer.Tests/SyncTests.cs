@@ -206,7 +206,10 @@ namespace PELDEBEX.AppServer.Tests
             {
                 var code = host.SignIn("bob@example.com", "Bob");
                 host.AddCalendar("bob@example.com", "Calendar");
-                host.AddMailFolder("bob@example.com", "Inbox");
+                var inbox = host.AddMailFolder("bob@example.com", "Inbox");
+                host.AddMailFolder("bob@example.com", "Clients", inbox);
+                var projects = Enumerable.Range(1, 10).Select(i => "Project " + i).ToList();
+                projects.ForEach(name => host.AddMailFolder("bob@example.com", name));
                 var auth = new Microsoft365AuthDB(Service<IMicrosoft365AuthService>());
                 var db = new Microsoft365AccountDB(Service<IMicrosoft365AccountService>(), Service<IMicrosoft365AccountInfoService>());
                 var account = Service<IMicrosoft365AccountService>().Save(new Microsoft365Account { OwnerId = Guid.NewGuid(), EmailAddress = "bob@example.com" });
@@ -219,7 +222,7 @@ namespace PELDEBEX.AppServer.Tests
                 Assert.True(db.Test(token).IsSuccess);
                 Assert.Equal("Bob", db.GetUser(token).DisplayName);
                 Assert.Equal("Calendar", db.LoadAllCalendarFolders(token).Single().Name);
-                Assert.Equal("Inbox", db.LoadAllEmailFolders(token).Single().Name);
+                Assert.Equal(projects.Concat(new[] { "Inbox", "Clients" }).OrderBy(n => n), db.LoadAllEmailFolders(token).Select(f => f.Name).OrderBy(n => n));
                 Assert.Equal(account.Id, db.GetAccountByEmailAddress("bob@example.com").Id);
                 Assert.False(db.Test(new Microsoft365Token { AccessToken = "expired" }).IsSuccess);
                 Assert.ThrowsAny<Exception>(() => auth.GetToken(code));

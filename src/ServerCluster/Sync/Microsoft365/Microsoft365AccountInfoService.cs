@@ -33,10 +33,28 @@ namespace PELDEBEX.ServerCluster.Sync.Microsoft365
                 .Select(c => new Microsoft365CalendarFolder { Id = (string)c["id"], Name = (string)c["name"] }).ToList();
         }
 
+        /// <summary>All mail folders, with their child folders: every page of each list.</summary>
         public async Task<IList<Microsoft365EmailFolder>> LoadAllEmailFolders(Microsoft365Token microsoft365Token)
         {
-            return (await Graph(microsoft365Token, "/me/mailFolders"))["value"]
-                .Select(f => new Microsoft365EmailFolder { Id = (string)f["id"], Name = (string)f["displayName"] }).ToList();
+            var folders = new List<Microsoft365EmailFolder>();
+            var pages = new Queue<string>(new[] { WebApi.Setting("Microsoft365GraphUrl") + "/me/mailFolders" });
+            while (pages.Count > 0)
+            {
+                var page = await WebApi.Get(pages.Dequeue(), new AuthenticationHeaderValue("Bearer", microsoft365Token.AccessToken));
+                foreach (var f in page["value"])
+                {
+                    folders.Add(new Microsoft365EmailFolder { Id = (string)f["id"], Name = (string)f["displayName"] });
+                    if ((int?)f["childFolderCount"] > 0)
+                    {
+                        pages.Enqueue(WebApi.Setting("Microsoft365GraphUrl") + "/me/mailFolders/" + f["id"] + "/childFolders");
+                    }
+                }
+                if (page["@odata.nextLink"] != null)
+                {
+                    pages.Enqueue((string)page["@odata.nextLink"]);
+                }
+            }
+            return folders;
         }
 
         private static Task<JObject> Graph(Microsoft365Token microsoft365Token, string path)
