@@ -47,7 +47,14 @@ namespace PELDEBEX.AppServer.Tests
         public void CalendarItemKeepsTheRemindersAndRecurrenceItIsGivenUntilItIsDeleted()
         {
             Guid owner = Guid.NewGuid();
-            string from = MessagingTests.AddAccounts(owner);
+            // Two plain e-mail accounts and one Microsoft 365 account, none of them the default: the reminder comes from the one account of its type.
+            var from = new Microsoft365Account { OwnerId = owner, EmailAddress = owner.ToString("N") + "@m365.example.test" };
+            using (var access = Access.NewAccess())
+            {
+                EntityDao<EmailAccount>.Insert(access, new EmailAccount { OwnerId = owner, EmailAddress = "first." + owner.ToString("N") + "@mail.example.test" });
+                EntityDao<EmailAccount>.Insert(access, new EmailAccount { OwnerId = owner, EmailAddress = "second." + owner.ToString("N") + "@mail.example.test" });
+                EntityDao<Microsoft365Account>.Insert(access, from);
+            }
             CalendarLong item = Item(owner, "Board meeting", false, EmailReminder(1), EmailReminder(2));
             item.RecurrenceId = Guid.NewGuid();
             _calendar.Insert(item, new ItemNew { UserId = owner });
@@ -60,7 +67,7 @@ namespace PELDEBEX.AppServer.Tests
             Reminder moved = _calendar.Update(read).Reminders.Single();
             Assert.Equal(read.RecurrenceId, new RecurrenceDB().ReadAll(owner).Single().Id);
             var manager = CalendarReminderManager.InstanceOf(_context.GetObject<IAccountService>("AccountService"));
-            Assert.Contains("Subject: Reminder: Board meeting", MessagingTests.MailedOnce(from, item.Organizer, moved, manager.Start, manager.Stop));
+            Assert.Contains("Subject: Reminder: Board meeting", MessagingTests.MailedOnce(from.EmailAddress, item.Organizer, moved, manager.Start, manager.Stop));
 
             read.Reminders = new List<Reminder> { EmailReminder(1) };
             _calendar.Update(read);

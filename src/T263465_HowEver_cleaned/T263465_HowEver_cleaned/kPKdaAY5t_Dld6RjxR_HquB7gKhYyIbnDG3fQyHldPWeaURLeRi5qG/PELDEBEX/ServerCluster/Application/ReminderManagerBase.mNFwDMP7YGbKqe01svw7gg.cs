@@ -51,11 +51,11 @@ namespace PELDEBEX.ServerCluster.Application
             if (microsoft365Account2 != null) return microsoft365Account2.EmailAddress;
             GoogleAccount googleAccount2 = googleAccounts.SingleOrDefault(e => e.OwnerId == userId && e.IsBulkEmailAccount);
             if (googleAccount2 != null) return googleAccount2.EmailAddress;
-            EmailAccount emailAccount3 = emailAccounts.SingleOrDefault(e => e.OwnerId == userId);
+            EmailAccount emailAccount3 = emailAccounts.Count(e => e.OwnerId == userId) == 1 ? emailAccounts.Single(e => e.OwnerId == userId) : null;
             if (emailAccount3 != null) return emailAccount3.EmailAddress;
-            Microsoft365Account microsoft365Account3 = microsoft365Accounts.SingleOrDefault(e => e.OwnerId == userId);
+            Microsoft365Account microsoft365Account3 = microsoft365Accounts.Count(e => e.OwnerId == userId) == 1 ? microsoft365Accounts.Single(e => e.OwnerId == userId) : null;
             if (microsoft365Account3 != null) return microsoft365Account3.EmailAddress;
-            GoogleAccount googleAccount3 = googleAccounts.SingleOrDefault(e => e.OwnerId == userId);
+            GoogleAccount googleAccount3 = googleAccounts.Count(e => e.OwnerId == userId) == 1 ? googleAccounts.Single(e => e.OwnerId == userId) : null;
             if (googleAccount3 != null) return googleAccount3.EmailAddress;
             EmailAccount emailAccount4 = emailAccounts.FirstOrDefault(e => e.OwnerId == userId);
             if (emailAccount4 != null) return emailAccount4.EmailAddress;
