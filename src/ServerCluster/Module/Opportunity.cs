@@ -46,6 +46,7 @@ namespace PELDEBEX.ServerCluster.Module
             OwnerId = opportunity.OwnerId;
             FollowUpDate = opportunity.FollowUpDate;
             ExpiryDate = opportunity.ExpiryDate;
+            AdditionTime = opportunity.AdditionTime;
         }
 
         public Guid Id { get; set; }
