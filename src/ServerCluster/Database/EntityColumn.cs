@@ -115,6 +115,11 @@ namespace PELDEBEX.ServerCluster.Database
                 return Convert.ToString(value, CultureInfo.InvariantCulture);
             }
 
+            if (type == typeof(DateTimeOffset) && value is DateTime dateTime)
+            {
+                return new DateTimeOffset(dateTime);
+            }
+
             return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
     }
