@@ -59,7 +59,7 @@ namespace PELDEBEX.ServerCluster.Email.Gateway
 
                 message.Subject = mail.Subject ?? string.Empty;
                 message.Body = mail.Body ?? string.Empty;
-                message.IsBodyHtml = false;
+                message.IsBodyHtml = mail.EmailBodyType == EmailBodyType.Html;
 
                 client.EnableSsl = EnableSsl;
                 client.DeliveryMethod = SmtpDeliveryMethod.Network;

@@ -3,7 +3,7 @@ using System;
 namespace PELDEBEX.ServerCluster.Message.Delegate
 {
     /// <summary>
-    /// A plain e-mail for the e-mail gateway.
+    /// A short e-mail for the e-mail gateway.
     /// </summary>
     [Serializable]
     public class MailMsgShort
@@ -22,6 +22,7 @@ namespace PELDEBEX.ServerCluster.Message.Delegate
     public enum EmailBodyType
     {
         Text = 0,
-        Plaintext = Text
+        Plaintext = Text,
+        Html = 1
     }
 }

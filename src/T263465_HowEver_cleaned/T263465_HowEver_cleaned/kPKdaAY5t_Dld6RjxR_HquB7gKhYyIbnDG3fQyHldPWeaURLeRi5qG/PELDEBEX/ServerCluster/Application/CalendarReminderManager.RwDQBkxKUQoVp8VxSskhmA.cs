@@ -86,7 +86,7 @@ namespace PELDEBEX.ServerCluster.Application
                     Body = BuildMessageBody(calendar),
                     From = GetUserEmailAddress(calendar.OwnerId),
                     To = calendar.Organizer,
-                    EmailBodyType = EmailBodyType.Plaintext
+                    EmailBodyType = EmailBodyType.Html
                 });
                 ProcessMessage.SendMessage(PELDEBEX.Utils.Common.Constants.ToEmailGatewayServerMsmqName, "额_ReminderManager_EmailHandler", msgEvent);
 

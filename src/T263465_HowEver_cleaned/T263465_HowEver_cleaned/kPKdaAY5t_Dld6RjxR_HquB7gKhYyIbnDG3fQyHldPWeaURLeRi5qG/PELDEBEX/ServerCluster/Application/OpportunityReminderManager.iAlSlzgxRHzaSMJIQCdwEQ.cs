@@ -104,7 +104,7 @@ namespace PELDEBEX.ServerCluster.Application
                     Body = emailBody,
                     From = fromEmailAddress,
                     To = toEmailAddress,
-                    EmailBodyType = EmailBodyType.Plaintext
+                    EmailBodyType = EmailBodyType.Html
                 });
                 ProcessMessage.SendMessage(PELDEBEX.Utils.Common.Constants.ToEmailGatewayServerMsmqName, "额_ReminderManager_EmailHandler", msgEvent);
             }
