@@ -255,16 +255,12 @@ namespace PELDEBEX.ServerCluster.Application
         {
             using (Access access = Access.NewAccess("PELDEBEXAppService"))
             {
+                Guid faxId;
                 try
         {
                     access.BeginTransaction();
-                    Guid faxId = FaxOps.Insert(access, faxLong);
+                    faxId = FaxOps.Insert(access, faxLong);
                     access.CommitTransaction();
-                    TeamSynchronizer.Synchronize(ItemType.Fax
-                        , faxLong.Fax.Id
-                        , SessionContext.getSessionContext().SessionId
-                        );
-                    return faxId;
                 }
                 catch (Exception exc)
                 {
@@ -276,6 +272,11 @@ namespace PELDEBEX.ServerCluster.Application
                     m_logger.Error(tranMessage);
                     throw new TransactionException(tranMessage, exc);
                 }
+                TeamSynchronizer.Synchronize(ItemType.Fax
+                    , faxLong.Fax.Id
+                    , SessionContext.getSessionContext().SessionId
+                    );
+                return faxId;
             }
         }
 

@@ -69,16 +69,12 @@ namespace PELDEBEX.ServerCluster.Application
         {
             using (Access access = Access.NewAccess("PELDEBEXAppService"))
             {
+                Guid recordingId;
                 try
                 {
                     access.BeginTransaction();
-                    Guid recordingId = RecordingOps.Insert(access, recordingLong, itemNew);
+                    recordingId = RecordingOps.Insert(access, recordingLong, itemNew);
                     access.CommitTransaction();
-                TeamSynchronizer.Synchronize(ItemType.Recording
-                    , recordingLong.Recording.Id
-                    , SessionContext.getSessionContext().SessionId
-                    );
-                    return recordingId;
                 }
                 catch (Exception exc)
                 {
@@ -91,6 +87,11 @@ namespace PELDEBEX.ServerCluster.Application
                     m_logger.Error(tranMessage);
                     throw new CustomException.TransactionException(tranMessage, exc);
                 }
+                TeamSynchronizer.Synchronize(ItemType.Recording
+                    , recordingLong.Recording.Id
+                    , SessionContext.getSessionContext().SessionId
+                    );
+                return recordingId;
             }
         }
 
