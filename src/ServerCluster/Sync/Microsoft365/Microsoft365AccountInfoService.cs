@@ -37,7 +37,8 @@ namespace PELDEBEX.ServerCluster.Sync.Microsoft365
         public async Task<IList<Microsoft365EmailFolder>> LoadAllEmailFolders(Microsoft365Token microsoft365Token)
         {
             var folders = new List<Microsoft365EmailFolder>();
-            var pages = new Queue<string>(new[] { WebApi.Setting("Microsoft365GraphUrl") + "/me/mailFolders" });
+            var graphUrl = WebApi.Setting("Microsoft365GraphUrl");
+            var pages = new Queue<string>(new[] { graphUrl + "/me/mailFolders" });
             while (pages.Count > 0)
             {
                 var page = await WebApi.Get(pages.Dequeue(), new AuthenticationHeaderValue("Bearer", microsoft365Token.AccessToken));
@@ -46,7 +47,7 @@ namespace PELDEBEX.ServerCluster.Sync.Microsoft365
                     folders.Add(new Microsoft365EmailFolder { Id = (string)f["id"], Name = (string)f["displayName"] });
                     if ((int?)f["childFolderCount"] > 0)
                     {
-                        pages.Enqueue(WebApi.Setting("Microsoft365GraphUrl") + "/me/mailFolders/" + f["id"] + "/childFolders");
+                        pages.Enqueue(graphUrl + "/me/mailFolders/" + f["id"] + "/childFolders");
                     }
                 }
                 if (page["@odata.nextLink"] != null)
