@@ -54,6 +54,9 @@ namespace PELDEBEX.AppServer.Tests
             Assert.Equal(new[] { phone.Id }, CompanyDb().LoadAllRelatedItemIds(company.Id, ItemType.PhoneCall));
             Assert.Equal(new[] { contact, company }, phoneDb.LoadAllRelatedEntities(phone.Id).OrderBy(e => e.Type));
             Assert.Equal(phone.Id, phoneDb.LoadAllListView(contact, false, new PageSortFilter()).Data.Single().Id);
+
+            Assert.Throws<NullReferenceException>(() => Relations().Move(contact, null, ItemType.Note, new List<Guid> { note.Id }));
+            Assert.Equal(new[] { note.Id }, ContactDb().LoadAllRelatedItemIds(contact.Id, ItemType.Note));
         }
 
         [Fact]

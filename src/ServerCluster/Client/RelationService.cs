@@ -33,8 +33,16 @@ namespace PELDEBEX.ServerCluster.Client
 
         public void Move(Object.Entity srcEntity, Object.Entity destEntity, ItemType itemType, IList<Guid> itemIds)
         {
-            Delete(srcEntity, itemType, itemIds);
-            Save(destEntity, itemType, itemIds);
+            using (var access = Access.NewAccess())
+            {
+                access.BeginTransaction();
+                foreach (var itemId in itemIds)
+                {
+                    ItemRelationOps.Delete(access, srcEntity.Type, srcEntity.Id, itemType, itemId);
+                    ItemRelationOps.Insert(access, new ItemRelation { LeftType = destEntity.Type, LeftId = destEntity.Id, RightType = itemType, RightId = itemId });
+                }
+                access.CommitTransaction();
+            }
         }
     }
 }
