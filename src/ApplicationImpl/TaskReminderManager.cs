@@ -20,7 +20,7 @@ namespace PELDEBEX.ServerCluster.Application
     {
         private readonly ITaskService _taskService;
         private static readonly ILogger Logger = AppLogger.CreateLogger(MethodBase.GetCurrentMethod()?.DeclaringType);
-        private bool _isStop;
+        private bool _isStopped;
         private Thread _processThread;
 
         public TaskReminderManager(ITaskService taskService, IAccountService accountService) : base(accountService)
@@ -30,7 +30,7 @@ namespace PELDEBEX.ServerCluster.Application
 
         public void Start()
         {
-            _isStop = false;
+            _isStopped = false;
             _processThread = new Thread(Process)
             {
                 IsBackground = true,
@@ -41,12 +41,12 @@ namespace PELDEBEX.ServerCluster.Application
 
         public void Stop()
         {
-            _isStop = true;
+            _isStopped = true;
         }
 
         private void Process()
         {
-            while (!_isStop)
+            while (!_isStopped)
             {
                 try {
                         //邮件提醒
@@ -137,12 +137,12 @@ namespace PELDEBEX.ServerCluster.Application
             DateTime endDate = task.EndDate;
             string daylightTime = TimeZoneInfo.Local.IsDaylightSavingTime(startDate.ToLocalTime()) ? TimeZoneInfo.Local.DaylightName : TimeZoneInfo.Local.StandardName;
 
-            var loginMessageBuilder = new StringBuilder();
-            loginMessageBuilder.Append("任务主题：" + task.Subject + "。");
-            loginMessageBuilder.Append("任务开始时间：" + startDate.ToLocalTime().ToShortTimeString() + "，");
-            loginMessageBuilder.Append("任务结束时间：" + endDate.ToLocalTime().ToShortTimeString() + "。(" + daylightTime + ")");
+            var contentBuilder = new StringBuilder();
+            contentBuilder.Append("任务主题：" + task.Subject + "。");
+            contentBuilder.Append("任务开始时间：" + startDate.ToLocalTime().ToShortTimeString() + "，");
+            contentBuilder.Append("任务结束时间：" + endDate.ToLocalTime().ToShortTimeString() + "。(" + daylightTime + ")");
 
-            return loginMessageBuilder.ToString();
+            return contentBuilder.ToString();
         }
     }
 }

@@ -18,11 +18,11 @@ namespace PELDEBEX.ServerCluster.Application
         private static readonly ILogger Logger = AppLogger.CreateLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         private static readonly object InstanceLocker = new object();
         private static CalendarReminderManager _instance;
-        private bool _IsActive;
+        private bool _isStopped;
         private System.Threading.Thread _thread;
         public void Start()
         {
-            _IsActive = false;
+            _isStopped = false;
             _thread = new System.Threading.Thread(Process)
             {
                 IsBackground = true,
@@ -33,12 +33,12 @@ namespace PELDEBEX.ServerCluster.Application
 
         public void Stop()
         {
-            _IsActive = true;
+            _isStopped = true;
         }
 
         private void Process()
         {
-            while (!_IsActive)
+            while (!_isStopped)
             {
                 try
                 {
