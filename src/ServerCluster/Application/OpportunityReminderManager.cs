@@ -76,8 +76,8 @@ namespace PELDEBEX.ServerCluster.Application
                 sendUserIdList.Add(o.OwnerId);
             }
 
-            OpportunityMessage msgObj = new OpportunityMessage(new OpportunityListView(o), EntityMessageType.OpportunityReminder);
-            MessageEventArgs eventArgs = new MessageEventArgs(MessageType.Opportunity, msgObj)
+            OpportunityMessage opportunityMessage = new OpportunityMessage(new OpportunityListView(o), EntityMessageType.OpportunityReminder);
+            MessageEventArgs eventArgs = new MessageEventArgs(MessageType.Opportunity, opportunityMessage)
             {
                 ToUserIds = sendUserIdList
             };
@@ -88,14 +88,14 @@ namespace PELDEBEX.ServerCluster.Application
         {
 
             string emailBody = BuildEmailBody(o);
-            IList<System.Guid> id = GetRecipientUserIds(o);
+            IList<System.Guid> userIds = GetRecipientUserIds(o);
 
             IList<PELDEBEX.ServerCluster.Module.EmailAccount> emailAccounts = GetEmailAccounts();
             IList<PELDEBEX.ServerCluster.Module.Microsoft365Account> microsoft365Accounts = GetMicrosoft365Accounts();
             IList<PELDEBEX.ServerCluster.Module.GoogleAccount> googleAccounts = GetGoogleAccounts();
 
             string fromEmailAddress = GetUserEmailAddress(emailAccounts, microsoft365Accounts, googleAccounts, o.OwnerId);
-            foreach (System.Guid userId in id)
+            foreach (System.Guid userId in userIds)
             {
                 string toEmailAddress = GetUserEmailAddress(emailAccounts, microsoft365Accounts, googleAccounts, userId);
                 PELDEBEX.ServerCluster.Core.MessageEventArgs msgEvent = new MessageEventArgs(new MailMsgShort()
@@ -124,7 +124,7 @@ namespace PELDEBEX.ServerCluster.Application
 
         private static string BuildEmailBody(Module.Opportunity o)
         {
-            StringBuilder buildBody = new StringBuilder();
+            StringBuilder bodyBuilder = new StringBuilder();
 
             if (!o.FollowUpDate.HasValue)
             {
@@ -134,12 +134,12 @@ namespace PELDEBEX.ServerCluster.Application
             System.DateTime followUpDate = o.FollowUpDate.Value;
             string localTimeZoneDetail = System.TimeZoneInfo.Local.IsDaylightSavingTime(followUpDate.ToLocalTime()) ?
                 System.TimeZoneInfo.Local.DaylightName : System.TimeZoneInfo.Local.StandardName;
-            buildBody.Append("<b><font>" + o.Name + "</font></b>&nbsp;&nbsp;Planning schedule on:  <font color=#E4801B>"
+            bodyBuilder.Append("<b><font>" + o.Name + "</font></b>&nbsp;&nbsp;Planning schedule on:  <font color=#E4801B>"
                 + followUpDate.ToLocalTime().ToShortDateString() + " "
                 + followUpDate.ToLocalTime().ToShortTimeString()
                 + "(" + localTimeZoneDetail + ")" + "</font></b>.");
 
-            return buildBody.ToString();
+            return bodyBuilder.ToString();
         }
     }
 }

@@ -39,30 +39,30 @@ namespace PELDEBEX.ServerCluster.Application
 
         protected string GetUserEmailAddress(IList<EmailAccount> emailAccounts, IList<Microsoft365Account> microsoft365Accounts, IList<GoogleAccount> googleAccounts, Guid userId)
         {
-            EmailAccount emailAccount1 = emailAccounts.SingleOrDefault(e => e.OwnerId == userId && e.IsDefault);
-            if (emailAccount1 != null) return emailAccount1.EmailAddress;
-            Microsoft365Account microsoft365Account1 = microsoft365Accounts.SingleOrDefault(e => e.OwnerId == userId && e.IsDefault);
-            if (microsoft365Account1 != null) return microsoft365Account1.EmailAddress;
-            GoogleAccount googleAccount1 = googleAccounts.SingleOrDefault(e => e.OwnerId == userId && e.IsDefault);
-            if (googleAccount1 != null) return googleAccount1.EmailAddress;
-            EmailAccount emailAccount2 = emailAccounts.SingleOrDefault(e => e.OwnerId == userId && e.IsBulkEmailAccount);
-            if (emailAccount2 != null) return emailAccount2.EmailAddress;
-            Microsoft365Account microsoft365Account2 = microsoft365Accounts.SingleOrDefault(e => e.OwnerId == userId && e.IsBulkEmailAccount);
-            if (microsoft365Account2 != null) return microsoft365Account2.EmailAddress;
-            GoogleAccount googleAccount2 = googleAccounts.SingleOrDefault(e => e.OwnerId == userId && e.IsBulkEmailAccount);
-            if (googleAccount2 != null) return googleAccount2.EmailAddress;
-            EmailAccount emailAccount3 = emailAccounts.Count(e => e.OwnerId == userId) == 1 ? emailAccounts.Single(e => e.OwnerId == userId) : null;
-            if (emailAccount3 != null) return emailAccount3.EmailAddress;
-            Microsoft365Account microsoft365Account3 = microsoft365Accounts.Count(e => e.OwnerId == userId) == 1 ? microsoft365Accounts.Single(e => e.OwnerId == userId) : null;
-            if (microsoft365Account3 != null) return microsoft365Account3.EmailAddress;
-            GoogleAccount googleAccount3 = googleAccounts.Count(e => e.OwnerId == userId) == 1 ? googleAccounts.Single(e => e.OwnerId == userId) : null;
-            if (googleAccount3 != null) return googleAccount3.EmailAddress;
-            EmailAccount emailAccount4 = emailAccounts.FirstOrDefault(e => e.OwnerId == userId);
-            if (emailAccount4 != null) return emailAccount4.EmailAddress;
-            Microsoft365Account microsoft365Account4 = microsoft365Accounts.FirstOrDefault(e => e.OwnerId == userId);
-            if (microsoft365Account4 != null) return microsoft365Account4.EmailAddress;
-            GoogleAccount googleAccount4 = googleAccounts.FirstOrDefault(e => e.OwnerId == userId);
-            if (googleAccount4 != null) return googleAccount4.EmailAddress;
+            EmailAccount defaultEmailAccount = emailAccounts.SingleOrDefault(e => e.OwnerId == userId && e.IsDefault);
+            if (defaultEmailAccount != null) return defaultEmailAccount.EmailAddress;
+            Microsoft365Account defaultMicrosoft365Account = microsoft365Accounts.SingleOrDefault(e => e.OwnerId == userId && e.IsDefault);
+            if (defaultMicrosoft365Account != null) return defaultMicrosoft365Account.EmailAddress;
+            GoogleAccount defaultGoogleAccount = googleAccounts.SingleOrDefault(e => e.OwnerId == userId && e.IsDefault);
+            if (defaultGoogleAccount != null) return defaultGoogleAccount.EmailAddress;
+            EmailAccount bulkEmailAccount = emailAccounts.SingleOrDefault(e => e.OwnerId == userId && e.IsBulkEmailAccount);
+            if (bulkEmailAccount != null) return bulkEmailAccount.EmailAddress;
+            Microsoft365Account bulkMicrosoft365Account = microsoft365Accounts.SingleOrDefault(e => e.OwnerId == userId && e.IsBulkEmailAccount);
+            if (bulkMicrosoft365Account != null) return bulkMicrosoft365Account.EmailAddress;
+            GoogleAccount bulkGoogleAccount = googleAccounts.SingleOrDefault(e => e.OwnerId == userId && e.IsBulkEmailAccount);
+            if (bulkGoogleAccount != null) return bulkGoogleAccount.EmailAddress;
+            EmailAccount onlyEmailAccount = emailAccounts.Count(e => e.OwnerId == userId) == 1 ? emailAccounts.Single(e => e.OwnerId == userId) : null;
+            if (onlyEmailAccount != null) return onlyEmailAccount.EmailAddress;
+            Microsoft365Account onlyMicrosoft365Account = microsoft365Accounts.Count(e => e.OwnerId == userId) == 1 ? microsoft365Accounts.Single(e => e.OwnerId == userId) : null;
+            if (onlyMicrosoft365Account != null) return onlyMicrosoft365Account.EmailAddress;
+            GoogleAccount onlyGoogleAccount = googleAccounts.Count(e => e.OwnerId == userId) == 1 ? googleAccounts.Single(e => e.OwnerId == userId) : null;
+            if (onlyGoogleAccount != null) return onlyGoogleAccount.EmailAddress;
+            EmailAccount firstEmailAccount = emailAccounts.FirstOrDefault(e => e.OwnerId == userId);
+            if (firstEmailAccount != null) return firstEmailAccount.EmailAddress;
+            Microsoft365Account firstMicrosoft365Account = microsoft365Accounts.FirstOrDefault(e => e.OwnerId == userId);
+            if (firstMicrosoft365Account != null) return firstMicrosoft365Account.EmailAddress;
+            GoogleAccount firstGoogleAccount = googleAccounts.FirstOrDefault(e => e.OwnerId == userId);
+            if (firstGoogleAccount != null) return firstGoogleAccount.EmailAddress;
             return string.Empty;
         }
     }
