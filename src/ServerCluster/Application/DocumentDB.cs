@@ -120,9 +120,9 @@ public class DocumentDB : MarshalByRefObject, IDocumentDB
 		try
 		{
 			FileServerDelegate fileServerDelegate = new FileServerDelegate(_fileTransferServer, 2);
-			PELDEBEX.ServerCluster.Document.Document document2 = DocumentOps.Read(access, document.Id);
-			Guid versionId2 = ((!(versionId == Guid.Empty)) ? versionId : document2.LatestVersionId);
-			Guid binaryFileId = fileServerDelegate.Duplicate(EntityDao<PELDEBEX.ServerCluster.Document.Version>.Read(access, versionId2).BinaryFileId);
+			PELDEBEX.ServerCluster.Document.Document storedDocument = DocumentOps.Read(access, document.Id);
+			Guid sourceVersionId = versionId != Guid.Empty ? versionId : storedDocument.LatestVersionId;
+			Guid binaryFileId = fileServerDelegate.Duplicate(EntityDao<PELDEBEX.ServerCluster.Document.Version>.Read(access, sourceVersionId).BinaryFileId);
 			access.BeginTransaction(IsolationLevel.RepeatableRead);
 			PELDEBEX.ServerCluster.Document.Document result = DocumentOps.CheckOut(access, userId, binaryFileId, document);
 			access.CommitTransaction();
@@ -187,9 +187,9 @@ public class DocumentDB : MarshalByRefObject, IDocumentDB
 		try
 		{
 			access.BeginTransaction(IsolationLevel.RepeatableRead);
-			Guid guid = DocumentOps.CheckIn(access, userId, versionRequest);
+			Guid newVersionId = DocumentOps.CheckIn(access, userId, versionRequest);
 			access.CommitTransaction();
-			return guid;
+			return newVersionId;
 		}
 		catch (Exception exception)
 		{
