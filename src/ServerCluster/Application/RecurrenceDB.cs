@@ -14,9 +14,9 @@ namespace PELDEBEX.ServerCluster.Application
 	{
 		public IList<Recurrence> ReadAll(Guid userId)
 		{
-			using (Access da = Access.NewAccess("VF"))
+			using (Access access = Access.NewAccess("VF"))
 			{
-				IList<Recurrence> recurrences = RecurrenceOps.ReadAll(da, userId);
+				IList<Recurrence> recurrences = RecurrenceOps.ReadAll(access, userId);
 				Library.ChannelLibrary.LargeQuery.HandleList(recurrences);
 				return recurrences;
 			}

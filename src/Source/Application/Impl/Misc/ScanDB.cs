@@ -65,9 +65,9 @@ namespace PELDEBEX.ServerCluster.Application
                 try
                 {
                     access.BeginTransaction();
-                    var retVal = ScanOps.Insert(access, scanLong, itemNews);
+                    var scanId = ScanOps.Insert(access, scanLong, itemNews);
                     access.CommitTransaction();
-                    return retVal;
+                    return scanId;
                 }
                 catch (Exception ex)
                 {
