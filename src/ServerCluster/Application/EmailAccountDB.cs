@@ -35,9 +35,9 @@ public class EmailAccountDB : MarshalByRefObject, IEmailAccountDB
 		return _mailServerUtils.TestSend(emailAccount);
 	}
 
-	public TestResult TestIncoming(EmailAccount emailAccount, ImapFolder emailIMAPImapFolder)
+	public TestResult TestIncoming(EmailAccount emailAccount, ImapFolder imapFolder)
 	{
-		return _mailServerUtils.TestReceive(emailAccount, emailIMAPImapFolder);
+		return _mailServerUtils.TestReceive(emailAccount, imapFolder);
 	}
 
 	public override object InitializeLifetimeService()

@@ -9,6 +9,6 @@ namespace PELDEBEX.ServerCluster.Client
         EmailAccount FindByEmailAddress(string emailAddress);
         IList<ImapMailFolder> LoadAllImapMailFolders(EmailAccount emailAccount);
         TestResult TestOutgoing(EmailAccount emailAccount);
-        TestResult TestIncoming(EmailAccount emailAccount, ImapFolder emailIMAPImapFolder);
+        TestResult TestIncoming(EmailAccount emailAccount, ImapFolder imapFolder);
     }
 }
