@@ -9,12 +9,12 @@ namespace PELDEBEX.ServerCluster.Application
     public class Microsoft365AccountDB : MarshalByRefObject, IMicrosoft365AccountDB
     {
         private IMicrosoft365AccountService m_microsoft365AccountService;
-        private IMicrosoft365AccountInfoService m_microsoft365AccountApiService;
+        private IMicrosoft365AccountInfoService m_microsoft365AccountInfoService;
 
-        public Microsoft365AccountDB(IMicrosoft365AccountService microsoft365AccountService, IMicrosoft365AccountInfoService microsoft365AccountApiService)
+        public Microsoft365AccountDB(IMicrosoft365AccountService microsoft365AccountService, IMicrosoft365AccountInfoService microsoft365AccountInfoService)
         {
             m_microsoft365AccountService = microsoft365AccountService;
-            m_microsoft365AccountApiService = microsoft365AccountApiService;
+            m_microsoft365AccountInfoService = microsoft365AccountInfoService;
         }
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// </summary>
         public TestResult Test(Microsoft365Token microsoft365Token)
         {
-            return m_microsoft365AccountApiService.Test(microsoft365Token).Result;
+            return m_microsoft365AccountInfoService.Test(microsoft365Token).Result;
         }
 
         public Microsoft365Account GetAccountByEmailAddress(string emailAddress)
@@ -32,12 +32,12 @@ namespace PELDEBEX.ServerCluster.Application
 
         public Microsoft365User GetUser(Microsoft365Token microsoft365Token)
         {
-            return m_microsoft365AccountApiService.GetUser(microsoft365Token).Result;
+            return m_microsoft365AccountInfoService.GetUser(microsoft365Token).Result;
         }
 
         public IList<Microsoft365CalendarFolder> LoadAllCalendarFolders(Microsoft365Token microsoft365Token)
         {
-            return m_microsoft365AccountApiService.LoadAllCalendarFolders(microsoft365Token).Result;
+            return m_microsoft365AccountInfoService.LoadAllCalendarFolders(microsoft365Token).Result;
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// </summary>
         public IList<Microsoft365EmailFolder> LoadAllEmailFolders(Microsoft365Token microsoft365Token)
         {
-            return m_microsoft365AccountApiService.LoadAllEmailFolders(microsoft365Token).Result;
+            return m_microsoft365AccountInfoService.LoadAllEmailFolders(microsoft365Token).Result;
         }
 
         public override object InitializeLifetimeService()
