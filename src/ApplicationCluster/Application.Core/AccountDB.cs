@@ -24,7 +24,7 @@ namespace PELDEBEX.ServerCluster.Application{
 		}
 		public AccountBase Update(AccountBase account)
 		{
-			return ((IObjectService<AccountBase, Guid>)(_accountService)).Update(account);
+			return _accountService.Update(account);
 		}
 		public bool HasAccount<TAccount>() where TAccount: AccountBase
 		{
