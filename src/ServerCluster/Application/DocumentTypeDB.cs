@@ -10,32 +10,26 @@ public class DocumentTypeDB : MarshalByRefObject, IDocumentTypeDB
 {
 	public DocumentType Read(Guid documentTypeId)
 	{
-		DocumentType result = null;
 		using (Access access = Access.NewAccess())
 		{
-			result = DocumentTypeOps.Read(access, documentTypeId);
+			return DocumentTypeOps.Read(access, documentTypeId);
 		}
-		return result;
 	}
 
 	public IList<DocumentType> ReadAll()
 	{
-		IList<DocumentType> result = null;
 		using (Access access = Access.NewAccess())
 		{
-			result = DocumentTypeOps.ReadAll(access);
+			return DocumentTypeOps.ReadAll(access);
 		}
-		return result;
 	}
 
 	public Guid Insert(DocumentType documentType)
 	{
-		Guid result = Guid.Empty;
 		using (Access access = Access.NewAccess())
 		{
-			result = DocumentTypeOps.Insert(access, documentType);
+			return DocumentTypeOps.Insert(access, documentType);
 		}
-		return result;
 	}
 
 	public void Update(DocumentType documentType)
