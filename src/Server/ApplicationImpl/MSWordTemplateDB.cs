@@ -11,7 +11,7 @@ using PELDEBEX.Utils.Common;
 namespace PELDEBEX.ServerCluster.Application
 {
     /// <summary>
-    /// MsWordTemplateDB.
+    /// MSWordTemplateDB.
     /// </summary>
     public class MSWordTemplateDB : MarshalByRefObject, IMSWordTemplateDB
     {
