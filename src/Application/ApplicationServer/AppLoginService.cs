@@ -44,13 +44,11 @@ namespace PELDEBEX.ServerCluster.Application
 
             s_logger.LogDebug("A request from the client to handshake use key {clientPublicKey}", publicKey);
 
-            var rawData = Guid.NewGuid();
-            var aesKey = GenerateAesKey();
-            var encryptedPayload = RSAEncryptionService.Encrypt(rawData.ToString(), publicKey);
-            encryptedSharedKey = RSAEncryptionService.Encrypt(aesKey, publicKey);
-
             // Create session
-            var sessionId = rawData;
+            var sessionId = Guid.NewGuid();
+            var aesKey = GenerateAesKey();
+            var encryptedPayload = RSAEncryptionService.Encrypt(sessionId.ToString(), publicKey);
+            encryptedSharedKey = RSAEncryptionService.Encrypt(aesKey, publicKey);
 
             var clientAddress = (IPAddress)System.Runtime.Remoting.Messaging.CallContext.GetData(Constants.ClientIpAddress);
             var sessionInfo = new SessionInfo(sessionId, aesKey, GenuineUtility.CurrentRemoteHost.Uri, clientAddress.ToString());
@@ -136,8 +134,8 @@ namespace PELDEBEX.ServerCluster.Application
 
             // Prepare to return session information.
             context.AddProfile(Constants.CLIENTUSERID, Convert.ToString(logonUid));
-            var cci = EncryptedClientChannel.GetChannelPrefix(ServerType.ApplicationServer);
-            var channel = $"{cci}://{Dns.GetHostName()}:{Constants.AppTcpPort}";
+            var channelPrefix = EncryptedClientChannel.GetChannelPrefix(ServerType.ApplicationServer);
+            var channel = $"{channelPrefix}://{Dns.GetHostName()}:{Constants.AppTcpPort}";
             channel = channel.Replace("://" + Dns.GetHostName(), "://" + appSrvHostName);
             context.AddProfile(Constants.CLIENTRESOURCEHOST, channel);
 
@@ -168,14 +166,14 @@ namespace PELDEBEX.ServerCluster.Application
             return Convert.ToBase64String(data);
         }
 
-        private static Guid VerifyUser(String sUIM)
+        private static Guid VerifyUser(String userName)
         {
-            using (var accessr = PELDEBEX.ServerCluster.Database.Access.NewAccess("AppLoginService verify user"))
+            using (var access = PELDEBEX.ServerCluster.Database.Access.NewAccess("AppLoginService verify user"))
             {
-                var shortUser = UserOps.UserFromEmailAddress(accessr, sUIM);
-                if (shortUser == null) throw new ApplicationException(Constants.ErrorUserCannotBeFound + sUIM);
+                var shortUser = UserOps.UserFromEmailAddress(access, userName);
+                if (shortUser == null) throw new ApplicationException(Constants.ErrorUserCannotBeFound + userName);
                 if (!shortUser.IsEnabled)
-                    throw new ApplicationException(Constants.ErrorUserIsLockedOUt + sUIM +
+                    throw new ApplicationException(Constants.ErrorUserIsLockedOut + userName +
                         Constants.CContactSystemAdmin);
                 return shortUser.Id;
             }
