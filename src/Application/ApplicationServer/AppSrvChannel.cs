@@ -52,11 +52,11 @@ namespace PELDEBEX.ServerCluster.Application
         {
             Hashtable genuineChannelProperties = new Hashtable();
 
-            string cci = EncryptedServerChannel.GetChannelPrefix(ServerType.ApplicationServer);
+            string channelPrefix = EncryptedServerChannel.GetChannelPrefix(ServerType.ApplicationServer);
 
             // Channel properties:
-            genuineChannelProperties["appName"] = cci;
-            genuineChannelProperties["channelName"] = cci;
+            genuineChannelProperties["appName"] = channelPrefix;
+            genuineChannelProperties["channelName"] = channelPrefix;
             genuineChannelProperties["listenPort"] = Constants.AppTcpPort;
             genuineChannelProperties["maxWorkerThreads"] = (100).ToString();
 
@@ -67,22 +67,22 @@ namespace PELDEBEX.ServerCluster.Application
             // Save session information to database (because session information is required to be persisted in case that the server suddenly crash.).
             IServerSessionManager sessionProvider = AppSrvSessionManager.Instance;
 
-            SecureServerChannelSinkProvider ssp = new SecureServerChannelSinkProvider(
+            SecureServerChannelSinkProvider secureSinkProvider = new SecureServerChannelSinkProvider(
                 new EncryptionProviderFactory(channelSettings),
                 sessionProvider);
 
             // Set formatter as last sink.
             BinaryServerFormatterSinkProvider formatterSinkProvider = new BinaryServerFormatterSinkProvider();
             formatterSinkProvider.TypeFilterLevel = TypeFilterLevel.Full;
-            ssp.Next = formatterSinkProvider;
+            secureSinkProvider.Next = formatterSinkProvider;
 
-            BinaryClientFormatterSinkProvider XSinkProvider = new BinaryClientFormatterSinkProvider();
+            BinaryClientFormatterSinkProvider clientFormatterSinkProvider = new BinaryClientFormatterSinkProvider();
 
             ChannelServices.RegisterChannel(
                 new GenuineTcpChannel(
                     genuineChannelProperties,
-                    XSinkProvider,
-                    ssp), false);
+                    clientFormatterSinkProvider,
+                    secureSinkProvider), false);
             s_logger.LogInformation("Service channel has been bounded on port [{port}]", Constants.AppTcpPort);
         }
 
