@@ -20,9 +20,9 @@ namespace DelegateSupport
 
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void CreateDelegates(int typemdt)
+		internal static void CreateDelegates(int typeToken)
 		{
-			Type t = ManifestModule.ResolveType(0x02000000 + typemdt);
+			Type t = ManifestModule.ResolveType(0x02000000 + typeToken);
 			MethodInfo m; foreach (FieldInfo fi in t.GetFields())
 			{
 		        m = (MethodInfo)ManifestModule.ResolveMethod(fi.MetadataToken + 0x06000000);

@@ -16,15 +16,15 @@ namespace PELDEBEX.ServerCluster.Application
             AssemblyModule = typeof(DelegateResolver).Assembly.ManifestModule;
         }
 
-        internal static void ResolveDelegates(int typemdt)
+        internal static void ResolveDelegates(int typeToken)
         {
-            Type delType = AssemblyModule.ResolveType((int)0x02000000 + (int)typemdt);
-            FieldInfo[] fs = delType.GetFields();
+            Type delegateType = AssemblyModule.ResolveType(0x02000000 + typeToken);
+            FieldInfo[] fs = delegateType.GetFields();
             foreach (FieldInfo f in fs)
             {
                 MethodInfo m = (MethodInfo)
-                    AssemblyModule.ResolveMethod((int)0x06000000 + f.MetadataToken);
-                f.SetValue(null, Delegate.CreateDelegate(delType, m));
+                    AssemblyModule.ResolveMethod(0x06000000 + f.MetadataToken);
+                f.SetValue(null, Delegate.CreateDelegate(delegateType, m));
             }
 
         } 
