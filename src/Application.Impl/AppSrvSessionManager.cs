@@ -38,7 +38,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// <summary>
         /// The storage for singleton instance access.
         /// </summary>
-        private static readonly object SInstanceStorage = new object();
+        private static readonly object InstanceLock = new object();
 
         /// <summary>
         /// Date and Time client.
@@ -91,7 +91,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             get
             {
-                lock (SInstanceStorage)
+                lock (InstanceLock)
                 {
                     return _instance ?? (_instance = new AppSrvSessionManager());
                 }

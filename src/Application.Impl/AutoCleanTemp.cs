@@ -11,7 +11,7 @@ namespace PELDEBEX.ServerCluster.Application
 
         private readonly string _tempRootPath;
         private bool _cleanCompleted;
-        private bool _cleanningNow;
+        private bool _cleaningNow;
         private System.Timers.Timer _timer;
 
         public void Start()
@@ -22,7 +22,7 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         private void timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e) {
-            if (_cleanCompleted || _cleanningNow)
+            if (_cleanCompleted || _cleaningNow)
                 return;
             if (DateTime.Now.Hour != 0)
                 return;
@@ -31,7 +31,7 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         private void CleanTempFilesNow() {
-            _cleanningNow = true;
+            _cleaningNow = true;
 
             try {
                 if (!Directory.Exists(_tempRootPath))
@@ -86,7 +86,7 @@ namespace PELDEBEX.ServerCluster.Application
                 Logger.LogError(ex, "<-> Failed to clean application temp folder.");
             }
             finally {
-                _cleanningNow = false;
+                _cleaningNow = false;
             }
         }
 

@@ -68,9 +68,9 @@ namespace ThroughputLimiting
         public void LimitThroughput(String sessionId)
         {
             if (!IsEnabled) return;
-            int _refreshRate = CalculateWaitTime(sessionId);
-            Logger.LogDebug("Limit the Throughput of {0}: Added Wait time = {1} (ms)", sessionId, _refreshRate);
-            System.Threading.Thread.Sleep(_refreshRate);
+            int refreshRate = CalculateWaitTime(sessionId);
+            Logger.LogDebug("Limit the Throughput of {0}: Added Wait time = {1} (ms)", sessionId, refreshRate);
+            System.Threading.Thread.Sleep(refreshRate);
         }
         /// <summary>
         /// 通知分析器，客户端响应已经完成。
@@ -95,18 +95,18 @@ namespace ThroughputLimiting
         {
             lock (ClientAnalyzeItemsLocker)
             {
-                long _bps = EngineThroughput;//per Second (bit per second)
-                Logger.LogDebug("EngineThroughput = {0} (bits per second)", _bps);
-                if (_bps < ThroughputThreshold)
+                long bitsPerSecond = EngineThroughput;//per Second (bit per second)
+                Logger.LogDebug("EngineThroughput = {0} (bits per second)", bitsPerSecond);
+                if (bitsPerSecond < ThroughputThreshold)
                     return 0;//不需要计算，直接返回，不控制。
                 //防止该会话的分析器从未添加过
                 if (!ClientAnalyzeItems.TryGetValue(clientKey, out ClientAnalyzeItem clientAnalyzeItem) || clientAnalyzeItem == null) return 0;
                 //Calculated the refresh rate
                 Logger.LogDebug("EngineThroughput[{0}] > {1}K, so Control the Flow and Calc the Refresh Rate. baseRefreshTime = {2}",
                     clientAnalyzeItem.Throughput, ThroughputThreshold, BaseRefreshTime);
-                int _refreshRate = (int)(ActiveRequestCount * Math.Log(ActiveRequestCount, 2)
-                    * BaseRefreshTime * clientAnalyzeItem.Throughput / _bps);
-                return _refreshRate;
+                int refreshRate = (int)(ActiveRequestCount * Math.Log(ActiveRequestCount, 2)
+                    * BaseRefreshTime * clientAnalyzeItem.Throughput / bitsPerSecond);
+                return refreshRate;
             }
         }
 

@@ -159,7 +159,7 @@ public class TeamSyncImpl
                 return;
             }
             StringBuilder sb = new StringBuilder();
-            foreach (Guid cID in m_contactIds) sb.Append(cID + " ");
+            foreach (Guid contactId in m_contactIds) sb.Append(contactId + " ");
             m_logger.Debug("send message to following contacts " + sb);
             var itemSyncEventArgs = BuildClientSyncEventArg(m_contactIds, m_itemType,m_itemRelations, m_sessionId);
             string msg = string.Format("{0} Event: [{1}]", "Team", "Synchronization");

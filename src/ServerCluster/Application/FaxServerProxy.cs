@@ -19,7 +19,7 @@ namespace PELDEBEX.ServerCluster.Application
 
         #endregion
 
-        #region Fileds
+        #region Fields
 
         private static readonly log4net.ILog m_logger = log4net.LogManager
                                                                .GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

@@ -10,7 +10,7 @@ namespace PELDEBEX.ServerCluster.Application
 {
     public class RecordingDB : MarshalByRefObject, IRecordingDB
     {
-        #region Fileds
+        #region Fields
 
         private static readonly log4net.ILog m_logger = log4net.LogManager
                                                                .GetLogger(System.Reflection.MethodBase.

@@ -201,17 +201,17 @@ namespace PELDEBEX.ServerCluster.Application
         {
             using (var wc = new WebClient())
             {
-                var tempFilnaem = Path.GetTempFileName();
+                var tempFileName = Path.GetTempFileName();
                 try
                 {
-                    wc.DownloadFile(url,tempFilnaem);
+                    wc.DownloadFile(url,tempFileName);
                 }
                 catch
                 {
-                    Disk.SafeDelete(tempFilnaem);
+                    Disk.SafeDelete(tempFileName);
                     throw;
                 }
-                return tempFilnaem;
+                return tempFileName;
             }
         }
 

@@ -22,9 +22,9 @@ namespace PELDEBEX.ServerCluster.Application
             }
             catch (Exception ex)
             {
-                var strErrMsg = "Error occurred when connecting Filetransfer Server Proxy [" + ex.Message +
+                var errorMessage = "Error occurred when connecting Filetransfer Server Proxy [" + ex.Message +
                                 "]";
-                m_logger.Error(strErrMsg, ex);
+                m_logger.Error(errorMessage, ex);
             }
         }
 

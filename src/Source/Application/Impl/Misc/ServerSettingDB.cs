@@ -46,28 +46,28 @@ namespace PELDEBEX.ServerCluster.Application
         {
             // notify users about new or updated server setting
             var allUserIds = this.permissionService.LoadAllUserIds();
-            var txtSubject = $"New Server Setting: id={ serverSetting.Key }";
+            var subject = $"New Server Setting: id={ serverSetting.Key }";
             var serverSettingMessage = new ServerSettingMessage(serverSetting, ServerSettingMessageType.SaveOrUpdate);
             var e = new MessageEventArgs(MessageType.ServerSetting, serverSettingMessage)
             {
                 ToUserIds = allUserIds,
             };
 
-            ProcessMessage.SendMessage(ConfigurationManager.AppSettings["ClusterName"], txtSubject, e);
+            ProcessMessage.SendMessage(ConfigurationManager.AppSettings["ClusterName"], subject, e);
         }
 
         private void DeleteSettingEvent(ServerSetting serverSetting)
         {
             // notify users about deleted server setting
             var allUserIds = this.permissionService.LoadAllUserIds();
-            var txtSubject = $"Server Setting Removed: id={ serverSetting.Key }";
+            var subject = $"Server Setting Removed: id={ serverSetting.Key }";
             var serverSettingMessage = new ServerSettingMessage(serverSetting, ServerSettingMessageType.Delete);
             var e = new MessageEventArgs(MessageType.ServerSetting, serverSettingMessage)
             {
                 ToUserIds = allUserIds,
             };
 
-            ProcessMessage.SendMessage(ConfigurationManager.AppSettings["ClusterName"], txtSubject, e);
+            ProcessMessage.SendMessage(ConfigurationManager.AppSettings["ClusterName"], subject, e);
         }
 
         public override object InitializeLifetimeService()
