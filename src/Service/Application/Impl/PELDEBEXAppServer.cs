@@ -75,20 +75,20 @@ namespace PELDEBEX.ServerCluster.Application {
 
     public void Start() {
       try {
-        logger.LogInformation("Starting the application server.", Array.Empty<object>());
+        logger.LogInformation("Starting the application server.");
         applicationContext = ContextRegistry.GetContext();
         new ProcessMessage(msgQueueFactory, PELDEBEX.Utils.Common.Constants.ToEmailGatewayServerMsmqName, ServerLogName.PolicyLog, ServerType.EmailGatewayServer, null, emailSending, null);
-        logger.LogInformation("E-mail gateway queue started.", Array.Empty<object>());
+        logger.LogInformation("E-mail gateway queue started.");
         StartChannelCS();
-        logger.LogInformation("Remoting channel registered.", Array.Empty<object>());
+        logger.LogInformation("Remoting channel registered.");
         StartAccount();
         StartTaskReminder();
         ServicesBroadcast();
         CleanUp.InstanceOf();
         AutoCleanTemp();
-        logger.LogInformation("Application server started.", Array.Empty<object>());
+        logger.LogInformation("Application server started.");
       } catch (Exception ex) {
-        logger.LogError(ex, "The application server could not start.", Array.Empty<object>());
+        logger.LogError(ex, "The application server could not start.");
         throw new ApplicationException(ex.Message, ex);
       }
     }
@@ -97,10 +97,10 @@ namespace PELDEBEX.ServerCluster.Application {
       try {
         CleanUp.InstanceOf().Stop();
         StopTaskReminder();
-        StopEmailServer();
-        logger.LogInformation("Application server stopped.", Array.Empty<object>());
+        StopServicesBroadcast();
+        logger.LogInformation("Application server stopped.");
       } catch (Exception ex) {
-        logger.LogError(ex, "Error while stopping the application server.", Array.Empty<object>());
+        logger.LogError(ex, "Error while stopping the application server.");
       }
     }
 
@@ -112,7 +112,7 @@ namespace PELDEBEX.ServerCluster.Application {
       try {
         AppSrvChannel.RegisterApplicationServerChannel(channelSettings);
       } catch (Exception ex) {
-        logger.LogError(ex, "The application server channel could not be registered.", Array.Empty<object>());
+        logger.LogError(ex, "The application server channel could not be registered.");
         throw;
       }
     }
@@ -445,11 +445,11 @@ namespace PELDEBEX.ServerCluster.Application {
       RemotingServices.Marshal(new CustomReportDB(asyncRequestCache, serverSharedSettings), "CustomReportDB",
         typeof(ICustomReportDB));
 
-      var categoryService1 = applicationContext.GetObject<PELDEBEX.ServerCluster.Module.ICategoryService>();
+      var moduleCategoryService = applicationContext.GetObject<PELDEBEX.ServerCluster.Module.ICategoryService>();
       var phoneNumberService = applicationContext.GetObject<IPhoneNumberService>();
       var postAddressService = applicationContext.GetObject<IPostAddressService>();
       RemotingServices.Marshal(
-        new CustomReport1DB(asyncRequestCache, categoryService1, contactMetaService, contactService, entityRelationService, phoneNumberService,
+        new CustomReport1DB(asyncRequestCache, moduleCategoryService, contactMetaService, contactService, entityRelationService, phoneNumberService,
           postAddressService), "CustomReport1DB", typeof(ICustomReport1DB));
 
       var projectService = applicationContext.GetObject<PELDEBEX.ServerCluster.Module.IProjectService>();
@@ -562,12 +562,12 @@ namespace PELDEBEX.ServerCluster.Application {
         applicationContext.GetObject<IQuickBooksContactHeaderPairRepositoryService>("QuickBooksContactHeaderPairRepositoryService");
       var quickBooksEntityMetaRepositoryService =
         applicationContext.GetObject<IQuickBooksContactHeaderPairRepositoryService>("QuickBooksContactHeaderPairRepositoryService");
-      var contactService2 = applicationContext.GetObject<PELDEBEX.ServerCluster.Client.IContactService>();
+      var clientContactService = applicationContext.GetObject<PELDEBEX.ServerCluster.Client.IContactService>();
       var contactToCompanyDateRangeService = applicationContext.GetObject<IContactToCompanyDateRangeService>();
 
 
       RemotingServices.Marshal(
-        new ContactDB(entityRelationService, asyncRequestCache, contactService2,
+        new ContactDB(entityRelationService, asyncRequestCache, clientContactService,
           contactService,
           taskToContactService, opportunityToContactService,
           invoiceToContactService, waybillToContactService,
@@ -577,10 +577,10 @@ namespace PELDEBEX.ServerCluster.Application {
           quickBooksHeaderPairRepositoryService, quickBooksEntityMetaRepositoryService, contactToCompanyDateRangeService), "ContactDB",
         typeof(IContactDB));
 
-      var companyService2 = applicationContext.GetObject<PELDEBEX.ServerCluster.Client.ICompanyService>();
+      var clientCompanyService = applicationContext.GetObject<PELDEBEX.ServerCluster.Client.ICompanyService>();
 
       RemotingServices.Marshal(
-        new CompanyDB(entityRelationService, asyncRequestCache, companyService2,
+        new CompanyDB(entityRelationService, asyncRequestCache, clientCompanyService,
           taskToCompanyService, opportunityToCompanyService,
           invoiceToCompanyService, waybillToCompanyService,
           ticketToCompanyService, noteToCompanyService,
@@ -612,8 +612,8 @@ namespace PELDEBEX.ServerCluster.Application {
         typeof(ISMSMainDB));
 
       var smsDetailService = applicationContext.GetObject<ISMSDetailService>("SMSDetailService");
-      var sMSMessageSendService = applicationContext.GetObject<ISMSMessageSendService>();
-      RemotingServices.Marshal(new SMSDetailDB(smsDetailService, sMSMessageSendService), "SMSDetailDB",
+      var smsMessageSendService = applicationContext.GetObject<ISMSMessageSendService>();
+      RemotingServices.Marshal(new SMSDetailDB(smsDetailService, smsMessageSendService), "SMSDetailDB",
         typeof(ISMSDetailDB));
 
       RemotingServices.Marshal(
@@ -635,10 +635,10 @@ namespace PELDEBEX.ServerCluster.Application {
           userService, invoiceBaseService, reportingHelperService), "InvoiceReportDB",
         typeof(IInvoiceReportDB));
 
-      var entityRelationService1 = applicationContext.GetObject<PELDEBEX.ServerCluster.Relation.IEntityRelationService>();
+      var relationEntityRelationService = applicationContext.GetObject<PELDEBEX.ServerCluster.Relation.IEntityRelationService>();
       RemotingServices.Marshal(
         new OpportunityReportDB(asyncRequestCache, opportunityService, contactService, projectService,
-          entityRelationService1, opportunityMetaService, contactMetaService, projectMetaService,
+          relationEntityRelationService, opportunityMetaService, contactMetaService, projectMetaService,
           reportingHelperService), "OpportunityReportDB", typeof(IOpportunityReportDB));
 
       RemotingServices.Marshal(new LocalSettingDB(localAppSettingsDao), "LocalSettingDB",
@@ -672,22 +672,22 @@ namespace PELDEBEX.ServerCluster.Application {
       RemotingConfiguration.RegisterWellKnownServiceType(typeof(PELDEBEX.ServerCluster.Application.Catalog.CatalogStore), "CatalogStore", WellKnownObjectMode.Singleton);
 
       var bufferedEventTarget = applicationContext.GetObject<IBufferedEventTarget>("MessageServerEventTarget");
-      var bufferedEventSource1 = applicationContext.GetObject<IBufferedEventSource>("ItemNewEventSource");
+      var itemNewEventSource = applicationContext.GetObject<IBufferedEventSource>("ItemNewEventSource");
 
-      var buffedEventSourceList = new List<IBufferedEventSource> { bufferedEventSource1 };
-      var buffedEventMonitor = new BufferedEventMonitor("ItemNewEventMonitor", bufferedEventTarget, buffedEventSourceList);
-      buffedEventMonitor.Start();
+      var itemNewEventSources = new List<IBufferedEventSource> { itemNewEventSource };
+      var itemNewEventMonitor = new BufferedEventMonitor("ItemNewEventMonitor", bufferedEventTarget, itemNewEventSources);
+      itemNewEventMonitor.Start();
 
-      var bufferedEventMonitor2 = applicationContext.GetObject<IBufferedEventMonitor>("SharingEventMonitor");
+      var sharingEventMonitor = applicationContext.GetObject<IBufferedEventMonitor>("SharingEventMonitor");
 
-      bufferedEventMonitor2.Start();
+      sharingEventMonitor.Start();
 
-      var bufferedEventMonitor3 = applicationContext.GetObject<IBufferedEventMonitor>("SyncAccountEventMonitor");
-      bufferedEventMonitor3.Start();
+      var syncAccountEventMonitor = applicationContext.GetObject<IBufferedEventMonitor>("SyncAccountEventMonitor");
+      syncAccountEventMonitor.Start();
 
-      var bufferedEventMonitor4 =
+      var reminderEventMonitor =
         applicationContext.GetObject<IBufferedEventMonitor>("ReminderEventMonitor");
-      bufferedEventMonitor4.Start();
+      reminderEventMonitor.Start();
     }
 
     private void RemoteDBObjects() {
@@ -710,7 +710,7 @@ namespace PELDEBEX.ServerCluster.Application {
       availableBroadcast.Start();
     }
 
-    private void StopEmailServer() {
+    private void StopServicesBroadcast() {
       availableBroadcast.Stop();
     }
 
