@@ -33,7 +33,7 @@ namespace PELDEBEX.AppServer.Tests
         {
             ["ContactReportDB"] = (c, contact) =>
             {
-                c.GetObject<IServerSettingDao>().SaveOrUpdate(new ServerSetting { Key = ServerSettingKey.PhysicalSql, Value = "," });
+                c.GetObject<IServerSettingDao>().SaveOrUpdate(new ServerSetting { Key = ServerSettingKey.ReportMultipleSelectSeparator, Value = "," });
                 Sql("INSERT INTO contract VALUES (@k); INSERT INTO document (id, contractid) VALUES (@d, @k);" +
                     " INSERT INTO department VALUES (@p, @x, 1); INSERT INTO contracttocontact VALUES (@k, @p, @x, @c);" +
                     " INSERT INTO accounting VALUES (@d, NULL, @x, 12.5), (@d, @c, NULL, 7.25), (@d, @c, NULL, 7.25)", contact.Id);

@@ -218,11 +218,11 @@ namespace PELDEBEX.AppServer.Tests
             var user = LoginTests.NewUser("Eve Ernst", "pw", true);
             var db = new ServerSettingDB(_context.GetObject<IPermissionService>());
 
-            db.SaveOrUpdate(new ServerSetting { Key = ServerSettingKey.PhysicalSql, Value = ";" });
-            db.SaveOrUpdate(new ServerSetting { Key = ServerSettingKey.PhysicalSql, Value = "|" });
-            Assert.Equal("|", db.Get(ServerSettingKey.PhysicalSql).Value);
-            db.Delete(ServerSettingKey.PhysicalSql);
-            Assert.Null(db.Get(ServerSettingKey.PhysicalSql));
+            db.SaveOrUpdate(new ServerSetting { Key = ServerSettingKey.ReportMultipleSelectSeparator, Value = ";" });
+            db.SaveOrUpdate(new ServerSetting { Key = ServerSettingKey.ReportMultipleSelectSeparator, Value = "|" });
+            Assert.Equal("|", db.Get(ServerSettingKey.ReportMultipleSelectSeparator).Value);
+            db.Delete(ServerSettingKey.ReportMultipleSelectSeparator);
+            Assert.Null(db.Get(ServerSettingKey.ReportMultipleSelectSeparator));
 
             var queue = ProcessMessage.QueueFactory.GetQueue(ConfigurationManager.AppSettings["ClusterName"]);
             var sent = Enumerable.Range(0, 3).Select(i => (MessageEventArgs)queue.Receive(TimeSpan.FromSeconds(5)).Body).ToList();

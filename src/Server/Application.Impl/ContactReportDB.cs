@@ -71,7 +71,7 @@ namespace PELDEBEX.ServerCluster.Application
         }
         private CustomReport CreateReport(IProgress<AsyncRequestProgress> progress = null, CancellationToken cancellationToken = default(CancellationToken))
         {
-            string holderJoiningCharacter = _serverSettingDao.Get(ServerSettingKey.PhysicalSql).Value ?? @",";
+            string holderJoiningCharacter = _serverSettingDao.Get(ServerSettingKey.ReportMultipleSelectSeparator).Value ?? @",";
             IDictionary<string, ContactMeta> contactMetaDict = GetContactMetaDictionary();
             IDictionary<Guid, string> ownerDict = GetOwnerDictionary();
 

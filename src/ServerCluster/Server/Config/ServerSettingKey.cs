@@ -6,6 +6,6 @@ namespace PELDEBEX.ServerCluster.Server.Config
     public static class ServerSettingKey
     {
         /// <summary>The text that joins the values of a multiple-select field in the contact report ("," when unset).</summary>
-        public const string PhysicalSql = "Report_MultipleSelectSeparator";
+        public const string ReportMultipleSelectSeparator = "Report_MultipleSelectSeparator";
     }
 }
