@@ -22,11 +22,11 @@ namespace PELDEBEX.ServerCluster.Application
         /// </summary>
         private bool _interruptRequested;
 
-        private readonly object _interruptRequestedStorage;
+        private readonly object _interruptRequestedLock;
 
         public AvailableBroadcast(IApplicationServerConfiguration applicationServerConfiguration)
         {
-            _interruptRequestedStorage = new object();
+            _interruptRequestedLock = new object();
             _applicationServerConfiguration = applicationServerConfiguration;
             _timer = new Timer(2000); // 2 seconds per time sending available message.
             _timer.Elapsed += timer_Elapsed;
@@ -55,7 +55,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             get
             {
-                using (TimedLock.Lock(_interruptRequestedStorage))
+                using (TimedLock.Lock(_interruptRequestedLock))
                 {
                     return _interruptRequested;
                 }
@@ -63,7 +63,7 @@ namespace PELDEBEX.ServerCluster.Application
 
             set
             {
-                using (TimedLock.Lock(_interruptRequestedStorage))
+                using (TimedLock.Lock(_interruptRequestedLock))
                 {
                     _interruptRequested = value;
                 }

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 
 namespace DelegateSupport
 {
-	internal class DelegateFactory : object
+	internal class DelegateFactory
 	{
 		internal delegate void ObjectCallback(object o);
 		

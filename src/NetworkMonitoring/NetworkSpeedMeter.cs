@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace NetworkMonitoring
 {
-	internal class NetworkSpeedMeter : object
+	internal class NetworkSpeedMeter
 	{
 		private string _ipAddress;
 		private DateTime _previousWork;
