@@ -83,7 +83,7 @@ namespace PELDEBEX.ServerCluster.Application
             logger.LogDebug("calling fileTransfer OpenReadFile binaryfileid:{0}", binaryFileId);
             try
             {
-                IPAddress clientIP = (IPAddress)CallContext.GetData("ClientIPAddress");
+                IPAddress clientIP = (IPAddress)CallContext.GetData(PELDEBEX.Utils.Common.Constants.ClientIpAddress);
                 return OpenReadFile(binaryFileId, clientIP, out fileSize, out fileName);
             }
             catch (Exception ex)
@@ -103,7 +103,7 @@ namespace PELDEBEX.ServerCluster.Application
         string IFileTransferServer.OpenReadFile(string fileName, out long fileSize)
         {
             logger.LogDebug("calling fileTransfer OpenReadFile fileName:{0}", fileName);
-            IPAddress clientIP = (IPAddress)CallContext.GetData("ClientIPAddress");
+            IPAddress clientIP = (IPAddress)CallContext.GetData(PELDEBEX.Utils.Common.Constants.ClientIpAddress);
             return OpenReadFile(fileName, clientIP, out fileSize);
         }
 
