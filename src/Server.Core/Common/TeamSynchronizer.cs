@@ -35,7 +35,7 @@ namespace PELDEBEX.ServerCluster.Application
 /// 
 /// Class Name: TeamSynchronizer
 /// 
-/// Prensents a wrapper thread for starting the process.
+/// Presents a wrapper thread for starting the process.
 /// 
 /// 
 /// </summary>

@@ -91,11 +91,11 @@ namespace PELDEBEX.ServerCluster.Application
         /// <param name="messageKey">日志描述信息</param>
         public static void Record(EventLogType type, String messageKey, Guid userId, params string[] paramData)
         {
-            var p = Instance;
+            var instance = Instance;
             var log = new EventLog(type, messageKey, userId, paramData);
-            p.Insert(log);
-            if(p.IsSendMessageToClient || paramData.Length < 2 || paramData.Length > 1 && paramData[1].IndexOf("Shared", StringComparison.OrdinalIgnoreCase) == -1)
-                p.SendMessage(Event.MessageType.EventLog, EventLogMessageType.Insert, log, userId, userId);
+            instance.Insert(log);
+            if(instance.IsSendMessageToClient || paramData.Length < 2 || paramData.Length > 1 && paramData[1].IndexOf("Shared", StringComparison.OrdinalIgnoreCase) == -1)
+                instance.SendMessage(Event.MessageType.EventLog, EventLogMessageType.Insert, log, userId, userId);
         }
         #endregion
     }

@@ -19,7 +19,7 @@ namespace PELDEBEX.ServerCluster.Application
 
         #region Delegate
 
-        private ProgressEventDlg OnFileTransfered = delegate { };
+        private ProgressEventDlg OnFileTransferred = delegate { };
 
         #endregion
 
@@ -128,11 +128,11 @@ namespace PELDEBEX.ServerCluster.Application
 
         public event ProgressEventDlg OnProgress
         {
-            add { OnFileTransfered += value; }
+            add { OnFileTransferred += value; }
             remove
             {
-                if (OnFileTransfered != null)
-                    OnFileTransfered -= value;
+                if (OnFileTransferred != null)
+                    OnFileTransferred -= value;
             }
         }
 

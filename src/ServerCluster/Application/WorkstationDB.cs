@@ -12,7 +12,7 @@ namespace PELDEBEX.ServerCluster.Application
     {
         #region Delegate
 
-        private ProgressEventDlg OnFileTransfered = delegate { };
+        private ProgressEventDlg OnFileTransferred = delegate { };
 
         #endregion
 
@@ -44,11 +44,11 @@ namespace PELDEBEX.ServerCluster.Application
         /// </summary>
         public event ProgressEventDlg OnProgress
         {
-            add { OnFileTransfered += value; }
+            add { OnFileTransferred += value; }
             remove
             {
-                if (OnFileTransfered != null)
-                    OnFileTransfered -= value;
+                if (OnFileTransferred != null)
+                    OnFileTransferred -= value;
             }
         }
             

@@ -64,10 +64,10 @@ namespace PELDEBEX.ServerCluster.Application
                 {
                     ctx.RollbackTransaction();
                     Guid userId = CheckRights.GetUserIdFromSessionId(ctx, SessionContext.getSessionContext().SessionId);
-                    String strExceptionMsg = CheckRights.GetTransactionExceptionMessage(userId, "insert",
+                    String exceptionMessage = CheckRights.GetTransactionExceptionMessage(userId, "insert",
                                                                             GetType().Name);
-                    m_logger.Error(strExceptionMsg);
-                    throw new TransactionException(strExceptionMsg, te);
+                    m_logger.Error(exceptionMessage);
+                    throw new TransactionException(exceptionMessage, te);
                 }
             }
         }
