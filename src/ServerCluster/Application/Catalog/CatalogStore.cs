@@ -18,11 +18,11 @@ namespace PELDEBEX.ServerCluster.Application.Catalog
         {
             lock (_syncObj)
             {
-                Dictionary<Guid, Guid> dic = GetDictionary(catalog);
-                if (!dic.ContainsKey(key))
-                    dic.Add(key, value);
+                Dictionary<Guid, Guid> entries = GetDictionary(catalog);
+                if (!entries.ContainsKey(key))
+                    entries.Add(key, value);
                 else
-                    dic[key] = value;
+                    entries[key] = value;
             }
         }
 
@@ -30,9 +30,9 @@ namespace PELDEBEX.ServerCluster.Application.Catalog
         {
             lock (_syncObj)
             {
-                Dictionary<Guid, Guid> dic = GetDictionary(catalog);
-                if (dic.ContainsKey(key))
-                    return dic[key];
+                Dictionary<Guid, Guid> entries = GetDictionary(catalog);
+                if (entries.ContainsKey(key))
+                    return entries[key];
                 else
                     return null;
             }
@@ -42,18 +42,18 @@ namespace PELDEBEX.ServerCluster.Application.Catalog
         {
             lock (_syncObj)
             {
-                Dictionary<Guid, Guid> dic = GetDictionary(catalog);
-                if (dic.ContainsKey(key))
-                    dic.Remove(key);
+                Dictionary<Guid, Guid> entries = GetDictionary(catalog);
+                if (entries.ContainsKey(key))
+                    entries.Remove(key);
             }
         }
 
-        private Dictionary<Guid, Guid> GetDictionary(CatalogType c)
+        private Dictionary<Guid, Guid> GetDictionary(CatalogType catalog)
         {
-            if (!_dict.ContainsKey(c))
-                _dict.Add(c, new Dictionary<Guid, Guid>());
+            if (!_dict.ContainsKey(catalog))
+                _dict.Add(catalog, new Dictionary<Guid, Guid>());
 
-            return _dict[c];
+            return _dict[catalog];
         }
 
         public override object InitializeLifetimeService()//为了保证可以永久保存
