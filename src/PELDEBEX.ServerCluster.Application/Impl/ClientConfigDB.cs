@@ -8,10 +8,10 @@ namespace PELDEBEX.ServerCluster.Application
 {
     public class ClientConfigDB : MarshalByRefObject, IClientConfigDB
     {
-        public object GetConfig(ClientConfigType t)
+        public object GetConfig(ClientConfigType configType)
         {
             using (var access = Access.NewAccess(AccessType.Readonly))
-                return ClientConfigOps.ReadConfig(access, t);
+                return ClientConfigOps.ReadConfig(access, configType);
         }
     }
 }

@@ -4,6 +4,6 @@ namespace PELDEBEX.ServerCluster.Client
 {
     public interface IClientConfigDB
     {
-        object GetConfig(ClientConfigType t);
+        object GetConfig(ClientConfigType configType);
     }
 }
