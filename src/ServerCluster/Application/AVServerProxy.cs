@@ -19,7 +19,7 @@ namespace PELDEBEX.ServerCluster.Application
         private readonly AudioVisual.IAVServer m_proxyObj;
         #endregion
 
-        #region Constructs
+        #region Constructors
         public AVServerProxy(AudioVisual.IAVServer avServer)
         {
             try
