@@ -15,7 +15,7 @@ namespace PELDEBEX.ServerCluster.Application
     {
         #region Delegate
 
-        private ProgressEventDlg OnFileTransfered = delegate { };
+        private ProgressEventDlg OnFileTransferred = delegate { };
 
         #endregion
 
@@ -234,11 +234,11 @@ namespace PELDEBEX.ServerCluster.Application
 
         public event ProgressEventDlg OnProgress
         {
-            add { OnFileTransfered += value; }
+            add { OnFileTransferred += value; }
             remove
             {
-                if (OnFileTransfered != null)
-                    OnFileTransfered -= value;
+                if (OnFileTransferred != null)
+                    OnFileTransferred -= value;
             }
         }
 
