@@ -459,8 +459,8 @@ namespace PELDEBEX.ServerCluster.Application
 
         private void SessionIdleCheckLoop()
         {
-            var sessionIdslist = new List<Guid>();
-            var sessionItemlist = new List<SessionInfo>();
+            var idleSessionIds = new List<Guid>();
+            var sessions = new List<SessionInfo>();
             while (true)
             {
                 try
@@ -468,13 +468,13 @@ namespace PELDEBEX.ServerCluster.Application
                     Logger.LogDebug("SessionIdleCheckLoop()");
 
                     //Clear out idle sessions
-                    sessionIdslist.Clear();
-                    sessionItemlist.Clear();
+                    idleSessionIds.Clear();
+                    sessions.Clear();
                     _rwLock.AcquireWriterLock(TimeOut);
                     try
                     {
-                        sessionItemlist.AddRange(_activeTable.Values);
-                        foreach (SessionInfo item in sessionItemlist)
+                        sessions.AddRange(_activeTable.Values);
+                        foreach (SessionInfo item in sessions)
                         {
                             if ((item.IsFirstPing && (item.GetLastActiveTime().Add(SessionMaxFirstPingIdle) < _dateTime.UtcNow))
                                     || ((!item.IsFirstPing) && (item.GetLastActiveTime().Add(SessionMaxIdleTime) < _dateTime.UtcNow)))
@@ -484,7 +484,7 @@ namespace PELDEBEX.ServerCluster.Application
                                 Guid sessionId = item.GetSessionId();
                                 Logger.LogDebug("--> ClearSession({SessionId})", sessionId);
                                 _activeTable.Remove(sessionId);
-                                sessionIdslist.Add(sessionId);
+                                idleSessionIds.Add(sessionId);
                             }
                         }
                     }
@@ -493,17 +493,17 @@ namespace PELDEBEX.ServerCluster.Application
                         _rwLock.ReleaseWriterLock();
                     }
 
-                    if (sessionIdslist.Count == 0)
+                    if (idleSessionIds.Count == 0)
                         continue;
 
-                    foreach (var sessionId in sessionIdslist)
+                    foreach (var sessionId in idleSessionIds)
                     {
                         MessageServer.RemoveClient(sessionId);
                     }
 
                     using (var access = Access.NewAccess("ApplicationServer"))
                     {
-                        foreach (Guid sessionId in sessionIdslist)
+                        foreach (Guid sessionId in idleSessionIds)
                         {
                             Logger.LogDebug("--> DeleteBySessionId({SessionId})", sessionId);
                             try
