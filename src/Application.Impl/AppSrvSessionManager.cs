@@ -401,10 +401,10 @@ namespace PELDEBEX.ServerCluster.Application
             return new MessageEventArgs(MessageType.ClientLogin, loginRecord) { SessionId = otherSessionId };
         }
 
-        private void ClearSession(Guid sessionId, bool singleLoginMode)
+        private void ClearSession(Guid sessionId, bool acquireWriterLock)
         {
             Logger.LogDebug("--> ClearSession({SessionId})", sessionId);
-            if (singleLoginMode)
+            if (acquireWriterLock)
             {
                 _rwLock.AcquireWriterLock(TimeOut);
                 try
