@@ -81,7 +81,7 @@ namespace PELDEBEX.ServerCluster.Application {
         logger.LogInformation("E-mail gateway queue started.");
         StartChannelCS();
         logger.LogInformation("Remoting channel registered.");
-        StartAccount();
+        PublishRemoteObjects();
         StartTaskReminder();
         ServicesBroadcast();
         CleanUp.InstanceOf();
@@ -117,7 +117,7 @@ namespace PELDEBEX.ServerCluster.Application {
       }
     }
 
-    private void StartAccount() {
+    private void PublishRemoteObjects() {
       RemoteBaseObjects();
       RemoteServerObjects();
       RemoteDBObjects();
