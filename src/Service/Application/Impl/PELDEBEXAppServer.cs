@@ -704,9 +704,9 @@ namespace PELDEBEX.ServerCluster.Application {
 
 
     private void ServicesBroadcast() {
-      var localAppSettingsDao =
+      var configurationManager =
         (IConfigurationManager)ContextRegistry.GetContext().GetObject("LocalAppSettingsDao");
-      availableBroadcast = new AvailableBroadcast(localAppSettingsDao.ApplicationServerDB.Config);
+      availableBroadcast = new AvailableBroadcast(configurationManager.ApplicationServerDB.Config);
       availableBroadcast.Start();
     }
 
