@@ -174,7 +174,7 @@ namespace PELDEBEX.ServerCluster.Application
                 if (shortUser == null) throw new ApplicationException(Constants.ErrorUserCannotBeFound + userName);
                 if (!shortUser.IsEnabled)
                     throw new ApplicationException(Constants.ErrorUserIsLockedOut + userName +
-                        Constants.CContactSystemAdmin);
+                        Constants.ContactSystemAdmin);
                 return shortUser.Id;
             }
         }

@@ -24,7 +24,7 @@ namespace PELDEBEX.Utils.Common
         public const string ErrorOfRetrievingData = "The data of the request could not be retrieved.";
         public const string ErrorUserCannotBeFound = "The user cannot be found: ";
         public const string ErrorUserIsLockedOut = "The user is locked out: ";
-        public const string CContactSystemAdmin = ". Please contact your system administrator.";
+        public const string ContactSystemAdmin = ". Please contact your system administrator.";
 
         public static readonly string ToEmailGatewayServerMsmqName = Setting(nameof(ToEmailGatewayServerMsmqName), @".\private$\PELDEBEX.EmailGateway");
         public static readonly string ToClientMsmqName = Setting(nameof(ToClientMsmqName), @".\private$\PELDEBEX.Client");
