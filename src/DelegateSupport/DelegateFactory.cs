@@ -22,16 +22,16 @@ namespace DelegateSupport
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void CreateDelegates(int typeToken)
 		{
-			Type t = ManifestModule.ResolveType(0x02000000 + typeToken);
-			MethodInfo m; foreach (FieldInfo fi in t.GetFields())
+			Type delegateType = ManifestModule.ResolveType(0x02000000 + typeToken);
+			MethodInfo method; foreach (FieldInfo field in delegateType.GetFields())
 			{
-		        m = (MethodInfo)ManifestModule.ResolveMethod(fi.MetadataToken + 0x06000000);
+		        method = (MethodInfo)ManifestModule.ResolveMethod(field.MetadataToken + 0x06000000);
 		        
-				fi.SetValue(
+				field.SetValue(
 					null,
 					Delegate.CreateDelegate(
-						t,
-						m)
+						delegateType,
+						method)
 				);
 			}
 		}

@@ -19,12 +19,11 @@ namespace PELDEBEX.ServerCluster.Application
         internal static void ResolveDelegates(int typeToken)
         {
             Type delegateType = AssemblyModule.ResolveType(0x02000000 + typeToken);
-            FieldInfo[] fs = delegateType.GetFields();
-            foreach (FieldInfo f in fs)
+            foreach (FieldInfo field in delegateType.GetFields())
             {
-                MethodInfo m = (MethodInfo)
-                    AssemblyModule.ResolveMethod(0x06000000 + f.MetadataToken);
-                f.SetValue(null, Delegate.CreateDelegate(delegateType, m));
+                MethodInfo method = (MethodInfo)
+                    AssemblyModule.ResolveMethod(0x06000000 + field.MetadataToken);
+                field.SetValue(null, Delegate.CreateDelegate(delegateType, method));
             }
 
         } 
