@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 
 namespace DelegateSupport
 {
-	internal class DelegateFactory : object
+	internal class DelegateFactory
 	{
 		internal delegate void ObjectCallback(object o);
 		
@@ -20,18 +20,18 @@ namespace DelegateSupport
 
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void CreateDelegates(int typemdt)
+		internal static void CreateDelegates(int typeToken)
 		{
-			Type t = ManifestModule.ResolveType(0x02000000 + typemdt);
-			MethodInfo m; foreach (FieldInfo fi in t.GetFields())
+			Type delegateType = ManifestModule.ResolveType(0x02000000 + typeToken);
+			MethodInfo method; foreach (FieldInfo field in delegateType.GetFields())
 			{
-		        m = (MethodInfo)ManifestModule.ResolveMethod(fi.MetadataToken + 0x06000000);
+		        method = (MethodInfo)ManifestModule.ResolveMethod(field.MetadataToken + 0x06000000);
 		        
-				fi.SetValue(
+				field.SetValue(
 					null,
 					Delegate.CreateDelegate(
-						t,
-						m)
+						delegateType,
+						method)
 				);
 			}
 		}

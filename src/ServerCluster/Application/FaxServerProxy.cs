@@ -15,11 +15,11 @@ namespace PELDEBEX.ServerCluster.Application
     {
         #region Delegate
 
-        private ProgressEventDlg OnFileTransfered = delegate { };
+        private ProgressEventDlg OnFileTransferred = delegate { };
 
         #endregion
 
-        #region Fileds
+        #region Fields
 
         private static readonly log4net.ILog m_logger = log4net.LogManager
                                                                .GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
@@ -234,11 +234,11 @@ namespace PELDEBEX.ServerCluster.Application
 
         public event ProgressEventDlg OnProgress
         {
-            add { OnFileTransfered += value; }
+            add { OnFileTransferred += value; }
             remove
             {
-                if (OnFileTransfered != null)
-                    OnFileTransfered -= value;
+                if (OnFileTransferred != null)
+                    OnFileTransferred -= value;
             }
         }
 

@@ -10,7 +10,7 @@ namespace PELDEBEX.ServerCluster.Application
 {
     public class RecordingDB : MarshalByRefObject, IRecordingDB
     {
-        #region Fileds
+        #region Fields
 
         private static readonly log4net.ILog m_logger = log4net.LogManager
                                                                .GetLogger(System.Reflection.MethodBase.
@@ -19,7 +19,7 @@ namespace PELDEBEX.ServerCluster.Application
 
         #region Delegate
 
-        private ProgressEventDlg OnFileTransfered = delegate { };
+        private ProgressEventDlg OnFileTransferred = delegate { };
 
         #endregion
 
@@ -128,11 +128,11 @@ namespace PELDEBEX.ServerCluster.Application
 
         public event ProgressEventDlg OnProgress
         {
-            add { OnFileTransfered += value; }
+            add { OnFileTransferred += value; }
             remove
             {
-                if (OnFileTransfered != null)
-                    OnFileTransfered -= value;
+                if (OnFileTransferred != null)
+                    OnFileTransferred -= value;
             }
         }
 
