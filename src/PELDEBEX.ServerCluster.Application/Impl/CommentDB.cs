@@ -9,7 +9,7 @@ namespace PELDEBEX.ServerCluster.Application
     {
         public IList<Comment> GetComments(Object.Entity entity)
         {
-            return CommentOps.GetComents(entity);
+            return CommentOps.GetComments(entity);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace PELDEBEX.ServerCluster.Client
     /// <summary>Data access for the comments of entities.</summary>
     public static class CommentOps
     {
-        public static IList<Comment> GetComents(Object.Entity entity)
+        public static IList<Comment> GetComments(Object.Entity entity)
         {
             using (var access = Access.NewAccess())
             {
