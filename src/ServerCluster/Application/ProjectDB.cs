@@ -93,9 +93,9 @@ namespace PELDEBEX.ServerCluster.Application
       {
          _projectService.Delete(projectId);
       }
-      public void SetDisable(IList<Guid> projectIds, bool ifDisable)
+      public void SetDisable(IList<Guid> projectIds, bool disabled)
       {
-         _projectService.SetDisable(projectIds, ifDisable);
+         _projectService.SetDisable(projectIds, disabled);
       }
       public IList<ProjectParticipant> FindAllProjectParticipants(Guid userId)
       {

@@ -15,7 +15,7 @@ namespace PELDEBEX.ServerCluster.Client
         ProjectLong Insert(ProjectLong projectLong);
         void Update(ProjectLong project);
         void Delete(Guid projectId);
-        void SetDisable(IList<Guid> projectIds, bool ifDisable);
+        void SetDisable(IList<Guid> projectIds, bool disabled);
         IList<ProjectParticipant> FindAllProjectParticipants(Guid userId);
         IList<ProjectParticipant> FindAllParticipantsFromProjectId(Guid projectId);
         void MoveParticipants(Project sourceProject, Project destProject, List<ProjectParticipant> projectParticipants);

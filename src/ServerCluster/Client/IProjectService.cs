@@ -13,7 +13,7 @@ namespace PELDEBEX.ServerCluster.Client
         ProjectLong Save(ProjectLong projectLong, bool sendNotifyEmail, bool isSync);
         void Update(ProjectLong projectLong);
         IList<Project> LoadAllByIds(IList<Guid> projectIds);
-        void SetDisable(IList<Guid> projectIds, bool ifDisable);
+        void SetDisable(IList<Guid> projectIds, bool disabled);
         void MoveParticipants(Project sourceProject, Project destProject, List<ProjectParticipant> projectParticipants);
         void InsertParticipants(Project project, List<ProjectParticipant> projectParticipants);
         void RemoveParticipants(Project project, List<ProjectParticipant> projectParticipants);

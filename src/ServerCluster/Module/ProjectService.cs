@@ -60,13 +60,13 @@ namespace PELDEBEX.ServerCluster.Module
             InTransaction(access => EntityDao<ProjectParticipant>.DeleteWhere(access, "ProjectId = @projectId", new Parameters { { "@projectId", id } }));
         }
 
-        public void SetDisable(IList<Guid> projectIds, bool ifDisable)
+        public void SetDisable(IList<Guid> projectIds, bool disabled)
         {
             InTransaction(access =>
             {
                 foreach (var project in EntityDao<Project>.LoadWhere(access, "Id = ANY(@ids)", new Parameters { { "@ids", projectIds.ToArray() } }))
                 {
-                    project.IsDisabled = ifDisable;
+                    project.IsDisabled = disabled;
                     EntityDao<Project>.Update(access, project);
                 }
             });
