@@ -2,7 +2,7 @@ using System;
 
 namespace PELDEBEX.ServerCluster.Extension
 {
-    /// <summary>The custom-field values of a opportunity.</summary>
+    /// <summary>The custom-field values of an opportunity.</summary>
     [Serializable]
     public class OpportunityExtension : ObjectExtension
     {
