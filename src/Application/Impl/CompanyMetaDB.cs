@@ -17,12 +17,12 @@ namespace PELDEBEX.ServerCluster.Application
 
         public IList<CompanyMeta> LoadAll()
         {
-            return ((IMetaService<CompanyMeta>)companyMetaService).LoadAll(false);
+            return companyMetaService.LoadAll(false);
         }
 
         public UpdateBag<CompanyMeta> Update(UpdateBag<CompanyMeta> companyMetas)
         {
-            return ((IMetaService<CompanyMeta>)companyMetaService).Update(companyMetas);
+            return companyMetaService.Update(companyMetas);
         }
 
         public override object InitializeLifetimeService()

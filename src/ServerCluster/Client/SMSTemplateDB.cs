@@ -22,12 +22,12 @@ namespace PELDEBEX.ServerCluster.Client
 
         public IList<MessageTemplate> LoadAll()
         {
-            return ((IObjectService<MessageTemplate, Guid>)m_entityService).LoadAll();
+            return m_entityService.LoadAll();
         }
 
         public void Delete(Guid id)
         {
-            ((IObjectService<MessageTemplate, Guid>)m_entityService).Delete(id);
+            m_entityService.Delete(id);
         }
 
         #endregion Methods

@@ -26,12 +26,12 @@ namespace PELDEBEX.ServerCluster.Client
         }
         public IList<TaskTemplateList> LoadAll()
         {
-            return ((IObjectService<TaskTemplateList, Guid>)m_entityService).LoadAll();
+            return m_entityService.LoadAll();
         }
 
         public void Delete(Guid id)
         {
-            ((IObjectService<TaskTemplateList, Guid>)m_entityService).Delete(id);
+            m_entityService.Delete(id);
         }
 
         #endregion Methods

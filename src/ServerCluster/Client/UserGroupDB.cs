@@ -21,12 +21,12 @@ namespace PELDEBEX.ServerCluster.Client
 
         public IList<UserGroup> LoadAll()
         {
-            return ((IObjectService<UserGroup, Guid>)m_entityService).LoadAll();
+            return m_entityService.LoadAll();
         }
 
         public void Delete(Guid id)
         {
-            ((IObjectService<UserGroup, Guid>)m_entityService).Delete(id);
+            m_entityService.Delete(id);
         }
 
         #endregion Methods
