@@ -55,7 +55,7 @@ namespace PELDEBEX.ServerCluster.Application
         public string GetNewInvoiceNumber(InvoiceType type)
         {
             InvoiceNumber invoiceNumber = this.LoadAll().SingleOrDefault(e => e.Type == type);
-            if(invoiceNumber == default(InvoiceNumber))
+            if(invoiceNumber == null)
             {
                 return string.Empty;
             }
@@ -67,9 +67,7 @@ namespace PELDEBEX.ServerCluster.Application
                 number = Convert.ToInt32(access.ExecuteScalar("UPDATE " + EntityDao<InvoiceNumber>.TableName + " SET Number = Number + 1 WHERE Id = @id RETURNING Number - 1",
                     new Parameters { { "@id", invoiceNumber.Id } }));
             }
-            string result = number.ToString();
-
-            return result;
+            return number.ToString();
         }
 
         public override object InitializeLifetimeService()

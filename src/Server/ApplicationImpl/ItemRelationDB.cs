@@ -24,23 +24,23 @@ namespace PELDEBEX.ServerCluster.Application
 
         public IList<ItemRelation> ListAll(ItemType itemType, Guid itemId)
         {
-            var itemRelation = m_itemRelationService.ListAll(itemType, itemId);
-            LargeQuery.HandleCustomList<ItemRelation>(itemRelation);
-            return itemRelation;
+            var relations = m_itemRelationService.ListAll(itemType, itemId);
+            LargeQuery.HandleCustomList<ItemRelation>(relations);
+            return relations;
         }
 
         public IList<ItemRelation> ListAll(Guid userId, ItemType itemType, Guid itemId)
         {
-            var itemRelation = m_itemRelationService.ListAll(userId, itemType, itemId);
-            LargeQuery.HandleCustomList<ItemRelation>(itemRelation);
-            return itemRelation;
+            var relations = m_itemRelationService.ListAll(userId, itemType, itemId);
+            LargeQuery.HandleCustomList<ItemRelation>(relations);
+            return relations;
         }
 
         public IList<ItemRelation> ListAllShared(Guid userId, ItemType itemType, Guid itemId)
         {
-            var itemRelation = m_itemRelationService.ListAllShared(userId, itemType, itemId);
-            LargeQuery.HandleCustomList<ItemRelation>(itemRelation);
-            return itemRelation;
+            var relations = m_itemRelationService.ListAllShared(userId, itemType, itemId);
+            LargeQuery.HandleCustomList<ItemRelation>(relations);
+            return relations;
         }
 
         public bool Contains(EntityType entityType, Guid entityId, ItemType itemType,
