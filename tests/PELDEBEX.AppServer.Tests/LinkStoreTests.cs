@@ -107,12 +107,12 @@ namespace PELDEBEX.AppServer.Tests
             Insert("Sales", root, friend);
             var archive = Insert("Archive", root, friend);
             var leads = Insert("Leads", archive, friend);
-            var privat = Insert("Private", root);
+            var unshared = Insert("Private", root);
             var before = DateTime.Now;
 
             db.Delete(archive);
 
-            foreach (var headers in new[] { db.LoadAllCategorySyncHeaders(friend, before), db.LoadAllCategorySyncHeaders(friend, new List<Guid> { archive, privat, leads }) })
+            foreach (var headers in new[] { db.LoadAllCategorySyncHeaders(friend, before), db.LoadAllCategorySyncHeaders(friend, new List<Guid> { archive, unshared, leads }) })
             {
                 Assert.Equal(new[] { archive, leads }.OrderBy(i => i), headers.Select(h => h.Id).OrderBy(i => i));
                 Assert.All(headers, h => Assert.True(h.IsRemoved && h.LastModified > before));
