@@ -240,25 +240,25 @@ namespace PELDEBEX.ServerCluster.Application
 
             if (modifiedOnFrom.HasValue)
             {
-                var filter = new Filter(Path.ModifiedOnProperty, modifiedOnFrom.Value.ToString(Path.ReportDateformat), FilterOperation.GreaterThanOrEqual);
+                var filter = new Filter(Path.ModifiedOnProperty, modifiedOnFrom.Value.ToString(Path.ReportDateFormat), FilterOperation.GreaterThanOrEqual);
                 filters.Add(filter);
             }
 
             if (modifiedOnTo.HasValue)
             {
-                var filter = new Filter(Path.ModifiedOnProperty, modifiedOnTo.Value.ToString(Path.ReportDateformat), FilterOperation.LessThan);
+                var filter = new Filter(Path.ModifiedOnProperty, modifiedOnTo.Value.ToString(Path.ReportDateFormat), FilterOperation.LessThan);
                 filters.Add(filter);
             }
 
             if (expiryDateFrom.HasValue)
             {
-                var filter = new Filter(Path.ExpiryDateProperty, expiryDateFrom.Value.ToString(Path.ReportDateformat), FilterOperation.GreaterThanOrEqual);
+                var filter = new Filter(Path.ExpiryDateProperty, expiryDateFrom.Value.ToString(Path.ReportDateFormat), FilterOperation.GreaterThanOrEqual);
                 filters.Add(filter);
             }
 
             if (expiryDateTo.HasValue)
             {
-                var filter = new Filter(Path.ExpiryDateProperty, expiryDateTo.Value.ToString(Path.ReportDateformat), FilterOperation.LessThan);
+                var filter = new Filter(Path.ExpiryDateProperty, expiryDateTo.Value.ToString(Path.ReportDateFormat), FilterOperation.LessThan);
                 filters.Add(filter);
             }
 

@@ -20,6 +20,6 @@ namespace PELDEBEX.ServerCluster.MetaData
         public const string ExpiryDateProperty = "ExpiryDate";
 
         /// <summary>The format of the date values in the report filters.</summary>
-        public const string ReportDateformat = "yyyy-MM-dd HH:mm:ss";
+        public const string ReportDateFormat = "yyyy-MM-dd HH:mm:ss";
     }
 }
