@@ -96,23 +96,22 @@ namespace PELDEBEX.ServerCluster.Application
 
         public void Move(System.Guid srcId, System.Guid dstId)
         {
-            var c = Read(srcId);
-            var p = Read(c.Category.ParentId);
+            var category = Read(srcId);
+            var oldParent = Read(category.Category.ParentId);
 
             using (var access = Access.NewAccess(AccessType.ReadWrite))
             {
                 Client.CategoryOps.Move(access, srcId, dstId);
             }
 
-            c = Read(srcId);
-            if (c.SharedToUsers.Count > 0)
+            category = Read(srcId);
+            if (category.SharedToUsers.Count > 0)
             {
-                var to = Constants.ToMessageServerMsmqName;
-                var record = new CategoryClientRecord(c.Category, p.Category, CategoryMessageType.Moved,
-                    c.SharedToUsers);
-                var msg = new MessageEventArgs(MessageType.Category, record) {ToUserIds = c.SharedToUsers};
-                ProcessMessage.SendMessage(to, I18N.Strings.ProcessCategoryChange, msg);
-                Logger.LogDebug("CategoryOps.Move() processed and notification sent for {0}", c.Category.Id);
+                var record = new CategoryClientRecord(category.Category, oldParent.Category, CategoryMessageType.Moved,
+                    category.SharedToUsers);
+                var msg = new MessageEventArgs(MessageType.Category, record) {ToUserIds = category.SharedToUsers};
+                ProcessMessage.SendMessage(Constants.ToMessageServerMsmqName, I18N.Strings.ProcessCategoryChange, msg);
+                Logger.LogDebug("CategoryOps.Move() processed and notification sent for {0}", category.Category.Id);
             }
         }
 
