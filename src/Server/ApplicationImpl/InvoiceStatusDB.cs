@@ -21,9 +21,9 @@ namespace PELDEBEX.ServerCluster.Application
 
         public IList<InvoiceStatus> LoadAll()
         {
-            ListResponse<InvoiceStatus> invoiceStatus = m_invoiceStatusService.LoadAll(new PageSortFilter());
-            LargeQuery.HandleList<InvoiceStatus>(invoiceStatus.Data);
-            return invoiceStatus.Data;
+            ListResponse<InvoiceStatus> response = m_invoiceStatusService.LoadAll(new PageSortFilter());
+            LargeQuery.HandleList<InvoiceStatus>(response.Data);
+            return response.Data;
         }
 
         public InvoiceStatus Save(InvoiceStatus invoiceStatus)

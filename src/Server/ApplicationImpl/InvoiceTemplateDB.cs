@@ -21,9 +21,9 @@ namespace PELDEBEX.ServerCluster.Application
 
         public IList<InvoiceTemplate> LoadAll()
         {
-            ListResponse<InvoiceTemplate> invoiceTemplate = m_invoiceTemplateService.LoadAll(new PageSortFilter());
-            LargeQuery.HandleList<InvoiceTemplate>(invoiceTemplate.Data);
-            return invoiceTemplate.Data;
+            ListResponse<InvoiceTemplate> response = m_invoiceTemplateService.LoadAll(new PageSortFilter());
+            LargeQuery.HandleList<InvoiceTemplate>(response.Data);
+            return response.Data;
         }
 
         public InvoiceTemplate Save(InvoiceTemplate invoiceTemplate)

@@ -21,9 +21,9 @@ namespace PELDEBEX.ServerCluster.Application
 
         public IList<InvoiceTerm> LoadAll()
         {
-            ListResponse<InvoiceTerm> invoiceTerm = m_invoiceTermService.LoadAll(new PageSortFilter());
-            LargeQuery.HandleList<InvoiceTerm>(invoiceTerm.Data);
-            return invoiceTerm.Data;
+            ListResponse<InvoiceTerm> response = m_invoiceTermService.LoadAll(new PageSortFilter());
+            LargeQuery.HandleList<InvoiceTerm>(response.Data);
+            return response.Data;
         }
 
         public bool IsUsed(Guid id)

@@ -21,9 +21,9 @@ namespace PELDEBEX.ServerCluster.Application
 
         public IList<NoteType> LoadAll()
         {
-            ListResponse<NoteType> noteType = m_noteTypeService.LoadAll(new PageSortFilter());
-            LargeQuery.HandleList<NoteType>(noteType.Data);
-            return noteType.Data;
+            ListResponse<NoteType> response = m_noteTypeService.LoadAll(new PageSortFilter());
+            LargeQuery.HandleList<NoteType>(response.Data);
+            return response.Data;
         }
 
         public bool IsUsed(Guid id)

@@ -32,9 +32,9 @@ namespace PELDEBEX.ServerCluster.Application
 
         public IList<OpportunityStage> LoadAll()
         {
-            ListResponse<OpportunityStage> r = m_opportunityStageService.LoadAll(new PageSortFilter());
-            LargeQuery.HandleList(r.Data);
-            return r.Data;
+            ListResponse<OpportunityStage> response = m_opportunityStageService.LoadAll(new PageSortFilter());
+            LargeQuery.HandleList(response.Data);
+            return response.Data;
         }
 
 

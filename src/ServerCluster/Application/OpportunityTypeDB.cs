@@ -20,9 +20,9 @@ namespace PELDEBEX.ServerCluster.Application
 
         public IList<OpportunityType> LoadAll()
         {
-            var r = m_opportunityTypeService.LoadAll(new PageSortFilter());
-            LargeQuery.HandleList(r.Data);
-            return r.Data;
+            var response = m_opportunityTypeService.LoadAll(new PageSortFilter());
+            LargeQuery.HandleList(response.Data);
+            return response.Data;
         }
 
         public UpdateBag<OpportunityType> Update(UpdateBag<OpportunityType> opportunityTypes)

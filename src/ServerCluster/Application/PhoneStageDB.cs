@@ -32,9 +32,9 @@ namespace PELDEBEX.ServerCluster.Application
 
         public IList<PhoneStage> LoadAll()
         {
-            ListResponse<PhoneStage> r = m_phoneStageService.LoadAll(new PageSortFilter());
-            LargeQuery.HandleList(r.Data);
-            return r.Data;
+            ListResponse<PhoneStage> response = m_phoneStageService.LoadAll(new PageSortFilter());
+            LargeQuery.HandleList(response.Data);
+            return response.Data;
         }
 
 
