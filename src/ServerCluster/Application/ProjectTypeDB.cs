@@ -50,9 +50,9 @@ namespace PELDEBEX.ServerCluster.Application
 			return _projectTypeService.IsUsed(id);
 		}
 
-		public UpdateBag<ProjectType> Update(UpdateBag<ProjectType> projectType)
+		public UpdateBag<ProjectType> Update(UpdateBag<ProjectType> projectTypes)
 		{
-			return _projectTypeService.Update(projectType);
+			return _projectTypeService.Update(projectTypes);
 		}
 
 		public override object InitializeLifetimeService()

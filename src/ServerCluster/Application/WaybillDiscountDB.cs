@@ -31,9 +31,9 @@ namespace PELDEBEX.ServerCluster.Application
             return _waybillDiscountService.IsUsed(id);
         }
 
-        public UpdateBag<WaybillDiscount> Update(UpdateBag<WaybillDiscount> waybillDiscount)
+        public UpdateBag<WaybillDiscount> Update(UpdateBag<WaybillDiscount> waybillDiscounts)
         {
-            return _waybillDiscountService.Update(waybillDiscount);
+            return _waybillDiscountService.Update(waybillDiscounts);
         }
 
         public override object InitializeLifetimeService()

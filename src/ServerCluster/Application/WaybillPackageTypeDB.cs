@@ -31,9 +31,9 @@ namespace PELDEBEX.ServerCluster.Application
             return _waybillPackageTypeService.IsUsed(id);
         }
 
-        public UpdateBag<WaybillPackageType> Update(UpdateBag<WaybillPackageType> waybillPackageType)
+        public UpdateBag<WaybillPackageType> Update(UpdateBag<WaybillPackageType> waybillPackageTypes)
         {
-            return _waybillPackageTypeService.Update(waybillPackageType);
+            return _waybillPackageTypeService.Update(waybillPackageTypes);
         }
 
         public override object InitializeLifetimeService()

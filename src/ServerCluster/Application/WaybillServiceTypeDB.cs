@@ -31,9 +31,9 @@ namespace PELDEBEX.ServerCluster.Application
             return _waybillServiceTypeService.IsUsed(id);
         }
 
-        public UpdateBag<WaybillServiceType> Update(UpdateBag<WaybillServiceType> waybillServiceType)
+        public UpdateBag<WaybillServiceType> Update(UpdateBag<WaybillServiceType> waybillServiceTypes)
         {
-            return _waybillServiceTypeService.Update(waybillServiceType);
+            return _waybillServiceTypeService.Update(waybillServiceTypes);
         }
 
         public override object InitializeLifetimeService()

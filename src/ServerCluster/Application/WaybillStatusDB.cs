@@ -31,9 +31,9 @@ namespace PELDEBEX.ServerCluster.Application
             return _waybillStatusService.IsUsed(id);
         }
 
-        public UpdateBag<WaybillStatus> Update(UpdateBag<WaybillStatus> waybillStatus)
+        public UpdateBag<WaybillStatus> Update(UpdateBag<WaybillStatus> waybillStatuses)
         {
-            return _waybillStatusService.Update(waybillStatus);
+            return _waybillStatusService.Update(waybillStatuses);
         }
 
         public override object InitializeLifetimeService()

@@ -12,6 +12,6 @@ namespace PELDEBEX.ServerCluster.Client
         void Delete(Guid projectTypeId);
         IList<ProjectType> LoadAll();
         bool IsUsed(Guid id);
-        UpdateBag<ProjectType> Update(UpdateBag<ProjectType> projectType);
+        UpdateBag<ProjectType> Update(UpdateBag<ProjectType> projectTypes);
     }
 }

@@ -9,6 +9,6 @@ namespace PELDEBEX.ServerCluster.Client
     {
         IList<TaskPriority> LoadAll();
         bool IsUsed(Guid id);
-        UpdateBag<TaskPriority> Update(UpdateBag<TaskPriority> taskPriority);
+        UpdateBag<TaskPriority> Update(UpdateBag<TaskPriority> taskPriorities);
     }
 }

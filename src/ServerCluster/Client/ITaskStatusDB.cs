@@ -9,6 +9,6 @@ namespace PELDEBEX.ServerCluster.Client
     {
         IList<TaskStatus> LoadAll();
         bool IsUsed(Guid id);
-        UpdateBag<TaskStatus> Update(UpdateBag<TaskStatus> taskStatus);
+        UpdateBag<TaskStatus> Update(UpdateBag<TaskStatus> taskStatuses);
     }
 }

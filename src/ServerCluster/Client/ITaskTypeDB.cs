@@ -9,6 +9,6 @@ namespace PELDEBEX.ServerCluster.Client
     {
         IList<TaskType> LoadAll();
         bool IsUsed(Guid id);
-        UpdateBag<TaskType> Update(UpdateBag<TaskType> taskType);
+        UpdateBag<TaskType> Update(UpdateBag<TaskType> taskTypes);
     }
 }

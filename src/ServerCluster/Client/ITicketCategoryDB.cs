@@ -9,6 +9,6 @@ namespace PELDEBEX.ServerCluster.Client
     {
         IList<TicketCategory> LoadAll();
         bool IsUsed(Guid id);
-        UpdateBag<TicketCategory> Update(UpdateBag<TicketCategory> ticketCategory);
+        UpdateBag<TicketCategory> Update(UpdateBag<TicketCategory> ticketCategories);
     }
 }

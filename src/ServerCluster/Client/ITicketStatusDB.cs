@@ -9,6 +9,6 @@ namespace PELDEBEX.ServerCluster.Client
     {
         IList<TicketStatus> LoadAll();
         bool IsUsed(Guid id);
-        UpdateBag<TicketStatus> Update(UpdateBag<TicketStatus> ticketStatus);
+        UpdateBag<TicketStatus> Update(UpdateBag<TicketStatus> ticketStatuses);
     }
 }

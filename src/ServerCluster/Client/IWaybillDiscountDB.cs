@@ -9,6 +9,6 @@ namespace PELDEBEX.ServerCluster.Client
     {
         IList<WaybillDiscount> LoadAll();
         bool IsUsed(Guid id);
-        UpdateBag<WaybillDiscount> Update(UpdateBag<WaybillDiscount> waybillDiscount);
+        UpdateBag<WaybillDiscount> Update(UpdateBag<WaybillDiscount> waybillDiscounts);
     }
 }

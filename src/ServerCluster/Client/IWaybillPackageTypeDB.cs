@@ -9,6 +9,6 @@ namespace PELDEBEX.ServerCluster.Client
     {
         IList<WaybillPackageType> LoadAll();
         bool IsUsed(Guid id);
-        UpdateBag<WaybillPackageType> Update(UpdateBag<WaybillPackageType> waybillPackageType);
+        UpdateBag<WaybillPackageType> Update(UpdateBag<WaybillPackageType> waybillPackageTypes);
     }
 }

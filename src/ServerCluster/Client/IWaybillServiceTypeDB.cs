@@ -9,6 +9,6 @@ namespace PELDEBEX.ServerCluster.Client
     {
         IList<WaybillServiceType> LoadAll();
         bool IsUsed(Guid id);
-        UpdateBag<WaybillServiceType> Update(UpdateBag<WaybillServiceType> waybillServiceType);
+        UpdateBag<WaybillServiceType> Update(UpdateBag<WaybillServiceType> waybillServiceTypes);
     }
 }

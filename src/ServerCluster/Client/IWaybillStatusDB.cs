@@ -9,6 +9,6 @@ namespace PELDEBEX.ServerCluster.Client
     {
         IList<WaybillStatus> LoadAll();
         bool IsUsed(Guid id);
-        UpdateBag<WaybillStatus> Update(UpdateBag<WaybillStatus> waybillStatus);
+        UpdateBag<WaybillStatus> Update(UpdateBag<WaybillStatus> waybillStatuses);
     }
 }

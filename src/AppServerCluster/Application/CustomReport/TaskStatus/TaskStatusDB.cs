@@ -28,9 +28,9 @@ namespace PELDEBEX.ServerCluster.Application
             return taskStatusService.IsUsed(id);
         }
 
-        public UpdateBag<TaskStatus> Update(UpdateBag<TaskStatus> taskStatus)
+        public UpdateBag<TaskStatus> Update(UpdateBag<TaskStatus> taskStatuses)
         {
-            return taskStatusService.Update(taskStatus);
+            return taskStatusService.Update(taskStatuses);
         }
 
         public override object InitializeLifetimeService()

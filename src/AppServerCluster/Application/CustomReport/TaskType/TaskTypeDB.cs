@@ -28,9 +28,9 @@ namespace PELDEBEX.ServerCluster.Application
             return taskTypeService.IsUsed(id);
         }
 
-        public UpdateBag<TaskType> Update(UpdateBag<TaskType> taskType)
+        public UpdateBag<TaskType> Update(UpdateBag<TaskType> taskTypes)
         {
-            return taskTypeService.Update(taskType);
+            return taskTypeService.Update(taskTypes);
         }
 
         public override object InitializeLifetimeService()

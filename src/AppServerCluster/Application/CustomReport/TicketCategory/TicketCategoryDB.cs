@@ -28,9 +28,9 @@ namespace PELDEBEX.ServerCluster.Application
             return ticketCategoryService.IsUsed(id);
         }
 
-        public UpdateBag<TicketCategory> Update(UpdateBag<TicketCategory> ticketCategory)
+        public UpdateBag<TicketCategory> Update(UpdateBag<TicketCategory> ticketCategories)
         {
-            return ticketCategoryService.Update(ticketCategory);
+            return ticketCategoryService.Update(ticketCategories);
         }
 
         public override object InitializeLifetimeService()

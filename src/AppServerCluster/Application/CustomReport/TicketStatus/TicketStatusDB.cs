@@ -28,9 +28,9 @@ namespace PELDEBEX.ServerCluster.Application
             return ticketStatusService.IsUsed(id);
         }
 
-        public UpdateBag<TicketStatus> Update(UpdateBag<TicketStatus> ticketStatus)
+        public UpdateBag<TicketStatus> Update(UpdateBag<TicketStatus> ticketStatuses)
         {
-            return ticketStatusService.Update(ticketStatus);
+            return ticketStatusService.Update(ticketStatuses);
         }
 
         public override object InitializeLifetimeService()

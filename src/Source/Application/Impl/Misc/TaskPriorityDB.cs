@@ -28,9 +28,9 @@ namespace PELDEBEX.ServerCluster.Application
             return taskPriorityService.IsUsed(id);
         }
 
-        public UpdateBag<TaskPriority> Update(UpdateBag<TaskPriority> taskPriority)
+        public UpdateBag<TaskPriority> Update(UpdateBag<TaskPriority> taskPriorities)
         {
-            return taskPriorityService.Update(taskPriority);
+            return taskPriorityService.Update(taskPriorities);
         }
 
         public override object InitializeLifetimeService()
