@@ -11,8 +11,8 @@ namespace PELDEBEX.ServerCluster.Client
     {
         #region Constructors
 
-        public SMSTemplateDB(IMessageTemplateService messageTemplateListService)
-            : base(messageTemplateListService)
+        public SMSTemplateDB(IMessageTemplateService messageTemplateService)
+            : base(messageTemplateService)
         {
         }
 
