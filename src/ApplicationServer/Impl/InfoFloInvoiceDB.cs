@@ -36,9 +36,9 @@ namespace PELDEBEX.ServerCluster.Application
             return JsonUtils.FromJson<IList<string>>(this.m_serverSettingDao.Get("InfoFlo_Invoice_InvoiceTypes").Value);
         }
 
-        public Module.InfoFloInvoice Update(Module.InfoFloInvoice obj)
+        public Module.InfoFloInvoice Update(Module.InfoFloInvoice infoFloInvoice)
         {
-            return this.m_infoFloInvoiceService.Update(obj);
+            return this.m_infoFloInvoiceService.Update(infoFloInvoice);
         }
 
         public override object InitializeLifetimeService()

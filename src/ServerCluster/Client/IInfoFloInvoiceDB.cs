@@ -8,6 +8,6 @@ namespace PELDEBEX.ServerCluster.Client
         IList<PELDEBEX.ServerCluster.Module.InfoFloInvoice> LoadAll(string vendor, string invoiceType, DateTime? orderDateFrom, DateTime? orderDateTo, DateTime? createdOnFrom, DateTime? createdOnTo, bool isShowInvoice);
         IList<string> LoadVendors();
         IList<string> LoadInvoiceTypes();
-        PELDEBEX.ServerCluster.Module.InfoFloInvoice Update(PELDEBEX.ServerCluster.Module.InfoFloInvoice obj);
+        PELDEBEX.ServerCluster.Module.InfoFloInvoice Update(PELDEBEX.ServerCluster.Module.InfoFloInvoice infoFloInvoice);
     }
 }
