@@ -26,8 +26,7 @@ namespace PELDEBEX.ServerCluster.Application
 
 		public Guid Save(ProjectType projectType)
 		{
-			ProjectType type = _projectTypeService.Save(projectType);
-			return type.Id;
+			return _projectTypeService.Save(projectType).Id;
 		}
 
 		public void Update(ProjectType projectType)
