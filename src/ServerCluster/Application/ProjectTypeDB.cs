@@ -26,8 +26,7 @@ namespace PELDEBEX.ServerCluster.Application
 
 		public Guid Save(ProjectType projectType)
 		{
-			ProjectType type = _projectTypeService.Save(projectType);
-			return type.Id;
+			return _projectTypeService.Save(projectType).Id;
 		}
 
 		public void Update(ProjectType projectType)
@@ -50,9 +49,9 @@ namespace PELDEBEX.ServerCluster.Application
 			return _projectTypeService.IsUsed(id);
 		}
 
-		public UpdateBag<ProjectType> Update(UpdateBag<ProjectType> projectType)
+		public UpdateBag<ProjectType> Update(UpdateBag<ProjectType> projectTypes)
 		{
-			return _projectTypeService.Update(projectType);
+			return _projectTypeService.Update(projectTypes);
 		}
 
 		public override object InitializeLifetimeService()
