@@ -246,7 +246,7 @@ namespace PELDEBEX.ServerCluster.Application
                     {
                         if (extension.Extensions.TryGetValue(meta.Name, out object value))
                         {
-                            if (meta.DataType == DataType.MultiChoice)
+                            if (meta.DataType == DataType.MultipleSelectList)
                             {
                                 data[meta.Name] = value == null ? null : string.Join(", ", (IList<string>)value);
                             }

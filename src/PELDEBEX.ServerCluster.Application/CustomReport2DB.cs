@@ -267,7 +267,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             var results = contactService.LoadAll(new PageSortFilter()).Data;
             results = results.Where(m => !m.IsRemoved).ToList();
-            var relations = this.entityRelationService.ListAllRelations(EntityType.Contact, EntityType.Contact, EntityRelationType.Drc);
+            var relations = this.entityRelationService.ListAllRelations(EntityType.Contact, EntityType.Contact, EntityRelationType.Reference);
             var leftIds = new HashSet<Guid>();
             foreach (var relation in relations)
             {
@@ -296,7 +296,7 @@ namespace PELDEBEX.ServerCluster.Application
         private IDictionary<Guid, ISet<Guid>> GetAllProjectContactIdDictionary()
         {
             var results = new Dictionary<Guid, ISet<Guid>>();
-            var relations = this.entityRelationService.ListAllRelations(EntityType.Project, EntityType.Contact, EntityRelationType.Visibility);
+            var relations = this.entityRelationService.ListAllRelations(EntityType.Project, EntityType.Contact, EntityRelationType.Link);
             foreach (var relation in relations)
             {
                 if (!results.TryGetValue(relation.LeftId, out var linkPersonIds))
@@ -316,7 +316,7 @@ namespace PELDEBEX.ServerCluster.Application
         private IDictionary<Guid, ISet<Guid>> GetAllContactCompanyIdDictionary()
         {
             var results = new Dictionary<Guid, ISet<Guid>>();
-            var relations = this.entityRelationService.ListAllRelations(EntityType.Organization, EntityType.Contact, EntityRelationType.OrganizationPerson);
+            var relations = this.entityRelationService.ListAllRelations(EntityType.Company, EntityType.Contact, EntityRelationType.OrganizationPerson);
             foreach (var relation in relations)
             {
                 if (!results.TryGetValue(relation.RightId, out var organizationIds))

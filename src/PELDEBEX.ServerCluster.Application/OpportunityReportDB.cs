@@ -310,7 +310,7 @@ namespace PELDEBEX.ServerCluster.Application
             ISet<Guid> distinctContactIds = new HashSet<Guid>();
             foreach (var ids in projectIds.Split(2000))
             {
-                var relations = _entityRelationService.LoadAll(m => m.LeftType == EntityType.Project && m.RightType == EntityType.Contact && !m.IsRemoved && m.Type == EntityRelationType.Related && ids.Contains(m.LeftId));
+                var relations = _entityRelationService.LoadAll(m => m.LeftType == EntityType.Project && m.RightType == EntityType.Contact && !m.IsRemoved && m.Type == EntityRelationType.Link && ids.Contains(m.LeftId));
 
                 foreach (var relation in relations)
                 {

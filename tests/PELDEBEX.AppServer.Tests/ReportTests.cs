@@ -53,7 +53,7 @@ namespace PELDEBEX.AppServer.Tests
             },
             ["CustomReport2DB"] = (c, contact) =>
             {
-                var project = NewProject(c, contact, EntityRelationType.Visibility);
+                var project = NewProject(c, contact, EntityRelationType.Link);
                 var alone = c.GetObject<IProjectService>().Save(new Project { Name = "Solo " + contact.LastName, Type = new ProjectType { Name = "Retail" } });
                 var db = new CustomReport2DB(c.GetObject<IAsyncRequestCache>(), c.GetObject<IProjectService>(),
                     c.GetObject<IProjectMetaService>("ProjectMetaService"), c.GetObject<IContactService>(),
@@ -189,7 +189,7 @@ namespace PELDEBEX.AppServer.Tests
             {
                 context.GetObject<IEntityRelationService>().Insert(new EntityRelation
                 {
-                    LeftType = type, LeftId = id, RightType = EntityType.Contact, RightId = contact.Id, Type = EntityRelationType.EMPLOYMENT
+                    LeftType = type, LeftId = id, RightType = EntityType.Contact, RightId = contact.Id, Type = EntityRelationType.OrganizationPerson
                 });
             }
 

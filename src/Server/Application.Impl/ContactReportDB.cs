@@ -219,7 +219,7 @@ namespace PELDEBEX.ServerCluster.Application
         private IList<Module.Contact> GetContacts()
         {
             IList<Module.Contact> contacts = _contactService.LoadAll(new PageSortFilter()).Data;
-            IList<EntityRelation> relations = _entityRelationService.ListAllRelations(EntityType.Contact, EntityType.Contact, EntityRelationType.Custom);
+            IList<EntityRelation> relations = _entityRelationService.ListAllRelations(EntityType.Contact, EntityType.Contact, EntityRelationType.Reference);
             var relationIds = new HashSet<Guid>();
             foreach (var relation in relations)
             {

@@ -369,7 +369,7 @@ namespace PELDEBEX.ServerCluster.Application
                     objectExtension.Extensions.TryGetValue(reportField.Name, out var fieldValue) &&
                     entityMetas.TryGetValue(reportField.Name, out var entityMeta))
                 {
-                    if (entityMeta.DataType == DataType.SELECT_LIST)
+                    if (entityMeta.DataType == DataType.MultipleSelectList)
                     {
                         dataDictionary[reportField.FullName] =
                             fieldValue == null ? null : string.Join(",", (IList<string>) fieldValue);
@@ -544,7 +544,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             var dic = new Dictionary<Guid, ISet<Guid>>();
             foreach (var relation in _entityRelationService.ListAllRelations(EntityType.Company, EntityType.Contact,
-                                                                             EntityRelationType.EMPLOYMENT))
+                                                                             EntityRelationType.OrganizationPerson))
             {
                 if (!dic.TryGetValue(relation.RightId, out var list))
                 {
@@ -571,7 +571,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             var dic = new Dictionary<Guid, ISet<Guid>>();
             foreach (var relation in _entityRelationService.ListAllRelations(EntityType.Category, EntityType.Contact,
-                                                                             EntityRelationType.EMPLOYMENT))
+                                                                             EntityRelationType.OrganizationPerson))
             {
                 if (!dic.TryGetValue(relation.RightId, out var list))
                 {

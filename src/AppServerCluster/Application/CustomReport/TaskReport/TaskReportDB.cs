@@ -119,7 +119,7 @@ namespace PELDEBEX.ServerCluster.Application
                                 taskExtension.Extensions.TryGetValue(reportField.Name, out var extensionValue) &&
                                 taskProperties.TryGetValue(reportField.Name, out var prop))
                             {
-                                if (prop.DataType == DataType.MULTISELECT)
+                                if (prop.DataType == DataType.MultipleSelectList)
                                     row[reportField.FullName] =
                                         extensionValue == null
                                             ? null
