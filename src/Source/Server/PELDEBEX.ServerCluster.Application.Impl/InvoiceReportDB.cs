@@ -8,9 +8,8 @@ using System.Threading;
 using System.Linq;
 using System.Reflection;
 
-using N = PELDEBEX.ServerCluster.Client;
-using M = PELDEBEX.ServerCluster.Module;
-using DB = PELDEBEX.Library.ChannelLibrary.LargeQuery;
+using PELDEBEX.Library.ChannelLibrary;
+using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Permission;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.Utils.Common;
@@ -18,21 +17,21 @@ using PELDEBEX.Utils.Json;
 
 namespace PELDEBEX.ServerCluster.Application
 {
-    public class InvoiceReportDB : MarshalByRefObject, PELDEBEX.ServerCluster.Client.IInvoiceReportDB
+    public class InvoiceReportDB : MarshalByRefObject, IInvoiceReportDB
     {
         private readonly IAsyncRequestCache _asyncRequestCache;
-        private readonly M.IContactService _contactService;
-        private readonly M.IInvoiceToContactService _invoiceToContactService;
-        private readonly N.IUserService _userService;
-        private readonly M.IInvoiceBaseService _invoiceBaseService;
+        private readonly Module.IContactService _contactService;
+        private readonly Module.IInvoiceToContactService _invoiceToContactService;
+        private readonly Client.IUserService _userService;
+        private readonly Module.IInvoiceBaseService _invoiceBaseService;
         private readonly IReportingHelperService _reportingHelperService;
 
         public InvoiceReportDB(
             IAsyncRequestCache asyncRequestCache,
-            M.IContactService contactService,
-            M.IInvoiceToContactService invoiceToContactService,
-            N.IUserService userService,
-            M.IInvoiceBaseService invoiceBaseService,
+            Module.IContactService contactService,
+            Module.IInvoiceToContactService invoiceToContactService,
+            Client.IUserService userService,
+            Module.IInvoiceBaseService invoiceBaseService,
             IReportingHelperService reportingHelperService)
         {
             _asyncRequestCache = asyncRequestCache;
@@ -55,20 +54,20 @@ namespace PELDEBEX.ServerCluster.Application
 
         public Guid BeginCreateReport()
         {
-            return _asyncRequestCache.BeginRun<N.CustomReport>(CreateReport);
+            return _asyncRequestCache.BeginRun<CustomReport>(CreateReport);
         }
 
-        public N.CustomReport EndCreateReport(Guid requestId)
+        public CustomReport EndCreateReport(Guid requestId)
         {
-            var result = _asyncRequestCache.EndRun<N.CustomReport>(requestId);
-            DB.HandleCustomObject(result);
+            var result = _asyncRequestCache.EndRun<CustomReport>(requestId);
+            LargeQuery.HandleCustomObject(result);
             return result;
         }
 
-        private N.CustomReport CreateReport(IProgress<AsyncRequestProgress> c = null, CancellationToken e = default(CancellationToken))
+        private CustomReport CreateReport(IProgress<AsyncRequestProgress> progress = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             //再取出相關聯的資料
-            var userQuoteDic = GetUserQuoteDic();
+            var userNameDic = GetUserNameDic();
             var quoteList = GetQuoteList();
             var contactList = GetContactList();
             var contactDic = contactList.ToDictionary(x => x.Id);
@@ -81,13 +80,13 @@ namespace PELDEBEX.ServerCluster.Application
 
             var reportHelperData = _reportingHelperService.BuildReportHelperData(contactList);
             //取出JSON並動態建立每個欄位
-            var result = new N.CustomReport();
-            var jsonInfo = LoadJsonAndCreateReportColumns(result, reportHelperData, ref itemMax, ref paymentMax);
+            var result = new CustomReport();
+            var reportFields = LoadJsonAndCreateReportColumns(result, reportHelperData, ref itemMax, ref paymentMax);
 
             //建立資料
             foreach (var quote in quoteList)
             {
-                var dicProp = typeof(M.Invoice).GetProperties().ToDictionary(p => p.Name, StringComparer.OrdinalIgnoreCase);
+                var invoiceProperties = typeof(Module.Invoice).GetProperties().ToDictionary(p => p.Name, StringComparer.OrdinalIgnoreCase);
                 #region 處理報價單細項關聯
                 ISet<Guid> contactIdList;
                 quoteContactDic.TryGetValue(quote.Id, out contactIdList);
@@ -96,13 +95,13 @@ namespace PELDEBEX.ServerCluster.Application
                     contactIdList = new HashSet<Guid>();
                 }
 
-                IList<M.Contact> quoteContactList = new List<M.Contact>();
+                IList<Module.Contact> quoteContactList = new List<Module.Contact>();
                 foreach (Guid id in contactIdList)
                 {
-                    M.Contact temp;
-                    if (contactDic.TryGetValue(id, out temp))
+                    Module.Contact quoteContact;
+                    if (contactDic.TryGetValue(id, out quoteContact))
                     {
-                        quoteContactList.Add(temp);
+                        quoteContactList.Add(quoteContact);
                     }
                 }
 
@@ -113,15 +112,15 @@ namespace PELDEBEX.ServerCluster.Application
 
                 foreach (var contact in quoteContactList)
                 {
-                    Dictionary<string, object> dic = new Dictionary<string, object>();
-                    result.Rows.Add(dic);
+                    Dictionary<string, object> row = new Dictionary<string, object>();
+                    result.Rows.Add(row);
 
-                    foreach (var f in jsonInfo.Fields)
+                    foreach (var field in reportFields.Fields)
                     {
-                        if (_reportingHelperService.ContactColumnKeys.Contains(f.FullName) ||
-                            f.Name.EqualsInvariant("Task.CreatedOn")) continue;
+                        if (_reportingHelperService.ContactColumnKeys.Contains(field.FullName) ||
+                            field.Name.EqualsInvariant("Task.CreatedOn")) continue;
 
-                        if (f.Name.EqualsInvariant("Invoice_Quotation.Items"))
+                        if (field.Name.EqualsInvariant("Invoice_Quotation.Items"))
                         {
                             StringBuilder quoteItemBuilder = new StringBuilder();
                             foreach (var item in quote.Items)
@@ -142,97 +141,97 @@ namespace PELDEBEX.ServerCluster.Application
                             string quoteItem = quoteItemBuilder.ToString();
 
                             string fullName = "Invoice_Quotation.Items";
-                            _reportingHelperService.SetValueIfColumnExist(result, dic, quoteItem, fullName);
+                            _reportingHelperService.SetValueIfColumnExist(result, row, quoteItem, fullName);
                         }
-                        else if (f.Name.EqualsInvariant("Invoice_Quotation.ListItems"))
+                        else if (field.Name.EqualsInvariant("Invoice_Quotation.ListItems"))
                         {
                             int i = 0;
                             foreach (var item in quote.Items)
                             {
                                 string fullName = itemMax == 1 ? "Invoice_Quotation.Items_Name" : $"Invoice_Quotation.Items_Name_{(i + 1)}";
-                                _reportingHelperService.SetValueIfColumnExist(result, dic, item.Name, fullName);
+                                _reportingHelperService.SetValueIfColumnExist(result, row, item.Name, fullName);
 
                                 fullName = itemMax == 1 ? "Invoice_Quotation.Items_Description" : $"Invoice_Quotation.Items_Description_{(i + 1)}";
-                                _reportingHelperService.SetValueIfColumnExist(result, dic, item.Description, fullName);
+                                _reportingHelperService.SetValueIfColumnExist(result, row, item.Description, fullName);
 
                                 fullName = itemMax == 1 ? "Invoice_Quotation.Items_UnitPrice" : $"Invoice_Quotation.Items_UnitPrice_{(i + 1)}";
-                                _reportingHelperService.SetValueIfColumnExist(result, dic, item.UnitPrice, fullName);
+                                _reportingHelperService.SetValueIfColumnExist(result, row, item.UnitPrice, fullName);
 
                                 fullName = itemMax == 1 ? "Invoice_Quotation.Items_Quantity" : $"Invoice_Quotation.Items_Quantity_{(i + 1)}";
-                                _reportingHelperService.SetValueIfColumnExist(result, dic, item.Quantity, fullName);
+                                _reportingHelperService.SetValueIfColumnExist(result, row, item.Quantity, fullName);
 
                                 fullName = itemMax == 1 ? "Invoice_Quotation.Items_Total" : $"Invoice_Quotation.Items_Total_{(i + 1)}";
-                                _reportingHelperService.SetValueIfColumnExist(result, dic, item.Total, fullName);
+                                _reportingHelperService.SetValueIfColumnExist(result, row, item.Total, fullName);
 
                                 fullName = itemMax == 1 ? "Invoice_Quotation.Items_SubTotal" : $"Invoice_Quotation.Items_SubTotal_{(i + 1)}";
-                                _reportingHelperService.SetValueIfColumnExist(result, dic, item.SubTotal, fullName);
+                                _reportingHelperService.SetValueIfColumnExist(result, row, item.SubTotal, fullName);
 
                                 i++;
                             }
                         }
-                        else if (f.Name.EqualsInvariant("Invoice_Quotation.Payments"))
+                        else if (field.Name.EqualsInvariant("Invoice_Quotation.Payments"))
                         {
                             int i = 0;
                             foreach (var item in quote.Payments)
                             {
                                 string fullName = paymentMax == 1 ? "Invoice_Quotation.Payments_PaymentMethod" : $"Invoice_Quotation.Payments_PaymentMethod_{(i + 1)}";
-                                _reportingHelperService.SetValueIfColumnExist(result, dic, item.PaymentMethod, fullName);
+                                _reportingHelperService.SetValueIfColumnExist(result, row, item.PaymentMethod, fullName);
 
                                 fullName = paymentMax == 1
                                     ? "Invoice_Quotation.Payments_Description"
                                     : $"Invoice_Quotation.Payments_Description_{(i + 1)}";
-                                _reportingHelperService.SetValueIfColumnExist(result, dic, item.Description, fullName);
+                                _reportingHelperService.SetValueIfColumnExist(result, row, item.Description, fullName);
 
                                 fullName = paymentMax == 1 ? "Invoice_Quotation.Payments_Amount" : $"Invoice_Quotation.Payments_Amount_{(i + 1)}";
-                                _reportingHelperService.SetValueIfColumnExist(result, dic, item.Amount, fullName);
+                                _reportingHelperService.SetValueIfColumnExist(result, row, item.Amount, fullName);
 
                                 fullName = paymentMax == 1 ? "Invoice_Quotation.Payments_Date" : $"Invoice_Quotation.Payments_Date_{(i + 1)}";
-                                _reportingHelperService.SetValueIfColumnExist(result, dic, item.Date, fullName);
+                                _reportingHelperService.SetValueIfColumnExist(result, row, item.Date, fullName);
                                 i++;
                             }
                         }
-                        else if (f.Name.EqualsInvariant("Invoice_Quotation.Discount_Quotation"))
+                        else if (field.Name.EqualsInvariant("Invoice_Quotation.Discount_Quotation"))
                         {
                             string fullName = "Invoice_Quotation.Discount_DiscountRate";
-                            _reportingHelperService.SetValueIfColumnExist(result, dic, quote.Discount.ToString(), fullName);
+                            _reportingHelperService.SetValueIfColumnExist(result, row, quote.Discount.ToString(), fullName);
                             fullName = "Invoice_Quotation.Discount_Discount";
-                            _reportingHelperService.SetValueIfColumnExist(result, dic, quote.Discount.Value, fullName);
+                            _reportingHelperService.SetValueIfColumnExist(result, row, quote.Discount.Value, fullName);
                         }
-                        else if (f.Name.EqualsInvariant("Invoice_Quotation.Type"))
+                        else if (field.Name.EqualsInvariant("Invoice_Quotation.Type"))
                         {
-                            _reportingHelperService.SetValueIfColumnExist(result, dic, quote.Type.ToString(), f.FullName);
+                            _reportingHelperService.SetValueIfColumnExist(result, row, quote.Type.ToString(), field.FullName);
                         }
                         else
                         {
                             PropertyInfo propertyInfo;
-                            if (f.IsPropertyOf("Invoice_Quotation") && dicProp.TryGetValue(f.Name, out propertyInfo))
+                            if (field.IsPropertyOf("Invoice_Quotation") && invoiceProperties.TryGetValue(field.Name, out propertyInfo))
                             {
-                                if (f.Name.EqualsInvariant("CreatedById") ||
-                                    f.Name.EqualsInvariant("ModifiedById") ||
-                                    f.Name.EqualsInvariant("ModelOwner"))
+                                if (field.Name.EqualsInvariant("CreatedById") ||
+                                    field.Name.EqualsInvariant("ModifiedById") ||
+                                    field.Name.EqualsInvariant("ModelOwner"))
                                 {
-                                    string user;
-                                    if (userQuoteDic.TryGetValue((Guid)propertyInfo.GetValue(quote), out user))
+                                    string userName;
+                                    if (userNameDic.TryGetValue((Guid)propertyInfo.GetValue(quote), out userName))
                                     {
-                                        _reportingHelperService.SetValueIfColumnExist(result, dic, user, f.FullName);
+                                        _reportingHelperService.SetValueIfColumnExist(result, row, userName, field.FullName);
                                     }
                                 }
                                 else
                                 {
-                                    _reportingHelperService.SetValueIfColumnExist(result, dic, propertyInfo.GetValue(quote), f.FullName);
+                                    _reportingHelperService.SetValueIfColumnExist(result, row, propertyInfo.GetValue(quote), field.FullName);
                                 }
                             }
                         }
                     }
                     if (contact != null)
                     {
-                        foreach (var f in jsonInfo.Fields)
+                        foreach (var field in reportFields.Fields)
                         {
-                            _reportingHelperService.FillContactData(result, f, jsonInfo, dic, contact, reportHelperData);
+                            _reportingHelperService.FillContactData(result, field, reportFields, row, contact, reportHelperData);
 
-                            if (f.Name.EqualsInvariant("Task.CreatedOn"))
+                            if (field.Name.EqualsInvariant("Task.CreatedOn"))
                             {
-                                _reportingHelperService.SetValueIfColumnExist(result, dic, contact.CreatedOn, "Task.CreatedOn");
+                                _reportingHelperService.SetValueIfColumnExist(result, row, contact.CreatedOn, "Task.CreatedOn");
                             }
                         }
                     }
@@ -242,7 +241,7 @@ namespace PELDEBEX.ServerCluster.Application
             return result;
         }
 
-        private ReportFields LoadJsonAndCreateReportColumns(N.CustomReport result, ReportHelperData reportHelperData, ref int itemMax, ref int paymentMax)
+        private ReportFields LoadJsonAndCreateReportColumns(CustomReport result, ReportHelperData reportHelperData, ref int itemMax, ref int paymentMax)
         {
             ReportFields reportFields = JsonUtils.FromJsonFile<ReportFields>("Resources/ReportFields/InvoiceReportFields.json", null);
             foreach (var field in reportFields.Fields)
@@ -250,7 +249,7 @@ namespace PELDEBEX.ServerCluster.Application
                 #region 處理累增欄位
                 if (field.Name.EqualsInvariant("Invoice_Quotation.Items"))
                 {
-                    var colMeta = new N.ColumnMeta
+                    var colMeta = new ColumnMeta
                     {
                         ColumnName = "Invoice_Quotation.Items",
                         ColumnType = typeof(string)
@@ -270,7 +269,7 @@ namespace PELDEBEX.ServerCluster.Application
                     }
                     for (int count = 0; count < itemMax; count++)
                     {
-                        var col = new N.ColumnMeta
+                        var col = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_Name" : $"Invoice_Quotation.Items_Name_{count + 1}",
                             ColumnType = typeof(string)
@@ -281,7 +280,7 @@ namespace PELDEBEX.ServerCluster.Application
                         }
                         result.ColumnMetas.Add(col);
 
-                        var col1 = new N.ColumnMeta
+                        var col1 = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_Description" : $"Invoice_Quotation.Items_Description_{count + 1}",
                             ColumnType = typeof(string)
@@ -292,7 +291,7 @@ namespace PELDEBEX.ServerCluster.Application
                         }
                         result.ColumnMetas.Add(col1);
 
-                        var col2 = new N.ColumnMeta
+                        var col2 = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_UnitPrice" : $"Invoice_Quotation.Items_UnitPrice_{count + 1}",
                             ColumnType = typeof(string)
@@ -303,7 +302,7 @@ namespace PELDEBEX.ServerCluster.Application
                         }
                         result.ColumnMetas.Add(col2);
 
-                        var col3 = new N.ColumnMeta
+                        var col3 = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_Quantity" : $"Invoice_Quotation.Items_Quantity_{count + 1}",
                             ColumnType = typeof(string)
@@ -314,7 +313,7 @@ namespace PELDEBEX.ServerCluster.Application
                         }
                         result.ColumnMetas.Add(col3);
 
-                        var col4 = new N.ColumnMeta
+                        var col4 = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_Total" : $"Invoice_Quotation.Items_Total_{count + 1}",
                             ColumnType = typeof(string)
@@ -325,7 +324,7 @@ namespace PELDEBEX.ServerCluster.Application
                         }
                         result.ColumnMetas.Add(col4);
 
-                        var col5 = new N.ColumnMeta
+                        var col5 = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_SubTotal" : $"Invoice_Quotation.Items_SubTotal_{count + 1}",
                             ColumnType = typeof(string)
@@ -346,7 +345,7 @@ namespace PELDEBEX.ServerCluster.Application
                     }
                     for (int count = 0; count < paymentMax; count++)
                     {
-                        var col = new N.ColumnMeta
+                        var col = new ColumnMeta
                         {
                             ColumnName = paymentMax == 1 ? "Invoice_Quotation.Payments_PaymentMethod" : $"Invoice_Quotation.Payments_PaymentMethod_{count + 1}",
                             ColumnType = typeof(string)
@@ -357,7 +356,7 @@ namespace PELDEBEX.ServerCluster.Application
                         }
                         result.ColumnMetas.Add(col);
 
-                        var col1 = new N.ColumnMeta
+                        var col1 = new ColumnMeta
                         {
                             ColumnName = paymentMax == 1 ? "Invoice_Quotation.Payments_Description" : $"Invoice_Quotation.Payments_Description_{count + 1}",
                             ColumnType = typeof(string)
@@ -368,7 +367,7 @@ namespace PELDEBEX.ServerCluster.Application
                         }
                         result.ColumnMetas.Add(col1);
 
-                        var col2 = new N.ColumnMeta
+                        var col2 = new ColumnMeta
                         {
                             ColumnName = paymentMax == 1 ? "Invoice_Quotation.Payments_Amount" : $"Invoice_Quotation.Payments_Amount_{count + 1}",
                             ColumnType = typeof(string)
@@ -379,7 +378,7 @@ namespace PELDEBEX.ServerCluster.Application
                         }
                         result.ColumnMetas.Add(col2);
 
-                        var col3 = new N.ColumnMeta
+                        var col3 = new ColumnMeta
                         {
                             ColumnName = paymentMax == 1 ? "Invoice_Quotation.Payments_Date" : $"Invoice_Quotation.Payments_Date_{count + 1}",
                             ColumnType = typeof(string)
@@ -395,7 +394,7 @@ namespace PELDEBEX.ServerCluster.Application
 
                 if (field.Name.EqualsInvariant("Invoice_Quotation.Discount_Quotation"))
                 {
-                    var colMeta = new N.ColumnMeta
+                    var colMeta = new ColumnMeta
                     {
                         ColumnName = "Invoice_Quotation.Discount_DiscountRate",
                         ColumnType = typeof(string)
@@ -406,7 +405,7 @@ namespace PELDEBEX.ServerCluster.Application
                     }
                     result.ColumnMetas.Add(colMeta);
 
-                    var col = new N.ColumnMeta
+                    var col = new ColumnMeta
                     {
                         ColumnName = "Invoice_Quotation.Discount_Discount",
                         ColumnType = typeof(string)
@@ -423,17 +422,17 @@ namespace PELDEBEX.ServerCluster.Application
             return reportFields;
         }
 
-        private IList<M.InvoiceBase> GetQuoteList()
+        private IList<Module.InvoiceBase> GetQuoteList()
         {
-            return ((IObjectService<M.InvoiceBase, Guid>)_invoiceBaseService).LoadAll(new PageSortFilter()).Data.Where(c => !c.IsRemoved).ToList();
+            return _invoiceBaseService.LoadAll(new PageSortFilter()).Data.Where(c => !c.IsRemoved).ToList();
         }
 
-        private IList<M.Contact> GetContactList()
+        private IList<Module.Contact> GetContactList()
         {
             return _contactService.LoadAll(new PageSortFilter()).Data.Where(c => !c.IsRemoved).ToList();
         }
 
-        private IDictionary<Guid, string> GetUserQuoteDic()
+        private IDictionary<Guid, string> GetUserNameDic()
         {
             return this._userService.LoadAll(true).ToDictionary(user => user.Id, user => user.FullName);
         }
@@ -454,7 +453,7 @@ namespace PELDEBEX.ServerCluster.Application
             return quoteContactDic;
         }
 
-        private int GetMaxItemSizeCount(IList<M.InvoiceBase> invoiceList, IDictionary<Guid, IList<M.InvoiceItem>> invoiceItemDic)
+        private int GetMaxItemSizeCount(IList<Module.InvoiceBase> invoiceList, IDictionary<Guid, IList<Module.InvoiceItem>> invoiceItemDic)
         {
             return invoiceList.Select(invoice =>
             {
@@ -462,7 +461,7 @@ namespace PELDEBEX.ServerCluster.Application
                 {
                     return 0;
                 }
-                IList<M.InvoiceItem> itemList;
+                IList<Module.InvoiceItem> itemList;
                 if (!invoiceItemDic.TryGetValue(invoice.Id, out itemList))
                 {
                     return 0;
@@ -471,9 +470,9 @@ namespace PELDEBEX.ServerCluster.Application
             }).DefaultIfEmpty(0).Max();
         }
 
-        private IDictionary<Guid, IList<M.InvoiceItem>> GetQuoteItemDic(IList<M.InvoiceBase> invoiceList)
+        private IDictionary<Guid, IList<Module.InvoiceItem>> GetQuoteItemDic(IList<Module.InvoiceBase> invoiceList)
         {
-            IDictionary<Guid, IList<M.InvoiceItem>> quoteItemDic = new Dictionary<Guid, IList<M.InvoiceItem>>();
+            IDictionary<Guid, IList<Module.InvoiceItem>> quoteItemDic = new Dictionary<Guid, IList<Module.InvoiceItem>>();
             foreach (var invoice in invoiceList)
             {
                 quoteItemDic[invoice.Id] = invoice.Items;
@@ -481,7 +480,7 @@ namespace PELDEBEX.ServerCluster.Application
             return quoteItemDic;
         }
 
-        private int GetMaxPaymentSizeCount(IList<M.InvoiceBase> invoiceList, IDictionary<Guid, IList<M.InvoicePayment>> invoicePaymentDic)
+        private int GetMaxPaymentSizeCount(IList<Module.InvoiceBase> invoiceList, IDictionary<Guid, IList<Module.InvoicePayment>> invoicePaymentDic)
         {
             return invoiceList.Select(invoice =>
             {
@@ -489,7 +488,7 @@ namespace PELDEBEX.ServerCluster.Application
                 {
                     return 0;
                 }
-                IList<M.InvoicePayment> paymentList;
+                IList<Module.InvoicePayment> paymentList;
                 if (!invoicePaymentDic.TryGetValue(invoice.Id, out paymentList))
                 {
                     return 0;
@@ -498,9 +497,9 @@ namespace PELDEBEX.ServerCluster.Application
             }).DefaultIfEmpty(0).Max();
         }
 
-        private IDictionary<Guid, IList<M.InvoicePayment>> GetQuotePaymentDic(IList<M.InvoiceBase> invoiceList)
+        private IDictionary<Guid, IList<Module.InvoicePayment>> GetQuotePaymentDic(IList<Module.InvoiceBase> invoiceList)
         {
-            IDictionary<Guid, IList<M.InvoicePayment>> quotePaymentDic = new Dictionary<Guid, IList<M.InvoicePayment>>();
+            IDictionary<Guid, IList<Module.InvoicePayment>> quotePaymentDic = new Dictionary<Guid, IList<Module.InvoicePayment>>();
             foreach (var invoice in invoiceList)
             {
                 quotePaymentDic[invoice.Id] = invoice.Payments;
