@@ -63,7 +63,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// 创建客户报告
         /// </summary>
         /// <returns></returns>
-        private CustomReport CreateReport(IProgress<AsyncRequestProgress>? progress = null, CancellationToken cancellationToken = default)
+        private CustomReport CreateReport(IProgress<AsyncRequestProgress> progress = null, CancellationToken cancellationToken = default)
         {
             var allProjectMetas = GetAllProjectMetas();
             var allContactMetas = GetAllContactMetas();
@@ -95,11 +95,11 @@ namespace PELDEBEX.ServerCluster.Application
             result.ColumnMetas.Add(new ColumnMeta { ColumnName = "事件种类" });
             result.ColumnMetas.Add(new ColumnMeta { ColumnName = "更多" });
 
-            var projectTypeProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("项目编号", m.Description));
-            var projectNumberProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("事件种类", m.Description));
-            var projectTalkingContactCountryProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("更多", m.Description));
-            var projectNameProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("项目种类", m.Description));
-            var contactCountryContactMeta = allContactMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("语言", m.Description));
+            var projectNumberProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("项目编号", m.Description));
+            var eventTypeProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("事件种类", m.Description));
+            var moreProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("更多", m.Description));
+            var projectTypeProjectMeta = allProjectMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("项目种类", m.Description));
+            var languageContactMeta = allContactMetas.Where(m => !m.IsDeleted && !m.IsRemoved).FirstOrDefault(m => StringUtils.EqualsInvariant("语言", m.Description));
 
             foreach (var project in allProjects)
             {
@@ -109,51 +109,51 @@ namespace PELDEBEX.ServerCluster.Application
                     projectContactIds = new HashSet<Guid>();
                 }
                 var projectName = project.Name;
-                object? projectTypeValue = null;
-                if (projectTypeProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension1) && projectExtension1.Extensions.TryGetValue(projectTypeProjectMeta.Name, out var projectTypeValueTmp))
+                object projectNumberValue = null;
+                if (projectNumberProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension1) && projectExtension1.Extensions.TryGetValue(projectNumberProjectMeta.Name, out var projectNumberValueTmp))
                 {
-                    projectTypeValue = projectTypeValueTmp;
+                    projectNumberValue = projectNumberValueTmp;
                 }
 
-                object? projectNameValue = null;
-                if (projectNameProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension2) && projectExtension2.Extensions.TryGetValue(projectNameProjectMeta.Name, out var projectNameValueTmp))
+                object projectTypeValue = null;
+                if (projectTypeProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension2) && projectExtension2.Extensions.TryGetValue(projectTypeProjectMeta.Name, out var projectTypeValueTmp))
                 {
-                    projectNameValue = projectNameValueTmp;
+                    projectTypeValue = projectTypeValueTmp;
 
-                    if (projectNameValue is IList<string> projectNameValueTmpList)
+                    if (projectTypeValue is IList<string> projectTypeValueTmpList)
                     {
-                        if (projectNameValueTmpList.Count > 0)
+                        if (projectTypeValueTmpList.Count > 0)
                         {
-                            projectNameValue = projectNameValueTmpList[0];
+                            projectTypeValue = projectTypeValueTmpList[0];
                         }
                         else
                         {
-                            projectNameValue = "";
+                            projectTypeValue = "";
                         }
                     }
                 }
 
                 var projectCategory = project.Type?.Name;
-                object? projectNumberValue = null;
-                if (projectNumberProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension3) && projectExtension3.Extensions.TryGetValue(projectNumberProjectMeta.Name, out var projectNumberValueTmp))
+                object eventTypeValue = null;
+                if (eventTypeProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension3) && projectExtension3.Extensions.TryGetValue(eventTypeProjectMeta.Name, out var eventTypeValueTmp))
                 {
-                    projectNumberValue = projectNumberValueTmp;
+                    eventTypeValue = eventTypeValueTmp;
                 }
 
-                object? projectTalkingContactValue = null;
-                if (projectTalkingContactCountryProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension4) && projectExtension4.Extensions.TryGetValue(projectTalkingContactCountryProjectMeta.Name, out var projectTalkingContactValueTmp))
+                object moreValue = null;
+                if (moreProjectMeta is not null && allProjectExtensions.TryGetValue(project.Id, out var projectExtension4) && projectExtension4.Extensions.TryGetValue(moreProjectMeta.Name, out var moreValueTmp))
                 {
-                    projectTalkingContactValue = projectTalkingContactValueTmp;
+                    moreValue = moreValueTmp;
 
-                    if (projectTalkingContactValue is IList<string> projectTalkingContactValueTmpList)
+                    if (moreValue is IList<string> moreValueTmpList)
                     {
-                        if (projectTalkingContactValueTmpList.Count > 0)
+                        if (moreValueTmpList.Count > 0)
                         {
-                            projectTalkingContactValue = projectTalkingContactValueTmpList[0];
+                            moreValue = moreValueTmpList[0];
                         }
                         else
                         {
-                            projectTalkingContactValue = "";
+                            moreValue = "";
                         }
                     }
                 }
@@ -176,8 +176,8 @@ namespace PELDEBEX.ServerCluster.Application
                     result.Rows.Add(row);
 
                     row["项目名称"] = projectName;
-                    row["项目编号"] = projectTypeValue;
-                    row["项目种类"] = projectNameValue;
+                    row["项目编号"] = projectNumberValue;
+                    row["项目种类"] = projectTypeValue;
 
                     if (contact != null)
                     {
@@ -189,11 +189,9 @@ namespace PELDEBEX.ServerCluster.Application
                             row["生日"] = contact.Birthday;
                         }
 
-                        object? contactCountryValue = null;
-                        if (contactCountryContactMeta is not null && allContactExtensions.TryGetValue(contact.Id, out var contactExtension) && contactExtension.Extensions.TryGetValue(contactCountryContactMeta.Name, out var contactCountryValueTmp))
+                        if (languageContactMeta is not null && allContactExtensions.TryGetValue(contact.Id, out var contactExtension) && contactExtension.Extensions.TryGetValue(languageContactMeta.Name, out var languageValue))
                         {
-                            contactCountryValue = contactCountryValueTmp;
-                            row["语言"] = contactCountryValue;
+                            row["语言"] = languageValue;
                         }
 
                         if (allContactPostAddressDictionary.TryGetValue(contact.Id, out var contactPostAddresses) && contactPostAddresses.Count > 0)
@@ -225,8 +223,8 @@ namespace PELDEBEX.ServerCluster.Application
                     }
 
                     row["行业"] = projectCategory;
-                    row["事件种类"] = projectNumberValue;
-                    row["更多"] = projectTalkingContactValue;
+                    row["事件种类"] = eventTypeValue;
+                    row["更多"] = moreValue;
                 }
             }
 
@@ -239,8 +237,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// <returns>联系人Meta</returns>
         private IList<ContactMeta> GetAllContactMetas()
         {
-            var results = contactMetaService.LoadAll(false);
-            return results;
+            return contactMetaService.LoadAll(false);
         }
 
         /// <summary>
@@ -249,8 +246,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// <returns>项目Meta</returns>
         private IList<ProjectMeta> GetAllProjectMetas()
         {
-            var results = projectMetaService.LoadAll(false);
-            return results;
+            return projectMetaService.LoadAll(false);
         }
 
         /// <summary>
@@ -259,8 +255,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// <returns>项目</returns>
         private IList<Project> GetAllProjects()
         {
-            var results = projectService.LoadAll(new PageSortFilter()).Data.Where(m => !m.IsRemoved).ToList();
-            return results;
+            return projectService.LoadAll(new PageSortFilter()).Data.Where(m => !m.IsRemoved).ToList();
         }
 
         private IList<Module.Contact> GetAllContacts()
@@ -268,14 +263,14 @@ namespace PELDEBEX.ServerCluster.Application
             var results = contactService.LoadAll(new PageSortFilter()).Data;
             results = results.Where(m => !m.IsRemoved).ToList();
             var relations = this.entityRelationService.ListAllRelations(EntityType.Contact, EntityType.Contact, EntityRelationType.Reference);
-            var leftIds = new HashSet<Guid>();
+            var linkedContactIds = new HashSet<Guid>();
             foreach (var relation in relations)
             {
-                leftIds.Add(relation.LeftId);
-                leftIds.Add(relation.RightId);
+                linkedContactIds.Add(relation.LeftId);
+                linkedContactIds.Add(relation.RightId);
             }
 
-            return results.Where(m => !leftIds.Contains(m.Id)).ToList();
+            return results.Where(m => !linkedContactIds.Contains(m.Id)).ToList();
         }
 
         /// <summary>
@@ -284,9 +279,8 @@ namespace PELDEBEX.ServerCluster.Application
         /// <returns>公司</returns>
         private IList<Company> GetAllCompanies()
         {
-            var results = companyService.LoadAll(new PageSortFilter()).Data.Where(m => !m.IsRemoved)
+            return companyService.LoadAll(new PageSortFilter()).Data.Where(m => !m.IsRemoved)
                 .ToList();
-            return results;
         }
 
         /// <summary>
@@ -299,12 +293,12 @@ namespace PELDEBEX.ServerCluster.Application
             var relations = this.entityRelationService.ListAllRelations(EntityType.Project, EntityType.Contact, EntityRelationType.Link);
             foreach (var relation in relations)
             {
-                if (!results.TryGetValue(relation.LeftId, out var linkPersonIds))
+                if (!results.TryGetValue(relation.LeftId, out var contactIds))
                 {
-                    linkPersonIds = new HashSet<Guid>();
-                    results[relation.LeftId] = linkPersonIds;
+                    contactIds = new HashSet<Guid>();
+                    results[relation.LeftId] = contactIds;
                 }
-                linkPersonIds.Add(relation.RightId);
+                contactIds.Add(relation.RightId);
             }
             return results;
         }
@@ -335,8 +329,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// <returns></returns>
         private IDictionary<Guid, IList<PostAddress>> GetAllContactPostAddressDictionary()
         {
-            var results = this.postAddressService.LoadAllPostAddresses(EntityType.Contact);
-            return results;
+            return this.postAddressService.LoadAllPostAddresses(EntityType.Contact);
         }
 
         private readonly IAsyncRequestCache asyncRequestCache;
