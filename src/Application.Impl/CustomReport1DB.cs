@@ -107,7 +107,7 @@ namespace PELDEBEX.ServerCluster.Application
                 var contacts = LoadAllContacts();
 
                 var contactToLastActivityDatePair = LoadLastActivityDatePerContact();
-                var contactIdToOpporunityIdsPair = LoadContactIdToOpporunityIds();
+                var contactIdToOpportunityIdsPair = LoadContactIdToOpportunityIds();
                 var phoneNumbersPair = LoadPhoneNumbers();
                 var postAddressesPair = LoadPostAddresses();
                 var extensions = ExtensionDaoFactory.ContactExtensionDao.LoadAll().ToDictionary(m => m.Id);
@@ -172,9 +172,9 @@ namespace PELDEBEX.ServerCluster.Application
                         extension = new ContactExtension();
                     }
 
-                    if (!contactIdToOpporunityIdsPair.TryGetValue(contact.Id, out var opporunityIds))
+                    if (!contactIdToOpportunityIdsPair.TryGetValue(contact.Id, out var opportunityIds))
                     {
-                        opporunityIds = new HashSet<Guid>();
+                        opportunityIds = new HashSet<Guid>();
                     }
 
                     if (!contactToLastActivityDatePair.TryGetValue(contact.Id, out var lastActivityDate))
@@ -193,18 +193,16 @@ namespace PELDEBEX.ServerCluster.Application
                     int index;
                     if (defaultEmail != null)
                     {
-                        var email = defaultEmail.Email;
                         data["EmailLabel1"] = defaultEmail.Label;
-                        data["Email1"] = email;
+                        data["Email1"] = defaultEmail.Email;
                     }
                     index = defaultEmail != null ? 1 : 0;
                     foreach (EmailAddress emailAddress in contact.EmailAddresses)
                     {
                         if (emailAddress != null && defaultEmail != emailAddress)
                         {
-                            var email = emailAddress.Email;
                             data[$"EmailLabel{index + 1}"] = emailAddress.Label;
-                            data[$"Email{index + 1}"] = email;
+                            data[$"Email{index + 1}"] = emailAddress.Email;
                             index++;
                         }
                     }
@@ -212,19 +210,16 @@ namespace PELDEBEX.ServerCluster.Application
                     var defaultPhone = phones.FirstOrDefault(e => e.Label?.StartsWith("PHO_", StringComparison.OrdinalIgnoreCase) ?? false);
                     if (defaultPhone != null)
                     {
-                        string number = defaultPhone.ToString();
-
                         data["NumberLabel1"] = defaultPhone.Label;
-                        data["Number1"] = number;
+                        data["Number1"] = defaultPhone.ToString();
                     }
                     index = defaultPhone != null ? 1 : 0;
                     foreach (var phone in phones)
                     {
                         if (phone != null && defaultPhone != phone)
                         {
-                            var number = phone.ToString();
                             data[$"NumberLabel{index + 1}"] = phone.Label;
-                            data[$"Number{index + 1}"] = number;
+                            data[$"Number{index + 1}"] = phone.ToString();
                             index++;
                         }
                     }
@@ -274,7 +269,7 @@ namespace PELDEBEX.ServerCluster.Application
                                 var sb = new System.Text.StringBuilder();
                                 foreach (var pair in categoryIdToName)
                                 {
-                                    if (opporunityIds.Contains(pair.Key))
+                                    if (opportunityIds.Contains(pair.Key))
                                     {
                                         sb.Append(pair.Value);
                                         sb.Append(", ");
@@ -285,7 +280,7 @@ namespace PELDEBEX.ServerCluster.Application
                                     data[category.Path.TrimStart("*/".ToCharArray())] = sb.ToString(0, sb.Length - 2);
                                 }
                             }
-                            else if (opporunityIds.Contains(category.Id))
+                            else if (opportunityIds.Contains(category.Id))
                             {
                                 data[category.Path.TrimStart("*/".ToCharArray())] = true;
                             }
@@ -305,9 +300,9 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         /// <summary>
-        /// Get Maximun Address count from all contacts
+        /// Get Maximum Address count from all contacts
         /// </summary>
-        /// <param name="contacts">all cotact list</param>
+        /// <param name="contacts">all contact list</param>
         /// <param name="addressPair">the key contact guid index,  value address</param>
         private int GetMaxAddressCount(IList<Module.Contact> contacts, IDictionary<Guid, IList<PostAddress>> addressPair)
         {
@@ -369,16 +364,16 @@ namespace PELDEBEX.ServerCluster.Application
             contacts = contacts.Where(m => !m.IsRemoved).ToList();
 
             var relations = entityRelationService.ListAllRelations(EntityType.Contact, EntityType.Contact, EntityRelationType.Reference);
-            var hs = new HashSet<Guid>();
+            var referencedContactIds = new HashSet<Guid>();
             foreach (var relation in relations)
             {
-                hs.Add(relation.LeftId);
-                hs.Add(relation.RightId);
+                referencedContactIds.Add(relation.LeftId);
+                referencedContactIds.Add(relation.RightId);
             }
-            return contacts.Where(contact => !hs.Contains(contact.Id)).ToList();
+            return contacts.Where(contact => !referencedContactIds.Contains(contact.Id)).ToList();
         }
 
-        private IDictionary<Guid, ISet<Guid>> LoadContactIdToOpporunityIds()
+        private IDictionary<Guid, ISet<Guid>> LoadContactIdToOpportunityIds()
         {
             var pair = new Dictionary<Guid, ISet<Guid>>();
             foreach (var relation in entityRelationService.ListAllRelations(EntityType.Opportunity, EntityType.Contact, EntityRelationType.Owner))
@@ -408,32 +403,32 @@ namespace PELDEBEX.ServerCluster.Application
         /// </summary>
         private IDictionary<Guid, decimal> LoadLastActivityDatePerContact()
         {
-            var sqlstr = @"select CONTACT_ID, sum(TIMESHEET_HOURS) as TOTAL_HOURS from dbo.TT_TIMESHEET_FACT 
+            var sql = @"select CONTACT_ID, sum(TIMESHEET_HOURS) as TOTAL_HOURS from dbo.TT_TIMESHEET_FACT 
                                where SOURCE_TYPE='Customer' and CONTACT_ID is not null and TIMESHEET_DATE<=getdate()
                                group by CONTACT_ID, SOURCE_TYPE";
 
-            IDictionary<Guid, decimal> last_values = new Dictionary<Guid, decimal>();
+            IDictionary<Guid, decimal> totalHoursByContact = new Dictionary<Guid, decimal>();
 
             using (var access = Access.NewAccess("Legacy"))
             {
-                access.Query(sqlstr, null, 30);
+                access.Query(sql, null, 30);
                 using (var reader = access.Connection.ADOReader)
                 {
                     while (reader.Read())
                     {
-                        var contactid = (Guid)reader["CONTACT_ID"];
-                        var sum_value = (decimal)reader["TOTAL_HOURS"];
-                        if (sum_value == decimal.Zero)
+                        var contactId = (Guid)reader["CONTACT_ID"];
+                        var totalHours = (decimal)reader["TOTAL_HOURS"];
+                        if (totalHours == decimal.Zero)
                         {
                             continue;
                         }
 
-                        last_values.TryGetValue(contactid, out var hours);
-                        last_values[contactid] = hours + sum_value;
+                        totalHoursByContact.TryGetValue(contactId, out var hours);
+                        totalHoursByContact[contactId] = hours + totalHours;
                     }
                 }
             }
-            return last_values;
+            return totalHoursByContact;
         }
 
         #endregion Private Methods
