@@ -64,8 +64,8 @@ namespace PELDEBEX.ServerCluster.Application
         private CustomReport Run(IProgress<AsyncRequestProgress> progress = null, CancellationToken token = default)
         {
             var taskReportFields = JsonUtils.FromJsonFile<ReportFields>("reports/task/task-report-fields.json");
-            var taskProperties = GetTaskProperties();
-            var taskUsers = GetTaskAssignees();
+            var taskMetas = GetTaskMetas();
+            var userNames = GetUserNames();
             var tasks = GetTasks(taskReportFields.PageSize);
             var contacts = GetContacts();
             var contactDict = contacts.ToDictionary(x => x.Id);
@@ -75,11 +75,11 @@ namespace PELDEBEX.ServerCluster.Application
             var taskAssignees = GetTaskAssignees(tasks);
             var helperData = reportingHelperService.BuildReportHelperData(contacts);
             var report = new CustomReport();
-            BuildReportColumns(report, taskReportFields, taskProperties, helperData);
+            BuildReportColumns(report, taskReportFields, taskMetas, helperData);
 
             foreach (var task in tasks)
             {
-                var taskProps = typeof(Module.Task)
+                var taskProperties = typeof(Module.Task)
                     .GetProperties().ToDictionary(e => e.Name, StringComparer.OrdinalIgnoreCase);
                 if (!taskExtensions.TryGetValue(task.Id, out var taskExtension))
                 {
@@ -91,13 +91,13 @@ namespace PELDEBEX.ServerCluster.Application
                 IList<Module.Contact> taskToContactList = new List<Module.Contact>();
                 foreach (var contactId in contactIds)
                 {
-                    if (contactDict.TryGetValue(contactId, out var c))
-                        taskToContactList.Add(c);
+                    if (contactDict.TryGetValue(contactId, out var contact))
+                        taskToContactList.Add(contact);
                 }
 
                 if (taskToContactList.Count == 0) taskToContactList.Add(null);
 
-                foreach (var c in taskToContactList)
+                foreach (var contact in taskToContactList)
                 {
                     var row = new Dictionary<string, object>();
                     report.Rows.Add(row);
@@ -117,9 +117,9 @@ namespace PELDEBEX.ServerCluster.Application
                         {
                             if (reportField.IsPropertyOf(TableFieldNames.TASK) &&
                                 taskExtension.Extensions.TryGetValue(reportField.Name, out var extensionValue) &&
-                                taskProperties.TryGetValue(reportField.Name, out var prop))
+                                taskMetas.TryGetValue(reportField.Name, out var meta))
                             {
-                                if (prop.DataType == DataType.MultipleSelectList)
+                                if (meta.DataType == DataType.MultipleSelectList)
                                     row[reportField.FullName] =
                                         extensionValue == null
                                             ? null
@@ -131,12 +131,12 @@ namespace PELDEBEX.ServerCluster.Application
                         else
                         {
                             if (reportField.IsPropertyOf(TableFieldNames.TASK) &&
-                                taskProps.TryGetValue(reportField.Name, out var prop))
+                                taskProperties.TryGetValue(reportField.Name, out var prop))
                             {
                                 if (StringUtils.EqualsInvariant(reportField.FullName, TaskColumnKeys.TO_CONTACT) ||
                                     StringUtils.EqualsInvariant(reportField.FullName, TaskColumnKeys.RELATED_TO))
                                 {
-                                    if (taskUsers.TryGetValue((Guid)prop.GetValue(task),
+                                    if (userNames.TryGetValue((Guid)prop.GetValue(task),
                                             out var userName))
                                     {
                                         row[reportField.FullName] = userName;
@@ -152,14 +152,14 @@ namespace PELDEBEX.ServerCluster.Application
 
                     foreach (var reportField in taskReportFields.Fields)
                     {
-                        if (c == null && !StringUtils.EqualsInvariant(reportField.Name, TaskColumnKeys.ASSIGNEES)) continue;
-                        if (c != null) reportingHelperService.FillContactData(report, reportField, taskReportFields, row, c,helperData);
+                        if (contact == null && !StringUtils.EqualsInvariant(reportField.Name, TaskColumnKeys.ASSIGNEES)) continue;
+                        if (contact != null) reportingHelperService.FillContactData(report, reportField, taskReportFields, row, contact,helperData);
                         if (StringUtils.EqualsInvariant(reportField.Name, ContactColumnKeys.FIRST_NAME))
-                            row[ContactColumnKeys.FIRST_NAME] = c.FirstName;
+                            row[ContactColumnKeys.FIRST_NAME] = contact.FirstName;
                         else if (StringUtils.EqualsInvariant(reportField.Name, ContactColumnKeys.LAST_NAME))
-                            row[ContactColumnKeys.LAST_NAME] = c.LastName;
+                            row[ContactColumnKeys.LAST_NAME] = contact.LastName;
                         else if (StringUtils.EqualsInvariant(reportField.Name, ContactColumnKeys.CREATED_DATE))
-                            row[ContactColumnKeys.CREATED_DATE] = c.CreatedOn;
+                            row[ContactColumnKeys.CREATED_DATE] = contact.CreatedOn;
                         else if (StringUtils.EqualsInvariant(reportField.Name, TaskColumnKeys.ASSIGNEES))
                         {
                             IList<string> assignees = new List<string>();
@@ -181,14 +181,14 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         private void BuildReportColumns(CustomReport report, ReportFields reportFields,
-            IDictionary<string, EntityMeta> taskPropertiesEntityMeta,ReportHelperData helperData)
+            IDictionary<string, EntityMeta> taskMetas,ReportHelperData helperData)
         {
             foreach (var reportField in reportFields.Fields)
             {
                 reportingHelperService.BuildReportColumns(report, reportFields, reportField, helperData);
 
                 if (!reportField.IsCustom || !reportField.IsPropertyOf(TableFieldNames.TASK) ||
-                    !taskPropertiesEntityMeta.TryGetValue(reportField.Name, out var meta))
+                    !taskMetas.TryGetValue(reportField.Name, out var meta))
                     continue;
 
                 var columnMeta = new ColumnMeta
@@ -204,7 +204,7 @@ namespace PELDEBEX.ServerCluster.Application
             }
         }
 
-        private IDictionary<string, EntityMeta> GetTaskProperties()
+        private IDictionary<string, EntityMeta> GetTaskMetas()
         {
             return taskMetaService.LoadAll(false).ToDictionary(e => e.Name, e => (EntityMeta)e);
         }
@@ -237,7 +237,7 @@ namespace PELDEBEX.ServerCluster.Application
                 .Where(m => !m.IsRemoved).ToList();
         }
 
-        private IDictionary<Guid, string> GetTaskAssignees()
+        private IDictionary<Guid, string> GetUserNames()
         {
             return userService.LoadAll(true).ToDictionary(user => user.Id, user => user.FullName);
         }
@@ -249,13 +249,13 @@ namespace PELDEBEX.ServerCluster.Application
             var taskToContactResult = taskToContactService.LoadAll(filter);
             foreach (var taskToContact in taskToContactResult.Data)
             {
-                if (!dict.TryGetValue(taskToContact.TaskId, out var names))
+                if (!dict.TryGetValue(taskToContact.TaskId, out var contactIds))
                 {
-                    names = new HashSet<Guid>();
-                    dict[taskToContact.TaskId] = names;
+                    contactIds = new HashSet<Guid>();
+                    dict[taskToContact.TaskId] = contactIds;
                 }
 
-                names.Add(taskToContact.ContactId);
+                contactIds.Add(taskToContact.ContactId);
             }
 
             return dict;
