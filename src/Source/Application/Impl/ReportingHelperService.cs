@@ -60,16 +60,16 @@ namespace PELDEBEX.ServerCluster.Application
             {
                 if (reportHelperData.CategoryIdSetByContactDictionary.TryGetValue(contact.Id, out var categoryIdSet))
                 {
-                    var c = 0;
+                    var index = 0;
                     foreach (var categoryId in categoryIdSet)
                     {
                         if (reportHelperData.Categories.TryGetValue(categoryId, out var category))
                         {
                             AddReportFieldEx(customReport, dataDictionary, reportField.EntityType, reportField.Name,
-                                             category.Name, reportHelperData.MaxCategory, c);
+                                             category.Name, reportHelperData.MaxCategory, index);
                         }
 
-                        c++;
+                        index++;
                     }
                 }
             }
@@ -77,16 +77,16 @@ namespace PELDEBEX.ServerCluster.Application
             {
                 if (reportHelperData.CompanyIdSetByContactDictionary.TryGetValue(contact.Id, out var companyIdSet))
                 {
-                    var c = 0;
+                    var index = 0;
                     foreach (var companyId in companyIdSet)
                     {
                         if (reportHelperData.Companies.TryGetValue(companyId, out var company))
                         {
                             AddReportFieldEx(customReport, dataDictionary, reportField.EntityType, reportField.Name,
-                                             company.Name, reportHelperData.MaxCompany, c);
+                                             company.Name, reportHelperData.MaxCompany, index);
                         }
 
-                        c++;
+                        index++;
                     }
                 }
             }
@@ -135,8 +135,8 @@ namespace PELDEBEX.ServerCluster.Application
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PhoneNumberCaption) ||
                      reportField.Name.StartsWith(ReportFields.PhoneNumberCaption))
             {
-                IList<PhoneNumber> phoneNumberListx = new List<PhoneNumber>(phoneNumberList);
-                var phoneNumber = phoneNumberListx.FirstOrDefault(e => e.IsDefault);
+                IList<PhoneNumber> phoneNumbers = new List<PhoneNumber>(phoneNumberList);
+                var phoneNumber = phoneNumbers.FirstOrDefault(e => e.IsDefault);
                 if (phoneNumber != null)
                 {
                     if (!string.IsNullOrWhiteSpace(reportFields.PhoneNumberLabel))
@@ -152,8 +152,8 @@ namespace PELDEBEX.ServerCluster.Application
                     if (reportHelperData.MaxPhoneCount > 1)
                     {
                         var index = 1;
-                        phoneNumberListx.Remove(phoneNumber);
-                        foreach (var otherPhoneNumber in phoneNumberListx)
+                        phoneNumbers.Remove(phoneNumber);
+                        foreach (var otherPhoneNumber in phoneNumbers)
                         {
                             if (otherPhoneNumber != null)
                             {
@@ -177,8 +177,8 @@ namespace PELDEBEX.ServerCluster.Application
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PhoneNumberFullCaption) ||
                      reportField.Name.StartsWith(ReportFields.PhoneNumberFullCaption))
             {
-                IList<PhoneNumber> phoneNumberListx = new List<PhoneNumber>(phoneNumberList);
-                var phoneNumber = phoneNumberListx.FirstOrDefault(e => e.IsDefault);
+                IList<PhoneNumber> phoneNumbers = new List<PhoneNumber>(phoneNumberList);
+                var phoneNumber = phoneNumbers.FirstOrDefault(e => e.IsDefault);
                 if (phoneNumber != null)
                 {
                     AddReportFieldEx(customReport, dataDictionary, reportField.EntityType,
@@ -200,8 +200,8 @@ namespace PELDEBEX.ServerCluster.Application
                     if (reportHelperData.MaxPhoneCount > 1)
                     {
                         var index = 1;
-                        phoneNumberListx.Remove(phoneNumber);
-                        foreach (var otherPhoneNumber in phoneNumberListx)
+                        phoneNumbers.Remove(phoneNumber);
+                        foreach (var otherPhoneNumber in phoneNumbers)
                         {
                             if (otherPhoneNumber != null)
                             {
@@ -233,8 +233,8 @@ namespace PELDEBEX.ServerCluster.Application
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PostAddressCaption) ||
                      reportField.Name.StartsWith(ReportFields.PostAddressCaption))
             {
-                IList<PostAddress> postAddressListx = new List<PostAddress>(postAddressList);
-                var postAddress = postAddressListx.FirstOrDefault(e => e.IsDefault);
+                IList<PostAddress> postAddresses = new List<PostAddress>(postAddressList);
+                var postAddress = postAddresses.FirstOrDefault(e => e.IsDefault);
                 if (postAddress != null)
                 {
                     AddReportFieldEx(customReport, dataDictionary, reportField.EntityType,
@@ -268,8 +268,8 @@ namespace PELDEBEX.ServerCluster.Application
                     if (reportHelperData.MaxPostAddressCount > 1)
                     {
                         var index = 1;
-                        postAddressListx.Remove(postAddress);
-                        foreach (var otherPostAddress in postAddressListx)
+                        postAddresses.Remove(postAddress);
+                        foreach (var otherPostAddress in postAddresses)
                         {
                             if (otherPostAddress != null)
                             {
@@ -309,8 +309,8 @@ namespace PELDEBEX.ServerCluster.Application
             }
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PostAddressFullCaption))
             {
-                IList<PostAddress> postAddressListx = new List<PostAddress>(postAddressList);
-                var postAddress = postAddressListx.FirstOrDefault(e => e.IsDefault);
+                IList<PostAddress> postAddresses = new List<PostAddress>(postAddressList);
+                var postAddress = postAddresses.FirstOrDefault(e => e.IsDefault);
                 if (postAddress != null)
                 {
                     if (!string.IsNullOrWhiteSpace(reportFields.PostAddressLabel))
@@ -326,8 +326,8 @@ namespace PELDEBEX.ServerCluster.Application
                     if (reportHelperData.MaxPostAddressCount > 1)
                     {
                         var index = 1;
-                        postAddressListx.Remove(postAddress);
-                        foreach (var otherPostAddress in postAddressListx)
+                        postAddresses.Remove(postAddress);
+                        foreach (var otherPostAddress in postAddresses)
                         {
                             if (otherPostAddress != null)
                             {
@@ -358,9 +358,9 @@ namespace PELDEBEX.ServerCluster.Application
         {
             if (!reportField.IsCustom)
             {
-                if (reportField.IsPropertyOf(entityName) && propertyInfos.TryGetValue(reportField.Name, out var value))
+                if (reportField.IsPropertyOf(entityName) && propertyInfos.TryGetValue(reportField.Name, out var propertyInfo))
                 {
-                    dataDictionary[reportField.FullName] = value.GetValue(entity);
+                    dataDictionary[reportField.FullName] = propertyInfo.GetValue(entity);
                 }
             }
             else
@@ -602,48 +602,48 @@ namespace PELDEBEX.ServerCluster.Application
                    .ToList();
         }
 
-        private (IDictionary<Guid, IList<PhoneNumber>> dic, int max) GetPhoneNumbersInformation(IEnumerable<Module.Contact> c)
+        private (IDictionary<Guid, IList<PhoneNumber>> dic, int max) GetPhoneNumbersInformation(IEnumerable<Module.Contact> contacts)
         {
-            var phoneNumberList = _phoneNumberService.LoadAllPhoneNumbers(EntityType.Contact);
-            var max = c.Select(contact =>
+            var phoneNumbersByContact = _phoneNumberService.LoadAllPhoneNumbers(EntityType.Contact);
+            var max = contacts.Select(contact =>
                                {
                                    if (contact == null)
                                    {
                                        return 0;
                                    }
 
-                                   if (!phoneNumberList.TryGetValue(contact.Id, out var phoneNumberList1))
+                                   if (!phoneNumbersByContact.TryGetValue(contact.Id, out var phoneNumbers))
                                    {
                                        return 0;
                                    }
 
-                                   return phoneNumberList1.Count;
+                                   return phoneNumbers.Count;
                                })
                        .DefaultIfEmpty()
                        .Max();
-            return (phoneNumberList, max);
+            return (phoneNumbersByContact, max);
         }
 
-        private (IDictionary<Guid, IList<PostAddress>> dic, int max) GetPostAddressesInformation(IEnumerable<Module.Contact> c)
+        private (IDictionary<Guid, IList<PostAddress>> dic, int max) GetPostAddressesInformation(IEnumerable<Module.Contact> contacts)
         {
-            var postAddressList = _postAddressService.LoadAllPostAddresses(EntityType.Contact);
-            var max = c.Select(contact =>
+            var postAddressesByContact = _postAddressService.LoadAllPostAddresses(EntityType.Contact);
+            var max = contacts.Select(contact =>
                                {
                                    if (contact == null)
                                    {
                                        return 0;
                                    }
 
-                                   if (!postAddressList.TryGetValue(contact.Id, out var postAddressList1))
+                                   if (!postAddressesByContact.TryGetValue(contact.Id, out var postAddresses))
                                    {
                                        return 0;
                                    }
 
-                                   return postAddressList1.Count;
+                                   return postAddresses.Count;
                                })
                        .DefaultIfEmpty()
                        .Max();
-            return (postAddressList, max);
+            return (postAddressesByContact, max);
         }
 
         private IList<Company> CompanyList
@@ -654,9 +654,9 @@ namespace PELDEBEX.ServerCluster.Application
                    .ToList();
         }
 
-        private int GetMaxEmailCount(IEnumerable<Module.Contact> c)
+        private int GetMaxEmailCount(IEnumerable<Module.Contact> contacts)
         {
-            return c.Select(c1 => c1?.EmailAddresses?.Count ?? 0).DefaultIfEmpty().Max();
+            return contacts.Select(contact => contact?.EmailAddresses?.Count ?? 0).DefaultIfEmpty().Max();
         }
 
         private void AddPhoneNumberReportFields(CustomReport customReport, ReportFields reportFields,
