@@ -71,7 +71,7 @@ namespace PELDEBEX.ServerCluster.Application
         }
         private CustomReport CreateReport(IProgress<AsyncRequestProgress> progress = null, CancellationToken cancellationToken = default(CancellationToken))
         {
-            string holderJoiningCharacter = _serverSettingDao.Get(ServerSettingKey.PhysicalSql).Value ?? @",";
+            string multipleSelectSeparator = _serverSettingDao.Get(ServerSettingKey.PhysicalSql).Value ?? @",";
             IDictionary<string, ContactMeta> contactMetaDict = GetContactMetaDictionary();
             IDictionary<Guid, string> ownerDict = GetOwnerDictionary();
 
@@ -127,7 +127,7 @@ namespace PELDEBEX.ServerCluster.Application
                                 _reportingHelperService.SetValueIfColumnExist(
                                     customReport,
                                     rowObject,
-                                    fieldValue == null ? null : string.Join(holderJoiningCharacter ?? @"", (IList<string>)fieldValue),
+                                    fieldValue == null ? null : string.Join(multipleSelectSeparator ?? @"", (IList<string>)fieldValue),
                                     field.FullName
                                 );
                             }
@@ -220,13 +220,13 @@ namespace PELDEBEX.ServerCluster.Application
         {
             IList<Module.Contact> contacts = _contactService.LoadAll(new PageSortFilter()).Data;
             IList<EntityRelation> relations = _entityRelationService.ListAllRelations(EntityType.Contact, EntityType.Contact, EntityRelationType.Reference);
-            var relationIds = new HashSet<Guid>();
+            var referencedContactIds = new HashSet<Guid>();
             foreach (var relation in relations)
             {
-                relationIds.Add(relation.LeftId);
-                relationIds.Add(relation.RightId);
+                referencedContactIds.Add(relation.LeftId);
+                referencedContactIds.Add(relation.RightId);
             }
-            return contacts.Where(m => !relationIds.Contains(m.Id)).ToList();
+            return contacts.Where(m => !referencedContactIds.Contains(m.Id)).ToList();
         }
 
         private IDictionary<Guid, string> GetOwnerDictionary()
