@@ -168,8 +168,7 @@ namespace PELDEBEX.ServerCluster.Application
 
 		private IDictionary<Guid, string> GetUsers()
 		{
-			IDictionary<Guid, string> usersDict = _userService.LoadAll(true).ToDictionary(user => user.Id, user => user.FullName);
-			return usersDict;
+			return _userService.LoadAll(true).ToDictionary(user => user.Id, user => user.FullName);
 		}
 
 		private ReportFields PrepareReportColumns(IDictionary<string, MetaData.EntityMeta> customFieldsDict, CustomReport customReport, ReportHelperData reportHelperData)
@@ -179,9 +178,9 @@ namespace PELDEBEX.ServerCluster.Application
 			foreach (ReportField field in fields.Fields)
 			{
 				_reportingHelperService.BuildReportColumns(customReport, fields, field, reportHelperData);
-				if (field.IsCustom && customFieldsDict.TryGetValue(field.Name, out var childMeta))
+				if (field.IsCustom && customFieldsDict.TryGetValue(field.Name, out var projectMeta))
 					{
-						var columnMeta = new ColumnMeta() { ColumnName = field.FullName, ColumnCaption = childMeta.Description, ColumnType = field.FieldType, IsCustom = true };
+						var columnMeta = new ColumnMeta() { ColumnName = field.FullName, ColumnCaption = projectMeta.Description, ColumnType = field.FieldType, IsCustom = true };
 					if (!string.IsNullOrWhiteSpace(field.Caption))
 					{
 						columnMeta.ColumnCaption = field.Caption;
@@ -194,31 +193,29 @@ namespace PELDEBEX.ServerCluster.Application
 
 		private IDictionary<string, MetaData.EntityMeta> GetCustomFields()
 		{
-			IDictionary<string, MetaData.EntityMeta> customFieldsDict = _projectMetaService.LoadAll(false).ToDictionary(e => e.Name, v => (MetaData.EntityMeta)v);
-			return customFieldsDict;
+			return _projectMetaService.LoadAll(false).ToDictionary(e => e.Name, v => (MetaData.EntityMeta)v);
 		}
 
 		private IList<Project> GetProjects()
 		{
-			IList<Project> projects = _projectService.LoadAll(new PELDEBEX.ServerCluster.Object.PageSortFilter()).Data.Where(m => !m.IsRemoved).ToList();
-			return projects;
+			return _projectService.LoadAll(new PELDEBEX.ServerCluster.Object.PageSortFilter()).Data.Where(m => !m.IsRemoved).ToList();
 		}
 
 		private IList<Module.Contact> GetContacts()
 		{
-			PELDEBEX.ServerCluster.Object.PageSortFilter psf = new PELDEBEX.ServerCluster.Object.PageSortFilter();
-			IList<Module.Contact> contacts = this._contactService.LoadAll(psf).Data;
+			PELDEBEX.ServerCluster.Object.PageSortFilter pageSortFilter = new PELDEBEX.ServerCluster.Object.PageSortFilter();
+			IList<Module.Contact> contacts = this._contactService.LoadAll(pageSortFilter).Data;
 			contacts = contacts.Where(m => !m.IsRemoved).ToList();
 
 			var relations = this._entityRelationService.ListAllRelations(PELDEBEX.ServerCluster.Object.EntityType.Contact, PELDEBEX.ServerCluster.Object.EntityType.Contact, PELDEBEX.ServerCluster.Object.EntityRelationType.Reference);
-			var refedContactIds = new HashSet<Guid>();
+			var referencedContactIds = new HashSet<Guid>();
 
 			foreach (var relation in relations)
 			{
-				refedContactIds.Add(relation.LeftId);
-				refedContactIds.Add(relation.RightId);
+				referencedContactIds.Add(relation.LeftId);
+				referencedContactIds.Add(relation.RightId);
 			}
-			return contacts.Where(m => !refedContactIds.Contains(m.Id)).ToList();
+			return contacts.Where(m => !referencedContactIds.Contains(m.Id)).ToList();
 		}
 
 		private IDictionary<Guid, ISet<Guid>> GetRelations()
@@ -226,12 +223,12 @@ namespace PELDEBEX.ServerCluster.Application
 			IDictionary<Guid, ISet<Guid>> projectContactRelationsDict = new Dictionary<Guid, ISet<Guid>>();
 			foreach (var entityRelation in this._entityRelationService.ListAllRelations(Object.EntityType.Project, Object.EntityType.Contact, Object.EntityRelationType.Link))
 			{
-				if (!projectContactRelationsDict.TryGetValue(entityRelation.LeftId, out var relationIds))
+				if (!projectContactRelationsDict.TryGetValue(entityRelation.LeftId, out var contactIds))
 				{
-					relationIds = new HashSet<Guid>();
-					projectContactRelationsDict[entityRelation.LeftId] = relationIds;
+					contactIds = new HashSet<Guid>();
+					projectContactRelationsDict[entityRelation.LeftId] = contactIds;
 				}
-				relationIds.Add(entityRelation.RightId);
+				contactIds.Add(entityRelation.RightId);
 			}
 			return projectContactRelationsDict;
 		}
