@@ -263,14 +263,14 @@ namespace PELDEBEX.ServerCluster.Application
             var results = contactService.LoadAll(new PageSortFilter()).Data;
             results = results.Where(m => !m.IsRemoved).ToList();
             var relations = this.entityRelationService.ListAllRelations(EntityType.Contact, EntityType.Contact, EntityRelationType.Reference);
-            var linkedContactIds = new HashSet<Guid>();
+            var referencedContactIds = new HashSet<Guid>();
             foreach (var relation in relations)
             {
-                linkedContactIds.Add(relation.LeftId);
-                linkedContactIds.Add(relation.RightId);
+                referencedContactIds.Add(relation.LeftId);
+                referencedContactIds.Add(relation.RightId);
             }
 
-            return results.Where(m => !linkedContactIds.Contains(m.Id)).ToList();
+            return results.Where(m => !referencedContactIds.Contains(m.Id)).ToList();
         }
 
         /// <summary>
