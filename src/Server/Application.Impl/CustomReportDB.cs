@@ -76,23 +76,23 @@ namespace PELDEBEX.ServerCluster.Application
                     tasks.TryGetValue(firm.Id, out task);
                     reportItem.TaskDate = task?.Date ?? DateTime.MinValue;
                     reportItem.TaskSubject = task?.Subject;
-                    IList<Activity> activities1;
-                    if (!taskActivities.TryGetValue(firm.Id, out activities1))
+                    IList<Activity> firmTaskActivities;
+                    if (!taskActivities.TryGetValue(firm.Id, out firmTaskActivities))
                     {
-                        activities1 = new List<Activity>();
+                        firmTaskActivities = new List<Activity>();
                     }
-                    IList<Activity> activities2;
-                    if (!noteActivities.TryGetValue(firm.Id, out activities2))
+                    IList<Activity> firmNoteActivities;
+                    if (!noteActivities.TryGetValue(firm.Id, out firmNoteActivities))
                     {
-                        activities2 = new List<Activity>();
+                        firmNoteActivities = new List<Activity>();
                     }
-                    IList<Activity> activities3;
-                    if (!phoneActivities.TryGetValue(firm.Id, out activities3))
+                    IList<Activity> firmPhoneActivities;
+                    if (!phoneActivities.TryGetValue(firm.Id, out firmPhoneActivities))
                     {
-                        activities3 = new List<Activity>();
+                        firmPhoneActivities = new List<Activity>();
                     }
 
-                    List<Activity> activities = activities1.Union(activities2).Union(activities3)
+                    List<Activity> activities = firmTaskActivities.Union(firmNoteActivities).Union(firmPhoneActivities)
                                                            .OrderByDescending(e => e.Date).Take(3).ToList();
                     if (activities.Count > 0)
                     {
@@ -137,12 +137,12 @@ namespace PELDEBEX.ServerCluster.Application
 
         private IList<Firm> LoadFirms(Access access)
         {
-            string contactIds = null;
-            string ids = LoadAdminUserIds();
-            if (!string.IsNullOrWhiteSpace(ids)) contactIds = " AND c.CreateAdminUserId IN (" + ids + ")";
+            string creatorFilter = null;
+            string adminUserIds = LoadAdminUserIds();
+            if (!string.IsNullOrWhiteSpace(adminUserIds)) creatorFilter = " AND c.CreateAdminUserId IN (" + adminUserIds + ")";
 
             string sql = "SELECT f.Id, f.Name FROM Firm f " +
-                "INNER JOIN Contact c ON f.Id = c.FirmId AND c.CoreObjectTypeId = 1" + contactIds + " " +
+                "INNER JOIN Contact c ON f.Id = c.FirmId AND c.CoreObjectTypeId = 1" + creatorFilter + " " +
                 "ORDER BY f.Name";
             access.Query(sql, null, 30);
             IList<Firm> firms = new List<Firm>();
@@ -197,14 +197,14 @@ namespace PELDEBEX.ServerCluster.Application
 
         private IDictionary<Guid, Category> LoadCategories(Access access)
         {
-            string contactIds = null;
-            string ids = LoadAdminUserIds();
-            if (!string.IsNullOrWhiteSpace(ids)) contactIds = " AND c.CreateAdminUserId IN (" + ids + ")";
+            string creatorFilter = null;
+            string adminUserIds = LoadAdminUserIds();
+            if (!string.IsNullOrWhiteSpace(adminUserIds)) creatorFilter = " AND c.CreateAdminUserId IN (" + adminUserIds + ")";
 
             string sql = "SELECT f.Id, f2.Id AS CategoryId, f2.Name AS CategoryName " +
                 "FROM Firm f " +
                 "INNER JOIN Category f2 ON f.CategoryId = f2.Id " +
-                "INNER JOIN Contact c ON f.Id = c.FirmId AND c.CoreObjectTypeId = 1" + contactIds + " " +
+                "INNER JOIN Contact c ON f.Id = c.FirmId AND c.CoreObjectTypeId = 1" + creatorFilter + " " +
                 "ORDER BY f.Name";
             access.Query(sql, null, 30);
             IDictionary<Guid, Category> categories = new Dictionary<Guid, Category>();
