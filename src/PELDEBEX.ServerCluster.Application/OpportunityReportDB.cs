@@ -139,7 +139,7 @@ namespace PELDEBEX.ServerCluster.Application
 
             var reportHelperData = _reportingHelperService.BuildReportHelperData(contacts);
 
-            fields = BuildRowsAndColumns(fields, result, opportunityMetas, contactMetas, projectMetas, reportHelperData);
+            fields = BuildReportColumns(fields, result, opportunityMetas, contactMetas, projectMetas, reportHelperData);
 
             // Fill opportunities
             foreach (var opportunity in opportunities)
@@ -197,7 +197,7 @@ namespace PELDEBEX.ServerCluster.Application
             return result;
         }
 
-        private ReportFields BuildRowsAndColumns(ReportFields fields, CustomReport result, IDictionary<string, EntityMeta> opportunityMetas, IDictionary<string, EntityMeta> contactMetas, IDictionary<string, EntityMeta> projectMetas, ReportHelperData reportHelperData)
+        private ReportFields BuildReportColumns(ReportFields fields, CustomReport result, IDictionary<string, EntityMeta> opportunityMetas, IDictionary<string, EntityMeta> contactMetas, IDictionary<string, EntityMeta> projectMetas, ReportHelperData reportHelperData)
         {
             foreach (var field in fields.Fields)
             {
@@ -234,7 +234,7 @@ namespace PELDEBEX.ServerCluster.Application
         /// <returns></returns>
         private IList<Module.Opportunity> GetOpportunities(DateTime? modifiedOnFrom, DateTime? modifiedOnTo, DateTime? expiryDateFrom, DateTime? expiryDateTo, int pageSize)
         {
-            int defaultPageSize = pageSize == 0 ? 500 : pageSize;
+            int pageSizeOrDefault = pageSize == 0 ? 500 : pageSize;
 
             List<Filter> filters = new List<Filter>();
 
@@ -264,7 +264,7 @@ namespace PELDEBEX.ServerCluster.Application
 
             var pageSortFilter = new PageSortFilter
             {
-                PageSize = defaultPageSize,
+                PageSize = pageSizeOrDefault,
                 PageNumber = 1,
                 Scope = Scope.AllInDomain,
                 Sorters = new List<Sorter> { new Sorter(Path.ModifiedOnProperty, SortDirection.Descending) },
@@ -276,7 +276,7 @@ namespace PELDEBEX.ServerCluster.Application
             var response = _opportunityService.LoadAll(pageSortFilter);
             opportunities.AddRange(response.Data);
 
-            var totalPages = (response.Total + defaultPageSize - 1) / defaultPageSize;
+            var totalPages = (response.Total + pageSizeOrDefault - 1) / pageSizeOrDefault;
 
             for (int page = 1; page < totalPages; page++)
             {
@@ -344,7 +344,7 @@ namespace PELDEBEX.ServerCluster.Application
             return _contactMetaService.LoadAll(false).ToDictionary(e => e.Name, v => (EntityMeta)v);
         }
 
-        private void FillContactRow(Guid contactId, IDictionary<Guid, ContactExtension> contactCustomDictionary, IDictionary<Guid, Module.Contact> contactDictionary, ReportFields fields, CustomReport result, Dictionary<string, object> row, ReportHelperData reportHelperData, IDictionary<string, EntityMeta> contactMetas, IDictionary<string, PropertyInfo> contactProperties)
+        private void FillContactRow(Guid contactId, IDictionary<Guid, ContactExtension> contactExtensions, IDictionary<Guid, Module.Contact> contactDictionary, ReportFields fields, CustomReport result, Dictionary<string, object> row, ReportHelperData reportHelperData, IDictionary<string, EntityMeta> contactMetas, IDictionary<string, PropertyInfo> contactProperties)
         {
             if (contactId == Guid.Empty)
             {
@@ -352,7 +352,7 @@ namespace PELDEBEX.ServerCluster.Application
             }
 
             ContactExtension contactExtension;
-            if (!contactCustomDictionary.TryGetValue(contactId, out contactExtension))
+            if (!contactExtensions.TryGetValue(contactId, out contactExtension))
             {
                 contactExtension = new ContactExtension();
             }
