@@ -384,7 +384,7 @@ namespace PELDEBEX.ServerCluster.Application
         public void BuildReportColumns(CustomReport customReport, ReportFields reportFields, ReportField reportField,
                                        ReportHelperData reportHelperData)
         {
-            var category = reportField.Name.Contains(".")
+            var subField = reportField.Name.Contains(".")
                                ? reportField.Name.Substring(reportField.Name.IndexOf(".", StringComparison.Ordinal) + 1)
                                : string.Empty;
             if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.CategoryCaption))
@@ -460,7 +460,7 @@ namespace PELDEBEX.ServerCluster.Application
                 }
 
                 AddPhoneNumberReportFields(customReport, reportFields, reportField, reportHelperData.MaxPhoneCount,
-                                           category);
+                                           subField);
             }
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PostAddressCaption) ||
                      reportField.Name.StartsWith(ReportFields.PostAddressCaption))
@@ -471,7 +471,7 @@ namespace PELDEBEX.ServerCluster.Application
                 }
 
                 AddPostAddressReportFields(customReport, reportFields, reportField, reportHelperData.MaxPostAddressCount,
-                                           category);
+                                           subField);
             }
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PostAddressFullCaption) ||
                      reportField.Name.StartsWith(ReportFields.PostAddressFullCaption))
@@ -482,7 +482,7 @@ namespace PELDEBEX.ServerCluster.Application
                 }
 
                 AddPostAddressGlobalReportFields(customReport, reportFields, reportField,
-                                                 reportHelperData.MaxPostAddressCount, category);
+                                                 reportHelperData.MaxPostAddressCount, subField);
             }
             else
             {
@@ -660,39 +660,39 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         private void AddPhoneNumberReportFields(CustomReport customReport, ReportFields reportFields,
-                                                ReportField reportField, int maxPhoneNumber, string category)
+                                                ReportField reportField, int maxPhoneNumber, string subField)
         {
             for (var i = 0; i < maxPhoneNumber; i++)
             {
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "LabelCaption"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "LabelCaption"))
                 {
                     AddReportField(customReport, i, maxPhoneNumber, reportField.EntityType,
                                    ReportFields.PhoneNumberLabelCaption, reportFields.PhoneNumberLabel,
                                    "LabelCaption");
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "CountryCode"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "CountryCode"))
                 {
                     AddReportField(customReport, i, maxPhoneNumber, reportField.EntityType,
                                    ReportFields.PhoneNumberCountryCodeColumn,
                                    reportFields.PhoneNumberCountryCodeCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "AreaCode"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "AreaCode"))
                 {
                     AddReportField(customReport, i, maxPhoneNumber, reportField.EntityType,
                                    ReportFields.PhoneNumberAreaCodeColumn,
                                    reportFields.PhoneNumberAreaCodeCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "LocalNumber"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "LocalNumber"))
                 {
                     AddReportField(customReport, i, maxPhoneNumber, reportField.EntityType,
                                    ReportFields.PhoneNumberLocalNumberColumn,
                                    reportFields.PhoneNumberLocalNumberCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Extension"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Extension"))
                 {
                     AddReportField(customReport, i, maxPhoneNumber, reportField.EntityType,
                                    ReportFields.PhoneNumberExtensionColumn, reportFields.PhoneNumberExtensionCaption);
@@ -701,60 +701,60 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         private void AddPostAddressReportFields(CustomReport customReport, ReportFields reportFields,
-                                                ReportField reportField, int maxPostAddress, string category)
+                                                ReportField reportField, int maxPostAddress, string subField)
         {
             for (var i = 0; i < maxPostAddress; i++)
             {
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "LabelCaption"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "LabelCaption"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressLabelCaption, reportFields.PostAddressLabel,
                                    "LabelCaption");
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Street1"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Street1"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressStreet1Column, reportFields.PostAddressStreet1Caption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Street2"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Street2"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressStreet2Column, reportFields.PostAddressStreet2Caption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Street3"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Street3"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressStreet3Column, reportFields.PostAddressStreet3Caption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Street4"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Street4"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressStreet4Column, reportFields.PostAddressStreet4Caption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "City"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "City"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressCityColumn, reportFields.PostAddressCityCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Region"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Region"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressRegionColumn, reportFields.PostAddressRegionCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Zip"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Zip"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressZipColumn, reportFields.PostAddressZipCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Country"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Country"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressCountryColumn, reportFields.PostAddressCountryCaption);
@@ -763,7 +763,7 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         private void AddPostAddressGlobalReportFields(CustomReport customReport, ReportFields reportFields,
-                                                      ReportField reportField, int maxPostAddress, string category)
+                                                      ReportField reportField, int maxPostAddress, string subField)
         {
             for (var i = 0; i < maxPostAddress; i++)
             {
@@ -773,8 +773,8 @@ namespace PELDEBEX.ServerCluster.Application
                                    reportFields.PostAddressLabel, reportField.Caption, "LabelCaption");
                 }
 
-                if (string.IsNullOrEmpty(category) ||
-                    StringUtils.EqualsInvariant(category, ReportFields.PostAddressFullAddressColumn))
+                if (string.IsNullOrEmpty(subField) ||
+                    StringUtils.EqualsInvariant(subField, ReportFields.PostAddressFullAddressColumn))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressFullAddressColumn,
