@@ -60,16 +60,16 @@ namespace PELDEBEX.ServerCluster.Application
             {
                 if (reportHelperData.CategoryIdSetByContactDictionary.TryGetValue(contact.Id, out var categoryIdSet))
                 {
-                    var c = 0;
+                    var index = 0;
                     foreach (var categoryId in categoryIdSet)
                     {
                         if (reportHelperData.Categories.TryGetValue(categoryId, out var category))
                         {
                             AddReportFieldEx(customReport, dataDictionary, reportField.EntityType, reportField.Name,
-                                             category.Name, reportHelperData.MaxCategory, c);
+                                             category.Name, reportHelperData.MaxCategory, index);
                         }
 
-                        c++;
+                        index++;
                     }
                 }
             }
@@ -77,16 +77,16 @@ namespace PELDEBEX.ServerCluster.Application
             {
                 if (reportHelperData.CompanyIdSetByContactDictionary.TryGetValue(contact.Id, out var companyIdSet))
                 {
-                    var c = 0;
+                    var index = 0;
                     foreach (var companyId in companyIdSet)
                     {
                         if (reportHelperData.Companies.TryGetValue(companyId, out var company))
                         {
                             AddReportFieldEx(customReport, dataDictionary, reportField.EntityType, reportField.Name,
-                                             company.Name, reportHelperData.MaxCompany, c);
+                                             company.Name, reportHelperData.MaxCompany, index);
                         }
 
-                        c++;
+                        index++;
                     }
                 }
             }
@@ -135,8 +135,8 @@ namespace PELDEBEX.ServerCluster.Application
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PhoneNumberCaption) ||
                      reportField.Name.StartsWith(ReportFields.PhoneNumberCaption))
             {
-                IList<PhoneNumber> phoneNumberListx = new List<PhoneNumber>(phoneNumberList);
-                var phoneNumber = phoneNumberListx.FirstOrDefault(e => e.IsDefault);
+                IList<PhoneNumber> phoneNumbers = new List<PhoneNumber>(phoneNumberList);
+                var phoneNumber = phoneNumbers.FirstOrDefault(e => e.IsDefault);
                 if (phoneNumber != null)
                 {
                     if (!string.IsNullOrWhiteSpace(reportFields.PhoneNumberLabel))
@@ -152,8 +152,8 @@ namespace PELDEBEX.ServerCluster.Application
                     if (reportHelperData.MaxPhoneCount > 1)
                     {
                         var index = 1;
-                        phoneNumberListx.Remove(phoneNumber);
-                        foreach (var otherPhoneNumber in phoneNumberListx)
+                        phoneNumbers.Remove(phoneNumber);
+                        foreach (var otherPhoneNumber in phoneNumbers)
                         {
                             if (otherPhoneNumber != null)
                             {
@@ -177,8 +177,8 @@ namespace PELDEBEX.ServerCluster.Application
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PhoneNumberFullCaption) ||
                      reportField.Name.StartsWith(ReportFields.PhoneNumberFullCaption))
             {
-                IList<PhoneNumber> phoneNumberListx = new List<PhoneNumber>(phoneNumberList);
-                var phoneNumber = phoneNumberListx.FirstOrDefault(e => e.IsDefault);
+                IList<PhoneNumber> phoneNumbers = new List<PhoneNumber>(phoneNumberList);
+                var phoneNumber = phoneNumbers.FirstOrDefault(e => e.IsDefault);
                 if (phoneNumber != null)
                 {
                     AddReportFieldEx(customReport, dataDictionary, reportField.EntityType,
@@ -200,8 +200,8 @@ namespace PELDEBEX.ServerCluster.Application
                     if (reportHelperData.MaxPhoneCount > 1)
                     {
                         var index = 1;
-                        phoneNumberListx.Remove(phoneNumber);
-                        foreach (var otherPhoneNumber in phoneNumberListx)
+                        phoneNumbers.Remove(phoneNumber);
+                        foreach (var otherPhoneNumber in phoneNumbers)
                         {
                             if (otherPhoneNumber != null)
                             {
@@ -233,8 +233,8 @@ namespace PELDEBEX.ServerCluster.Application
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PostAddressCaption) ||
                      reportField.Name.StartsWith(ReportFields.PostAddressCaption))
             {
-                IList<PostAddress> postAddressListx = new List<PostAddress>(postAddressList);
-                var postAddress = postAddressListx.FirstOrDefault(e => e.IsDefault);
+                IList<PostAddress> postAddresses = new List<PostAddress>(postAddressList);
+                var postAddress = postAddresses.FirstOrDefault(e => e.IsDefault);
                 if (postAddress != null)
                 {
                     AddReportFieldEx(customReport, dataDictionary, reportField.EntityType,
@@ -268,8 +268,8 @@ namespace PELDEBEX.ServerCluster.Application
                     if (reportHelperData.MaxPostAddressCount > 1)
                     {
                         var index = 1;
-                        postAddressListx.Remove(postAddress);
-                        foreach (var otherPostAddress in postAddressListx)
+                        postAddresses.Remove(postAddress);
+                        foreach (var otherPostAddress in postAddresses)
                         {
                             if (otherPostAddress != null)
                             {
@@ -309,8 +309,8 @@ namespace PELDEBEX.ServerCluster.Application
             }
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PostAddressFullCaption))
             {
-                IList<PostAddress> postAddressListx = new List<PostAddress>(postAddressList);
-                var postAddress = postAddressListx.FirstOrDefault(e => e.IsDefault);
+                IList<PostAddress> postAddresses = new List<PostAddress>(postAddressList);
+                var postAddress = postAddresses.FirstOrDefault(e => e.IsDefault);
                 if (postAddress != null)
                 {
                     if (!string.IsNullOrWhiteSpace(reportFields.PostAddressLabel))
@@ -326,8 +326,8 @@ namespace PELDEBEX.ServerCluster.Application
                     if (reportHelperData.MaxPostAddressCount > 1)
                     {
                         var index = 1;
-                        postAddressListx.Remove(postAddress);
-                        foreach (var otherPostAddress in postAddressListx)
+                        postAddresses.Remove(postAddress);
+                        foreach (var otherPostAddress in postAddresses)
                         {
                             if (otherPostAddress != null)
                             {
@@ -358,9 +358,9 @@ namespace PELDEBEX.ServerCluster.Application
         {
             if (!reportField.IsCustom)
             {
-                if (reportField.IsPropertyOf(entityName) && propertyInfos.TryGetValue(reportField.Name, out var value))
+                if (reportField.IsPropertyOf(entityName) && propertyInfos.TryGetValue(reportField.Name, out var propertyInfo))
                 {
-                    dataDictionary[reportField.FullName] = value.GetValue(entity);
+                    dataDictionary[reportField.FullName] = propertyInfo.GetValue(entity);
                 }
             }
             else
@@ -369,7 +369,7 @@ namespace PELDEBEX.ServerCluster.Application
                     objectExtension.Extensions.TryGetValue(reportField.Name, out var fieldValue) &&
                     entityMetas.TryGetValue(reportField.Name, out var entityMeta))
                 {
-                    if (entityMeta.DataType == DataType.SELECT_LIST)
+                    if (entityMeta.DataType == DataType.MultipleSelectList)
                     {
                         dataDictionary[reportField.FullName] =
                             fieldValue == null ? null : string.Join(",", (IList<string>) fieldValue);
@@ -384,7 +384,7 @@ namespace PELDEBEX.ServerCluster.Application
         public void BuildReportColumns(CustomReport customReport, ReportFields reportFields, ReportField reportField,
                                        ReportHelperData reportHelperData)
         {
-            var category = reportField.Name.Contains(".")
+            var subField = reportField.Name.Contains(".")
                                ? reportField.Name.Substring(reportField.Name.IndexOf(".", StringComparison.Ordinal) + 1)
                                : string.Empty;
             if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.CategoryCaption))
@@ -460,7 +460,7 @@ namespace PELDEBEX.ServerCluster.Application
                 }
 
                 AddPhoneNumberReportFields(customReport, reportFields, reportField, reportHelperData.MaxPhoneCount,
-                                           category);
+                                           subField);
             }
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PostAddressCaption) ||
                      reportField.Name.StartsWith(ReportFields.PostAddressCaption))
@@ -471,7 +471,7 @@ namespace PELDEBEX.ServerCluster.Application
                 }
 
                 AddPostAddressReportFields(customReport, reportFields, reportField, reportHelperData.MaxPostAddressCount,
-                                           category);
+                                           subField);
             }
             else if (StringUtils.EqualsInvariant(reportField.Name, ReportFields.PostAddressFullCaption) ||
                      reportField.Name.StartsWith(ReportFields.PostAddressFullCaption))
@@ -482,7 +482,7 @@ namespace PELDEBEX.ServerCluster.Application
                 }
 
                 AddPostAddressGlobalReportFields(customReport, reportFields, reportField,
-                                                 reportHelperData.MaxPostAddressCount, category);
+                                                 reportHelperData.MaxPostAddressCount, subField);
             }
             else
             {
@@ -544,7 +544,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             var dic = new Dictionary<Guid, ISet<Guid>>();
             foreach (var relation in _entityRelationService.ListAllRelations(EntityType.Company, EntityType.Contact,
-                                                                             EntityRelationType.EMPLOYMENT))
+                                                                             EntityRelationType.OrganizationPerson))
             {
                 if (!dic.TryGetValue(relation.RightId, out var list))
                 {
@@ -571,7 +571,7 @@ namespace PELDEBEX.ServerCluster.Application
         {
             var dic = new Dictionary<Guid, ISet<Guid>>();
             foreach (var relation in _entityRelationService.ListAllRelations(EntityType.Category, EntityType.Contact,
-                                                                             EntityRelationType.EMPLOYMENT))
+                                                                             EntityRelationType.OrganizationPerson))
             {
                 if (!dic.TryGetValue(relation.RightId, out var list))
                 {
@@ -602,48 +602,48 @@ namespace PELDEBEX.ServerCluster.Application
                    .ToList();
         }
 
-        private (IDictionary<Guid, IList<PhoneNumber>> dic, int max) GetPhoneNumbersInformation(IEnumerable<Module.Contact> c)
+        private (IDictionary<Guid, IList<PhoneNumber>> dic, int max) GetPhoneNumbersInformation(IEnumerable<Module.Contact> contacts)
         {
-            var phoneNumberList = _phoneNumberService.LoadAllPhoneNumbers(EntityType.Contact);
-            var max = c.Select(contact =>
+            var phoneNumbersByContact = _phoneNumberService.LoadAllPhoneNumbers(EntityType.Contact);
+            var max = contacts.Select(contact =>
                                {
                                    if (contact == null)
                                    {
                                        return 0;
                                    }
 
-                                   if (!phoneNumberList.TryGetValue(contact.Id, out var phoneNumberList1))
+                                   if (!phoneNumbersByContact.TryGetValue(contact.Id, out var phoneNumbers))
                                    {
                                        return 0;
                                    }
 
-                                   return phoneNumberList1.Count;
+                                   return phoneNumbers.Count;
                                })
                        .DefaultIfEmpty()
                        .Max();
-            return (phoneNumberList, max);
+            return (phoneNumbersByContact, max);
         }
 
-        private (IDictionary<Guid, IList<PostAddress>> dic, int max) GetPostAddressesInformation(IEnumerable<Module.Contact> c)
+        private (IDictionary<Guid, IList<PostAddress>> dic, int max) GetPostAddressesInformation(IEnumerable<Module.Contact> contacts)
         {
-            var postAddressList = _postAddressService.LoadAllPostAddresses(EntityType.Contact);
-            var max = c.Select(contact =>
+            var postAddressesByContact = _postAddressService.LoadAllPostAddresses(EntityType.Contact);
+            var max = contacts.Select(contact =>
                                {
                                    if (contact == null)
                                    {
                                        return 0;
                                    }
 
-                                   if (!postAddressList.TryGetValue(contact.Id, out var postAddressList1))
+                                   if (!postAddressesByContact.TryGetValue(contact.Id, out var postAddresses))
                                    {
                                        return 0;
                                    }
 
-                                   return postAddressList1.Count;
+                                   return postAddresses.Count;
                                })
                        .DefaultIfEmpty()
                        .Max();
-            return (postAddressList, max);
+            return (postAddressesByContact, max);
         }
 
         private IList<Company> CompanyList
@@ -654,45 +654,45 @@ namespace PELDEBEX.ServerCluster.Application
                    .ToList();
         }
 
-        private int GetMaxEmailCount(IEnumerable<Module.Contact> c)
+        private int GetMaxEmailCount(IEnumerable<Module.Contact> contacts)
         {
-            return c.Select(c1 => c1?.EmailAddresses?.Count ?? 0).DefaultIfEmpty().Max();
+            return contacts.Select(contact => contact?.EmailAddresses?.Count ?? 0).DefaultIfEmpty().Max();
         }
 
         private void AddPhoneNumberReportFields(CustomReport customReport, ReportFields reportFields,
-                                                ReportField reportField, int maxPhoneNumber, string category)
+                                                ReportField reportField, int maxPhoneNumber, string subField)
         {
             for (var i = 0; i < maxPhoneNumber; i++)
             {
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "LabelCaption"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "LabelCaption"))
                 {
                     AddReportField(customReport, i, maxPhoneNumber, reportField.EntityType,
                                    ReportFields.PhoneNumberLabelCaption, reportFields.PhoneNumberLabel,
                                    "LabelCaption");
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "CountryCode"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "CountryCode"))
                 {
                     AddReportField(customReport, i, maxPhoneNumber, reportField.EntityType,
                                    ReportFields.PhoneNumberCountryCodeColumn,
                                    reportFields.PhoneNumberCountryCodeCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "AreaCode"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "AreaCode"))
                 {
                     AddReportField(customReport, i, maxPhoneNumber, reportField.EntityType,
                                    ReportFields.PhoneNumberAreaCodeColumn,
                                    reportFields.PhoneNumberAreaCodeCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "LocalNumber"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "LocalNumber"))
                 {
                     AddReportField(customReport, i, maxPhoneNumber, reportField.EntityType,
                                    ReportFields.PhoneNumberLocalNumberColumn,
                                    reportFields.PhoneNumberLocalNumberCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Extension"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Extension"))
                 {
                     AddReportField(customReport, i, maxPhoneNumber, reportField.EntityType,
                                    ReportFields.PhoneNumberExtensionColumn, reportFields.PhoneNumberExtensionCaption);
@@ -701,60 +701,60 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         private void AddPostAddressReportFields(CustomReport customReport, ReportFields reportFields,
-                                                ReportField reportField, int maxPostAddress, string category)
+                                                ReportField reportField, int maxPostAddress, string subField)
         {
             for (var i = 0; i < maxPostAddress; i++)
             {
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "LabelCaption"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "LabelCaption"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressLabelCaption, reportFields.PostAddressLabel,
                                    "LabelCaption");
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Street1"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Street1"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressStreet1Column, reportFields.PostAddressStreet1Caption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Street2"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Street2"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressStreet2Column, reportFields.PostAddressStreet2Caption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Street3"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Street3"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressStreet3Column, reportFields.PostAddressStreet3Caption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Street4"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Street4"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressStreet4Column, reportFields.PostAddressStreet4Caption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "City"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "City"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressCityColumn, reportFields.PostAddressCityCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Region"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Region"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressRegionColumn, reportFields.PostAddressRegionCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Zip"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Zip"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressZipColumn, reportFields.PostAddressZipCaption);
                 }
 
-                if (string.IsNullOrEmpty(category) || StringUtils.EqualsInvariant(category, "Country"))
+                if (string.IsNullOrEmpty(subField) || StringUtils.EqualsInvariant(subField, "Country"))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressCountryColumn, reportFields.PostAddressCountryCaption);
@@ -763,7 +763,7 @@ namespace PELDEBEX.ServerCluster.Application
         }
 
         private void AddPostAddressGlobalReportFields(CustomReport customReport, ReportFields reportFields,
-                                                      ReportField reportField, int maxPostAddress, string category)
+                                                      ReportField reportField, int maxPostAddress, string subField)
         {
             for (var i = 0; i < maxPostAddress; i++)
             {
@@ -773,8 +773,8 @@ namespace PELDEBEX.ServerCluster.Application
                                    reportFields.PostAddressLabel, reportField.Caption, "LabelCaption");
                 }
 
-                if (string.IsNullOrEmpty(category) ||
-                    StringUtils.EqualsInvariant(category, ReportFields.PostAddressFullAddressColumn))
+                if (string.IsNullOrEmpty(subField) ||
+                    StringUtils.EqualsInvariant(subField, ReportFields.PostAddressFullAddressColumn))
                 {
                     AddReportField(customReport, i, maxPostAddress, reportField.EntityType,
                                    ReportFields.PostAddressFullAddressColumn,
