@@ -269,71 +269,71 @@ namespace PELDEBEX.ServerCluster.Application
                     }
                     for (int count = 0; count < itemMax; count++)
                     {
-                        var col = new ColumnMeta
+                        var itemNameColumn = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_Name" : $"Invoice_Quotation.Items_Name_{count + 1}",
                             ColumnType = typeof(string)
                         };
                         if (!string.IsNullOrWhiteSpace(reportFields.ItemNameCaption))
                         {
-                            col.ColumnCaption = itemMax == 1 ? reportFields.ItemNameCaption : $"{reportFields.ItemNameCaption}_{count + 1}";
+                            itemNameColumn.ColumnCaption = itemMax == 1 ? reportFields.ItemNameCaption : $"{reportFields.ItemNameCaption}_{count + 1}";
                         }
-                        result.ColumnMetas.Add(col);
+                        result.ColumnMetas.Add(itemNameColumn);
 
-                        var col1 = new ColumnMeta
+                        var itemDescriptionColumn = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_Description" : $"Invoice_Quotation.Items_Description_{count + 1}",
                             ColumnType = typeof(string)
                         };
                         if (!string.IsNullOrWhiteSpace(reportFields.ItemDescriptionCaption))
                         {
-                            col1.ColumnCaption = itemMax == 1 ? reportFields.ItemDescriptionCaption : $"{reportFields.ItemDescriptionCaption}_{count + 1}";
+                            itemDescriptionColumn.ColumnCaption = itemMax == 1 ? reportFields.ItemDescriptionCaption : $"{reportFields.ItemDescriptionCaption}_{count + 1}";
                         }
-                        result.ColumnMetas.Add(col1);
+                        result.ColumnMetas.Add(itemDescriptionColumn);
 
-                        var col2 = new ColumnMeta
+                        var itemUnitPriceColumn = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_UnitPrice" : $"Invoice_Quotation.Items_UnitPrice_{count + 1}",
                             ColumnType = typeof(string)
                         };
                         if (!string.IsNullOrWhiteSpace(reportFields.ItemUnitPriceCaption))
                         {
-                            col2.ColumnCaption = itemMax == 1 ? reportFields.ItemUnitPriceCaption : $"{reportFields.ItemUnitPriceCaption}_{count + 1}";
+                            itemUnitPriceColumn.ColumnCaption = itemMax == 1 ? reportFields.ItemUnitPriceCaption : $"{reportFields.ItemUnitPriceCaption}_{count + 1}";
                         }
-                        result.ColumnMetas.Add(col2);
+                        result.ColumnMetas.Add(itemUnitPriceColumn);
 
-                        var col3 = new ColumnMeta
+                        var itemQuantityColumn = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_Quantity" : $"Invoice_Quotation.Items_Quantity_{count + 1}",
                             ColumnType = typeof(string)
                         };
                         if (!string.IsNullOrWhiteSpace(reportFields.ItemQuantityCaption))
                         {
-                            col3.ColumnCaption = itemMax == 1 ? reportFields.ItemQuantityCaption : $"{reportFields.ItemQuantityCaption}_{count + 1}";
+                            itemQuantityColumn.ColumnCaption = itemMax == 1 ? reportFields.ItemQuantityCaption : $"{reportFields.ItemQuantityCaption}_{count + 1}";
                         }
-                        result.ColumnMetas.Add(col3);
+                        result.ColumnMetas.Add(itemQuantityColumn);
 
-                        var col4 = new ColumnMeta
+                        var itemTotalColumn = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_Total" : $"Invoice_Quotation.Items_Total_{count + 1}",
                             ColumnType = typeof(string)
                         };
                         if (!string.IsNullOrWhiteSpace(reportFields.ItemPriceCaption))
                         {
-                            col4.ColumnCaption = itemMax == 1 ? reportFields.ItemPriceCaption : $"{reportFields.ItemPriceCaption}_{count + 1}";
+                            itemTotalColumn.ColumnCaption = itemMax == 1 ? reportFields.ItemPriceCaption : $"{reportFields.ItemPriceCaption}_{count + 1}";
                         }
-                        result.ColumnMetas.Add(col4);
+                        result.ColumnMetas.Add(itemTotalColumn);
 
-                        var col5 = new ColumnMeta
+                        var itemSubTotalColumn = new ColumnMeta
                         {
                             ColumnName = itemMax == 1 ? "Invoice_Quotation.Items_SubTotal" : $"Invoice_Quotation.Items_SubTotal_{count + 1}",
                             ColumnType = typeof(string)
                         };
                         if (!string.IsNullOrWhiteSpace(reportFields.ItemSubTotalCaption))
                         {
-                            col5.ColumnCaption = itemMax == 1 ? reportFields.ItemSubTotalCaption : $"{reportFields.ItemSubTotalCaption}_{count + 1}";
+                            itemSubTotalColumn.ColumnCaption = itemMax == 1 ? reportFields.ItemSubTotalCaption : $"{reportFields.ItemSubTotalCaption}_{count + 1}";
                         }
-                        result.ColumnMetas.Add(col5);
+                        result.ColumnMetas.Add(itemSubTotalColumn);
                     }
                 }
 
@@ -345,76 +345,76 @@ namespace PELDEBEX.ServerCluster.Application
                     }
                     for (int count = 0; count < paymentMax; count++)
                     {
-                        var col = new ColumnMeta
+                        var paymentMethodColumn = new ColumnMeta
                         {
                             ColumnName = paymentMax == 1 ? "Invoice_Quotation.Payments_PaymentMethod" : $"Invoice_Quotation.Payments_PaymentMethod_{count + 1}",
                             ColumnType = typeof(string)
                         };
                         if (!string.IsNullOrWhiteSpace(reportFields.PaymentMethodCaption))
                         {
-                            col.ColumnCaption = paymentMax == 1 ? reportFields.PaymentMethodCaption : $"{reportFields.PaymentMethodCaption}_{count + 1}";
+                            paymentMethodColumn.ColumnCaption = paymentMax == 1 ? reportFields.PaymentMethodCaption : $"{reportFields.PaymentMethodCaption}_{count + 1}";
                         }
-                        result.ColumnMetas.Add(col);
+                        result.ColumnMetas.Add(paymentMethodColumn);
 
-                        var col1 = new ColumnMeta
+                        var paymentDescriptionColumn = new ColumnMeta
                         {
                             ColumnName = paymentMax == 1 ? "Invoice_Quotation.Payments_Description" : $"Invoice_Quotation.Payments_Description_{count + 1}",
                             ColumnType = typeof(string)
                         };
                         if (!string.IsNullOrWhiteSpace(reportFields.PaymentDescriptionCaption))
                         {
-                            col1.ColumnCaption = paymentMax == 1 ? reportFields.PaymentDescriptionCaption : $"{reportFields.PaymentDescriptionCaption}_{count + 1}";
+                            paymentDescriptionColumn.ColumnCaption = paymentMax == 1 ? reportFields.PaymentDescriptionCaption : $"{reportFields.PaymentDescriptionCaption}_{count + 1}";
                         }
-                        result.ColumnMetas.Add(col1);
+                        result.ColumnMetas.Add(paymentDescriptionColumn);
 
-                        var col2 = new ColumnMeta
+                        var paymentAmountColumn = new ColumnMeta
                         {
                             ColumnName = paymentMax == 1 ? "Invoice_Quotation.Payments_Amount" : $"Invoice_Quotation.Payments_Amount_{count + 1}",
                             ColumnType = typeof(string)
                         };
                         if (!string.IsNullOrWhiteSpace(reportFields.PaymentAmountCaption))
                         {
-                            col2.ColumnCaption = paymentMax == 1 ? reportFields.PaymentAmountCaption : $"{reportFields.PaymentAmountCaption}_{count + 1}";
+                            paymentAmountColumn.ColumnCaption = paymentMax == 1 ? reportFields.PaymentAmountCaption : $"{reportFields.PaymentAmountCaption}_{count + 1}";
                         }
-                        result.ColumnMetas.Add(col2);
+                        result.ColumnMetas.Add(paymentAmountColumn);
 
-                        var col3 = new ColumnMeta
+                        var paymentDateColumn = new ColumnMeta
                         {
                             ColumnName = paymentMax == 1 ? "Invoice_Quotation.Payments_Date" : $"Invoice_Quotation.Payments_Date_{count + 1}",
                             ColumnType = typeof(string)
                         };
                         if (!string.IsNullOrWhiteSpace(reportFields.PaymentDateCaption))
                         {
-                            col3.ColumnCaption = paymentMax == 1 ? reportFields.PaymentDateCaption : $"{reportFields.PaymentDateCaption}_{count + 1}";
+                            paymentDateColumn.ColumnCaption = paymentMax == 1 ? reportFields.PaymentDateCaption : $"{reportFields.PaymentDateCaption}_{count + 1}";
                         }
-                        result.ColumnMetas.Add(col3);
+                        result.ColumnMetas.Add(paymentDateColumn);
                     }
                 }
                 #endregion
 
                 if (field.Name.EqualsInvariant("Invoice_Quotation.Discount_Quotation"))
                 {
-                    var colMeta = new ColumnMeta
+                    var discountRateColumn = new ColumnMeta
                     {
                         ColumnName = "Invoice_Quotation.Discount_DiscountRate",
                         ColumnType = typeof(string)
                     };
                     if (!string.IsNullOrWhiteSpace(reportFields.DiscountRateCaption))
                     {
-                        colMeta.ColumnCaption = reportFields.DiscountRateCaption;
+                        discountRateColumn.ColumnCaption = reportFields.DiscountRateCaption;
                     }
-                    result.ColumnMetas.Add(colMeta);
+                    result.ColumnMetas.Add(discountRateColumn);
 
-                    var col = new ColumnMeta
+                    var discountColumn = new ColumnMeta
                     {
                         ColumnName = "Invoice_Quotation.Discount_Discount",
                         ColumnType = typeof(string)
                     };
                     if (!string.IsNullOrWhiteSpace(reportFields.DiscountCaption))
                     {
-                        col.ColumnCaption = reportFields.DiscountCaption;
+                        discountColumn.ColumnCaption = reportFields.DiscountCaption;
                     }
-                    result.ColumnMetas.Add(col);
+                    result.ColumnMetas.Add(discountColumn);
                 }
 
                 _reportingHelperService.BuildReportColumns(result, reportFields, field, reportHelperData);
