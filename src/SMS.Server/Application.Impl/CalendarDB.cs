@@ -28,7 +28,7 @@ namespace PELDEBEX.ServerCluster.Application
 		private readonly ICalendarService _calendarService;
 		private readonly ICalendarSyncHeaderService _calendarSyncHeaderService;
 
-		public CalendarDB(ICalendarService? calendarService, ICalendarSyncHeaderService? calendarSyncHeaderService)
+		public CalendarDB(ICalendarService calendarService, ICalendarSyncHeaderService calendarSyncHeaderService)
 		{
 			_calendarService = calendarService;
 			_calendarSyncHeaderService = calendarSyncHeaderService;
@@ -81,7 +81,7 @@ namespace PELDEBEX.ServerCluster.Application
 		}
 
 
-		public CalendarLong? Read(Guid calendarId)
+		public CalendarLong Read(Guid calendarId)
 		{
 			return _calendarService.Get(calendarId);
 		}
@@ -106,7 +106,7 @@ namespace PELDEBEX.ServerCluster.Application
 			}
 		}
 
-		public ItemNew? ReadItemNew(Guid userId, Guid itemId)
+		public ItemNew ReadItemNew(Guid userId, Guid itemId)
 		{
 			using (Access access = Access.NewAccess(Constants.CalendarDBConnName))
 			{
@@ -140,7 +140,7 @@ namespace PELDEBEX.ServerCluster.Application
 			return Guid.NewGuid();
 		}
 
-		public event EventHandler<FileTransferEventArgs>? OnProgress;
+		public event EventHandler<FileTransferEventArgs> OnProgress;
 		public void CancelFileUpload()
 		{
 		}
